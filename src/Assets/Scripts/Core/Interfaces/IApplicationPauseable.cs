@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Core.Interfaces
+{
+    /// <summary>
+    /// Called when the application is paused.
+    /// </summary>
+    public interface IApplicationPauseable
+    {
+        void Pause();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.Scripts.EventNotificationSystem.EventMessage
+{
+    /// <summary>
+    ///     Class ApplicationExitMessage.
+    /// </summary>
+    public class ApplicationExitMessage : EventMessageBase
+    {
+    }
+}

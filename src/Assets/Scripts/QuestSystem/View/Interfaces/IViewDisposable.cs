@@ -1,0 +1,10 @@
+namespace Assets.Scripts.QuestSystem.View.Interfaces
+{
+    /// <summary>
+    /// Releases a controller's view resources.
+    /// </summary>
+    public interface IViewDisposable
+    {
+        void DisposeView();
+    }
+}

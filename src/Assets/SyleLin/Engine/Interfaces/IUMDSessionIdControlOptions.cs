@@ -1,0 +1,7 @@
+namespace Assets.SyleLin.Engine.Interfaces
+{
+    public interface IUMDSessionIdControlOptions
+    {
+        string SessionId { get; }
+    }
+}

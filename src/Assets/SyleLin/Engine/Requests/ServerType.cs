@@ -1,0 +1,8 @@
+namespace Assets.SyleLin.Engine.Requests
+{
+    public enum ServerType
+    {
+        Test,
+        Live
+    }
+}

@@ -1,0 +1,11 @@
+namespace BubbleBirds5.Collections.Logic
+{
+    /// <summary>
+    /// simple is 0, the default value.
+    /// </summary>
+    public enum CollectionItemRarity
+    {
+        simple,
+        rare
+    }
+}

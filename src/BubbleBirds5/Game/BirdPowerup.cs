@@ -1,0 +1,14 @@
+using BubbleBirds5.Game;
+using BubbleBirds5.Game.Items.View;
+using CalveVel.Helpers.Singleton;
+using UnityEngine;
+
+namespace BubbleBirds5.Game
+{
+     /// <summary>
+     /// Power-up bird with no behaviour beyond its animated base.
+     /// </summary>
+     public class BirdPowerup : GameElementAnimated
+    {
+    }
+}

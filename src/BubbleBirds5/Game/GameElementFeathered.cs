@@ -1,0 +1,13 @@
+using BubbleBirds5.Game.GameElements.Bird;
+using BubbleBirds5.Model.Game.Birds;
+using UnityEngine;
+
+namespace BubbleBirds5.Game 
+{
+    /// <summary>
+    /// Feathered colored bird with no added behaviour.
+    /// </summary>
+    public class GameElementFeathered : GameElementColored
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace BubbleBirds5.GlobalEvents
+{	
+	/// <summary>
+	/// Quest event container with no events yet.
+	/// </summary>
+	public class GE_Quest
+	{
+		
+	}
+}

@@ -1,0 +1,20 @@
+using Boomlagoon.JSON;
+using BubbleBirds5.Model.System.Json;
+
+namespace BubbleBirds5.Model.Game.Birds.Special
+{
+    /// <summary>
+    /// Base for special birds. Name is empty unless a subclass overrides it.
+    /// </summary>
+    public class SpecialBird : Bird
+    {
+        public SpecialBird() : base()
+        {
+        }
+
+        public virtual string Name
+        {
+            get { return string.Empty; }
+        }
+    }
+}

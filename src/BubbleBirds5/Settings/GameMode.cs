@@ -1,0 +1,11 @@
+namespace BubbleBirds5.Settings
+{
+    /// <summary>
+    /// normal is 0, the default value.
+    /// </summary>
+    public enum GameMode
+    {
+        normal,
+        bonuse
+    }
+} 

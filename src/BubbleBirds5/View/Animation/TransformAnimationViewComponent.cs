@@ -1,0 +1,50 @@
+using System;
+using DG.Tweening;
+using UnityEngine;
+
+namespace BubbleBirds5.View.Animation
+{
+    /// <summary>
+    /// Tweens position and rotation between a shown pose and a hidden pose over the same duration
+    /// and easing.
+    /// </summary>
+    public class TransformAnimationViewComponent : AnimationViewCompanentBase
+    {
+        [SerializeField]
+        private Quaternion _showedRotation = Quaternion.identity;
+        
+        [SerializeField]
+        private Quaternion _hidedRotation = Quaternion.identity;
+        
+        [SerializeField]
+        private Vector3 _showedPosition = Vector3.zero;
+
+        [SerializeField]
+        private Vector3 _hidedPosition = Vector3.zero;
+
+        [SerializeField]
+        private bool _isLocal = true;
+
+        [SerializeField]
+        private Ease _ease = Ease.Linear;
+
+        [SerializeField]
+        private float _duration = 0.5f;
+
+        protected override void ShowAnimate(Action<object> callback, object tagObj)
+        {
+            base.ShowAnimate(callback, tagObj);
+            // DOMove works in world space, so _isLocal has no effect here. The completion callback
+            // is attached to the move tween only.
+            CachedTransform.DOMove(_showedPosition, _duration).SetEase(_ease).OnComplete(EndShowAnimate);
+            CachedTransform.DORotateQuaternion(_showedRotation, _duration).SetEase(_ease);
+        }
+        protected override void HideAnimate(Action<object> callback, object tagObj)
+        {
+            // The hide path calls base.ShowAnimate, and EndHideAnimate is still what completes it.
+            base.ShowAnimate(callback, tagObj);
+            CachedTransform.DOMove(_hidedPosition, _duration).SetEase(_ease).OnComplete(EndHideAnimate);
+            CachedTransform.DORotateQuaternion(_hidedRotation, _duration).SetEase(_ease);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace CalveVel.Download.ContentReceiver
+{
+    public interface IContentVersionBundleProvider
+    {
+        void Init();
+        string GetActualVersionBundle();
+    }
+}

@@ -1,0 +1,9 @@
+using CalveVel.Helpers.FileSystem.Model;
+
+namespace CalveVel.FileUpdater
+{
+    public interface IFileUpdateController
+    {
+        void Init(IFileVersionManager versionManager);
+    }
+}

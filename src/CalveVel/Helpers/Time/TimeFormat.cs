@@ -1,0 +1,12 @@
+namespace CalveVel.Helpers.Time
+{
+    /// <summary>
+    /// All is 0, the default value.
+    /// </summary>
+    public enum TimeFormat
+    {
+        All,
+        Days,
+        Hours,
+    }
+}

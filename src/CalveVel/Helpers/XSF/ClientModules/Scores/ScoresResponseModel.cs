@@ -1,0 +1,20 @@
+using Melteria.XsfClient.Extensions.JSONObject;
+using Melteria.XsfClient.Models.Response;
+
+namespace CalveVel.Helpers.XSF.ClientModules.Scores
+{
+	public class ScoresResponseModel : XsfAnswerModel
+	{
+		public ScoresResponseModel()
+		{
+		}
+
+		public string Answer { get; private set; }
+
+		protected override void InitFromJson(JSONObject json)
+		{
+			// The whole answer is kept as raw JSON text.
+			Answer = json.ToString();
+		}
+	}
+}

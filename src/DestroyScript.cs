@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries no members.
+/// </summary>
+public class DestroyScript : MonoBehaviour {
+}

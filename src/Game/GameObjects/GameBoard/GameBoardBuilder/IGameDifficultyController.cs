@@ -1,0 +1,19 @@
+using BubbleBirds5.Configs.Settings;
+using BubbleBirds5.GameLogic;
+using BubbleBirds5.GameLogic.DataProviders;
+using BubbleBirds5.Model.Game.Data.Settings;
+using BubbleBirds5.Model.Game.Settings.Data;
+using Melteria.Logger.Logic.LogProvider;
+
+namespace Game.GameObjects.GameBoard.GameBoardBuilder
+{
+    public interface IGameDifficultyController
+    {
+        bool IsInitialized { get; }
+        void Init(ILevelInfoProvider levelInfoProvider, CustomLogProvider logger);
+        void Reset();
+        BoardBuliderLevelSettings GetLevelSettings(int levelNumber);
+        GeneratorAnalyticsData GetGeneratorAnalyticsData(int levelNumber, bool getPreviousDiffMod);
+    }
+    
+}

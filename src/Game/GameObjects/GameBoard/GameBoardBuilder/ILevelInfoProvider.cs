@@ -1,0 +1,8 @@
+namespace Game.GameObjects.GameBoard.GameBoardBuilder
+{
+    public interface ILevelInfoProvider
+    {
+        int GetLastLevelNumber();
+        int GetCurrentLevelNumber();        
+    }
+}

@@ -1,0 +1,666 @@
+using System.Collections.Generic;
+using BubbleBirds5.Controller;
+using BubbleBirds5.Game;
+using BubbleBirds5.Logger;
+using BubbleBirds5.Model.Game;
+using BubbleBirds5.Model.Game.Birds;
+using BubbleBirds5.Model.Level;
+using Game.GameElements.GameComponent;
+using UnityEngine;
+using CalveVel.Helpers.Singleton;
+using Melteria.Logger.Logic.LogProvider;
+using Color = BubbleBirds5.Model.Game.Birds.Color;
+
+/// <summary>
+/// Builds one chain type per call from the candidate and chain lists held by the chain utils, then
+/// reports that chain as complete. Init must run before BuildChain, or every build dereferences a
+/// null utils reference.
+/// </summary>
+public class GameChainBuilder : IGameChainBuilder
+{
+	private IGameChainUtils _chainUtils;
+	private CustomLogProvider _logger;
+
+	/// <summary>
+	/// Points that must finish as part of the match chain even though they were first added as
+	/// blown up. BuildMatchChain seeds it from chain 8, the rainbow pass adds to it, and
+	/// ProcessTmpList moves them into chain 5 during the drop build and then empties it.
+	/// </summary>
+	private List<GameBoardPoint> _mockMatch = new List<GameBoardPoint>();
+
+	public GameChainBuilder()
+	{
+		_logger = PermanentSingleton<LoggerController>.Instance.Logger;
+	}
+
+	public void Init(IGameChainUtils utilsReference)
+	{
+		_logger.Log(this, "GameChainBuilder Init");
+		_chainUtils = utilsReference;
+	}
+
+	/// <summary>
+	/// The integer values are the GameChainConsts.ChainType values: 5 Matched, 4 Blownup, 3
+	/// Destroyed, 6 PreModify, 7 PostModify, 2 Dropped. Any other value builds nothing and reports
+	/// nothing.
+	/// </summary>
+	public void BuildChain(int chainType)
+	{
+		_logger.LogFormat(this, "<color=orange>GameChainBuilder buildChain {0}</color>", (GameChainConsts.ChainType)chainType);
+		switch (chainType)
+		{
+		case 5:
+			BuildMatchChain();
+			break;
+		case 4:
+			BuildBlowupDestroyChain(true);
+			break;
+		case 3:
+			BuildBlowupDestroyChain(false);
+			break;
+		case 6:
+			BuildModifyChain(true);
+			break;
+		case 7:
+			BuildModifyChain(false);
+			break;
+		case 2:
+			BuildDropChain();
+			break;
+		}
+	}
+
+	private void BuildMatchChain()
+	{
+		// Copy chain 8 before clearing it, because ClearChain empties the list that GetChain
+		// returned.
+		_mockMatch = new List<GameBoardPoint>(_chainUtils.GetChain(8));
+		_chainUtils.ClearChain(8);
+		_logger.Log(this, "GameChainBuilder BuildMatchChain");
+		if (_chainUtils.GetChainCount(5) > 0)
+		{
+			// A rainbow at the head of the match chain takes its own path and returns before the
+			// normal colour match runs.
+			if ((bool)Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[0]) && Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[0]).Type == ElementType.BirdRainbow)
+			{
+				BuildMatchRainbow();
+				return;
+			}
+			// Candidates of type 1 are saved and cleared here, then re-added after the match so
+			// that points the match absorbed are not updated twice.
+			List<GameBoardPoint> list = new List<GameBoardPoint>(_chainUtils.GetCandidates(1));
+			_chainUtils.ClearCandidates(1);
+			for (int i = 0; i < _chainUtils.GetChainCount(5); i++)
+			{
+				if ((bool)Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[i]))
+				{
+					Color expectColor2 = Color.Undefined;
+					GameElementColored gameElementColored = Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[i]) as GameElementColored;
+					if ((bool)gameElementColored && gameElementColored.MatchColor != 0)
+					{
+						expectColor2 = gameElementColored.MatchColor;
+					}
+					else if (i + 1 < _chainUtils.GetChainCount(5))
+					{
+						gameElementColored = (Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[i + 1]) as GameElementColored);
+						if ((bool)gameElementColored && gameElementColored.MatchColor != 0)
+						{
+							expectColor2 = gameElementColored.MatchColor;
+						}
+						_chainUtils.GetChain(5).RemoveAt(i);
+					}
+					if (expectColor2 != 0)
+					{
+						// The list grows while it is being iterated, so the loop condition
+						// re-reads the count and newly matched points are expanded in turn.
+						_chainUtils.UnionChainList(Singleton<GameUtils>.Instance.GetMatchPositions(_chainUtils.GetChain(5)[i], expectColor2), 5);
+					}
+				}
+			}
+			// Fewer than three matched points is not a match. The chain and the type 1 candidates
+			// are reset instead.
+			if (_chainUtils.GetChainCount(5) < 3)
+			{
+				_chainUtils.ClearAndResetChain(_chainUtils.GetChain(5), true);
+				_chainUtils.ClearAndResetChain(_chainUtils.GetCandidates(1), true);
+			}
+			else
+			{
+				_chainUtils.UnionChainCandidateList(1);
+				// A matched boss with more than 1 heal point stays on the board, so its centre is
+				// removed from the match chain.
+				if ((bool)Singleton<GameBoardManager>.Instance.GetBossReference() && Singleton<GameBoardManager>.Instance.GetBossReference().State == ElementState.Matched && Singleton<GameBoardManager>.Instance.GetBossReference().GetHealPoints() > 1)
+				{
+					_chainUtils.GetChain(5).Remove(Singleton<GameBoardManager>.Instance.GetBossReference().Center);
+				}
+			}
+			foreach (GameBoardPoint item in list)
+			{
+				// Only points that were not matched and whose state is still Updated or lower go
+				// back to the Updated chain.
+				if (!_chainUtils.GetChain(5).Contains(item) && Singleton<GameUtils>.Instance.GetElementByCoordinates(item).State <= ElementState.Updated)
+				{
+					_chainUtils.AddChainElement(item, 1);
+				}
+			}
+			_chainUtils.ClearCandidates(1);
+		}
+		bool needCheck = false;
+		Color color = Color.Undefined;
+		int chainCount = _chainUtils.GetChainCount(5);
+		if (chainCount > 0)
+		{
+			// The first coloured element found in the match chain sets the colour that
+			// neighbouring ice takes on.
+			for (int j = 0; !needCheck && j < chainCount; j++)
+			{
+				GameElementBase elementByCoordinates = Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[j]);
+				if ((bool)elementByCoordinates && elementByCoordinates is GameElementColored)
+				{
+					color = (elementByCoordinates as GameElementColored).MatchColor;
+					if (color != 0)
+					{
+						needCheck = true;
+					}
+				}
+			}
+		}
+		SetModifyType2Candidates(5, color, needCheck);
+		_logger.LogFormat(this, "<color=orange>Match chain = {0}</color>", _chainUtils.GetChainCount(5));
+		Singleton<GameEventManager>.Instance.ReportChainBuildComplete(5);
+	}
+
+	/// <summary>
+	/// The rainbow matches every distinct colour among its occupied neighbours. The combined point
+	/// list counts as a match only if it holds more than two points.
+	/// </summary>
+	private void BuildMatchRainbow()
+	{
+		_chainUtils.UnionChainCandidateList(1);
+		_chainUtils.ClearCandidates(1);
+		List<GameBoardPoint> list = new List<GameBoardPoint>
+		{
+			_chainUtils.GetChain(5)[0]
+		};
+		List<Color> list2 = new List<Color>();
+		GameElementRainbow gameElementRainbow = (GameElementRainbow)Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[0]);
+		List<GameBoardPoint> occupiedPositions = Singleton<GameUtils>.Instance.GetOccupiedPositions(list[0], ElementState.Default);
+		List<GameElementBase> list3 = new List<GameElementBase>();
+		int count = occupiedPositions.Count;
+		if (count > 0)
+		{
+			// If the rainbow has no coloured hit element, or hit a nest or a spike, one is picked
+			// at random. The scan starts at a random neighbour and wraps around looking for a
+			// coloured or boss element.
+			if (!gameElementRainbow.HitElement || gameElementRainbow.HitElement.Type == ElementType.BirdNest || gameElementRainbow.HitElement.Type == ElementType.BirdSpike || !(gameElementRainbow.HitElement as GameElementColored))
+			{
+				int num = Singleton<GameUtils>.Instance.GetRandomGenerator().Next(count);
+				int i;
+				for (i = 0; i < count && !(Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[num]) is GameElementColored) && !(Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[num]) is GameElementBoss); i++)
+				{
+					if (num + 1 == count)
+					{
+						num = 0;
+					}
+					else
+					{
+						num++;
+					}
+				}
+				// No coloured or boss neighbour was found, so a random one is taken. If it is a
+				// nest or a spike, the next neighbour is used, wrapping from the last index to 0.
+				// The replacement is not checked again.
+				if (i == count)
+				{
+					num = Singleton<GameUtils>.Instance.GetRandomGenerator().Next(count);
+					if (Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[num]).Type == ElementType.BirdNest || Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[num]).Type == ElementType.BirdSpike)
+					{
+						if (num + 1 == count)
+						{
+							num = 0;
+						}
+						else
+						{
+							num++;
+						}
+					}
+				}
+				gameElementRainbow.SetHitElement(Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[num]));
+			}
+			for (int j = 0; j < count; j++)
+			{
+				GameElementBase elementByCoordinates = Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[j]);
+				if (!list3.Contains(elementByCoordinates))
+				{
+					list3.Add(elementByCoordinates);
+				}
+				bool flag = false;
+				Color item = Color.Undefined;
+				// Chain-linked or already matched neighbours give no colour. Lightning birds and
+				// chain-locked neighbours become blow-up candidates.
+				if (elementByCoordinates.GetModifierState(GameComponentType.ChainLink) != GameComponentState.Active && elementByCoordinates.State != ElementState.Matched)
+				{
+					if (elementByCoordinates.Type == ElementType.BirdLightning || elementByCoordinates.GetModifierState(GameComponentType.ChainLock) == GameComponentState.Active)
+					{
+						_chainUtils.AddCandidateElement(elementByCoordinates.Center, 4);
+					}
+					if (elementByCoordinates.Type == ElementType.Default || elementByCoordinates.Type == ElementType.BirdCaged || elementByCoordinates.Type == ElementType.BirdMedic)
+					{
+						GameElementColored gameElementColored = elementByCoordinates as GameElementColored;
+						if ((bool)gameElementColored && gameElementColored.MatchColor != 0)
+						{
+							item = gameElementColored.MatchColor;
+							flag = true;
+						}
+					}
+					else if (elementByCoordinates.Type == ElementType.BossX7)
+					{
+						GameElementBoss gameElementBoss = elementByCoordinates as GameElementBoss;
+						if ((bool)gameElementBoss && gameElementBoss.Color != 0)
+						{
+							item = gameElementBoss.Color;
+							flag = true;
+						}
+					}
+				}
+				// Each colour is flood-filled only once per rainbow, however many neighbours carry
+				// it.
+				if (!flag || list2.Contains(item))
+				{
+					continue;
+				}
+				list2.Add(item);
+				Singleton<GameUtils>.Instance.UnionLists(list, BuildColorChain(_chainUtils.GetChain(5)[0], item));
+				if (list.Count > 2)
+				{
+					_chainUtils.UnionChainCandidateList(1);
+					_chainUtils.GetCandidates(1).Clear();
+				}
+			}
+		}
+		if (list.Count > 2)
+		{
+			if ((bool)Singleton<GameBoardManager>.Instance.GetBossReference() && Singleton<GameBoardManager>.Instance.GetBossReference().State == ElementState.Matched && Singleton<GameBoardManager>.Instance.GetBossReference().GetHealPoints() > 1)
+			{
+				list.Remove(Singleton<GameBoardManager>.Instance.GetBossReference().Center);
+			}
+			IGameChainItem chainItem = _chainUtils.GetChainItem(5);
+			chainItem.SetChain(list);
+			Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[0]).State = ElementState.Matched;
+		}
+		else
+		{
+			// A failed rainbow either updates in place when ShouldUpdate is set, or is matched
+			// alone.
+			_chainUtils.ClearChain(5);
+			if (gameElementRainbow.ShouldUpdate)
+			{
+				_chainUtils.AddChainElement(gameElementRainbow.Center, 1);
+				gameElementRainbow.State = ElementState.Updated;
+			}
+			else
+			{
+				_chainUtils.AddChainElement(gameElementRainbow.Center, 5);
+				gameElementRainbow.State = ElementState.Matched;
+			}
+		}
+		int count2 = list3.Count;
+		for (int k = 0; k < count2; k++)
+		{
+			// State 0 is Default. Untouched neighbours in these type ranges are blown up and
+			// recorded as mock matches, so they later finish as matched.
+			if (list3[k].State != 0)
+			{
+				continue;
+			}
+			ElementType type = list3[k].Type;
+			if ((type != ElementType.BirdSpike && type > ElementType.BoltlessBolt && type <= ElementType.BirdLightning) || type >= ElementType.Wall)
+			{
+				if (!_chainUtils.GetChain(4).Contains(list3[k].Center))
+				{
+					_chainUtils.AddChainElement(list3[k].Center, 4);
+					_mockMatch.Add(list3[k].Center);
+					list3[k].State = ElementState.Blownup;
+					// Blowing anything up cancels the rainbow's update-in-place.
+					if (gameElementRainbow.ShouldUpdate)
+					{
+						gameElementRainbow.ShouldUpdate = false;
+					}
+				}
+			}
+		}
+		// The rainbow itself joins the mock matches whenever it affected anything.
+		if (_mockMatch.Count > 0 || _chainUtils.GetChainCount(5) > 0)
+		{
+			_mockMatch.Add(gameElementRainbow.Center);
+		}
+		SetModifyType2Candidates(5, gameElementRainbow.ExpectColor, list.Count > 2);
+		Singleton<GameEventManager>.Instance.ReportChainBuildComplete(5);
+	}
+
+	/// <summary>
+	/// Returns null when the flood fill finds fewer than three points. It also resets the type 1
+	/// candidates in that case.
+	/// </summary>
+	private List<GameBoardPoint> BuildColorChain(GameBoardPoint elementPoint, Color expectedColor)
+	{
+		_logger.LogFormat(this, "GameChainBuilder BuildColorChain {0}, {1} - {2}", elementPoint.X, elementPoint.Y, expectedColor);
+		List<GameBoardPoint> list = new List<GameBoardPoint>
+		{
+			elementPoint
+		};
+		int i = 0;
+		while (i < list.Count)
+		{
+			if ((bool)Singleton<GameUtils>.Instance.GetElementByCoordinates(list[i]))
+			{
+				List<GameBoardPoint> matchPositions = Singleton<GameUtils>.Instance.GetMatchPositions(list[i], expectedColor);
+				list = Singleton<GameUtils>.Instance.UnionLists(list, matchPositions);
+			}
+			i++;
+		}
+		if (list.Count > 2)
+		{
+			return list;
+		}
+		_chainUtils.ClearAndResetChain(list, false);
+		_chainUtils.ClearAndResetChain(_chainUtils.GetCandidates(1), true);
+		return null;
+	}
+
+	private void BuildBlowupDestroyChain(bool blowup)
+	{
+		_logger.LogFormat(this, "GameChainBuilder BuildBlowupDestroyChain {0}", blowup);
+		GameChainConsts.ChainType chainType = (!blowup) ? GameChainConsts.ChainType.Destroyed : GameChainConsts.ChainType.Blownup;
+		List<GameBoardPoint> chain = _chainUtils.GetChain((int)chainType);
+		List<GameBoardPoint> list = new List<GameBoardPoint>(_chainUtils.GetCandidates((int)chainType));
+		_chainUtils.ClearCandidates((int)chainType);
+		int count = list.Count;
+		for (int i = 0; i < count; i++)
+		{
+			// Skips missing elements and any element whose state has already reached this chain's
+			// state or a later one. The comparison relies on ChainType and ElementState sharing
+			// numeric values.
+			if (!Singleton<GameUtils>.Instance.GetElementByCoordinates(list[i]) || (int)Singleton<GameUtils>.Instance.GetElementByCoordinates(list[i]).State >= (int)chainType)
+			{
+				continue;
+			}
+			if (Singleton<GameUtils>.Instance.GetElementByCoordinates(list[i]).Type == ElementType.BirdLightning)
+			{
+				// A lightning bird blows up its whole row, except bosses and elements already
+				// blown up or further along. It is itself not added through the else branch.
+				int count2 = Singleton<GameBoardTable>.Instance.GetBoardRow(list[i].X).GetWholeRow().Count;
+				for (int j = 0; j < count2; j++)
+				{
+					GameElementBase gameElementBase = Singleton<GameBoardTable>.Instance.GetBoardRow(list[i].X).GetWholeRow()[j];
+					if ((bool)gameElementBase && gameElementBase.State < ElementState.Blownup && gameElementBase.Type != ElementType.BossX7)
+					{
+						if (!_mockMatch.Contains(gameElementBase.Center))
+						{
+							_mockMatch.Add(gameElementBase.Center);
+						}
+						gameElementBase.State = ElementState.Blownup;
+						_chainUtils.AddChainElement(gameElementBase.Center, 4);
+					}
+				}
+			}
+			else
+			{
+				Singleton<GameUtils>.Instance.GetElementByCoordinates(list[i]).State = (ElementState)chainType;
+				chain.Add(list[i]);
+			}
+		}
+		SetModifyType2Candidates((int)chainType);
+		if (!blowup)
+		{
+			_logger.LogFormat(this, "<color=orange>Destroyed chain = {0}</color>", _chainUtils.GetChainCount(3));
+		}
+		else
+		{
+			_logger.LogFormat(this, "<color=orange>Blownup chain = {0}</color>", _chainUtils.GetChainCount(4));
+		}
+		Singleton<GameEventManager>.Instance.ReportChainBuildComplete((int)chainType);
+	}
+
+	private void BuildModifyChain(bool isType1)
+	{
+		_logger.LogFormat(this, "GameChainBuilder BuildModifyChain {0}", isType1);
+		if (isType1)
+		{
+			// The pre-modify pass checks the candidates plus the Destroyed, Blownup and Matched
+			// chains (3 to 5) for cloud-covered elements.
+			int num = 6;
+			CheckModifiedBirds(_chainUtils.GetCandidates(6));
+			for (int i = 0; i < 3; i++)
+			{
+				int chainType = 3 + i;
+				CheckModifiedBirds(_chainUtils.GetChain(chainType));
+			}
+			_chainUtils.ClearCandidates(6);
+			_logger.LogFormat(this, "<color=orange>ModifyCloudType1 chain = {0}</color>", _chainUtils.GetChainCount(6));
+			Singleton<GameEventManager>.Instance.ReportChainBuildComplete(num);
+		}
+		else
+		{
+			int num2 = 7;
+			// The post-modify pass skips points already in chain 6, so a cloud is never modified
+			// twice in one shot.
+			CheckModifiedBirds(_chainUtils.GetCandidates(7), false);
+			CheckModifiedBirds(_chainUtils.GetChain(2), false);
+			_chainUtils.ClearCandidates(7);
+			_logger.LogFormat(this, "<color=orange>ModifyCloudType2 chain = {0}</color>", _chainUtils.GetChainCount(7));
+			Singleton<GameEventManager>.Instance.ReportChainBuildComplete(num2);
+		}
+	}
+
+	private void CheckModifiedBirds(List<GameBoardPoint> chain, bool isType1 = true)
+	{
+		_logger.Log(this, "GameChainBuilder CheckModifiedBirds...");
+		int num = (!isType1) ? 7 : 6;
+		for (int i = 0; i < chain.Count; i++)
+		{
+			GameBoardPoint gameBoardPoint = chain[i];
+			GameElementBase elementByCoordinates = Singleton<GameUtils>.Instance.GetElementByCoordinates(gameBoardPoint);
+			if (!elementByCoordinates)
+			{
+				_logger.LogErrorFormat(this, "Chain element is Null: {0}", (GameChainConsts.ChainType)num);
+			}
+			else if (elementByCoordinates.GetModifierState(GameComponentType.Cloud) == GameComponentState.Active && !_chainUtils.GetChain(num).Contains(gameBoardPoint))
+			{
+				if (!isType1)
+				{
+					if (!_chainUtils.GetChain(6).Contains(gameBoardPoint))
+					{
+						_chainUtils.AddChainElement(gameBoardPoint, num);
+					}
+				}
+				else
+				{
+					_chainUtils.AddChainElement(gameBoardPoint, num);
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Starts from the neighbours of everything matched, blown up or destroyed. It flood-fills
+	/// connected groups and drops a group only if none of its members is anchored.
+	/// </summary>
+	private void BuildDropChain()
+	{
+		_logger.Log(this, "GameChainBuilder BuildDropChain");
+		int num = 0;
+		_chainUtils.ClearChain(2);
+		SetDropChainCandidates(_chainUtils.GetChain(5));
+		SetDropChainCandidates(_chainUtils.GetChain(4));
+		SetDropChainCandidates(_chainUtils.GetChain(3));
+		while (_chainUtils.GetCandidatesCount(2) > 0)
+		{
+			if (num < _chainUtils.GetCandidatesCount(2))
+			{
+				num = _chainUtils.GetCandidatesCount(2);
+			}
+			bool flag = true;
+			List<GameBoardPoint> list = new List<GameBoardPoint>
+			{
+				_chainUtils.GetCandidates(2)[0]
+			};
+			// Each group consumes its members from the candidates, so the outer loop ends once
+			// every candidate has been grouped.
+			_chainUtils.GetCandidates(2).Remove(_chainUtils.GetCandidates(2)[0]);
+			for (int i = 0; i < list.Count; i++)
+			{
+				if (flag && !ShouldDrop(list[i]))
+				{
+					flag = false;
+				}
+				List<GameBoardPoint> occupiedPositions = Singleton<GameUtils>.Instance.GetOccupiedPositions(list[i], ElementState.Dropped);
+				int count = occupiedPositions.Count;
+				for (int j = 0; j < count; j++)
+				{
+					if (_chainUtils.GetCandidates(2).Contains(occupiedPositions[j]))
+					{
+						_chainUtils.GetCandidates(2).Remove(occupiedPositions[j]);
+					}
+					if (flag && !ShouldDrop(occupiedPositions[j]))
+					{
+						flag = false;
+						// An anchored group with no candidates left makes further expansion
+						// pointless, so the loop stops early.
+						if (_chainUtils.GetCandidatesCount(2) == 0)
+						{
+							i = list.Count;
+							break;
+						}
+					}
+					if (!list.Contains(occupiedPositions[j]))
+					{
+						list.Add(occupiedPositions[j]);
+					}
+				}
+			}
+			if (flag)
+			{
+				_chainUtils.UnionChainList(list, 2, 2);
+			}
+		}
+		_logger.LogFormat(this, "<color=orange>Dropped chain = {0}</color>", _chainUtils.GetChainCount(2));
+		// Mock matches must move to the match chain only after the drop scan, which treats them as
+		// blown-up holes.
+		ProcessTmpList();
+		Singleton<GameEventManager>.Instance.ReportChainBuildComplete(2);
+	}
+
+	private void SetDropChainCandidates(List<GameBoardPoint> elementList)
+	{
+		_logger.Log(this, "GameChainBuilder SetDropChainCandidates");
+		int count = elementList.Count;
+		if (count > 0)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				GameElementBase elementByCoordinates = Singleton<GameUtils>.Instance.GetElementByCoordinates(elementList[i]);
+				if (elementByCoordinates.Type != ElementType.BossX7)
+				{
+					_chainUtils.UnionCandidateList(Singleton<GameUtils>.Instance.GetOccupiedPositions(elementByCoordinates.Center, ElementState.Dropped), 2);
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Default levels anchor anything at or above the full row; bosses and X7 animals are checked
+	/// one row lower. Rotate levels anchor points next to the centre element, on the side that
+	/// depends on the parity of the centre's row.
+	/// </summary>
+	private bool ShouldDrop(GameBoardPoint elementPosition)
+	{
+		_logger.LogFormat(this, "GameChainBuilder ShouldDrop {0}, {1}", elementPosition.X, elementPosition.Y);
+		if (PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Default)
+		{
+			GameElementBase elementByCoordinates = Singleton<GameUtils>.Instance.GetElementByCoordinates(elementPosition);
+			if ((bool)elementByCoordinates)
+			{
+				if (elementByCoordinates.Type == ElementType.BossX7 || elementByCoordinates.Type == ElementType.AnimalX7)
+				{
+					if (elementPosition.X - 1 <= Singleton<GameUtils>.Instance.GetFullRow())
+					{
+						return false;
+					}
+				}
+				else if (elementPosition.X <= Singleton<GameUtils>.Instance.GetFullRow())
+				{
+					return false;
+				}
+			}
+		}
+		else if (PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Rotate && Mathf.Abs(Singleton<GameBoardManager>.Instance.GetCenterGameElement().Center.X - elementPosition.X) < 2 && Mathf.Abs(Singleton<GameBoardManager>.Instance.GetCenterGameElement().Center.Y - elementPosition.Y) < 2)
+		{
+			if (Singleton<GameBoardManager>.Instance.GetCenterGameElement().Center.X % 2 == 0)
+			{
+				if (Singleton<GameBoardManager>.Instance.GetCenterGameElement().Center.Y - elementPosition.Y >= 0)
+				{
+					return false;
+				}
+			}
+			else if (elementPosition.Y - Singleton<GameBoardManager>.Instance.GetCenterGameElement().Center.Y >= 0)
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	private void ProcessTmpList()
+	{
+		if (_mockMatch != null && _mockMatch.Count > 0)
+		{
+			List<GameBoardPoint> chain = _chainUtils.GetChain(4);
+			List<GameBoardPoint> chain2 = _chainUtils.GetChain(5);
+			foreach (GameBoardPoint item in _mockMatch)
+			{
+				if (chain.Contains(item))
+				{
+					chain.Remove(item);
+				}
+				if (!chain2.Contains(item))
+				{
+					_chainUtils.AddChainElement(item, 5);
+				}
+			}
+			_mockMatch.Clear();
+		}
+	}
+
+	/// <summary>
+	/// Collects the neighbours of a chain as post-modify candidates. When needCheck is set, plain
+	/// ice neighbours also take the given colour and move to the Updated chain.
+	/// </summary>
+	private void SetModifyType2Candidates(int chainType, Color color = Color.Red, bool needCheck = false)
+	{
+		List<GameBoardPoint> candidates = _chainUtils.GetCandidates(7);
+		List<GameBoardPoint> chain = _chainUtils.GetChain(chainType);
+		foreach (GameBoardPoint item in chain)
+		{
+			List<GameBoardPoint> occupiedPositions = Singleton<GameUtils>.Instance.GetOccupiedPositions(item);
+			int count = occupiedPositions.Count;
+			for (int i = 0; i < count; i++)
+			{
+				if (!candidates.Contains(occupiedPositions[i]))
+				{
+					candidates.Add(occupiedPositions[i]);
+				}
+				if (needCheck)
+				{
+					GameElementBase elementByCoordinates = Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[i]);
+					if ((bool)elementByCoordinates && elementByCoordinates.Type == ElementType.BirdIce && elementByCoordinates.GetModifierState(GameComponentType.ChainLink) != GameComponentState.Active && elementByCoordinates.State == ElementState.Default)
+					{
+						(elementByCoordinates as GameElementIce).SetExpectColor(color);
+						_chainUtils.AddChainElement(occupiedPositions[i], 1);
+						elementByCoordinates.State = ElementState.Updated;
+					}
+				}
+			}
+		}
+	}
+}

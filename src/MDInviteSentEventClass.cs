@@ -1,0 +1,10 @@
+public class MDInviteSentEventClass : MDAppEventClass
+{
+    public MDInviteSentEventClass(long time, string appID, float version, string platform, string userID,
+        string network, string country, GendersTypes gender, int age)
+        : base(time, appID, version, platform, userID, network, country, gender, age)
+    {
+        // Overrides the AppEvent type assigned by the base constructor.
+        Type = EventsTypes.InviteSentEvent;
+    }
+}

@@ -1,0 +1,5 @@
+namespace Melteria.Gdpr {
+    public interface IGdprDebugConfig {
+        bool IsDebug { get; }
+    }
+}

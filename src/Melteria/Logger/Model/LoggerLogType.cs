@@ -1,0 +1,12 @@
+namespace Melteria.Logger.Model {
+    public enum LoggerLogType {
+        /// <summary>
+        /// Ordered from least to most severe.
+        /// </summary>
+        Debug,
+        Info,
+        Warning,
+        Error,
+        Fatal
+    }
+}

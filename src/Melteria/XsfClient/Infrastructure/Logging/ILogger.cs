@@ -1,0 +1,7 @@
+namespace Melteria.XsfClient.Infrastructure.Logging
+{
+    public interface ILogger
+    {
+        void Log(string msg);
+    }
+}

@@ -1,0 +1,16 @@
+using Melteria.XsfClient.Dependencies;
+
+namespace Melteria.XsfClient.Modules.Profile
+{
+    /// <summary>
+    /// Profile access needs authorization, so requests go through the auth provider.
+    /// </summary>
+    public class ProfileModule : XsfAuthorizedModule<ProfileRequestModel, ProfileResponseModel>
+    {
+        public ProfileModule(IModuleDependencies dependencies, IAuthProvider authProvider) : base(dependencies, authProvider)
+        {
+        }
+
+        protected override string Protocol { get { return "profile"; } }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Melteria.XsfClient
+{
+    /// <summary>
+    /// Post is 0, the default value.
+    /// </summary>
+    public enum XsfRequestType
+    {
+        Post,
+        Get
+    }
+}

@@ -1,0 +1,10 @@
+using BubbleBirds5.View.Facebook;
+
+namespace View.Map.Controls
+{
+    public interface IFBBtnMapController
+    {
+        void Init(FBBtnMapView btnViewReference);
+        void CheckFBPromo();
+    }
+}
