@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using DG.Tweening;
 using Game.GameElements.GameComponent;
-using Game.GameElements.GameComponent.Drop;
 using Game.GameElements.GameComponent.Interfaces;
 using Game.GameElements.GameComponent.Interfaces.ComponentData;
 using BubbleBirds5.Game;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using CalveVel.Localization;
 using CalveVel.View.Popups;
 
 /// <summary>

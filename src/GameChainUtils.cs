@@ -1,14 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using BubbleBirds5.Clientserver.ResponsesLogic;
 using BubbleBirds5.Game;
 using BubbleBirds5.Model.Game;
 using BubbleBirds5.Logger;
 using Melteria.Logger.Logic.LogProvider;
-using CalveVel.Helpers.Attributes;
-using CalveVel.Helpers.MonoSingleton;
 using CalveVel.Helpers.Singleton;
-using CalveVel.Helpers.Singleton.LogicClasses;
 
 
 /// <summary>

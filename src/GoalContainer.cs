@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BubbleBirds5.Model.Level;
-using BubbleBirds5.Model.Localization;
 using UnityEngine;
 
 /// <summary>

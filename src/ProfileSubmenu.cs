@@ -1,5 +1,4 @@
 using System;
-using BubbleBirds5.Controller.ShopItems;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
 

@@ -1,5 +1,5 @@
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using DG.Tweening;
 using UnityEngine;
 

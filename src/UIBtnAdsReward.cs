@@ -91,7 +91,7 @@ public class UIBtnAdsReward : MonoBehaviour
     
     private Action onUpdateTimer;
 
-    private LogProvider.CustomLogProvider _logger;
+    private Melteria.Logger.Logic.LogProvider.CustomLogProvider _logger;
 
     /// <summary>
     /// Shows the inactive look before any state is known; _curStateBtn stays none, so the first
@@ -391,7 +391,7 @@ public class UIBtnAdsReward : MonoBehaviour
     private void RefreshTimer()
     {
         if (LuckyBoxTimer != null)
-            _lbTimer.text = LuckyBoxTimer.RemaingTime.TotalSeconds.GetHourTimer();
+            _lbTimer.text = TimeManager.GetHourTimer(LuckyBoxTimer.RemaingTime.TotalSeconds);
     }
 
     private void RefreshStateAds()

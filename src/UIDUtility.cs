@@ -1,4 +1,4 @@
-using Melteria;
+using DeviceId = Melteria.DeviceId;
 using UnityEngine;
 
 public class UIDUtility : MonoBehaviour 

@@ -1,5 +1,5 @@
 using CalveVel.Analitycs;
-using CalveVel.Analitycs.EventConsts;
+using static CalveVel.Analitycs.EventConsts;
 using CalveVel.Helpers.Singleton;
 
 namespace Analytics

@@ -1,5 +1,5 @@
 using Calvevel.Model.inventory;
-using MetaGameConsts;
+using static MetaGameConsts;
 using UnityEngine;
 
 

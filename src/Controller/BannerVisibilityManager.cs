@@ -1,9 +1,8 @@
 using CalveVel.Helpers.Singleton;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GEventsAds;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GEventsAds;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using BubbleBirds5.Settings;
-using BubbleBirds5.Melteria.Application;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Logger;
 using BubbleBirds5.Model.Permanents;

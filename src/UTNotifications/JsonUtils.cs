@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SimpleJSON;
 
 namespace UTNotifications {
     // Converts notification buttons and user data to JSON

@@ -1,6 +1,6 @@
 using BubbleBirds5.Controller;
 using CalveVel.Application;
-using BubbleBirds5.Settings.GameplaySettings;
+using static BubbleBirds5.Settings.GameplaySettings;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
 using AppEngine.SceneInitializer;

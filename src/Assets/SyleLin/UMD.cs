@@ -6,6 +6,7 @@ using Assets.SyleLin.Engine.DebugTools;
 using Assets.SyleLin.Engine.Protocol;
 using Assets.SyleLin.Infrastructure;
 using Assets.SyleLin.Interfaces;
+using Assets.SyleLin.Interfaces.StandartEvents;
 using Assets.SyleLin.Tools;
 
 namespace Assets.SyleLin {
@@ -105,7 +106,7 @@ namespace Assets.SyleLin {
 		}
 
 		public void LogEvent(UMDDefaultEventTypes eventType) {
-			if (eventType == UMDDefaultEventTypes.Undefined) {
+			if (eventType == UMDDefaultEventTypes.NotSet) {
 				throw new System.ArgumentException("eventType");
 			}
 
@@ -127,7 +128,7 @@ namespace Assets.SyleLin {
 		}
 
 		public void LogEvent(UMDDefaultEventTypes eventType, Dictionary<string, object> parameters) {
-			if (eventType == UMDDefaultEventTypes.Undefined) {
+			if (eventType == UMDDefaultEventTypes.NotSet) {
 				throw new System.ArgumentException("eventType");
 			}
 
@@ -139,7 +140,7 @@ namespace Assets.SyleLin {
 				throw new System.ArgumentNullException("mdEventArgs");
 			}
 
-			if (eventType == UMDDefaultEventTypes.Undefined) {
+			if (eventType == UMDDefaultEventTypes.NotSet) {
 				throw new System.ArgumentException("eventType");
 			}
 
@@ -151,7 +152,7 @@ namespace Assets.SyleLin {
 				throw new System.ArgumentNullException("mdEvent");
 			}
 
-			if (mdEvent.EventType == UMDDefaultEventTypes.Undefined) {
+			if (mdEvent.EventType == UMDDefaultEventTypes.NotSet) {
 				throw new System.ArgumentException("mdEvent");
 			}
 

@@ -10,11 +10,8 @@ using UnityEngine;
 using UnityEngine.Networking;
 using CalveVel.Analitycs;
 using CalveVel.Helpers.Http;
-using CalveVel.Helpers.Model;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Helpers.XSF;
-using Melteria.Events.Model;
-using Melteria.Events.Module;
 using Melteria.Logger.Logic.LogProvider;
 
 namespace BubbleBirds5.ABTest

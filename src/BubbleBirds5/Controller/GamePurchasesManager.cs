@@ -1,17 +1,11 @@
 using System;
-using CalveVel.Controller.Http;
 using CalveVel.Helpers.Http;
 using CalveVel.Model.GamePurchases;
-using CalveVel.Profile.Currency;
 using CodeStage.AntiCheat.ObscuredTypes;
 using CalveVel.Profile;
-using CalveVel.Rewards.Item;
-using CalveVel.Rewards;
 using CalveVel.Helpers.XSF;
 using CalveVel.Helpers.FileSystem;
 using BubbleBirds5.Controller;
-using CalveVel.Helpers.Parsing.Json;
-using CalveVel.Helpers.Parsing.Xml;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
 

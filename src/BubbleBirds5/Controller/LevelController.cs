@@ -1,5 +1,4 @@
 using Assets.Scripts.CalveVel.Download;
-using BubbleBirds5.Helpers;
 using BubbleBirds5.Logger;
 using BubbleBirds5.MetaGame.Controller;
 using BubbleBirds5.Model.Level;
@@ -13,7 +12,6 @@ using CalveVel.Download;
 using CalveVel.Download.Model;
 using CalveVel.Helpers.FileSystem;
 using CalveVel.Helpers.Http;
-using CalveVel.Helpers.LocationSchemeClasses;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Helpers.XSF;
 using Melteria.Logger.Logic.LogProvider;
@@ -133,7 +131,7 @@ namespace BubbleBirds5.Controller
             Hashtable hashtable = httpResult.ClientRequestObject as Hashtable;
             var meta = hashtable != null && (bool)hashtable["meta"];
 
-            if (httpResult.ResponseState == HttpResultState.Ok)
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 try
                 {
@@ -276,7 +274,7 @@ namespace BubbleBirds5.Controller
             var levelId = (int)data["levelId"];
             var levelName = (string)data["levelName"];
 
-            if (httpResult.ResponseState == HttpResultState.Ok && !String.IsNullOrEmpty(httpResult.ResponseString))
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK && !String.IsNullOrEmpty(httpResult.ResponseString))
             {
                 var level = Level.Parse(httpResult.ResponseString);
 
@@ -307,7 +305,7 @@ namespace BubbleBirds5.Controller
 
         private void ReoadLevelResponseCallback(HttpResult httpResult)
         {
-            if (httpResult.ResponseState == HttpResultState.Ok && !String.IsNullOrEmpty(httpResult.ResponseString))
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK && !String.IsNullOrEmpty(httpResult.ResponseString))
             {
                 LoadLevelResponseCallback(httpResult);
             }

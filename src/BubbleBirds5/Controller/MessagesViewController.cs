@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BubbleBirds5.GlobalEvents.GE_Challenges;
+using static BubbleBirds5.GlobalEvents.GE_Challenges;
 using BubbleBirds5.View.Messages;
 using Controller;
 using UnityEngine;

@@ -5,7 +5,6 @@ using System.Globalization;
 using Assets.Scripts.CardsScreen.Controller;
 using Assets.Scripts.CardsScreen.DataBase;
 using BubbleBirds5.Energy.Logic;
-using BubbleBirds5.Inventory.Interface;
 using BubbleBirds5.Model.Level;
 using BubbleBirds5.Model.Permanents;
 using BubbleBirds5.Model.PowerUps;
@@ -19,7 +18,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using CalveVel.Controller;
 using CalveVel.Helpers.Singleton;
-using CalveVel.Helpers.Utils;
 using CalveVel.Model.GamePurchases;
 using CalveVel.Profile;
 using CalveVel.Tutorial;
@@ -201,7 +199,7 @@ namespace BubbleBirds5.Controller
                     TimerItem item = TimerItemsController.Instance.GetTimerItem(permanent.ToString());
                     if (item != null)
                     {
-                        _view.AddInventoryItem(permanent, item.RemaingTime);
+                        _view.AddInventoryItem(permanent, item.RemaingTime, false);
                     }
                 }
             }
@@ -210,7 +208,7 @@ namespace BubbleBirds5.Controller
 
             // Power-ups appear only once their tutorial strip exists. They are marked true while
             // the last level played is below the strip's level.
-            foreach (PowerUpTutorialStrip strip in TutorialManager<Tutorial>.Instance.Current.GetStrips<PowerUpTutorialStrip>())
+            foreach (PowerUpTutorialStrip strip in TutorialManager<BubbleBirds5.Model.Tutorial.Tutorial>.Instance.Current.GetStrips<PowerUpTutorialStrip>())
             {
                 if (strip != null)
                 {

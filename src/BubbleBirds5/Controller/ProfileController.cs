@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BubbleBirds5.Block.ProfileBlock;
 using BubbleBirds5.GPGS;
-using BubbleBirds5.Guides.Feature;
 using BubbleBirds5.Logger;
 using BubbleBirds5.Model.Profile;
 using BubbleBirds5.Model.Tutorial;
@@ -11,7 +9,6 @@ using BubbleBirds5.Settings;
 using BubbleBirds5.View.Helpers;
 using CodeStage.AntiCheat.ObscuredTypes;
 using CalveVel.Analitycs;
-using CalveVel.Controller.Contexts;
 using CalveVel.Helpers.Network;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Helpers.Time;

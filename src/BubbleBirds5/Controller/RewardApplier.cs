@@ -4,7 +4,7 @@ using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.GlobalEvents;
 using BubbleBirds5.Model.Rewards;
 using BubbleBirds5.Energy.Logic;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 
 using CalveVel.Controller.Reward;
 using CalveVel.Helpers.Singleton;

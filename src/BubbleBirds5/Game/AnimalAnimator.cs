@@ -1,12 +1,7 @@
-using GameElements;
-using GameData;
-using BubbleBirds5.MiniGames.Raids;
-using BubbleBirds5.MiniGames.Raids.Consts;
 using BubbleBirds5.SpineAnim;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BubbleBirds5.SpineAnim.Animations;
 using CalveVel.Helpers.Singleton;
 using Spine.Unity;
 using DG.Tweening;

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using BubbleBirds5.Controller;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Game;
+using static BubbleBirds5.GlobalEvents.GE_Game;
 using BubbleBirds5.Logger;
 using BubbleBirds5.Model.Game;
 using BubbleBirds5.Model.Level;

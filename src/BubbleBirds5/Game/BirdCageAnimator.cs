@@ -1,4 +1,3 @@
-using BubbleBirds5.SpineAnim.Animations;
 using BubbleBirds5.Model.Game;
 using System.Collections;
 using UnityEngine;

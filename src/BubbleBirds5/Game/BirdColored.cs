@@ -1,15 +1,12 @@
 using BubbleBirds5.Game;
-using BubbleBirds5.Game.Items.View;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Game;
+using static BubbleBirds5.GlobalEvents.GE_Game;
 using BubbleBirds5.Model.Game;
 using BubbleBirds5.Model.Game.Birds;
 using BubbleBirds5.Settings;
 using DG.Tweening;
 using Game.GameElements.GameComponent;
-using Game.GameElements.GameComponent.Components;
 using UnityEngine;
-using CalveVel.Common.BaseClasses.GameEvents;
 using CalveVel.Helpers.Singleton;
 using Color = BubbleBirds5.Model.Game.Birds.Color;
 

@@ -1,12 +1,8 @@
-using BubbleBirds5.SpineAnim.Animations;
-using GameElements.Birds;
 using System.Collections;
 using UnityEngine;
 using BubbleBirds5.Model.Game;
 using BubbleBirds5.SpineAnim;
 using System;
-using BubbleBirds5.MiniGames.Raids;
-using BubbleBirds5.MiniGames.BossBattles;
 using Spine.Unity;
 using CalveVel.Helpers.Singleton;
 

@@ -1,5 +1,4 @@
 using BubbleBirds5.Game;
-using BubbleBirds5.Game.Items.View;
 using CalveVel.Helpers.Singleton;
 using UnityEngine;
 

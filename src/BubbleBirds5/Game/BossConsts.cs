@@ -1,5 +1,4 @@
 using BubbleBirds5.Model.Game.Birds;
-using BubbleBirds5.Model.Game.Boss;
 namespace BubbleBirds5.Game
 {
     /// <summary>

@@ -4,7 +4,7 @@ using BubbleBirds5.Model.Game.Birds;
 using BubbleBirds5.Settings;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
-using BubbleBirds5.GlobalEvents.GE_BonusLocation;
+using static BubbleBirds5.GlobalEvents.GE_BonusLocation;
 using System.Collections;
 using Game.GameElements.GameComponent;
 using Spine;

@@ -7,8 +7,8 @@ using CalveVel.Helpers.Singleton;
 
 using BubbleBirds5.Controller;
 using BubbleBirds5.Model;
-using BubbleBirds5.Model.Game.Animal;
-using BubbleBirds5.Settings.GameplaySettings;
+using static BubbleBirds5.Model.Game.Animal;
+using static BubbleBirds5.Settings.GameplaySettings;
 using BubbleBirds5.MetaGame.Controller;
 using BubbleBirds5.GlobalEvents;
 

@@ -1183,7 +1183,7 @@ namespace BubbleBirds5.Game
 
 			GameElementAnimated animatedBird = callbackObject as GameElementAnimated;
 
-			if (animatedBird != null && animatedBird.Animator.CurrentAnimationState == GameElementAnimator.SwitchTable.Destroy)
+			if (animatedBird != null && animatedBird.Animator.CurrentAnimationState == SpineAnim.Animations.AnimationState.Play)
 			{
 				animatedBird.WaitAnimCompleted( (typeAnim, data) =>
 				{

@@ -3,9 +3,7 @@ using UnityEngine;
 using UniRx;
 using CalveVel.Helpers.Singleton;
 using BubbleBirds5.Model;
-using CalveVel.Games.PushLogicMatchController;
 using DG.Tweening;
-using BubbleBirds5.Helpers;
 using BubbleBirds5.Controller;
 using System;
 

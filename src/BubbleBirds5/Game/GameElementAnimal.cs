@@ -4,7 +4,7 @@ using UnityEngine;
 using CalveVel.Helpers;
 using CalveVel.Helpers.Singleton;
 using BubbleBirds5.SpineAnim;
-using BubbleBirds5.Model.Game.Animal;
+using static BubbleBirds5.Model.Game.Animal;
 using GameComponent = Game.GameElements.GameComponent;
 
 namespace BubbleBirds5.Game

@@ -11,7 +11,6 @@ using Game.GameElements.GameElement.Components;
 using Game.GameElements.GameComponent.Interfaces.ComponentData;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
-using BubbleBirds5.Scripts.Editor;
 
 namespace BubbleBirds5.Game
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using BubbleBirds5.Game.Items.View;
 using Game.GameElements.GameComponent;
 using CalveVel.Helpers.Singleton;
 using UnityEngine;

@@ -7,7 +7,7 @@ using BubbleBirds5.Model.Game;
 using BubbleBirds5.Model.Game.Birds;
 using BubbleBirds5.Logger;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Game;
+using static BubbleBirds5.GlobalEvents.GE_Game;
 using Melteria.Logger.Logic.LogProvider;
 using CalveVel.Helpers.Singleton;
 using UnityEngine;

@@ -1,6 +1,6 @@
 namespace BubbleBirds5.Game
 {
-    using Game.GameElements.GameComponent;
+    using global::Game.GameElements.GameComponent;
     using CalveVel.Helpers.Singleton;
 
     public class GameElementBubble : GameElementAnimated
@@ -37,7 +37,7 @@ namespace BubbleBirds5.Game
             // The element goes back to the pool first, then one collected bird is reported per
             // finished bubble.
             Singleton<GameObjectPool>.Instance.ReturnToPool(
-              (GameElementPlaceable)this, false, -1f);
+              this, false, -1f);
             Singleton<GameEventManager>.Instance.ReportBirdCollected();
         }
     }

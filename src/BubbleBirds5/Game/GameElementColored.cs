@@ -1,4 +1,3 @@
-using BubbleBirds5.Game.GameElements.Bird;
 using BubbleBirds5.Model.Game.Birds;
 using Game.GameElements.GameComponent;
 using Game.GameElements.GameElement.Components;

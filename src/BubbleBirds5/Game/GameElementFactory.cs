@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BubbleBirds5.Game;
-using BubbleBirds5.Game.GameElements.Bird;
 using BubbleBirds5.Settings;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;

@@ -1,5 +1,4 @@
 using BubbleBirds5.Game;
-using BubbleBirds5.Game.Items.View;
 using BubbleBirds5.GlobalEvents;
 using BubbleBirds5.Model.Game;
 using BubbleBirds5.Model.Game.Birds;
@@ -7,7 +6,6 @@ using Game.GameElements.GameComponent;
 using Game.GameElements.GameComponent.Interfaces.ComponentData;
 using System.Collections.Generic;
 using UnityEngine;
-using CalveVel.GameEvent.GameEvents.Game.Elements;
 using CalveVel.Helpers.Singleton;
 using Color = BubbleBirds5.Model.Game.Birds.Color;
 

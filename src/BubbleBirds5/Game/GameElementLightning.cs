@@ -1,9 +1,7 @@
-using BubbleBirds5.Game.Items.View;
 using BubbleBirds5.GlobalEvents;
 using Game.GameElements.GameComponent;
 using Game.GameElements.GameComponent.Interfaces.ComponentData;
 using System.Collections.Generic;
-using CalveVel.GameEvent.GameEvents.Game.Elements;
 using CalveVel.Helpers.Singleton;
 
 namespace BubbleBirds5.Game

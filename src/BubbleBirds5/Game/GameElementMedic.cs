@@ -21,7 +21,7 @@ namespace BubbleBirds5.Game
 
         public int Power { get; private set; }
 
-        public override void Init(GameBoardPoint elementCenter, GameElementTypes.ElementType type,
+        public override void Init(GameBoardPoint elementCenter, ElementType type,
             Dictionary<GameComponentType, IComponentParams> modifiers)
         {
             base.Init(elementCenter, type, modifiers);

@@ -4,7 +4,6 @@ using BubbleBirds5.SpineAnim;
 using DG.Tweening;
 using Game.GameElements.GameComponent;
 using Game.GameElements.GameComponent.Interfaces.ComponentData;
-using Game.OABB;
 using Spine.Unity;
 using UnityEngine;
 using CalveVel.Helpers;

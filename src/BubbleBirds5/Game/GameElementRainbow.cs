@@ -28,7 +28,7 @@ namespace BubbleBirds5.Game
 
         public void Init(GameBoardPoint elementCenter, GameElementBase hitElement, Dictionary<GameComponentType, IComponentParams> modifiers)
         {
-            base.Init(elementCenter, GameElementTypes.ElementType.BirdRainbow, modifiers);
+            base.Init(elementCenter, ElementType.BirdRainbow, modifiers);
             SetHitElement(hitElement);
         }
 
@@ -39,7 +39,7 @@ namespace BubbleBirds5.Game
             if (hitElement != null)
             {
                 HitElement = hitElement;
-                if (HitElement.Type == GameElementTypes.ElementType.BirdColored)
+                if (HitElement.Type == ElementType.BirdColored)
                 {
                     // Only coloured birds and BossX7 provide a colour; any other type changes
                     // HitElement but keeps the old ExpectColor.
@@ -47,7 +47,7 @@ namespace BubbleBirds5.Game
                     ShouldUpdate = true;
                 }
 
-                if (HitElement.Type ==  GameElementTypes.ElementType.BossX7)
+                if (HitElement.Type ==  ElementType.BossX7)
                 {
                     ExpectColor = (HitElement as GameElementBoss).Color;
                     ShouldUpdate = true;

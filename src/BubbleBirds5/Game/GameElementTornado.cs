@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using BubbleBirds5.Model.Game;
-using BubbleBirds5.Model.Game.Settings.LevelSetings;
 using DG.Tweening;
 using Game.GameElements.GameComponent;
 using Game.GameElements.GameComponent.Interfaces.ComponentData;
-using Game.GameElements.GameComponent.StandartRules;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
-using CalveVel.Loaders;
 using Random = System.Random;
 
 namespace BubbleBirds5.Game
@@ -21,7 +18,7 @@ namespace BubbleBirds5.Game
     {
         public int HitCounter { get; private set; }
 
-        public override void Init(GameBoardPoint elementCenter, GameElementTypes.ElementType type,
+        public override void Init(GameBoardPoint elementCenter, ElementType type,
             Dictionary<GameComponentType, IComponentParams> modifiers)
         {
             base.Init(elementCenter, type, modifiers);

@@ -7,7 +7,6 @@ using BubbleBirds5.Model.Game;
 using BubbleBirds5.Model.Game.Birds;
 using DG.Tweening;
 using Game.GameElements.GameComponent;
-using Game.GameElements.GameComponent.Camouflage;
 using Game.GameElements.GameComponent.Interfaces.ComponentData;
 using Game.GameElements.GameComponent.Sarcophagus;
 using Game.GameElements.GameElement.Components;
@@ -40,7 +39,7 @@ namespace BubbleBirds5.Game
             _actionPeriod = actionPeriod;
             _actionCounter = 0;
             _fillableType = true;
-            Init(elementCenter, GameElementTypes.ElementType.BirdZombie, modifiers);
+            Init(elementCenter, ElementType.BirdZombie, modifiers);
             // Sets the active flag for the starting position; later board moves update it through
             // GameBoardMoveComplete.
             CheckZombieActive(0f);
@@ -221,7 +220,7 @@ namespace BubbleBirds5.Game
             if (State != 0)
                 return;
 
-            var potencialVictims = Singleton<GameUtils>.Instance.GetOccupiedPositions(Center, GameElementTypes.ElementState.Default);
+            var potencialVictims = Singleton<GameUtils>.Instance.GetOccupiedPositions(Center, ElementState.Default);
             // The index moves on only when nothing was removed, so no entry is skipped after a
             // removal.
             for (int i = 0; i < potencialVictims.Count;)
@@ -229,12 +228,12 @@ namespace BubbleBirds5.Game
                 GameElementBase position = Singleton<GameUtils>.Instance.GetElementByCoordinates(potencialVictims[i]);
                 if (Singleton<GameUtils>.Instance.PointToCoords(position.Center, true).y >=
                     Singleton<GameUtils>.Instance.GetTopBound()
-                    || position.Type == GameElementTypes.ElementType.BirdZombie
-                    || position.Type == GameElementTypes.ElementType.BossX7
-                    || position.Type == GameElementTypes.ElementType.BirdCaged
-                    || position.Type == GameElementTypes.ElementType.AnimalX1
-                    || position.Type == GameElementTypes.ElementType.AnimalX3
-                    || position.Type == GameElementTypes.ElementType.AnimalX7
+                    || position.Type == ElementType.BirdZombie
+                    || position.Type == ElementType.BossX7
+                    || position.Type == ElementType.BirdCaged
+                    || position.Type == ElementType.AnimalX1
+                    || position.Type == ElementType.AnimalX3
+                    || position.Type == ElementType.AnimalX7
                     || position.GetModifierState(GameComponentType.Cloud) == GameComponentState.Active
                     || position.GetModifierState(GameComponentType.Sarcophagus) == GameComponentState.Active &&
                     !((SarcophagusComponent) position.GetModifier(GameComponentType.Sarcophagus)).IsOpened)
@@ -254,7 +253,7 @@ namespace BubbleBirds5.Game
                     PermanentSingleton<AudioManager>.Instance.PlayEffectRndPitch(AudioManager.ClipType.ZombieEat);
                     Singleton<GameUtils>.Instance.RemoveGameElement(victim, 0.3f);
                     
-                    var bz = Singleton<GameElementFactory>.Instance.CreateElement(GameElementTypes.ElementType.BirdZombie, 0) as GameElementZombie;
+                    var bz = Singleton<GameElementFactory>.Instance.CreateElement(ElementType.BirdZombie, 0) as GameElementZombie;
                     Dictionary<GameComponentType, IComponentParams> zMods = null;
                     // A victim's active sarcophagus is carried over to the new zombie.
                     if (bird.GetModifierState(GameComponentType.Sarcophagus) == GameComponentState.Active)
@@ -266,7 +265,7 @@ namespace BubbleBirds5.Game
                     // listeners right away, because the level is already ready.
                     bz.Init(victim, _actionPeriod, _fillableType, zMods);
                     bz.SetListeners();
-                    Singleton<GameUtils>.Instance.AddGameElement(bz, GameElementTypes.ElementType.BirdZombie);
+                    Singleton<GameUtils>.Instance.AddGameElement(bz, ElementType.BirdZombie);
                     bz.StartAnim(0);
                 }
             }

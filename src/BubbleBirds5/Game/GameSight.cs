@@ -9,7 +9,7 @@ using Melteria.Logger.Logic;
 using BubbleBirds5.GlobalEvents;
 using BubbleBirds5.Controller.Permanents;
 using BubbleBirds5.Logger;
-using BubbleBirds5.GlobalEvents.GE_Game;
+using static BubbleBirds5.GlobalEvents.GE_Game;
 using BubbleBirds5.Model.Permanents;
 using BubbleBirds5.Controller;
 
@@ -87,7 +87,7 @@ namespace BubbleBirds5.Game
 
         private int _birdsCount;
 
-        private LogProvider.CustomLogProvider _logger;
+        private Melteria.Logger.Logic.LogProvider.CustomLogProvider _logger;
 
         /// <summary>
         /// The pointer must be at least OFFSET_MIN_HEIGHT above the nest top before the line shows.

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using Spine.Unity;
-using CalveVel.Helpers.GameObjects;
 using BubbleBirds5.SpineAnim;
 using DG.Tweening;
 using CalveVel.Helpers.Singleton;

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using BubbleBirds5.Settings.GameProperties;
 using BubbleBirds5.SpineAnim;
-using BubbleBirds5.Storage;
-using BubbleBirds5.UIComponents.Birds;
 
 
 namespace BubbleBirds5.Game

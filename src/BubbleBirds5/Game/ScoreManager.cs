@@ -1,7 +1,7 @@
 using System;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Game;
-using BubbleBirds5.Model.Game.Animal;
+using static BubbleBirds5.Model.Game.Animal;
 using CalveVel.Helpers.Singleton;
 
 namespace BubbleBirds5.Game

@@ -1,5 +1,4 @@
 using System;
-using BubbleBirds5.Model.Data;
 using BubbleBirds5.Model.Game.Birds;
 using DG.Tweening;
 using UnityEngine;
@@ -33,7 +32,7 @@ namespace BubbleBirds5.Game
             _swallowedBirdObject.SetActive(true);
             // Tweens a value from 0 to 11 over one second; the game object is set as the target so
             // ForceStop can kill it through DOTween.Kill.
-            DOTween.To(() => 0, OnSwallowUpdated, 11, 1).OnComplete(OnSwallowCompleted).SetTarget(gameObject);
+            DOTween.To(() => 0f, OnSwallowUpdated, 11, 1).OnComplete(OnSwallowCompleted).SetTarget(gameObject);
         }
 
         private void OnSwallowUpdated(float value)

@@ -1,5 +1,4 @@
 using System;
-using BubbleBirds5.Game.Sound;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Serialization;
@@ -68,7 +67,7 @@ namespace BubbleBirds5.Game
             // earlier animal animation may have changed it.
             _zombieObject.SetActive(false);
             _localScale = 1;
-           DOTween.To(() => 0, EatBirdUpdate, 1, 1).OnComplete(AnimationComplete).SetTarget(gameObject);
+           DOTween.To(() => 0f, EatBirdUpdate, 1, 1).OnComplete(AnimationComplete).SetTarget(gameObject);
         }
 
         private void ShakeAnimation()
@@ -138,7 +137,7 @@ namespace BubbleBirds5.Game
             transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, -25f);
             ShakeAnimation();
             ZoomAnimation(_localScale*2);
-            DOTween.To(() => 0, EatBirdUpdate, 1, AnimalAnimationTime).OnComplete(AnimalAnimationComplete).SetTarget(gameObject);
+            DOTween.To(() => 0f, EatBirdUpdate, 1, AnimalAnimationTime).OnComplete(AnimalAnimationComplete).SetTarget(gameObject);
         }
 
         /// <summary>

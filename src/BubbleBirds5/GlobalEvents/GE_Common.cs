@@ -5,7 +5,7 @@ namespace BubbleBirds5.GlobalEvents
 	/// <summary>
 	/// Shared app-wide event messages.
 	/// </summary>
-	public class GE_Common
+	public partial class GE_Common
 	{		
 		public sealed class NetworkStateChange : GlobalEvent
 		{
@@ -39,7 +39,7 @@ namespace BubbleBirds5.GlobalEvents
 		/// Each instance takes the next number from a static counter shared by all notifications,
 		/// so IDs start at 1 and rise across the process; the counter is not thread-safe.
 		/// </summary>
-		public sealed class Notification : GlobalEvent
+		public sealed partial class Notification : GlobalEvent
 		{
 			static int curIdNotification;
 			int _curID;

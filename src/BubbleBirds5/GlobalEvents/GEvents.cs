@@ -6,7 +6,6 @@ using BubbleBirds5.Model.Level;
 using BubbleBirds5.Offers.Logic;
 using BubbleBirds5.Quest.Logic;
 using BubbleBirds5.TemporaryItems.Logic;
-using BubbleBirds5.TemporaryItems.Logic.Bonus;
 using BubbleBirds5.View.Animation;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Model.Shop;

@@ -612,6 +612,7 @@ namespace BubbleBirds5.Init
         {
             _initUpdateVersion.UpdateProgress(1);
             _logger.Log(this, "InitializeManager InitChallenges");
+            PermanentSingleton<Collections.Logic.CollectionsController>.Instance.Initialize(null);
             // A missing challenges controller is logged, and no callback is called. Startup stops
             // at this step in that case.
             if (PermanentSingleton<Challenges.Logic.ChallengesController>.Instance == null)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CalveVel.Application.MagicCommands;
 
 namespace BubbleBirds5.Initializer
 {

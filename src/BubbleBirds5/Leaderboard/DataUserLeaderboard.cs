@@ -405,7 +405,7 @@ namespace BubbleBirds5.Leaderboard
             // table for it if asked in the meantime.
             lastLevel = idLevel;
             // Guests skip the network check and always get a local table.
-            if (ProfileController.Instance.Current.User.Type == UserType.Guest)
+            if (ProfileController.Instance.Current.User.Type == UserType.Anonymus)
             {
                 OnCheckInternetCompleted(false, idLevel);
             }

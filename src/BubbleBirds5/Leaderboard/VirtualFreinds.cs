@@ -138,7 +138,7 @@ namespace BubbleBirds5.Leaderboard
 
         private void LoadResponseCallback(HttpResult httpResult)
         {
-            if (httpResult.ResponseState == HtpResponseState.HttpOK)
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 try
                 {

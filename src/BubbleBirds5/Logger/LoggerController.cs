@@ -25,6 +25,7 @@ namespace BubbleBirds5.Logger
         public ILogFilter LogFilter { get; private set; }
         public CustomLogProvider Logger { get; private set; }
         public UploadLogToServerOutput ServerLogUploader { get; private set; }
+        public UILogOutput UILog { get; private set; }
 
         public string NameConfig => _nameConfig;
 
@@ -94,6 +95,9 @@ namespace BubbleBirds5.Logger
             _logOutputs.Add(ServerLogUploader);
 
             _logOutputs.Add(CreateFabricOutput(config));
+
+            UILog = new UILogOutput(true);
+            _logOutputs.Add(UILog);
             
             // Must run last, once every provider and output is already in the lists passed here.
             LoggerFabric.CreateLogger(config, LogFilter, _logProviders, _logOutputs);

@@ -1,5 +1,5 @@
 using System;
-using BubbleBirds5.Settings.GameplaySettings;
+using static BubbleBirds5.Settings.GameplaySettings;
 using UnityEngine;
 
 namespace BubbleBirds5.Model

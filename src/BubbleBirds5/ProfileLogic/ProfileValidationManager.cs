@@ -4,7 +4,6 @@ using UnityEngine;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Profile;
 using CalveVel.Profile.Progress;
-using BubbleBirds5.GlobalEvents.GEventsProfile;
 using BubbleBirds5.GlobalEvents;
 using BubbleBirds5.Controller;
 using Assets.Scripts.CardsScreen.DataBase;

@@ -3,11 +3,9 @@ using Assets.Scripts.Core.Interfaces;
 using Assets.Scripts.QuestSystem.Controllers;
 using Assets.Scripts.QuestSystem.Interfaces;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
-using BubbleBirds5.GlobalEvents.GE_Game;
+using static BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Game;
 using BubbleBirds5.Model.Game;
-using BubbleBirds5.Model.Game.Bonuses;
-using BubbleBirds5.Model.Manager;
 using BubbleBirds5.ServiceLocator;
 using CalveVel.Helpers.Singleton;
 

@@ -9,7 +9,6 @@ using BubbleBirds5.Model.Game.Birds;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Profile.Progress;
 using I2.Loc;
-using CalveVel.Debug;
 using System.Collections.Generic;
 
 namespace BubbleBirds5.Settings 

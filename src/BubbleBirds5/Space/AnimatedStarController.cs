@@ -27,7 +27,7 @@ namespace BubbleBirds5.Space
             gameObject.transform.localPosition = new Vector3(xPosition, yPosition, 0);
             gameObject.SetActive(true);
             DOTween
-                .To(() => 0, StarAnimationUpdate, 1, 2)
+                .To(() => 0f, StarAnimationUpdate, 1, 2)
                 .OnComplete(StarAnimationComplete)
                 .SetTarget(gameObject);
         }

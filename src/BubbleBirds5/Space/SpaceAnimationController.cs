@@ -110,7 +110,7 @@ namespace BubbleBirds5.Space
             _ufoObject.transform.position = _ufoInitPoint;
             _ufoObject.SetActive(true);
             DOTween
-                .To(() => 0, UfoAnimationUpdate, 1, 4)
+                .To(() => 0f, UfoAnimationUpdate, 1, 4)
                 .OnComplete(UfoAnimationComplete)
                 .SetTarget(gameObject);
         }
@@ -162,7 +162,7 @@ namespace BubbleBirds5.Space
             _cometObject.SetActive(true);
 
             DOTween
-                .To(() => 0, CometAnimationUpdate, 1, 2)
+                .To(() => 0f, CometAnimationUpdate, 1, 2)
                 .OnComplete(CometAnimationComplete)
                 .SetTarget(gameObject);
         }

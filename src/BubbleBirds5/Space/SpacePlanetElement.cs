@@ -1,7 +1,6 @@
 using System;
 using DG.Tweening;
 using UnityEngine;
-using CalveVel.ResourceManagement;
 
 namespace BubbleBirds5.Space
 {

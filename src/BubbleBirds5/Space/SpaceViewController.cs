@@ -1,6 +1,5 @@
 using System.Collections;
 using BubbleBirds5.Controller;
-using BubbleBirds5.Controller.SpaceView;
 using BubbleBirds5.Controller.Shop;
 using UnityEngine;
 using CalveVel.Controller;

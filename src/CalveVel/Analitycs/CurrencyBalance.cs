@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using BubbleBirds5.Controller;
-using BubbleBirds5.Currency.Model;
 using BubbleBirds5.Energy.Logic;
-using CalveVel.Analitycs.Abtests;
-using CalveVel.Analitycs.EventConsts;
+using static CalveVel.Analitycs.EventConsts;
 using CalveVel.Helpers.Singleton;
 
 namespace CalveVel.Analitycs
@@ -47,7 +45,7 @@ namespace CalveVel.Analitycs
             var balanceType = _balanceType.ToString();
             var sourceType = _sourceType.ToString();
 
-            if (_currencyType == CurrencyBalanceEvent.CurrencyType.coins)
+            if (_currencyType == CurrencyBalanceEvent.CurrencyType.coin)
             {
                 // The coin value is cast to int, so any fraction is dropped before subtracting.
                 var numberOfCoins = (int) ProfileController.Instance.Current.Currency.GetCurrency("goldCoins").Value;

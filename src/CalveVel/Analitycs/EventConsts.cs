@@ -252,7 +252,10 @@ namespace CalveVel.Analitycs
             public enum CurrencyType
             {
                 coin,
-                energy
+                energy,
+                soft,
+                hard,
+                bonusItems
             };
 
             public enum SourceType

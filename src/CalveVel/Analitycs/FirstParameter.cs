@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BubbleBirds5.Controller;
 using CodeStage.AntiCheat.ObscuredTypes;
-using CalveVel.Analitycs.Abtests;
 using CalveVel.Helpers.Singleton;
 
 namespace CalveVel.Analitycs

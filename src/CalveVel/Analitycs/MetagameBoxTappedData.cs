@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CalveVel.Analitycs.Abtests;
 
 namespace CalveVel.Analitycs
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using CalveVel.Analitycs.Abtests;
 
 namespace CalveVel.Analitycs
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BubbleBirds5.Controller;
-using BubbleBirds5.ShopFolder.Logic.Enum;
 using CalveVel.Helpers.Singleton;
 
 namespace CalveVel.Analitycs

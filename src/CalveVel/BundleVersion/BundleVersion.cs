@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Boomlagoon.JSON;
-using Assets.SimpleAndroidNotifications;
 
 namespace CalveVel.BundleVersion
 {

@@ -33,7 +33,7 @@ namespace CalveVel.Controller
 
         private void LoadResponseCallback(HttpResult httpResult)
         {
-            if (httpResult.ResponseState == HttpResponseState.Success)
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 try
                 {

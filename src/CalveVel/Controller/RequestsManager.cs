@@ -37,7 +37,7 @@ namespace CalveVel.Controller
             // cast gives null and the indexer throws.
             var obj = httpResult.ClientRequestObject as Hashtable;
             var callback = obj["callback"] as Action<string, object>;
-            if (httpResult.ResponseState == HttpResponseState.Success)
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 Check(httpResult.ResponseString, callback, obj["tag"]);
             }
@@ -96,7 +96,7 @@ namespace CalveVel.Controller
             // (bool, object).
             var obj = httpResult.ClientRequestObject as Hashtable;
             var callback = obj["callback"] as Action<bool, object>;
-            if (httpResult.ResponseState == HttpResponseState.Success)
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 // Every successful gift action response is also broadcast as if it were a check
                 // result, so subscribers see the refreshed state.

@@ -260,7 +260,7 @@ namespace CalveVel.Controller
             // grant path in ApplyPurchase still runs.
             if (BuildDataSettings.Get.UseFakePurchase)
             {
-                var fakeResponse = new UIAPResponse(StoreRequestStatus.Success, StoreRequestType.BuyItem);
+                var fakeResponse = new UIAPResponse(StoreRequestStatus.Success, StoreRequestType.BuyItem, null);
                 fakeResponse.SetValidationStatus(StoreValidationType.Validated);
                 ApplyPurchase(fakeResponse, requestObject);
             }
@@ -409,7 +409,7 @@ namespace CalveVel.Controller
                     // A cancel is detected by comparing the error message with the enum name
                     // "UserCancelled". Any other message is reported as a failure.
                     bool isUserCancel = result.GetErrorMessage() == PurchaseFailureReason.UserCancelled.ToString();
-                    onEndedPurchase(shopItem, new ShopResult(new ShopException(isUserCancel ? ShopExceptionType.Cancell : ShopExceptionType.Failure)), result, requestObjectData["tag"]);
+                    onEndedPurchase(shopItem, new ShopResult(new ShopException(isUserCancel ? ShopExceptionType.UserCancelled : ShopExceptionType.Unknown)), result, requestObjectData["tag"]);
                 }
                 // The failure is logged only after the network check returns, so it runs after the
                 // caller's callback.
@@ -470,7 +470,7 @@ namespace CalveVel.Controller
         private void LoadShopItemsResponseCallback(HttpResult httpResult)
         {
             var onCallback = httpResult.ClientRequestObject as Action<ShopItemsContainer>;
-            if (httpResult.ResponseState == HttpResult.State.OK)
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 var container = ShopItemsContainer.Create(httpResult.ResponseString);
                
@@ -490,7 +490,7 @@ namespace CalveVel.Controller
         {
             Action<bool> onCallback = httpResult.ClientRequestObject as Action<bool>;
 
-            if (httpResult.ResponseState == HttpResult.State.OK)
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 if (onCallback != null) { onCallback(true); }
             }

@@ -21,7 +21,7 @@ namespace CalveVel.Download
 	/// holds one change list per pack (13 packs, indices 0..12) and reports progress per pack and
 	/// once for all packs.
 	/// </summary>
-	public class ContentController : PermanentSingleton<ContentController>, IContentController
+	public class ContentController : PermanentSingleton<ContentController>
 	{
 		/// <summary>
 		/// Raised with a pack id for each processed list, and once with -1 after every pack is

@@ -196,7 +196,7 @@ namespace CalveVel.Download
 
 		private void UpdateDataReceived(HttpResult result)
 		{
-			if (result.ResponseState == HttpResponseState.Ok)
+			if (result.ResponseState == HttpResult.ResponseStatesEnum.OK)
 			{
 				if (_enableLog)
 				{

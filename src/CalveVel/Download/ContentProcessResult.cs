@@ -10,7 +10,7 @@ namespace CalveVel.Download
 	/// </summary>
 	public class ContentProcessResult : IContentProcessResult
     {
-        public ContentProcessResult(ProcessResultState state, string description)
+        public ContentProcessResult(ProcessResultState state, string description = "")
         {
             State = state;
             Description = description;

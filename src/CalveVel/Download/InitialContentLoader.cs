@@ -33,7 +33,7 @@ namespace CalveVel.Download
             CopyResourceData("UpdateData.json");
         }
 
-        public void LoadInitialContent(CalveVel.Download.Model.Components.IContentChangeList list, Action<IContentProcessResult, object> loadedCallback, object requestObject)
+        public void LoadInitialContent(CalveVel.Download.Model.Components.IContentChangeList list, Action<IContentProcessResult, object> loadedCallback, object requestObject = null)
         {
             bool doneCopy = true;
             var description = "Ok";

@@ -134,7 +134,7 @@ namespace CalveVel.FileUpdater
                         }
 
                         string url = string.Format("{0}uploads/bbirdsv/Content/{1}/{2}",
-                            "https://content.example/", _version, _currentItem.RelativePath);
+                            CalveVel.Helpers.XSF.XSFHttpConsts.XSF_URL + "/", _version, _currentItem.RelativePath);
 
                         var req = new UnityWebRequest(url)
                         {
@@ -224,11 +224,11 @@ namespace CalveVel.FileUpdater
         {
             // On mobile the Data folder is in persistent storage; elsewhere it sits beside the
             // data folder, one level up from Application.dataPath.
-            if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
-                _dataFolderPath = string.Format("{0}{1}", Application.persistentDataPath, "/Data/");
+            if (UnityEngine.Application.platform == RuntimePlatform.IPhonePlayer || UnityEngine.Application.platform == RuntimePlatform.Android)
+                _dataFolderPath = string.Format("{0}{1}", UnityEngine.Application.persistentDataPath, "/Data/");
             else
             {
-                string newPath = Application.dataPath;
+                string newPath = UnityEngine.Application.dataPath;
                 newPath = newPath.Substring(0, newPath.LastIndexOf('/'));
                 _dataFolderPath = string.Format("{0}{1}", newPath, "/Data/");
             }

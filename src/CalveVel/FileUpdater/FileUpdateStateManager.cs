@@ -54,7 +54,7 @@ namespace CalveVel.FileUpdater
             Dictionary<string, FileUpdateRequestItem> parsedResult =
                 new Dictionary<string, FileUpdateRequestItem>();
 
-            if (result.ResponseState == ResponseState.Success)
+            if (result.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 try
                 {

@@ -27,7 +27,7 @@ namespace CalveVel.LeveUpdater
 			{
 				Debug.LogFormat("<color=orange>LuDownloader.Init</color>");
 			}
-			_version = CalveVel.Services.Data.BuildDataSettings.Get.ActualVersionBundle;
+			_version = BuildDataSettings.Get.ActualVersionBundle;
 			_requestsCollection = new Dictionary<string, UnityWebRequest>();
 			BuildDataFolderPath();
 			_parentObject = parentObject;
@@ -254,13 +254,13 @@ namespace CalveVel.LeveUpdater
 
 		private void BuildDataFolderPath()
 		{
-			if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
+			if (UnityEngine.Application.platform == RuntimePlatform.IPhonePlayer || UnityEngine.Application.platform == RuntimePlatform.Android)
 			{
-				_dataFolderPath = String.Format("{0}{1}", Application.persistentDataPath, "/Data/");
+				_dataFolderPath = String.Format("{0}{1}", UnityEngine.Application.persistentDataPath, "/Data/");
 			}
 			else
 			{
-				string dataPath = Application.dataPath;
+				string dataPath = UnityEngine.Application.dataPath;
 				dataPath = dataPath.Substring(0, dataPath.LastIndexOf('/'));
 				_dataFolderPath = String.Format("{0}{1}", dataPath, "/Data/");
 			}

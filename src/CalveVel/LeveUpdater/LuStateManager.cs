@@ -24,7 +24,7 @@ namespace CalveVel.LeveUpdater
 				_version = PlayerPrefs.GetString(LuConsts.BUNDLE_VERSION_KEY);
 			}
 
-			if (_version != CalveVel.Services.Data.BuildDataSettings.Get.ActualVersionBundle)
+			if (_version != BuildDataSettings.Get.ActualVersionBundle)
 			{
 				if (PlayerPrefs.HasKey(LuConsts.CURRENT_VERSION_KEY))
 				{
@@ -36,7 +36,7 @@ namespace CalveVel.LeveUpdater
 					PlayerPrefs.DeleteKey(LuConsts.LEVELS_LIST_KEY);
 				}
 
-				_version = CalveVel.Services.Data.BuildDataSettings.Get.ActualVersionBundle;
+				_version = BuildDataSettings.Get.ActualVersionBundle;
 				PlayerPrefs.SetString(LuConsts.BUNDLE_VERSION_KEY, _version);
 			}
 

@@ -6,6 +6,7 @@ using System.Linq;
 using CalveVel.Helpers.Http;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Helpers.XSF;
+using CalveVel.Users;
 
 namespace CalveVel.Notifications {
 	/// <summary>
@@ -22,7 +23,7 @@ namespace CalveVel.Notifications {
 			_initComplete = initComplete;
 			// Anonymous users first need an auth cookie; the cookie callback then goes on to
 			// CheckPushtoken.
-			if (PermanentSingleton<ProfileController>.Instance.Current.User.Type == UserType.Anonim) {
+			if (PermanentSingleton<ProfileController>.Instance.Current.User.Type == UserType.Anonymus) {
 				if (!PermanentSingleton<XSFProfileManager>.Instance.IsAnonimusCookieExist) {
 					PermanentSingleton<XSFProfileManager>.Instance.GetAuthCookie(OnGetAuthCookieCallback);
 				}

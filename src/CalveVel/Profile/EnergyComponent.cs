@@ -74,7 +74,7 @@ namespace CalveVel.Profile
                 {
                     {"max", _maximumEnergy},
                     {"value", Value},
-                    {"time", _lastEnergyTime.ToISO8601String()},
+                    {"time", XSFFormater.ToISO8601String(_lastEnergyTime)},
                     {"refill", _energyRefillSpan.ToString()}
                 };
                 return energyObj;
@@ -112,7 +112,7 @@ namespace CalveVel.Profile
                     try
                     {
 
-                    _lastEnergyTime = componentObj.GetString("time").ParseISO8601String();
+                    _lastEnergyTime = XSFFormater.ParseISO8601String(componentObj.GetString("time"));
                     }
                     catch (Exception)
                     {
@@ -139,7 +139,7 @@ namespace CalveVel.Profile
                 {
                     {"max", _maximumEnergy},
                     {"value", Value},
-                    {"time", _lastEnergyTime.ToISO8601String()},
+                    {"time", XSFFormater.ToISO8601String(_lastEnergyTime)},
                     {"refill", _energyRefillSpan.ToString()}
                 };
             obj.Add(SerializableName, energyObj);

@@ -9,7 +9,9 @@ namespace CalveVel.Profile {
 	public enum ComponentTypeEnum {
 		Default,
 		Serializibale,
-		SerializibaleLocal
+		SerializibaleLocal,
+		OFFERS_COMPONENT,
+		TIME_COMPONENT
 	}
 
 	public interface IProfileComponent {

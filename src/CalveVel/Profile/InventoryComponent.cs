@@ -8,7 +8,7 @@ namespace CalveVel.Profile
 {
     /// <summary>
     /// Holds one item per non-first value of InventoryItemId; the first enum value is never stored,
-    /// and SetItem also ignores emptyItem.
+    /// and SetItem also ignores Undefined.
     /// </summary>
     public class InventoryComponent : ProfileComponentBase
     {
@@ -61,8 +61,8 @@ namespace CalveVel.Profile
 
         public void SetItem(MetaGameConsts.InventoryItemId itemId, int count, bool forseAdd=true)
         {
-            // emptyItem is never stored and raises no change event.
-            if (itemId == MetaGameConsts.InventoryItemId.emptyItem)
+            // Undefined is never stored and raises no change event.
+            if (itemId == MetaGameConsts.InventoryItemId.Undefined)
                 return;
 
             if (!_inventory.ContainsKey(itemId))

@@ -104,11 +104,11 @@ namespace CalveVel.Profile
 
             UpdateStatePermanent(type, isBuy);
 
-            if (type == PermanentType.Hearts && ProfileController.Instance.Current != null)
+            if (type == PermanentType.UnlimLives && ProfileController.Instance.Current != null)
             {
                 if (isBuy)
                 {
-                    // Buying Hearts refills energy to 5 when a current profile exists; selling
+                    // Buying UnlimLives refills energy to 5 when a current profile exists; selling
                     // does not touch energy.
                     ProfileController.Instance.Current.Energy.Value = 5;
                 }

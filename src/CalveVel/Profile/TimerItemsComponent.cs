@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BubbleBirds5.GlobalEvents;
 using Boomlagoon.JSON;
-using BubbleBirds5.Networks;
 using CalveVel.Helpers.Singleton;
 
 namespace CalveVel.Profile

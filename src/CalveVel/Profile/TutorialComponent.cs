@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
 
-using CalveVel.Commerce.Products;
 using CalveVel.Helpers;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Tutorial;

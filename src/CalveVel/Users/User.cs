@@ -1,7 +1,6 @@
 using System;
 using Boomlagoon.JSON;
 using CalveVel.Helpers;
-using CalveVel.Helpers.Core;
 
 namespace CalveVel.Users
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using CalveVel.Helpers.Http;
-using CalveVel.Helpers.Core;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Helpers.XSF;
 using CalveVel.Users.Facebook;
@@ -98,7 +97,7 @@ namespace CalveVel.Users
                 userType = (UserType)requestObj["user"];
             }
 
-            if (httpResult.ResponseState == HttpResult.State.OK)
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 UserInfo uinfo = null;
 

@@ -1,7 +1,6 @@
 using System;
 using BubbleBirds5.View.Settings;
 using BubbleBirds5.Logger;
-using Controller.Game.Data;
 using System.Collections.Generic;
 using System.Collections;
 using CalveVel.Helpers.Singleton;

@@ -1,6 +1,5 @@
 using BubbleBirds5.Game;
 using BubbleBirds5.Model.Game;
-using Game.GameComponents.ChainLock;
 using UnityEngine;
 
 namespace Game.GameObjects {

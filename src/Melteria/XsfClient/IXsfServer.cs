@@ -16,6 +16,8 @@ using Melteria.XsfClient.Modules.ProfileItem;
 using Melteria.XsfClient.Modules.Progress;
 using Melteria.XsfClient.Modules.Ranking;
 using Melteria.XsfClient.Modules.Time;
+using CalveVel.Helpers.XSF.ClientModules.Time;
+using ProfileResponseModel = Calvevel.Xsf.ClientModules.Profile.ProfileResponseModel;
 
 namespace Melteria.XsfClient
 {

@@ -26,6 +26,8 @@ using Melteria.XsfClient.Modules.ProfileItem;
 using Melteria.XsfClient.Modules.Progress;
 using Melteria.XsfClient.Modules.Ranking;
 using Melteria.XsfClient.Modules.Time;
+using CalveVel.Helpers.XSF.ClientModules.Time;
+using ProfileResponseModel = Calvevel.Xsf.ClientModules.Profile.ProfileResponseModel;
 using Melteria.XsfClient.Extensions.JSONObject;
 using Melteria.XsfClient.Models.Response.Error;
 using ILogger = Melteria.XsfClient.Infrastructure.Logging.ILogger;

@@ -1,11 +1,9 @@
-using CalveVel.Views.Window;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Helpers.Time;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Model;
 using BubbleBirds5.View.Helpers;
 using UnityEngine;
-using CalveVel.Assets.Scripts.Logger.Logic.LogProvider;
 using CalveVel.FileUpdater;
 using CalveVel.Helpers.XSF;
 

@@ -1,19 +1,7 @@
 using System.Collections.Generic;
 using BubbleBirds5;
 using BubbleBirds5.Challenges.Logic;
-using BubbleBirds5.Components.Animations;
-using BubbleBirds5.Components.Sound;
-using BubbleBirds5.Controller.Screen;
-using BubbleBirds5.Controllers.Commands.Screen;
-using BubbleBirds5.Controllers.Screen;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.Interactive;
-using BubbleBirds5.Robots.Commands;
-using BubbleBirds5.Robots.Launchers;
-using BubbleBirds5.Scene.Widgets;
-using BubbleBirds5.Utils;
-using BubbleBirds5.Windows;
-using BubbleBirds5.Windows.Game;
 using UnityEngine;
 using DG.Tweening;
 

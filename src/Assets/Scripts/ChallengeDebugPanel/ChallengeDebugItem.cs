@@ -1,8 +1,6 @@
 using System;
 using System.Security.Cryptography;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.Interactive;
-using BubbleBirds5.Utils;
 using UnityEngine;
 using DG.Tweening;
 using CalveVel.Helpers.Singleton;

@@ -37,7 +37,7 @@ namespace Assets.Scripts.Chests
         public static class OpenConditions
         {
             /// <summary>
-            /// Only CollectRuby is supported; any other condition type returns null, so callers
+            /// Only CollectRubies is supported; any other condition type returns null, so callers
             /// must check for it.
             /// </summary>
             public static IChestOpenConditionController CreateChestOpenConditionController(ChestOpenConditionParameter parameter)
@@ -45,7 +45,7 @@ namespace Assets.Scripts.Chests
                 ChestOpenConditionType conditionType = parameter.Type;
                 switch (conditionType)
                 {
-                    case ChestOpenConditionType.CollectRuby:
+                    case ChestOpenConditionType.CollectRubies:
                         return CreateCollectRuby(parameter);
                 }
                 return null;

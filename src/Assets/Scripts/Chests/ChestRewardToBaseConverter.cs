@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Chests.StaticData;
 using System;
-using CalveVel.Common;
 using BubbleBirds5.Controller.Shop;
 
 namespace Assets.Scripts.Chests

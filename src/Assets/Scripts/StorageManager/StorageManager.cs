@@ -1,6 +1,5 @@
 using Assets.Scripts.Chests;
 using Assets.Scripts.Chests.StaticData;
-using Assets.Scripts.Profile;
 using Assets.Scripts.QuestSystem.State;
 using Assets.Scripts.QuestSystem.StaticData;
 using Assets.Scripts.TriggerSystems.Base;

@@ -1,4 +1,3 @@
-using Assets.Scripts.Profile;
 using Assets.Scripts.TutorialSystem;
 using Assets.Scripts.TutorialSystem.Base;
 using Assets.Scripts.TutorialSystem.StaticData;

@@ -66,6 +66,8 @@ namespace Assets.SyleLin.Const
         /// iAPInfoPresentedEvent keeps its lower-case start as it stands; renaming any member
         /// changes the logged name.
         /// </summary>
-        iAPInfoPresentedEvent
+        iAPInfoPresentedEvent,
+        SessionStart,
+        SessionEnd
     }
 }

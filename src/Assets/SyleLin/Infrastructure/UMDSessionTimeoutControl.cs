@@ -1,7 +1,6 @@
 using System;
 using Assets.SyleLin.Engine.DebugTools;
 using Assets.SyleLin.Infrastructure;
-using Assets.SyleLin.Params;
 using Assets.SyleLin.Tools;
 
 namespace Assets.SyleLin.Infrastructure

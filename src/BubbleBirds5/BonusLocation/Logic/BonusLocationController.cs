@@ -213,7 +213,7 @@ namespace BubbleBirds5.BonusLocation.Logic
             // A request error, bad JSON or an unknown flower name all go straight to OnEndInit.
             // That path skips building the profile and energy controller.
             bool isParsed = false;
-            if (httpResult.ResponseState == HttpRequestState.Success)
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 try
                 {

@@ -6,12 +6,12 @@ using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.Events;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_BonusLocation;
+using static BubbleBirds5.GlobalEvents.GE_BonusLocation;
 using BubbleBirds5.Initializer;
 using BubbleBirds5.Logger;
 using Boomlagoon.JSON;
 using UnityEngine;
-using CalveVel.Analitycs.EventConsts;
+using static CalveVel.Analitycs.EventConsts;
 using CalveVel.Helpers;
 using CalveVel.Helpers.FileSystem;
 using CalveVel.Helpers.Http;
@@ -204,7 +204,7 @@ namespace BubbleBirds5.BonusLocation.Logic
 
         private void LoadSettingsCallback(HttpResult httpResult)
         {
-            if (httpResult.ResponseState == HttpResponseType.Complete)
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 try
                 {

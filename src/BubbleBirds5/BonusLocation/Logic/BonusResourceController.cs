@@ -1,7 +1,7 @@
 using System;
 using BubbleBirds5.BonusLocation.Model;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_BonusLocation;
+using static BubbleBirds5.GlobalEvents.GE_BonusLocation;
 
 namespace BubbleBirds5.BonusLocation.Logic
 {

@@ -3,7 +3,6 @@ using BubbleBirds5.BonusLocation.Model;
 using BubbleBirds5.BonusLocation.View;
 using BubbleBirds5.Events;
 using BubbleBirds5.TemporaryItems.Logic;
-using BubbleBirds5.TemporaryItems.Params;
 
 namespace BubbleBirds5.BonusLocation.Logic
 {

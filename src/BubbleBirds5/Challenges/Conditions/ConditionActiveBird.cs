@@ -1,9 +1,7 @@
 using BubbleBirds5.Challenges.Logic;
-using BubbleBirds5.ColorMixid;
 using BubbleBirds5.GlobalEvents;
 using BubbleBirds5.Model;
 using BubbleBirds5.Model.Game.Birds;
-using BubbleBirds5.Scene.Widgets;
 using Boomlagoon.JSON;
 using UnityEngine;
 

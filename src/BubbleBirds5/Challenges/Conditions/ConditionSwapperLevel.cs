@@ -5,12 +5,11 @@ using UnityEngine;
 //_________________________________________________________________Mine
 using BubbleBirds5.GlobalEvents;
 using BubbleBirds5.Controller;
-using BubbleBirds5.GlobalEvents.GE_Challenges;
+using static BubbleBirds5.GlobalEvents.GE_Challenges;
 using BubbleBirds5.Challenges.Logic;
-using BubbleBirds5.GlobalEvents.GE_Game;
+using static BubbleBirds5.GlobalEvents.GE_Game;
 using BubbleBirds5.Controller.Map;
 using BubbleBirds5.Controller.Game;
-using BubbleBirds5.Controller.World;
 using CalveVel.Helpers.Singleton;
 
 namespace BubbleBirds5.Challenges.Conditions

@@ -5,7 +5,7 @@ using UnityEngine;
 //_________________________________________________________________Mine
 using BubbleBirds5.GlobalEvents;
 using BubbleBirds5.Controller;
-using BubbleBirds5.GlobalEvents.GE_Challenges;
+using static BubbleBirds5.GlobalEvents.GE_Challenges;
 using BubbleBirds5.Challenges.Logic;
 
 namespace BubbleBirds5.Challenges.Conditions

@@ -5,7 +5,7 @@ using UnityEngine;
 //_________________________________________________________________Mine
 using BubbleBirds5.Challenges.Logic;
 using CalveVel.Users;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using BubbleBirds5.GlobalEvents;
 using BubbleBirds5.Controller;
 

@@ -2,12 +2,11 @@
 using System;
 using System.Collections.Generic;
 using BubbleBirds5.Controller;
-using BubbleBirds5.Controller.Ads;
 using BubbleBirds5.Controller.Game;
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Challenges;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Challenges;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 //_________________________________________________________________Utils
 using I2.Loc;
 using UnityEngine;

@@ -6,7 +6,6 @@ using BubbleBirds5.Challenges.UI;
 using Boomlagoon.JSON;
 using BubbleBirds5.Controller;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.Helpers.Ads;
 using BubbleBirds5.Model.Game.Birds;
 using BubbleBirds5.Model.Level;
 using Controller;
@@ -320,7 +319,7 @@ namespace BubbleBirds5.Challenges.Logic
         /// </summary>
         private void LoadResponseCallback(HttpResult httpResult)
         {
-            if (httpResult.ResponseState == HttpResultErrorState.Normal)
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 // A parse error is logged instead of thrown, so the loading indicator below is
                 // still hidden.

@@ -3,7 +3,6 @@ using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Permanents;
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.Helpers.Ads;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Helpers.Time;
 using DG.Tweening;

@@ -1,8 +1,8 @@
 using BubbleBirds5.Challenges.Logic;
 using BubbleBirds5.Controller;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Challenges;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Challenges;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using DG.Tweening;
 using CalveVel.Helpers.Singleton;
 using CalveVel.View.Popups;

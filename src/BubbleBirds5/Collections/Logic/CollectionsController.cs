@@ -184,7 +184,7 @@ namespace BubbleBirds5.Collections.Logic
             _logger.LogFormat(this, "LoadResponseCallback {0} , {1}", httpResult.ResponseState, httpResult.ResponseString);
             // Any failure, whether an HTTP error or a parse exception, still completes
             // initialization, leaving the sets as they were before this load.
-            if (httpResult.ResponseState == HttpStates.Ok)
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 try
                 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BubbleBirds5.Controller.Item;
 using BubbleBirds5.Events;
 
 namespace BubbleBirds5.Collections.Logic

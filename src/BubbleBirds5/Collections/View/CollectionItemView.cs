@@ -48,6 +48,7 @@ namespace BubbleBirds5.Collections.View
         public void UpdateState()
         {
             ShowState(_controller.RewardController.GetItemsCount(_item.Id));
+            UpdateAdditionalInfo();
         }
 
         /// <summary>
@@ -63,5 +64,12 @@ namespace BubbleBirds5.Collections.View
         }
 
         #endregion PublicMethods
+
+        /// <summary>
+        /// Lets a special cell refresh its own parts after the state is shown.
+        /// </summary>
+        protected virtual void UpdateAdditionalInfo()
+        {
+        }
     }
 }

@@ -1,15 +1,12 @@
 using BubbleBirds5.Controller;
 using BubbleBirds5.Events;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.Helpers;
 using BubbleBirds5.Logger;
 using BubbleBirds5.RewardAds.View;
 using BubbleBirds5.RewardVideo.Controller;
 using BubbleBirds5.Settings;
 using BubbleBirds5.TimerItems.Logic;
 using BubbleBirds5.View.Helpers;
-using BubbleBirds5.View.HUD;
-using BubbleBirds5.View.MetaScene;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Helpers.Time;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 
-using BubbleBirds5.Secured;
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.Model;
 

@@ -1,5 +1,4 @@
-using Calvevel = CalveVel;
-using BubbleBirds5.Analytics.DataProvider;
+using Analytics.DataProvider;
 using BubbleBirds5.BonusLocation.Logic;
 using BubbleBirds5.BonusLocation.Model;
 using BubbleBirds5.Model.Level;
@@ -46,7 +45,7 @@ namespace BubbleBirds5.Controller.Game
             return data;
         }
 
-        public override Calvevel.Profile.Progress.ILevelProgress GetLevelProgress(LevelFileData fileData)
+        public override CalveVel.Profile.Progress.ILevelProgress GetLevelProgress(LevelFileData fileData)
         {
             return _bonusLevelController.GetCurrentLevelProgress();
         }
@@ -54,7 +53,7 @@ namespace BubbleBirds5.Controller.Game
         public override bool IsHardLevel(bool success, Model.Level.Level currentLevel)
         {
             var res = false;
-            Calvevel.Profile.Progress.ILevelProgress levelProgress = _bonusLevelController.GetCurrentLevelProgress();
+            CalveVel.Profile.Progress.ILevelProgress levelProgress = _bonusLevelController.GetCurrentLevelProgress();
             if (levelProgress != null)
             {
                 // A level is hard only on a win with a positive HardAttempts limit that the

@@ -3,7 +3,7 @@ using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.Game;
 using BubbleBirds5.Game.Tutorial;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Game;
+using static BubbleBirds5.GlobalEvents.GE_Game;
 using BubbleBirds5.LocalData;
 using BubbleBirds5.RewardVideo.Controller;
 using BubbleBirds5.Settings;

@@ -1,7 +1,7 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using Controller;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Game;
+using static BubbleBirds5.GlobalEvents.GE_Game;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Profile.Progress;
 

@@ -5,7 +5,6 @@ using BubbleBirds5.View.Map;
 using UnityEngine;
 using CalveVel.Controller;
 using CalveVel.Helpers.Singleton;
-using CalveVel.Profile.Map;
 using CalveVel.Profile.Progress;
 
 

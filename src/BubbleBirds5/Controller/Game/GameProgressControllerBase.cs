@@ -1,6 +1,5 @@
 using Analytics.DataProvider;
 using BubbleBirds5.Controller.Reward;
-using BubbleBirds5.Energy.Data;
 using BubbleBirds5.Game;
 using BubbleBirds5.GlobalEvents;
 using BubbleBirds5.Logger;
@@ -9,9 +8,8 @@ using BubbleBirds5.Model.Level;
 using BubbleBirds5.Model.Profile;
 using BubbleBirds5.Offers.Logic;
 using BubbleBirds5.Settings;
-using BubbleBirds5.Settings.ModeSettings.OffersPool;
 using BubbleBirds5.View.Game;
-using BubbleBirds5.View.Game.ResultView;
+using static BubbleBirds5.View.Game.ResultView;
 using CalveVel.Helpers.Singleton;
 using Assets.Scripts.QuestSystem.Interfaces;
 using System.Linq;

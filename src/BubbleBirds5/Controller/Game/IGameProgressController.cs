@@ -3,7 +3,7 @@ using Assets.Scripts.QuestSystem.Interfaces;
 using BubbleBirds5.Model.Level;
 using BubbleBirds5.Model.Profile;
 using BubbleBirds5.View.Game;
-using BubbleBirds5.View.Game.ResultView;
+using static BubbleBirds5.View.Game.ResultView;
 using CalveVel.Profile.Progress;
 
 namespace BubbleBirds5.Controller.Game

@@ -2,12 +2,10 @@ using UnityEngine;
 using BubbleBirds5.View.Game;
 using CalveVel.Controller;
 using BubbleBirds5.View.Helpers;
-using BubbleBirds5.AssetsSystem;
 using BubbleBirds5.Settings;
 using CalveVel.Profile;
 using BubbleBirds5.Logger;
 using BubbleBirds5.Game;
-using CalveVel.Game;
 using BubbleBirds5.RewardVideo.Controller;
 
 namespace BubbleBirds5.Controller.Game

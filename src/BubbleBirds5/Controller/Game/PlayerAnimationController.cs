@@ -1,8 +1,7 @@
 using BubbleBirds5.Events;
 using BubbleBirds5.Game;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_CardsScreen;
-using BubbleBirds5.GlobalEvents.GE_Game;
+using static BubbleBirds5.GlobalEvents.GE_Game;
 using BubbleBirds5.Logger;
 using BubbleBirds5.View.Animation;
 using UnityEngine;

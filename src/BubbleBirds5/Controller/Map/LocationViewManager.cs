@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BubbleBirds5.Events;
 using BubbleBirds5.GlobalEvents;
 using BubbleBirds5.Model.Map;
-using BubbleBirds5.View.FTUE;
 using BubbleBirds5.View.Map;
 using BubbleBirds5.View.Map.Constructor;
 using BubbleBirds5.View.Map.Controls;

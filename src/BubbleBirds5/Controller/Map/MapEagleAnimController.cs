@@ -1,6 +1,6 @@
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
-using BubbleBirds5.GlobalEvents.GE_Map;
+using static BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Map;
 using BubbleBirds5.Model.Profile;
 using BubbleBirds5.Queue;
 using System;
@@ -9,11 +9,8 @@ using Assets.Scripts.CardsScreen.DataBase;
 using Assets.Scripts.CardsScreen.Model;
 using UnityEngine;
 using CalveVel.Controller;
-using CalveVel.Etc;
 using CalveVel.Helpers;
-using CalveVel.Managers;
 using CalveVel.Profile.Progress;
-using CalveVel.UI;
 
 namespace BubbleBirds5.Controller.Map
 {

@@ -3,9 +3,7 @@ using BubbleBirds5.Model.PowerUps;
 using BubbleBirds5.Settings;
 using BubbleBirds5.View.PowerUps;
 using I2.Loc;
-using ModestTree;
 using UnityEngine;
-using CalveVel.Controller.Contexts;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Model.GamePurchases;
 

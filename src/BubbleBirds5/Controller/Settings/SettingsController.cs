@@ -10,7 +10,6 @@ using UnityEngine;
 using CalveVel.Helpers.Http;
 using CalveVel.Helpers.Network;
 using CalveVel.Helpers.Singleton;
-using CalveVel.Language;
 using CalveVel.Profile;
 using CalveVel.Users;
 using Melteria.Logger.Logic.LogProvider;
@@ -190,7 +189,7 @@ namespace BubbleBirds5.Controller.Settings
             var profileUserType = ProfileController.Instance.Current.User.Type;
             // An anonymous user has no linked social account, so connecting comes first; the
             // callback applies settings but does not open the community page.
-            if (profileUserType == UserType.Anonim) // нет привязанного фб аккаунта
+            if (profileUserType == UserType.Anonymus) // нет привязанного фб аккаунта
             {
                 ProfileController.Instance.ConnectFB(ConnectFbCallback, "Settings");
             }

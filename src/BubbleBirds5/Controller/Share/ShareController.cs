@@ -3,19 +3,15 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using BubbleBirds5.Challenges.Logic;
-using BubbleBirds5.Challenges.Model;
 using BubbleBirds5.Events;
-using BubbleBirds5.Game.Objects;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using BubbleBirds5.Logger;
-using BubbleBirds5.Player;
 using BubbleBirds5.Settings;
-using BubbleBirds5.View.Game.ResultView;
+using static BubbleBirds5.View.Game.ResultView;
 using BubbleBirds5.View.Helpers;
 using Boomlagoon.JSON;
 using Facebook.Unity;
-using CalveVel.Helpers.CheckDevice;
 using CalveVel.Helpers.Http;
 using CalveVel.Helpers.Network;
 using CalveVel.Helpers.Singleton;
@@ -315,7 +311,7 @@ namespace BubbleBirds5.Controller.Share
 
                 }
             }
-            if (result.ResponseState == HttpResponseStates.Completed)
+            if (result.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 string link = (data == null) ? null : resultUrl;
                 if (action != null)

@@ -6,14 +6,11 @@ using CalveVel.Helpers.Singleton;
 using CalveVel.Helpers.Time;
 using UnityEngine;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Shop;
+using static BubbleBirds5.GlobalEvents.GE_Shop;
 using BubbleBirds5.View.Helpers;
-using ServiceLocator;
 using I2.Loc;
 using BubbleBirds5.Settings;
 using BubbleBirds5.View.Game;
-using BubbleBirds5.Player;
-using BubbleBirds5.Game.Objects;
 using BubbleBirds5.Logger;
 using Melteria.Logger.Logic.LogProvider;
 

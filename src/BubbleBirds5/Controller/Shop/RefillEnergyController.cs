@@ -1,20 +1,15 @@
 using System;
+using System.Linq;
 using Analytics;
-using AnalyticsApi.Model;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.Helpers.EasyMobileAddition.Controller;
-using BubbleBirds5.Model.Analytics;
-using BubbleBirds5.Model.Mediations;
 using BubbleBirds5.Model.Profile;
-using BubbleBirds5.Model.Shop;
 using BubbleBirds5.View.Facebook;
-using BubbleBirds5.View.Helpers.MessageBox;
+using static BubbleBirds5.View.Helpers.MessageBox;
 using BubbleBirds5.View.Shop;
 using I2.Loc;
-using MobileAssistant.Actions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using CalveVel.Analitycs.EventConsts;
+using static CalveVel.Analitycs.EventConsts;
 using CalveVel.Controller;
 using CalveVel.Controller.Reward;
 using CalveVel.Helpers.Purchase.Store;
@@ -24,7 +19,6 @@ using CalveVel.Model.Rewards;
 using CalveVel.Model.Shop;
 using CalveVel.Users;
 using AnalyticsController = global::Controller.AnalyticsController;
-using RewardApplier = MobileAssistant.Helpers.RewardApplier;
 
 namespace BubbleBirds5.Controller.Shop
 {
@@ -185,7 +179,7 @@ namespace BubbleBirds5.Controller.Shop
 
                 // Picks the first coin pack in container order whose amount covers the refill
                 // price, not the cheapest one.
-                var items = PermanentSingleton<ShopManager>.Instance.CurrentContainer.GetItems(ShopItemsContainer.TabShopType.Coins);
+                var items = PermanentSingleton<ShopManager>.Instance.CurrentContainer.GetItems(ShopItemsContainer.TabShopType.Coins).ToArray();
                 for (int i = 0; i < items.Length; i++)
                 {
                     var item = items[i];

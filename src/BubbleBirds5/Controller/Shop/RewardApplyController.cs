@@ -1,8 +1,7 @@
 using BubbleBirds5.Controller.Permanents;
-using BubbleBirds5.Controller.Purchaser;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Profile;
-using BubbleBirds5.GlobalEvents.GE_Rewards;
+using static BubbleBirds5.GlobalEvents.GE_Profile;
+using static BubbleBirds5.GlobalEvents.GE_Rewards;
 using BubbleBirds5.Model.Boosts;
 using BubbleBirds5.Model.Permanents;
 using BubbleBirds5.Model.PowerUps;

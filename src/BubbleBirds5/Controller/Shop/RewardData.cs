@@ -4,8 +4,6 @@ using CalveVel.Controller.Reward;
 using CalveVel.Model.Rewards;
 using CalveVel.Model.Shop;
 using UnityEngine;
-using CalveVel.Interfaces.DataProvider;
-using CalveVel.Helpers.DataReceiver;
 
 namespace BubbleBirds5.Controller.Shop
 {

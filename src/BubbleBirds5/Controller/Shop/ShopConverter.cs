@@ -483,7 +483,9 @@ namespace BubbleBirds5.Controller.Shop
         public static TimeSpan Timer(this TypeReward id)
         {
             // Timers come from RewardApplyController and not from this table.
-            return PermanentSingleton<RewardApplyController>.Instance.GetTimerReward(id);
+            TimeSpan timer = TimeSpan.Zero;
+            PermanentSingleton<RewardApplyController>.Instance.GetCurrentNumberReward(id, ref timer);
+            return timer;
         }
 
 		/// <summary>

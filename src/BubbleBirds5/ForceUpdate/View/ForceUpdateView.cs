@@ -3,7 +3,7 @@ using System;
 using CalveVel.View.Popups;
 using CalveVel.Helpers.Singleton;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 
 namespace BubbleBirds5.ForceUpdate.View
 {

@@ -1,5 +1,5 @@
 using BubbleBirds5.Controller;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using BubbleBirds5.Queue;
 using BubbleBirds5.View.Map;
 

@@ -1,6 +1,5 @@
 using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Shop;
-using BubbleBirds5.Model.PlayerProgress;
 using BubbleBirds5.Offers.Logic;
 using BubbleBirds5.Queue;
 using BubbleBirds5.TimerItems.Logic;

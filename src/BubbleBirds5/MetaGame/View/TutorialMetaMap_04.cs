@@ -9,7 +9,7 @@ using BubbleBirds5.Quest;
 using BubbleBirds5.Quest.Logic;
 using CalveVel.Profile;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Map;
+using static BubbleBirds5.GlobalEvents.GE_Map;
 using BubbleBirds5.MetaGame.Controller;
 using Controller;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
-using BubbleBirds5.Model.System.Json;
 
 namespace BubbleBirds5.Model.Boosts
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Boomlagoon.JSON;
-using BubbleBirds5.Model.System.Json;
 
 namespace BubbleBirds5.Model.Boosts
 {

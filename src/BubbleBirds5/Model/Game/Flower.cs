@@ -2,9 +2,8 @@ using System;
 using System.Reflection;
 using Boomlagoon.JSON;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using BubbleBirds5.Model.Game.Birds;
-using BubbleBirds5.Model.Game.Bonuses;
 using CalveVel.Helpers.Singleton;
 using Color = BubbleBirds5.Model.Game.Birds.Color;
 

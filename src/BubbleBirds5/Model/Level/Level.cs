@@ -7,7 +7,6 @@ using Boomlagoon.JSON;
 using I2.Loc;
 using Assets.Scripts.CardsScreen.DataBase;
 using System.Linq;
-using BubbleBirds5.Model.Game.Boss;
 using BubbleBirds5.Model.PowerUps;
 using Assets.Scripts.CardsScreen.Model;
 

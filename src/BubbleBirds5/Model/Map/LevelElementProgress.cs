@@ -2,7 +2,6 @@ using Assets.Scripts.CardsScreen.DataBase;
 using System.Text;
 using Boomlagoon.JSON;
 using Facebook.Unity;
-using BubbleBirds5.Services.FB;
 
 namespace BubbleBirds5.Model.Map
 {

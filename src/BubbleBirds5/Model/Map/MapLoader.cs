@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using BubbleBirds5.Services.FB;
 using BubbleBirds5.Settings;
 using CalveVel.Controller;
 using CalveVel.Helpers;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BubbleBirds5.Utils;
 using Boomlagoon.JSON;
 using Assets.Scripts.CardsScreen.DataBase;
 using BubbleBirds5.Model.Profile;

@@ -2,8 +2,6 @@ using BubbleBirds5.Model.Boosts;
 using BubbleBirds5.Model.Map;
 using BubbleBirds5.Model.Permanents;
 using BubbleBirds5.Model.PowerUps;
-using BubbleBirds5.Model.Quests;
-using BubbleBirds5.Model.TimerItems;
 using BubbleBirds5.MetaGame.Controller;
 using CodeStage.AntiCheat.ObscuredTypes;
 using CalveVel.Profile;
@@ -13,12 +11,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using CalveVel.Controller;
-using CalveVel.Helpers.Extensions;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Model.Currency;
 using CalveVel.Tutorial;
 using Settings = BubbleBirds5.Settings;
-using CalveVel.Profile.Bonus;
 using CalveVel.Model.Rewards;
 
 namespace BubbleBirds5.Model.Profile
@@ -341,6 +337,28 @@ namespace BubbleBirds5.Model.Profile
         }
         #endregion
 
+        #region Collections
+        private CollectionsComponent _collections;
+        public CollectionsComponent Collections
+        {
+            get
+            {
+                return _collections ?? (_collections = (CollectionsComponent)GetComponent(typeof(CollectionsComponent)));
+            }
+        }
+        #endregion
+
+        #region BonusLocation
+        private BonusLocationComponent _bonusLocation;
+        public BonusLocationComponent BonusLocation
+        {
+            get
+            {
+                return _bonusLocation ?? (_bonusLocation = (BonusLocationComponent)GetComponent(typeof(BonusLocationComponent)));
+            }
+        }
+        #endregion
+
         #endregion
 
         /// <summary>
@@ -448,6 +466,13 @@ namespace BubbleBirds5.Model.Profile
             QuestComponent quest = new QuestComponent();
             this.Quests = quest;
             AddComponent(quest);
+
+            _collections = new CollectionsComponent();
+            AddComponent(_collections);
+
+            _bonusLocation = new BonusLocationComponent();
+            _bonusLocation.ComponentType = ComponentTypeEnum.Serializibale;
+            AddComponent(_bonusLocation);
 
             _inventory = new InventoryComponent();
             // Marked to be saved locally, and started from an empty JSON object so it is never

@@ -1,7 +1,5 @@
 using BubbleBirds5.Model.PowerUps;
 using UnityEngine;
-using CalveVel.Localisation;
-using CalveVel.Model.Popup;
 using CalveVel.Tutorial;
 using CalveVel.View.Popups;
 

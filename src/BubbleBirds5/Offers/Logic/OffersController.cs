@@ -197,7 +197,7 @@ namespace BubbleBirds5.Offers.Logic
         {
             var onCompleteInit = httpResult.ClientRequestObject as Action;
             
-            if (httpResult.ResponseState == HttpResult.State.Ok)
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 try
                 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BubbleBirds5.Events;
 using BubbleBirds5.GlobalEvents;
 using BubbleBirds5.Offers.Logic;
-using BubbleBirds5.Offers.StarterPack.View;
 using BubbleBirds5.Settings;
 using BubbleBirds5.Shop.View;
 using BubbleBirds5.View.Map;

@@ -1,6 +1,6 @@
 using System;
 using BubbleBirds5.Controller;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BubbleBirds5.Controller;
-using BubbleBirds5.Profile.ParamModel;
 using UnityEngine;
 using CalveVel.Helpers;
 using CalveVel.Profile;

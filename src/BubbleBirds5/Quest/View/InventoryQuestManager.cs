@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using CalveVel.Helpers;
+using Singleton = CalveVel.Helpers.Singleton;
 using BubbleBirds5.Controller;
 
 namespace BubbleBirds5.Quest.View

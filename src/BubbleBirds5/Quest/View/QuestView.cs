@@ -1,5 +1,6 @@
 using System;
 using CalveVel.Helpers;
+using Singleton = CalveVel.Helpers.Singleton;
 using CalveVel.View.Popups;
 using BubbleBirds5.MetaGame.Controller;
 using BubbleBirds5.Quest.Logic;

@@ -3,7 +3,7 @@ using BubbleBirds5.Controller.Permanents;
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.Events;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_AdsReward;
+using static BubbleBirds5.GlobalEvents.GE_AdsReward;
 using BubbleBirds5.RewardAds.Model;
 using BubbleBirds5.Settings;
 using System;

@@ -1,5 +1,4 @@
 using BubbleBirds5.RewardAds.Controller;
-using CalveVel.Helpers.Model;
 using CalveVel.Helpers.Singleton;
 
 namespace BubbleBirds5.RewardAds.Model

@@ -1,6 +1,5 @@
 using BubbleBirds5.RewardAds.Controller;
 using BubbleBirds5.TimerItems.Logic;
-using CalveVel.Helpers.Model;
 using CalveVel.Helpers.Singleton;
 
 namespace BubbleBirds5.RewardAds.Model

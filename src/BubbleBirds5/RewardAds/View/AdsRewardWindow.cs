@@ -4,19 +4,17 @@ using UnityEngine;
 using Assets.Scripts.View.Window;
 using CalveVel.Helpers.Singleton;
 using CalveVel.View;
-using BubbleBirds5.Controller.Map.MapController;
+using static BubbleBirds5.Controller.Map.MapController;
 using BubbleBirds5.Controller.Map;
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.Energy.Logic;
 using BubbleBirds5.Queue;
-using BubbleBirds5.SpecialGifts;
-using CalveVel.Analitycs.EventConsts.CurrencyBalanceEvent;
+using static CalveVel.Analitycs.EventConsts.CurrencyBalanceEvent;
 using Analytics;
 using UnityEngine.SceneManagement;
 using BubbleBirds5.RewardAds.Model;
 using BubbleBirds5.RewardAds.Controller;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.Profiles;
 
 namespace BubbleBirds5.RewardAds.View
 {

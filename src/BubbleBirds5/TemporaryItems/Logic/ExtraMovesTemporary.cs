@@ -1,7 +1,6 @@
 using BubbleBirds5.Controller.Permanents;
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.UI;
 using UnityEngine;
 using CalveVel.Controller;
 using CalveVel.Helpers.Singleton;

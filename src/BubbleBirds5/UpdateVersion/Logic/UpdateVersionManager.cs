@@ -1,6 +1,5 @@
 using System;
 using BubbleBirds5.Controller.Shop;
-using BubbleBirds5.Trash.Reward;
 using BubbleBirds5.UpdateVersion.Model;
 using CodeStage.AntiCheat.ObscuredTypes;
 using CalveVel.Profile;

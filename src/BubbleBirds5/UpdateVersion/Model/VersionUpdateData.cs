@@ -48,6 +48,8 @@ namespace BubbleBirds5.UpdateVersion.Model
             AddUpdateManager(new UpdateVersion_1_5_1(), "1.5.1");
             AddUpdateManager(new UpdateVersion_1_5_2(), "1.5.2");
             AddUpdateManager(new UpdateVersion_1_5_3(), "1.5.3");
+            AddUpdateManager(new UpdateVersion_1_8_2(), "1.8.2");
+            AddUpdateManager(new UpdateVersion_1_8_5(), "1.8.5");
         }
 
         private void AddUpdateManager(IUpdateVersionManager manager, string version)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BubbleBirds5.Utility.Log;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
 

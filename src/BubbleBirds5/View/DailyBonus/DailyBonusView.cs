@@ -1,13 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Analytics;
-using Assets.Scripts.View.General;
 using Assets.Scripts.View.Window;
 using BubbleBirds5.Controller.DailyBonus;
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.SpineAnim;
-using BubbleBirds5.View.GameScene;
 using Spine.Unity;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;

@@ -1,5 +1,4 @@
 using BubbleBirds5.Controller.Shop;
-using BubbleBirds5.View.GameScene;
 using UnityEngine;
 using CalveVel.Helpers.Time;
 

@@ -233,7 +233,7 @@ namespace BubbleBirds5.View.Facebook
 		[SerializeField]
 		private UISprite _frameAvatar;
 		[SerializeField]
-		private Animation _anim;
+		private UnityEngine.Animation _anim;
 		[SerializeField]
 		private ParticleSystem[] _changeSpriteParticles;
 		[SerializeField]

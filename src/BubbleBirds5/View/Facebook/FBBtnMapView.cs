@@ -2,7 +2,7 @@ using System;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Events;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Game;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Leaderboard;
+using static BubbleBirds5.GlobalEvents.GE_Leaderboard;
 using BubbleBirds5.Leaderboard;
 using BubbleBirds5.Model;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using BubbleBirds5.Game;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Game;
+using static BubbleBirds5.GlobalEvents.GE_Game;
 using BubbleBirds5.Model.Game;
 using BubbleBirds5.Model.Game.Birds;
 using UnityEngine;

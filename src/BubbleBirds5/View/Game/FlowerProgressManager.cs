@@ -1,7 +1,7 @@
 using System.Collections;
 using BubbleBirds5.Game;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_BonusLocation;
+using static BubbleBirds5.GlobalEvents.GE_BonusLocation;
 using BubbleBirds5.View.Game.Controls;
 using CalveVel.Helpers.Singleton;
 using UnityEngine;

@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using CalveVel.Helpers.Math;
-using CalveVel.Helpers.SimpleDebug;
 using CalveVel.Helpers.Singleton;
-using CalveVel.Helpers.UnityObjectHelpers;
 using DG.Tweening;
 using DG.Tweening.Core;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Model.Level;
 using BubbleBirds5.View.Game.Controls;
-using BubbleBirds5.Extensions;
-using BubbleBirds5.GlobalEvents.GE_GameSession;
 
 
 namespace BubbleBirds5.View.Game

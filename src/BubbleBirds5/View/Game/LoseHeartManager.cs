@@ -10,7 +10,7 @@ namespace BubbleBirds5.View.Game
     public class LoseHeartManager:MonoBehaviour
     {
         [SerializeField]
-        private Animation[] _HeartAnims;
+        private UnityEngine.Animation[] _HeartAnims;
         [SerializeField]
         private UISprite[] _Hearts;
         [SerializeField]

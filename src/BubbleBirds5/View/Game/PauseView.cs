@@ -1,7 +1,6 @@
 using System;
 using BubbleBirds5.Controller;
 using UnityEngine;
-using CalveVel.Helpers.SimpleAnimation;
 using CalveVel.Profile;
 using DG.Tweening;
 using CalveVel.Helpers.Singleton;

@@ -5,7 +5,7 @@ using DG.Tweening;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Energy.Logic;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using BubbleBirds5.Leaderboard;
 using BubbleBirds5.Model.Level;
 using BubbleBirds5.Settings;

@@ -1,7 +1,6 @@
 using System.Collections;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Model.Level;
-using BubbleBirds5.Model.Localization;
 using DG.Tweening;
 using UnityEngine;
 using CalveVel.View.Popups;

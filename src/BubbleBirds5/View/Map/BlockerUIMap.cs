@@ -1,7 +1,7 @@
 using BubbleBirds5.Events;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Map;
-using BubbleBirds5.Settings.GameplaySettings;
+using static BubbleBirds5.GlobalEvents.GE_Map;
+using static BubbleBirds5.Settings.GameplaySettings;
 using UnityEngine;
 
 namespace BubbleBirds5.View.Map

@@ -1,11 +1,9 @@
 using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Map;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
-using BubbleBirds5.GlobalEvents.GE_Map;
-using BubbleBirds5.GlobalEvents.GE_Battle;
+using static BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Map;
 using BubbleBirds5.Queue;
-using BubbleBirds5.Services.Logic;
 using BubbleBirds5.Settings;
 
 using Assets.Scripts.CardsScreen.DataBase;
@@ -16,9 +14,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using CalveVel.Helpers.ExtensionMethods;
 using CalveVel.Helpers.Singleton;
-using CalveVel.Helpers.Utils;
 using CalveVel.Profile.Progress;
 
 namespace BubbleBirds5.View.Map

@@ -1,4 +1,3 @@
-using BubbleBirds5.Controller.UI;
 
 using I2.Loc;
 
@@ -6,7 +5,6 @@ using System;
 
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using CalveVel.Editor;
 
 namespace BubbleBirds5.View.Map
 {
@@ -17,11 +15,11 @@ namespace BubbleBirds5.View.Map
     public class FirstLoadingTutorialView : Assets.Scripts.View.Window.BaseWindow<Assets.Scripts.View.Window.DefaultWindowParam>
     {
         [SerializeField]
-        Animation _animWindow;
+        UnityEngine.Animation _animWindow;
         [SerializeField]
-        Animation _animBoy;
+        UnityEngine.Animation _animBoy;
         [SerializeField]
-        Animation _animDog;
+        UnityEngine.Animation _animDog;
 
         [SerializeField]
         UIEventTrigger _backAreaForSkip;

@@ -16,13 +16,11 @@ using BubbleBirds5.Controller.Map;
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.Model.Level;
 using BubbleBirds5.MetaGame.Controller;
-using CalveVel.Controller.Application;
 using BubbleBirds5.Queue;
 using Assets.Scripts.CardsScreen.Controller;
 using Assets.Scripts.CardsScreen.DataBase;
 using Assets.Scripts.CardsScreen.Model;
 
-using PopupWindow = CalveVel.Controller.Application.PopupWindows.PopupWindow;
 
 namespace BubbleBirds5.View.Map
 {

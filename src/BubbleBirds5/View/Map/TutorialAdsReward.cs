@@ -2,13 +2,11 @@ using System;
 using DG.Tweening;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
-using CalveVel.Shop;
 using BubbleBirds5.Controller;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Rewards;
+using static BubbleBirds5.GlobalEvents.GE_Rewards;
 using BubbleBirds5.Queue;
 using BubbleBirds5.RewardAds.View;
-using BubbleBirds5.Story;
 using BubbleBirds5.View.Map.Controls;
 
 namespace BubbleBirds5.View.Map

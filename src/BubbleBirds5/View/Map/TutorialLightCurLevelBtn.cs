@@ -3,7 +3,6 @@ using System.Collections;
 using DG.Tweening;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
-using CalveVel.Shop;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Queue;
 using BubbleBirds5.View.Map.Controls;

@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
-using CalveVel.Shop;
 using BubbleBirds5.Controller;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Map;
-using BubbleBirds5.Localization;
+using static BubbleBirds5.GlobalEvents.GE_Map;
 using BubbleBirds5.Queue;
 
 namespace BubbleBirds5.View.Map

@@ -41,8 +41,8 @@ namespace BubbleBirds5.View.News
 
         #region Properties
 
-        private News _news;
-        public News News
+        private CalveVel.Model.News.News _news;
+        public CalveVel.Model.News.News News
         {
             get { return _news; }
             set

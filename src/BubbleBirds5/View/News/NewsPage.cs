@@ -56,7 +56,7 @@ namespace BubbleBirds5.View.News
         /// Returns how many items were filled: the lesser of the news count and the number of item
         /// slots.
         /// </summary>
-        public int SetNews(News[] news)
+        public int SetNews(CalveVel.Model.News.News[] news)
         {
             int count = news.Length >= _items.Count ? _items.Count : news.Length;
             for (int i = 0; i < count; i++)

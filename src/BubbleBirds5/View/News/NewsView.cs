@@ -86,7 +86,7 @@ namespace BubbleBirds5.View.News
             NGUITools.SetActive(gameObject, true);
         }
 
-        public void AddNews(News[] news, bool updateView = false)
+        public void AddNews(CalveVel.Model.News.News[] news, bool updateView = false)
         {
             _newsPage.SetNews(news);
             if (updateView)

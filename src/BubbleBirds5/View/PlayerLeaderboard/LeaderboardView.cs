@@ -11,7 +11,7 @@ using BubbleBirds5.Controller;
 using BubbleBirds5.Events;
 using BubbleBirds5.GlobalEvents;
 using GE_Common = BubbleBirds5.GlobalEvents.GE_Common;
-using BubbleBirds5.GlobalEvents.GE_Leaderboard;
+using static BubbleBirds5.GlobalEvents.GE_Leaderboard;
 using BubbleBirds5.Leaderboard;
 using BubbleBirds5.View.Facebook;
 

@@ -2,13 +2,11 @@ using System.Collections.Generic;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.Model.PowerUps;
-using BubbleBirds5.View.MainMenu;
 using Model.Rewards;
 using UnityEngine;
 using CalveVel.Controller;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Model.GamePurchases;
-using CalveVel.Utils;
 using CalveVel.View;
 using CalveVel.View.Popups;
 

@@ -5,7 +5,6 @@ using BubbleBirds5.Game;
 using BubbleBirds5.Model.PowerUps;
 using DG.Tweening;
 using UnityEngine;
-using CalveVel.Helpers.Extensions;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Profile;
 using CalveVel.Profile.Progress;
@@ -47,7 +46,7 @@ namespace BubbleBirds5.View.PowerUps
         private GameObject _ParentIconPowerUp;
 
         [SerializeField]
-        private Animation _lockAnimation;
+        private UnityEngine.Animation _lockAnimation;
 
         [SerializeField]
         private GameObject _lockObj;

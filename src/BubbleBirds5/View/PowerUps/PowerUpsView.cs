@@ -30,7 +30,7 @@ namespace BubbleBirds5.View.PowerUps
 		private List<PowerUpViewItem> _items;
 
 		private TutorialComponent _tutorialComponent;
-		private Tutorial _tutorial;
+		private BubbleBirds5.Model.Tutorial.Tutorial _tutorial;
 	    private bool _enabled;
 		private bool _enableEvents;
 
@@ -106,7 +106,7 @@ namespace BubbleBirds5.View.PowerUps
 			return _items.Find(x => x.PowerUp.Type == type);
 		}
 
-		public void SetPowerUps(Level level, PowerUpsComponent powerUpsComponent, TutorialComponent tutorialComponent, Tutorial tutorial)
+		public void SetPowerUps(Level level, PowerUpsComponent powerUpsComponent, TutorialComponent tutorialComponent, BubbleBirds5.Model.Tutorial.Tutorial tutorial)
 		{
 			_tutorialComponent = tutorialComponent;
 			_tutorial = tutorial;

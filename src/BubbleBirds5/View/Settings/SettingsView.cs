@@ -8,7 +8,6 @@ using CalveVel.Helpers.Singleton;
 using CalveVel.Profile;
 using CalveVel.Tutorial;
 using CalveVel.View.Popups;
-using CalveVel.View.Popups.Messages;
 using Users = CalveVel.Users;
 
 namespace BubbleBirds5.View.Settings

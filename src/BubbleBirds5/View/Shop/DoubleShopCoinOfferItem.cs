@@ -1,12 +1,9 @@
 using BubbleBirds5.Events;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Shop;
+using static BubbleBirds5.GlobalEvents.GE_Shop;
 using CalveVel.Helpers.Extension;
-using BubbleBirds5.NGUI;
-using Callbacks;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
-using CalveVel.Model.Offer;
 using CalveVel.Model.Rewards;
 using CalveVel.Model.Shop;
 

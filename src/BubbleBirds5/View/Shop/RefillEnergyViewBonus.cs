@@ -1,8 +1,8 @@
 using BubbleBirds5.BonusLocation.Logic;
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_BonusLocation;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_BonusLocation;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using BubbleBirds5.TemporaryItems.Logic;
 using CalveVel.Helpers.Singleton;
 using UnityEngine;

@@ -1,8 +1,8 @@
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.Energy.Logic;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
-using BubbleBirds5.GlobalEvents.GE_Profile;
+using static BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Profile;
 using CalveVel.Helpers.Singleton;
 using UnityEngine;
 

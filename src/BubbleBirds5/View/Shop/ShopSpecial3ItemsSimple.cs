@@ -1,11 +1,6 @@
 using System.Collections.Generic;
 using BubbleBirds5.Controller.Shop;
-using BubbleBirds5.Model.Item;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_ShopItem;
-using BubbleBirds5.Model.Shop;
-using CalveVel.Controller.SubController;
-using CalveVel.Model.Logic;
 using CalveVel.Model.Rewards;
 using UnityEngine;
 

@@ -2,14 +2,9 @@ using System.Collections.Generic;
 using Assets.Scripts.View.Window;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Shop;
-using BubbleBirds5.Model.Item;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_ShopItem;
-using BubbleBirds5.Model.Shop;
 using BubbleBirds5.TemporaryItems.Logic;
-using CalveVel.Controller.SubController;
 using CalveVel.Helpers.Singleton;
-using CalveVel.Model.Logic;
 using CalveVel.Model.Rewards;
 using UnityEngine;
 

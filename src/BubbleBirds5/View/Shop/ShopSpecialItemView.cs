@@ -1,16 +1,13 @@
 using BubbleBirds5.Controller.Shop;
-using BubbleBirds5.Controller.UI;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 
 using I2.Loc;
 
 
 using UnityEngine;
-using CalveVel.Editor;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Helpers.Time;
-using CalveVel.Helpers.Utils;
 using CalveVel.Model.Rewards;
 using CalveVel.Model.Shop;
 
@@ -30,7 +27,7 @@ namespace BubbleBirds5.View.Shop
         UILabel _lbPrice;
 
         [SerializeField]
-        Animation _animTimer;
+        UnityEngine.Animation _animTimer;
 
         private bool _isPlayAnimEndTime = false;
 

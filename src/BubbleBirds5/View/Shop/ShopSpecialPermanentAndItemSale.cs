@@ -1,14 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
-using BubbleBirds5.Controller.Social;
-using BubbleBirds5.Utility.Reward;
 using BubbleBirds5.Controller.Shop;
-using BubbleBirds5.Model.Shop;
-using BubbleBirds5.Utility.Shop;
-using BubbleBirds5.Utility.Location;
 using DG.Tweening;
-using BubbleBirds5.NGUI.Tween;
-using BubbleBirds5.Utility.Graphic;
 
 namespace BubbleBirds5.View.Shop
 {

@@ -5,10 +5,9 @@ using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.Events;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
-using BubbleBirds5.GlobalEvents.GE_Offer;
-using BubbleBirds5.GlobalEvents.GE_Shop;
-using BubbleBirds5.NGUI;
+using static BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Offer;
+using static BubbleBirds5.GlobalEvents.GE_Shop;
 using Controller;
 using UnityEngine;
 using CalveVel.Application;
@@ -17,7 +16,6 @@ using CalveVel.Helpers.Extension;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Model.Shop;
 using CalveVel.Profile;
-using CalveVel.Utils;
 
 namespace BubbleBirds5.View.Shop {
 	/// <summary>

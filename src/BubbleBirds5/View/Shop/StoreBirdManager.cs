@@ -3,7 +3,7 @@ using CalveVel.Helpers.Singleton;
 using UnityEngine;
 using BubbleBirds5.GlobalEvents;
 using CalveVel.Controller;
-using BubbleBirds5.GlobalEvents.GE_Shop;
+using static BubbleBirds5.GlobalEvents.GE_Shop;
 
 namespace BubbleBirds5.View.Shop
 {

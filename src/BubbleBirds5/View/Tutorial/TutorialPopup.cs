@@ -5,12 +5,9 @@ using CalveVel.Helpers.Singleton;
 using CalveVel.View.Popups;
 using CalveVel.Tutorial;
 using Controller;
-using CalveVel.Json;
 using BubbleBirds5.Queue;
-using BubbleBirds5.Balance.Data;
 using CalveVel.Helpers;
 using CalveVel.Profile;
-using BubbleBirds5.DynamicEvents;
 
 namespace BubbleBirds5.View.Tutorial
 {

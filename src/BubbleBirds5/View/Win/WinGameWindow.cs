@@ -2,7 +2,7 @@ using System;
 using Assets.Scripts.View.Window;
 using BubbleBirds5.Game;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using DG.Tweening;
 using CalveVel.Helpers.Singleton;
 
@@ -26,7 +26,7 @@ namespace BubbleBirds5.View.Win
         [SerializeField]
         private Color _colorDarkBackground;
         [SerializeField]
-        private Animation _anim;
+        private UnityEngine.Animation _anim;
         [SerializeField]
         private ParticleSystem _fxFirework;
         [SerializeField]

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CalveVel.Analitycs.Abstract;
 using CalveVel.Helpers.GDPR;
 using CalveVel.Users;
 using Melteria.Gdpr;

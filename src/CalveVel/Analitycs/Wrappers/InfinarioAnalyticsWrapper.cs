@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Infinario;
-using CalveVel.Analitycs.Abstract;
 using CalveVel.Users;
 
 namespace CalveVel.Analitycs.Wrappers

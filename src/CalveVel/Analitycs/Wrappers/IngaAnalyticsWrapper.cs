@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Assets.SyleLin;
 using Assets.SyleLin.Interfaces;
-using CalveVel.Analitycs.Abstract;
 using CalveVel.Users;
 
 namespace CalveVel.Analitycs.Wrappers {
@@ -24,7 +23,7 @@ namespace CalveVel.Analitycs.Wrappers {
             CalveVel.Analitycs.IngaClientIO clientIo = new IngaClientIO(ingaLogsPath);
             
 			var options = new UMDOptions();
-			options.ServerUrl = "http://analytics.example/api";
+			options.ServerUrl = CalveVel.Helpers.XSF.XSFHttpConsts.XSF_URL;
 			options.ClientIO = clientIo;
 			options.DeviceHash = Assets.SyleLin.Tools.UMDTools.DeviceIdHash;
            

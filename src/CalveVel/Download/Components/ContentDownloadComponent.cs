@@ -11,7 +11,6 @@ using CalveVel.Download.Model.Components;
 using CalveVel.Helpers.Http;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Helpers.XSF;
-using CalveVel.Helpers.XSF.Dialogs;
 using UnityEngine;
 using System.IO;
 
@@ -126,7 +125,7 @@ namespace CalveVel.Download.Components
 			// Replies for a list that is no longer current are ignored.
 			if (_currentList.ListId == (int) httpResult.ClientRequestObject)
 			{
-				if (httpResult.ResponseState == HttpResultState.Ok)
+				if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
 				{
 					string archiveLink = httpResult.ResponseString;
 					if (!string.IsNullOrEmpty(archiveLink))

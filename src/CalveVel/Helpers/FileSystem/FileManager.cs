@@ -155,7 +155,7 @@ namespace CalveVel.Helpers.FileSystem
                     if (_storedCallbacks[relativeRemoteFilePath].RequestMode == FileRequestMode.Update)
                     {
                         // Compare version
-                        string fileVersion = success.Link.Substring(success.Link.IndexOf("?", StringComparison.Ordinal));
+                        string fileVersion = success.Link.Substring(success.Link.IndexOf("?", StringComparison.Ordinal) + 1);
                         if (_versionManager.GetFileVersion(relativeRemoteFilePath) == fileVersion && FileExists(relativeRemoteFilePath))
                         {
                             OpenLocalFile(relativeRemoteFilePath);

@@ -57,13 +57,13 @@ namespace CalveVel.Helpers.GDPR
             _consentRequired = isUserConsentRequired;
             // Pending consent that is still required keeps the caller waiting for the popup's
             // answer.
-            if (status == UserConsentStatus.Pending && isUserConsentRequired)
+            if (status == UserConsentStatus.Undefined && isUserConsentRequired)
             {
                 return;
             }
 
             // A pending status never overwrites the last known one.
-            if (status != UserConsentStatus.Pending)
+            if (status != UserConsentStatus.Undefined)
             {
                 _consentStatus = status;
             }

@@ -12,12 +12,11 @@ using BubbleBirds5.GlobalEvents;
 using I2.Loc;
 using CalveVel.Helpers.XSF;
 using CalveVel.Helpers.Network;
-using Analytics = Controller.AnalyticsController;
+using AnalyticsController = Controller.AnalyticsController;
 using Melteria.Logger.Logic.LogProvider;
 using BubbleBirds5.Logger;
 using BubbleBirds5.Settings;
 using CalveVel.Helpers.Singleton;
-using Static = BubbleBirds5.Static;
 
 namespace CalveVel.Helpers.Http
 {
@@ -129,7 +128,7 @@ namespace CalveVel.Helpers.Http
         /// calls InviteFriends again only if the profile came back as a Facebook user.
         /// </summary>
         public void InviteFriends() {
-            Analytics.Instance.LogButtonClick("invite frieds");
+            AnalyticsController.Instance.LogButtonClick("invite frieds");
             if (ProfileController.Instance.Current.User.Type == CalveVel.Users.UserType.Facebook)
             {
                 var title = ScriptLocalization.Get("FB/Dialog/InviteFriends_dialogTitle");
@@ -286,7 +285,7 @@ namespace CalveVel.Helpers.Http
             if (requestObj != null && requestObj.ContainsKey("checkSource")) {
                 var source = requestObj["checkSource"].ToString();
                 if (!string.IsNullOrEmpty(source))
-                    Analytics.Instance.LogFacebookConnectPresented(source);
+                    AnalyticsController.Instance.LogFacebookConnectPresented(source);
             }
 
             // Any earlier timeout watcher is stopped here, so no more than one
@@ -302,7 +301,7 @@ namespace CalveVel.Helpers.Http
                     // The login gets 10 seconds of level time after this point. For example,
                     // starting at 35.0 s, the queue is reset once timeSinceLevelLoad passes 45.0 s
                     // while the app is in the foreground.
-                    _dismissTime = Time.timeSinceLevelLoad + 10f;
+                    _dismissTime = UnityEngine.Time.timeSinceLevelLoad + 10f;
                     _dismissCoroutine = StartCoroutine(DismissLoadingScreen());
                     var perms = new List<string>() {"public_profile", "user_friends"};
                     FB.LogInWithReadPermissions(perms, LoginCallback);
@@ -456,7 +455,7 @@ namespace CalveVel.Helpers.Http
                             var ids = new List<string>();
                             foreach (var toId in toIds) 
                                 ids.Add(toId.Str);
-                            XSFProfileManager.Instance.InviteFriend(ids.ToArray(), InviteFriendsCallback);
+                            XSFProfileManager.Instance.InviteFriend(ids.ToArray(), InviteFriendsCallback, null);
                         }
                     }
                     else //  Android
@@ -464,7 +463,7 @@ namespace CalveVel.Helpers.Http
                         var toIds1 = response.GetString("to");
                         if (toIds1 != null)
                         {
-                            XSFProfileManager.Instance.InviteFriend(toIds1.Split(','), InviteFriendsCallback);
+                            XSFProfileManager.Instance.InviteFriend(toIds1.Split(','), InviteFriendsCallback, null);
                         }
                     }
                 }
@@ -785,13 +784,13 @@ namespace CalveVel.Helpers.Http
             _logger.LogFormat(this, "DismissLoadingScreen dismissCoroutine started");
             _dismissCoroutineStarted = true;
             while (true) {
-                if (Time.timeSinceLevelLoad > _dismissTime && _appIsInForeground) {
+                if (UnityEngine.Time.timeSinceLevelLoad > _dismissTime && _appIsInForeground) {
                     _logger.LogFormat(this, "DismissLoadingScreen ResetFBQueue");
                     ResetFBQueue();
                     break;
                 }
 
-                _logger.LogFormat(this, "DismissLoadingScreen {0} > {1} && {2}", Time.timeSinceLevelLoad, _dismissTime,
+                _logger.LogFormat(this, "DismissLoadingScreen {0} > {1} && {2}", UnityEngine.Time.timeSinceLevelLoad, _dismissTime,
                     _appIsInForeground);
                 yield return new WaitForSeconds(1);
             }
@@ -805,7 +804,7 @@ namespace CalveVel.Helpers.Http
         private void OnApplicationPause(bool pause) {
             if (_appIsInForeground == pause) {
                 if (!pause) {
-                    _dismissTime = Time.timeSinceLevelLoad + 10f;
+                    _dismissTime = UnityEngine.Time.timeSinceLevelLoad + 10f;
                     if (!_dismissCoroutineStarted)
                         _dismissCoroutine = StartCoroutine(DismissLoadingScreen());
                 }

@@ -185,10 +185,10 @@ namespace CalveVel.Helpers.Http
         IEnumerator DisposeCurrentRequest(float timeout)
         {
             _isDisposeRunning = true;
-            float startTime = Time.realtimeSinceStartup;
+            float startTime = UnityEngine.Time.realtimeSinceStartup;
 
             while (!_stopDisposeRunning &&
-                   Time.realtimeSinceStartup - startTime < timeout)
+                   UnityEngine.Time.realtimeSinceStartup - startTime < timeout)
             {
                 yield return null;
             }

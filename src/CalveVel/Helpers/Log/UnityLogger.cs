@@ -85,7 +85,7 @@ namespace CalveVel.Helpers.Log
             {
                 _log = new List<KeyValuePair<LogType, string>>();
                 _logItems = new List<UILabel>();
-                Application.RegisterLogCallback(LogCallback);
+                UnityEngine.Application.RegisterLogCallback(LogCallback);
                 _resetFPSButton.onClick.Add(new EventDelegate(ResetFPSOnClick));
                 _clearButton.onClick.Add(new EventDelegate(ClearButtonOnClick));
                 _closeButton.onClick.Add(new EventDelegate(CloseButtonOnClick));
@@ -227,7 +227,7 @@ namespace CalveVel.Helpers.Log
 
         private void Update()
         {
-            _time += Time.deltaTime;
+            _time += UnityEngine.Time.deltaTime;
             // Every 0.3 seconds the running average restarts, so the label shows the mean over the
             // latest window only.
             if (_time > _maxTime)
@@ -237,7 +237,7 @@ namespace CalveVel.Helpers.Log
                 _fps = 0;
             }
             // Instantaneous rate for this frame, e.g. a delta of 0.02 s gives 50.
-            int num = (int)(1 / Time.deltaTime);
+            int num = (int)(1 / UnityEngine.Time.deltaTime);
             // Incremental mean: with a running average of 60 over 2 frames and a new 30, the
             // result is (120 + 30) / 3 = 50.
             _fps = (int)((float)(_fps * _fpsCount + num) / (float)(_fpsCount + 1));

@@ -266,7 +266,7 @@ namespace CalveVel.Helpers.Purchase
                                purchasedProduct.metadata.localizedDescription,
                                purchasedProduct.metadata.isoCurrencyCode,
                                purchasedProduct.metadata.localizedPriceString,
-                               purchasedProduct.metadata.localizedPrice, purchasedProduct.definition.type,
+                               purchasedProduct.metadata.localizedPrice, (StoreItemType)purchasedProduct.definition.type,
                                purchasedProduct.availableToPurchase)};
 
             tempResponse.Add("transactionID", purchasedProduct.transactionID);

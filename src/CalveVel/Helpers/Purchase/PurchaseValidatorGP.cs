@@ -59,7 +59,7 @@ namespace CalveVel.Helpers.Purchase
         {
             Product product = (Product)result.ClientRequestObject;
 
-            if (result.ResponseState == HttpResultState.Ok)
+            if (result.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 JSONObject resultObj = JSONObject.Parse(result.ResponseString);
 

@@ -70,7 +70,7 @@ namespace CalveVel.Helpers.Purchase
             // The product was passed as the request's client object, so the response can be
             // matched back to its purchase.
             Product product = (Product)result.ClientRequestObject;
-            if (result.ResponseState == HttpResponseState.Success)
+            if (result.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 JSONObject response = JSONObject.Parse(result.ResponseString);
 

@@ -151,7 +151,7 @@ namespace CalveVel.Helpers.Singleton
         /// </summary>
         private static void SetNotDestroyedObject(Transform currenTransform)
         {
-            if (!Application.isPlaying)
+            if (!UnityEngine.Application.isPlaying)
             {
                 return;
             }
@@ -168,7 +168,7 @@ namespace CalveVel.Helpers.Singleton
         /// </summary>
         private void OnDestroy()
         {
-            if (!Application.isPlaying)
+            if (!UnityEngine.Application.isPlaying)
             {
                 return;
             }
@@ -183,7 +183,7 @@ namespace CalveVel.Helpers.Singleton
 
         public override void Dispose()
         {
-            if (!Application.isPlaying)
+            if (!UnityEngine.Application.isPlaying)
             {
                 return;
             }
@@ -193,7 +193,7 @@ namespace CalveVel.Helpers.Singleton
 
         private static void DestroyRecursive(Transform currenTransform)
         {
-            if (!Application.isPlaying)
+            if (!UnityEngine.Application.isPlaying)
             {
                 return;
             }

@@ -97,7 +97,7 @@ namespace CalveVel.Helpers.Singleton
                 if (_createdGameObj)
                 {
                     Destroy(gameObject);
-                }else if(Application.isPlaying)
+                }else if(UnityEngine.Application.isPlaying)
                 {
                     Destroy(this);
                 }

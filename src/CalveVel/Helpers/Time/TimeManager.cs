@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.TimeUnity;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Helpers.Network;
 using CalveVel.Helpers.XSF;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CalveVel.Extensions;
 
 namespace CalveVel.Helpers.UI
 {

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using CalveVel.Extensions;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Helpers.Cache;
 using CalveVel.Helpers;

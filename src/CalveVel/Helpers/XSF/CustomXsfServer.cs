@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using CalveVel.Helpers.XSF.ClientModules.Archive;
 using CalveVel.Helpers.XSF.ClientModules.AskConfig;
 using CalveVel.Helpers.XSF.ClientModules.CheckToken;
+using CalveVel.Helpers.XSF.ClientModules.Dir;
 using CalveVel.Helpers.XSF.ClientModules.Do;
 using CalveVel.Helpers.XSF.ClientModules.FileLink;
 using CalveVel.Helpers.XSF.ClientModules.GraphApi;
@@ -63,6 +64,7 @@ namespace CalveVel.Helpers.XSF
         private IXsfModule<AskConfigRequestModel, AskConfigResponseModel> _askConfigModule;
         private IXsfModule<PurchValRequestModel, PurchValResponseModel> _purchValModule;
         private IXsfModule<VersionsRequestModel, VersionsResponseModel> _versionsModule;
+        private IXsfModule<DirRequestModel, DirResponseModel> _dirModule;
         private IXsfModule<FileDataRequestModel, FileDataResponseModel> _fileDataModule;
         private IXsfModule<AuthorizationRequestModel, AuthorizationResponseModel> _anonymousAuthModule;
         private IXsfModule<AuthorizationRequestModel, AuthorizationResponseModel> _fbAuthModule;
@@ -192,6 +194,13 @@ namespace CalveVel.Helpers.XSF
             this._versionsModule.SendRequest(model, onSuccess, onError);
         }
 
+        public void RunDirRequest(DirRequestModel model, Action<DirResponseModel> onSuccess,
+            Action<ResponseErrorEventArgs> onError)
+        {
+            this.CheckInitialization();
+            this._dirModule.SendRequest(model, onSuccess, onError);
+        }
+
         public void RunFileDataRequest(FileDataRequestModel model, Action<FileDataResponseModel> onSuccess,
             Action<ResponseErrorEventArgs> onError)
         {
@@ -271,6 +280,7 @@ namespace CalveVel.Helpers.XSF
             this._linkModule = new FileLinkModule(moduleDependencies);
             this._askConfigModule = new AskConfigModule(moduleDependencies);
             this._versionsModule = new VersionsModule(moduleDependencies);
+            this._dirModule = new DirModule(moduleDependencies);
             this._fileDataModule = new FileDataModule<FileDataRequestModel, FileDataResponseModel>(moduleDependencies);
             this._anonymousAuthModule = new AnonymousAuthorizationModule(moduleDependencies);
             this._fbAuthModule = new FacebookAuthorizationModule(moduleDependencies);

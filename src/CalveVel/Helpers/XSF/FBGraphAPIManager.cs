@@ -41,7 +41,7 @@ namespace CalveVel.Helpers.XSF
 			// present.
 			var clientParams = httpResult.ClientRequestObject as Hashtable;
 			var callBack = clientParams["callback"] as Action<HttpResult>;
-			if (httpResult.ResponseState == HttpResult.State.Success) {
+			if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK) {
 				// The Hashtable is swapped back for the caller's own tag, so callers never see
 				// these internals.
 				httpResult.ClientRequestObject = clientParams["tag"];

@@ -12,12 +12,12 @@ using Calvevel.Xsf.ClientModules.Validation;
 using Calvevel.Xsf.ClientModules.AskConfig;
 using Calvevel.Xsf.ClientModules.Archive;
 using Melteria.XsfClient.Models.Response.Error;
-using Melteria.XsfClient.Models.Response.Success;
 using CalveVel.Helpers.XSF.ClientModules.Time;
 using CalveVel.Helpers.XSF.ClientModules.AskConfig;
 using Calvevel.Xsf.Model;
 using CalveVel.Helpers.XSF.ClientModules.FileLink;
 using CalveVel.Helpers.XSF.ClientModules.Archive;
+using CalveVel.Helpers.XSF.ClientModules.Dir;
 
 namespace  CalveVel.Helpers.XSF
 {
@@ -99,7 +99,7 @@ namespace  CalveVel.Helpers.XSF
             Action<FileResponseState, string> fileCallback =
             delegate (FileResponseState responseState, string resultString)
             {
-                if (responseState == FileResponseState.OK)
+                if (responseState == FileResponseState.Ok)
                 {
                     // Case-sensitive suffix test, so "config.JSON" is not decrypted.
                     if (relativeFilePath.EndsWith("json"))
@@ -127,7 +127,7 @@ namespace  CalveVel.Helpers.XSF
             Action<FileResponseState, string> fileCallback =
             delegate (FileResponseState responseState, string resultString)
             {
-                if (responseState == FileResponseState.OK)
+                if (responseState == FileResponseState.Ok)
                 {
                     resultString = CryptoScript.Decrypt(resultString);
 
@@ -152,6 +152,26 @@ namespace  CalveVel.Helpers.XSF
             };
 
             _fileManager.GetFileAsString(relativeFilePath, fileCallback, requestMode);
+        }
+
+        /// <summary>
+        /// On success the caller gets the whole listing JSON, with the links under "data".
+        /// </summary>
+        public void GetDirLinks(string relativeFolderPath, bool recursive, Action<HttpResult> responseCallback)
+        {
+            DirRequestModel request = new DirRequestModel(relativeFolderPath, recursive);
+
+            Action<DirResponseModel> successCallback = delegate (DirResponseModel success)
+            {
+                InvokeCallback(responseCallback, success.Response, string.Empty, null);
+            };
+
+            Action<ResponseErrorEventArgs> errorCallback = delegate (ResponseErrorEventArgs error)
+            {
+                InvokeCallback(responseCallback, string.Empty, error.Error, null);
+            };
+
+            _serverReference.RunDirRequest(request, successCallback, errorCallback);
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace  CalveVel.Helpers.XSF
         /// A property rather than a constant, so the value is read at each call instead of being
         /// compiled into callers.
         /// </summary>
-        public static string XSF_PROFILE_ACTION_1_URL { get { return "https://api.game-server.example"; } }
+        public static string XSF_PROFILE_ACTION_1_URL { get { return XSFHttpConsts.XSF_URL; } }
 
         internal const string XSFPROFILE_REGISTER_F_POSTFIX = "/register/mobile/facebook";
         internal const string XSFPROFILE_REGISTER_A_POSTFIX = "/authorize/mobile/anonymous";

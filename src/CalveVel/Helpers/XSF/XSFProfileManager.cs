@@ -12,7 +12,6 @@ namespace CalveVel.Helpers.XSF
     using Calvevel.Xsf.ClientModules.Do;
     using BubbleBirds5.Logger;
     using Melteria.XsfClient.Models.Request;
-    using Melteria.XsfClient.Models.Request.AnonymousAuth;
     using Melteria.XsfClient.Models.Response.Error;
     using Helpers.XSF.Model;
     using Helpers.Singleton;
@@ -21,7 +20,6 @@ namespace CalveVel.Helpers.XSF
     using XSF.ClientModules.GraphApi;
     using XSF.ClientModules.Invite;
     using XSF.ClientModules.Do;
-    using XSF.ClientModules.Blacklist;
 
     /// <summary>
     /// Client-side facade over the XSF server. Every public call builds a JSON body by hand, hands
@@ -714,7 +712,7 @@ namespace CalveVel.Helpers.XSF
             {
                 if (keyVal.Value is string)
                 {
-                    profilDictionary.Add(keyVal.Key, string.Format("\"{0}\"", keyVal.Value));
+                    profilDictionary.Add(keyVal.Key, string.Format("\"{0}\"", ((string)keyVal.Value).Replace("\\", "\\\\").Replace("\"", "\\\"")));
                 }
                 else if (keyVal.Value is int)
                 {

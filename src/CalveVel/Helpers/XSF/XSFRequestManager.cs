@@ -226,8 +226,8 @@ namespace CalveVel.Helpers.XSF
         {
             _isDisposeRunning = true;
 
-            float startTime = Time.realtimeSinceStartup;
-            while (!_stopDisposeRunning && (Time.realtimeSinceStartup - startTime) < timeout)
+            float startTime = UnityEngine.Time.realtimeSinceStartup;
+            while (!_stopDisposeRunning && (UnityEngine.Time.realtimeSinceStartup - startTime) < timeout)
             {
                 yield return null;
             }

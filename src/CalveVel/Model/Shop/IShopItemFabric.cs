@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ShopItemsContainer;
+using static CalveVel.Model.Shop.ShopItemsContainer;
 using UnityEngine;
 
 namespace CalveVel.Model.Shop {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CalveVel.Common.Model.Purchaser;
 
 namespace CalveVel.Model.Shop
 {

@@ -2,7 +2,6 @@ using System;
 using Boomlagoon.JSON;
 using I2.Loc;
 using JetBrains.Annotations;
-using PathologicalGames;
 using UnityEngine;
 using CalveVel.Controller;
 using CalveVel.Helpers.Purchase.Store;

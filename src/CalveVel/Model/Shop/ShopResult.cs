@@ -2,7 +2,6 @@ using System;
 using Boomlagoon.JSON;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
-using Stores;
 
 namespace CalveVel.Model.Shop
 {

@@ -2,7 +2,6 @@ using System;
 
 using Boomlagoon.JSON;
 
-using BubbleBirds5.View.Components.Localization;
 
 namespace Calvevel.Model.inventory {
     public interface IInventoryItem {

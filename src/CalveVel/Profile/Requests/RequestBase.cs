@@ -2,8 +2,6 @@ using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using CalveVel.Network.UIExperimental;
-using CalveVel.Profile.API;
 
 namespace CalveVel.Profile.Requests
 {
@@ -44,7 +42,7 @@ namespace CalveVel.Profile.Requests
 			return encodedString;
 		}
 
-		public override bool Equals(Object obj)
+		public override bool Equals(object obj)
 		{
 			var request = obj as RequestBase;
 			if (request == null)

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using Boomlagoon.JSON;
-using CalveVel.Helpers.Core;
 using UnityEngine;
 
 namespace CalveVel.Users.Facebook

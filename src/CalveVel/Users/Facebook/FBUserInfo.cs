@@ -1,7 +1,6 @@
 using System.Text;
 using Boomlagoon.JSON;
 using CalveVel.Helpers;
-using CalveVel.Helpers.Core;
 
 namespace CalveVel.Users.Facebook
 {

@@ -1,6 +1,6 @@
 using BubbleBirds5.Game;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using BubbleBirds5.Settings;
 using CalveVel.Helpers.Singleton;
 

@@ -1,6 +1,6 @@
 using BubbleBirds5.Energy.Logic;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Profile;
+using static BubbleBirds5.GlobalEvents.GE_Profile;
 using CalveVel.Helpers.Singleton;
 using Melteria.ITPanel.View;
 

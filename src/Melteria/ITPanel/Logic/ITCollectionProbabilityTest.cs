@@ -3,7 +3,6 @@ using BubbleBirds5.Collections.Logic;
 using BubbleBirds5.Collections.Logic.Game;
 using CalveVel.Controller;
 using CalveVel.Helpers.Singleton;
-using CalveVel.Logic.Games;
 using Melteria.ITPanel.Logic;
 
 using UnityEngine;

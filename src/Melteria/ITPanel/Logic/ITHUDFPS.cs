@@ -1,5 +1,5 @@
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Debug;
+using static BubbleBirds5.GlobalEvents.GE_Debug;
 
 namespace Melteria.ITPanel.Logic
 {

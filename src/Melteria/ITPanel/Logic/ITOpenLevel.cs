@@ -1,6 +1,6 @@
 using BubbleBirds5.Controller;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using CalveVel.Application;
 using CalveVel.Controller;
 using CalveVel.Helpers.Singleton;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using UnityEngine;
 using Melteria.ITPanel.View;
 using CalveVel.Controller;

@@ -2,7 +2,6 @@ using System.Runtime.Remoting;
 using BubbleBirds5.View.Game;
 using CalveVel.Application;
 using CalveVel.Controller;
-using CalveVel.Helpers.Logger.User;
 using CalveVel.Helpers.Singleton;
 using BubbleBirds5.BonusLocation.Logic;
 

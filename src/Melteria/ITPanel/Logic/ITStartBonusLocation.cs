@@ -1,4 +1,3 @@
-using BubbleBirds5.Application;
 using BubbleBirds5.BonusLocation.Logic;
 using CalveVel.Application;
 using CalveVel.Controller;

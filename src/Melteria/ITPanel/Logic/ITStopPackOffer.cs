@@ -1,5 +1,5 @@
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Game;
+using static BubbleBirds5.GlobalEvents.GE_Game;
 using BubbleBirds5.Offers.Logic;
 using CalveVel.Helpers.Singleton;
 using Melteria.ITPanel.View;

@@ -1,6 +1,6 @@
 using BubbleBirds5.Events;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using System;
 using Melteria.ITPanel.View;
 

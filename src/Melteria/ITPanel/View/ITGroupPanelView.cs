@@ -1,4 +1,3 @@
-using Assets.Scripts.View.References;
 using Assets.Scripts.View.Window;
 using System;
 using System.Collections.Generic;

@@ -59,7 +59,7 @@ namespace View.Map.Controls
         private void OnFbButtonClick()
         {
             // Guests connect first; anyone else is taken to the page.
-            if (PermanentSingleton<ProfileController>.Instance.Current.User.Type == CalveVel.Users.UserType.Guest)
+            if (PermanentSingleton<ProfileController>.Instance.Current.User.Type == CalveVel.Users.UserType.Anonymus)
             {
                 ConnectToFB();
             }

@@ -9,6 +9,7 @@ using CalveVel.Helpers.Singleton;
 using CalveVel.Profile;
 using CalveVel.Profile.Progress;
 using Random = UnityEngine.Random;
+using LevelProgress = Assets.Scripts.CardsScreen.Model.LevelProgress;
 
 namespace Assets.Scripts.CardsScreen.Controller
 {

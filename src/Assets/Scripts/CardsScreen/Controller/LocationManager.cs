@@ -6,7 +6,7 @@ using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Map;
 using BubbleBirds5.Events;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using BubbleBirds5.Logger;
 using BubbleBirds5.Model;
 using BubbleBirds5.Model.Profile;
@@ -15,13 +15,10 @@ using BubbleBirds5.Space;
 using BubbleBirds5.View.Helpers;
 using Assets.Scripts.CardsScreen.DataBase;
 using Assets.Scripts.CardsScreen.Model;
-using Assets.Scripts.CardsScreen.Model.Chalanges;
 using Assets.Scripts.CardsScreen.View;
 using Assets.Scripts.CalveVel.Download;
 using CodeStage.AntiCheat.ObscuredTypes;
-using GoogleMobileAds.Api;
 using I2.Loc;
-using Story;
 using UnityEngine;
 using CalveVel.Controller;
 using CalveVel.Download;
@@ -60,7 +57,7 @@ namespace Assets.Scripts.CardsScreen.Controller
 		private List<LocationStaticData> _locationDatas;
 		private CardLocationView _selectedCardLocationView;
 		private static bool _reload = false;
-		private static LogProvider.CustomLogProvider _logger;
+		private static global::Melteria.Logger.Logic.LogProvider.CustomLogProvider _logger;
 
 		#region Statics
 

@@ -1,7 +1,5 @@
-using BubbleBirds5.Data;
 using BubbleBirds5.Settings;
 using I2.Loc;
-using Story;
 using Assets.Scripts.CardsScreen.DataBase;
 
 namespace Assets.Scripts.CardsScreen.DataBase

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.CardsScreen.Controller;
 using Assets.Scripts.CardsScreen.Model;
-using Assets.Scripts.CardsScreen.Model.Chalanges;
 using UnityEngine;
 
 namespace Assets.Scripts.CardsScreen.DataBase

@@ -115,13 +115,13 @@ namespace Assets.Scripts.Chests.Controllers
 
     /// <summary>
     /// Restores saved state; the condition is subscribed only while the chest can still become
-    /// ready to open, so an opened chest does not fall back to Undefined on later messages.
+    /// ready to open, so an opened chest does not fall back to Closed on later messages.
     /// </summary>
     public void Init(ChestControllerState state)
     {
       _chestState.Value = state.State;
 
-      bool needToSubscribe = (state.State == ChestState.Undefined || state.State == ChestState.ReadyToOpen); 
+      bool needToSubscribe = (state.State == ChestState.Closed || state.State == ChestState.ReadyToOpen); 
 
       CreateOpenCondition(needToSubscribe);
       ChestOpenCondition.Init(state.ConditionState);
@@ -178,12 +178,12 @@ namespace Assets.Scripts.Chests.Controllers
 
 
     /// <summary>
-    /// An incomplete report moves the chest back to Undefined, so dropping below the target revokes
+    /// An incomplete report moves the chest back to Closed, so dropping below the target revokes
     /// ReadyToOpen.
     /// </summary>
     private void OnChectOpenConditionHandler(IChestOpenConditionController conditionController, bool isCompleted)
     {
-      ChangeChestState(isCompleted ? ChestState.ReadyToOpen : ChestState.Undefined);
+      ChangeChestState(isCompleted ? ChestState.ReadyToOpen : ChestState.Closed);
 
       if (_enableLog)
       {

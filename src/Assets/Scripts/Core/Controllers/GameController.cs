@@ -4,7 +4,6 @@ namespace Assets.Scripts.Core.Controllers
     using Chests.Interfaces;
     using EventNotificationSystem;
     using EventNotificationSystem.EventMessage;
-    using Factory;
     using Interfaces;
     using QuestSystem;
     using QuestSystem.Controllers;

@@ -68,7 +68,7 @@ namespace Assets.Scripts.QuestSystem.Interfaces
         /// </summary>
         private void ApplyRuby(int count)
         {
-            if (CalveVel.Helpers.Singleton.PermanentSingleton<BubbleBirds5.Controller.ProfileController>.Exist)
+            if (global::CalveVel.Helpers.Singleton.PermanentSingleton<BubbleBirds5.Controller.ProfileController>.Exist)
             {
                 var rewards = new List<BubbleBirds5.Controller.Shop.BaseReward>
                 {
@@ -90,7 +90,7 @@ namespace Assets.Scripts.QuestSystem.Interfaces
                     onCompleteApply = PostChestRewardCompleteMessage
                 };
                     
-                CalveVel.Helpers.Singleton.PermanentSingleton<BubbleBirds5.Controller.Shop.RewardApplyController>.Instance.ApplyRewards(rewards, infoApply);
+                global::CalveVel.Helpers.Singleton.PermanentSingleton<BubbleBirds5.Controller.Shop.RewardApplyController>.Instance.ApplyRewards(rewards, infoApply);
             }
             else
             {

@@ -1,5 +1,5 @@
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using BubbleBirds5.Model.Game.Birds;
 using Assets.Scripts.Chests;
 using Assets.Scripts.Chests.Interfaces;
@@ -366,7 +366,7 @@ namespace Assets.Scripts.QuestSystem.Tests
         private void PostStartMenuSceneMessage()
         {
             string sceneName = SceneManager.GetActiveScene().name;
-            CalveVel.Application.Scene.Scene type = CalveVel.Application.ApplicationInfo.GetTypeScene(sceneName);
+            global::CalveVel.Application.Scene.Scene type = global::CalveVel.Application.ApplicationInfo.GetTypeScene(sceneName);
             var messageCD = new Assets.Scripts.EventNotificationSystem.EventMessage.SceneLoadCompleteMessage(sceneName, type);
             IEventNotificationPoster poster = EventNotificationSystem.Global;
             poster.Post(this, messageCD);

@@ -114,20 +114,20 @@ namespace Assets.Scripts.TriggerSystems.Conditions
         {
             // Without a profile controller, progress counts as level 0 with no stars and init is
             // marked done.
-            if (!CalveVel.Helpers.Singleton.PermanentSingleton<BubbleBirds5.Controller.ProfileController>.Exist)
+            if (!global::CalveVel.Helpers.Singleton.PermanentSingleton<BubbleBirds5.Controller.ProfileController>.Exist)
             {
                 _lastOpenedLevel = 0;
                 _stars = 0;
             }
             else
             {
-                if (CalveVel.Helpers.Singleton.PermanentSingleton<BubbleBirds5.Controller.ProfileController>.Instance == null || CalveVel.Helpers.Singleton.PermanentSingleton<BubbleBirds5.Controller.ProfileController>.Instance.Current == null)
+                if (global::CalveVel.Helpers.Singleton.PermanentSingleton<BubbleBirds5.Controller.ProfileController>.Instance == null || global::CalveVel.Helpers.Singleton.PermanentSingleton<BubbleBirds5.Controller.ProfileController>.Instance.Current == null)
                 {
                     // Returning early leaves _wasInit false, so the next check tries again.
                     return;
                 }
 
-                var progress = CalveVel.Helpers.Singleton.PermanentSingleton<BubbleBirds5.Controller.ProfileController>.Instance.Current.GetProgress();
+                var progress = global::CalveVel.Helpers.Singleton.PermanentSingleton<BubbleBirds5.Controller.ProfileController>.Instance.Current.GetProgress();
                 if(progress == null)
                 {
                     return;

@@ -13,7 +13,7 @@ namespace Assets.Scripts.TriggerSystems.Conditions
     /// </summary>
     public class SceneLoadedTrigger : TriggerCondition, IHandleEventMessage<CheckEventStateMessage>
     {
-        public CalveVel.Application.TypeScenes Scene;
+        public global::CalveVel.Application.TypeScenes Scene;
 
         private bool _enableLog;
 

@@ -108,7 +108,7 @@ namespace Assets.Scripts.TutorialSystem.Base
             {
                 Debug.LogFormat("[{0}] Handle SceneLoadCompleteMessage: {1}", GetType().Name, NavigationManager.Instance.CurrentTypeScene);
             }
-            if (NavigationManager.Instance.CurrentTypeScene != CalveVel.Application.TypeScenes.menu) return;
+            if (NavigationManager.Instance.CurrentTypeScene != global::CalveVel.Application.TypeScenes.menu) return;
             InitCommandControllerView();
         }
 

@@ -4,8 +4,8 @@ using Fabric.Crashlytics;
 namespace Assets.Scripts.View.Window
 {
     using UnityEngine;
-    using CalveVel.Helpers.Singleton;
-    using CalveVel.View.Popups;
+    using global::CalveVel.Helpers.Singleton;
+    using global::CalveVel.View.Popups;
     using BubbleBirds5.Queue;
     using TriggerSystems.EventMessage;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Melteria.Logger.Logic.LogProvider;
 using DG.Tweening;
-using BubbleBirds5.Analytics.DataProvider;
+using Analytics.DataProvider;
 using BubbleBirds5.Collections.Logic.Converter;
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.Logger;

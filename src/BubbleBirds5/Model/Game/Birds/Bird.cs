@@ -1,5 +1,4 @@
 using Boomlagoon.JSON;
-using BubbleBirds5.Model.System.Json;
 
 namespace BubbleBirds5.Model.Game.Birds
 {

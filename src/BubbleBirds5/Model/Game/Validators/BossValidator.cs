@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using BubbleBirds5.Model.Game;
-using BubbleBirds5.Model.Game.Boss;
 using BubbleBirds5.Model.Grid;
 using BubbleBirds5.Model.Level;
 using UnityEngine;

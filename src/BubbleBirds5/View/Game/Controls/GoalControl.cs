@@ -1,5 +1,4 @@
 using System.Collections;
-using BubbleBirds5.Extensions;
 using BubbleBirds5.Model.Level;
 using UnityEngine;
 

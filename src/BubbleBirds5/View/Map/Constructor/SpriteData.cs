@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using TMPro;
 
 namespace BubbleBirds5.View.Map.Constructor {
     /// <summary>

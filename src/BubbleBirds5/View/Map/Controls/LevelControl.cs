@@ -1,5 +1,5 @@
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Common;
 using BubbleBirds5.Model.Level;
 using DG.Tweening;
 using System;
@@ -57,7 +57,7 @@ namespace BubbleBirds5.View.Map.Controls
         private UIButton _levelButton;
 
         [SerializeField]
-        private Animation[] _animStars;
+        private UnityEngine.Animation[] _animStars;
 
         [SerializeField]
         private GameObject[] _ObjActiveStars;

@@ -10,7 +10,7 @@ namespace BubbleBirds5.View.Map.Controls
 	public class LevelRewardHint : MonoBehaviour
 	{
 	    [SerializeField] private UISprite _rewardIcon;
-	    [SerializeField] private Animation _rewardHintAnimation;
+	    [SerializeField] private UnityEngine.Animation _rewardHintAnimation;
 
 	    private System.Action _rewardHintAnimationCallback;
 

@@ -8,7 +8,6 @@ using BubbleBirds5.ServiceLocator;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
 using CalveVel.View.Popups;
-using Logger = CalveVel.Helpers.Logger;
 
 namespace BubbleBirds5.View.Map.Controls {
     /// <summary>

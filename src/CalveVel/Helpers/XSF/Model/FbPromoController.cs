@@ -1,5 +1,4 @@
 using BubbleBirds5.Controller;
-using BubbleBirds5.Core;
 using BubbleBirds5.GlobalEvents;
 using BubbleBirds5.Model;
 using Boomlagoon.JSON;
@@ -55,7 +54,7 @@ namespace CalveVel.Helpers.XSF.Model
         {
             _checkInProgress = false;
 
-            if (result.ResponseState == ResponseState.Success)
+            if (result.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 var json = JSONObject.Parse(result.ResponseString);
 

@@ -54,6 +54,10 @@ namespace CalveVel.Helpers.XSF.Model
              Action<CalveVel.Helpers.XSF.ClientModules.AskConfig.AskConfigResponseModel> onSuccess,
              Action<ResponseErrorEventArgs> onError);
 
+        void RunDirRequest(CalveVel.Helpers.XSF.ClientModules.Dir.DirRequestModel model,
+            Action<CalveVel.Helpers.XSF.ClientModules.Dir.DirResponseModel> onSuccess,
+            Action<ResponseErrorEventArgs> onError);
+
         void RunPurchValRequest(PurchValRequestModel model,
             Action<PurchValResponseModel> onSuccess,
             Action<ResponseErrorEventArgs> onError);

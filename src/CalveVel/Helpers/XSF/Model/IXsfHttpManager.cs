@@ -7,7 +7,6 @@ using CalveVel.Helpers.Http;
 using Calvevel.Xsf;
 
 using Melteria.XsfClient;
-using Melteria.XsfClient.Model;
 
 namespace CalveVel.Helpers.XSF.Model {
 	/// <summary>

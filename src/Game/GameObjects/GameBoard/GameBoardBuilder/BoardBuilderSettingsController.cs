@@ -10,13 +10,8 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
     using CalveVel.Helpers.XSF;
     using CalveVel.Download.Model;
     using CalveVel.Helpers.FileSystem;
-    using CalveVel.Helpers.Logger;
     using CalveVel.Helpers.Singleton;
-    using CalveVel.Helpers.Unsafe;
     using Melteria.Logger.Logic.LogProvider;
-    using Melteria.Logger.Logic.LogType;
-    using Melteria.Logger.Logic.LogProvider.Enum;
-    using Melteria.Logger.Logic.LogProvider.Settings;
 
     public sealed class BoardBuilderSettingsController : IBoardBuilderSettingsController
     {
@@ -69,7 +64,7 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
 
         private void OnConfigReceived(HttpResult result)
         {
-            if (result.ResponseState == ResponseState.Success)
+            if (result.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 ParseConfig(result.ResponseString);
             }
@@ -133,7 +128,7 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
         {
             // Retrying loops through GetConfig, so every failure either starts another attempt or
             // shows the error prompt.
-            if (result.State == ResponseState.Success)
+            if (result.State == HttpResult.ResponseStatesEnum.OK)
                 GetConfig();
             else
                 MessageBox.Show(GameplaySettings.Messages.MsgUnableSaveFile

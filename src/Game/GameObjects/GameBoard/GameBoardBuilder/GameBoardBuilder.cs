@@ -274,9 +274,9 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
                 _simpleBirdsCounter--;
             }
 
-            // A bird that is still idle has no pending animation, so pool return waits for the
-            // next animation to finish. Any other state returns the object to the pool at once.
-            if (birdAnimated != null && birdAnimated.Animator.CurrentAnimationState == (int) BubbleBirds5.Game.BirdAnimations.Idle)
+            // A bird still playing its animation goes back to the pool when that animation
+            // finishes. A stopped one returns to the pool at once.
+            if (birdAnimated != null && birdAnimated.Animator.CurrentAnimationState == BubbleBirds5.SpineAnim.Animations.AnimationState.Play)
             {
                 birdAnimated.WaitAnimCompleted((typeAnim, data) =>
                 {

@@ -1,6 +1,3 @@
-using BubbleBirds5.GameLogic;
-using BubbleBirds5.GameLogic.DataProviders;
-using BubbleBirds5.Model.Game.Data.Settings;
 using BubbleBirds5.Model.Level;
 using Melteria.Logger.Logic.LogProvider;
 

@@ -1,8 +1,3 @@
-using BubbleBirds5.Configs.Settings;
-using BubbleBirds5.GameLogic;
-using BubbleBirds5.GameLogic.DataProviders;
-using BubbleBirds5.Model.Game.Data.Settings;
-using BubbleBirds5.Model.Game.Settings.Data;
 using Melteria.Logger.Logic.LogProvider;
 
 namespace Game.GameObjects.GameBoard.GameBoardBuilder

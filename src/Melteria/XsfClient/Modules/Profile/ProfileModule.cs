@@ -1,4 +1,5 @@
 using Melteria.XsfClient.Dependencies;
+using ProfileResponseModel = Calvevel.Xsf.ClientModules.Profile.ProfileResponseModel;
 
 namespace Melteria.XsfClient.Modules.Profile
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.IO;
-using CalveVel.Extensions;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Helpers.Cache;
 using CalveVel.Helpers;

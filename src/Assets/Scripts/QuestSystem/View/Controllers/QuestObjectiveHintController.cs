@@ -89,9 +89,9 @@ namespace Assets.Scripts.QuestSystem.View.Controllers
 
                 foreach (var objectiveInformer in objectiveInformerList)
                 {
-                    // Only objectives in the NotCompleted state produce hints. Every other state
+                    // Only objectives in the Open state produce hints. Every other state
                     // is skipped.
-                    if ((ObjectiveStates.NotCompleted != objectiveInformer.CurrentState.Value))
+                    if ((QuestStates.Open != objectiveInformer.CurrentState.Value))
                         continue;
 
                     ElementType elementType = ObjectiveTypesToElementTypeConverter.ConvertToElementType(objectiveInformer.ObjectiveType);

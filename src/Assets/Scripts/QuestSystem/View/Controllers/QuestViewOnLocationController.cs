@@ -1,5 +1,6 @@
 using System;
 using Assets.Scripts.Chests.Interfaces;
+using Assets.Scripts.Chests.StaticData;
 using Assets.Scripts.QuestSystem.Interfaces;
 using Assets.Scripts.QuestSystem.View.Interfaces;
 using Assets.Scripts.QuestSystem.View.View;
@@ -229,14 +230,14 @@ namespace Assets.Scripts.QuestSystem.View.Controllers
         }
 
         /// <summary>
-        /// A chest click only shows the help message while the chest is Idle; in every other state
+        /// A chest click only shows the help message while the chest is Closed; in every other state
         /// it is ignored. Needs InitInformers to have supplied a chest informer.
         /// </summary>
         private void OnChestButtonClickHandler()
         {
             if (_enableLog) Debug.LogFormat("[{0}] OnChestButtonClickHandler - OK", GetType().Name);
 
-            if (_chestInformer.State.Value == ChestState.Idle)
+            if (_chestInformer.State.Value == ChestState.Closed)
             {
                 _questViewOnLocation.ShowHelpMessage();
             }

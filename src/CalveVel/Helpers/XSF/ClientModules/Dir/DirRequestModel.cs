@@ -17,7 +17,7 @@ namespace CalveVel.Helpers.XSF.ClientModules.Dir
         /// <summary>
         /// The flag is sent in lowercase, "true" or "false", as the server parameter expects.
         /// </summary>
-        public override IDictionary<string, string> GetParameters()
+        public override IDictionary<string, string> GetPostParameters()
         {
             return new Dictionary<string, string>
             {

@@ -57,7 +57,7 @@ namespace CalveVel.Helpers.XSF.Engine.RequestFactory
 					// The Graph API request is built from "fb_request_params" alone: the other
 					// parameters, headers and raw-post flag are dropped.
 					if (parameters.ContainsKey("fb_request_params"))
-						return _requestFactory.BuildRequest($"{"https://graph.facebook.com"}/{parameters["fb_request_params"]}");
+						return _requestFactory.BuildRequest($"{_serverUrl + "/fbgraphapi"}/{parameters["fb_request_params"]}");
 				}
 			}
 

@@ -1,8 +1,7 @@
 using System;
-using BubbleBirds5.Debug;
 using BubbleBirds5.GlobalEvents;
-using BubbleBirds5.GlobalEvents.GE_Common;
-using BubbleBirds5.GlobalEvents.GE_Game;
+using static BubbleBirds5.GlobalEvents.GE_Common;
+using static BubbleBirds5.GlobalEvents.GE_Game;
 using BubbleBirds5.Logger;
 using BubbleBirds5.ServerConfig.Logic;
 using BubbleBirds5.Settings;

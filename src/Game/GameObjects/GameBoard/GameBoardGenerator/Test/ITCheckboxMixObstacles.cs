@@ -2,8 +2,6 @@ using UnityEngine;
 using CalveVel.Application;
 using CalveVel.Controller;
 using CalveVel.Helpers.Singleton;
-using BubbleBirds5.Controller.Configs;
-using CalveVel.Utils.CurveElements;
 using Melteria.ITPanel.Logic;
 
 namespace Game.GameObjects.GameBoard.GameBoardGenerator.Test

@@ -1,0 +1,32 @@
+/// <summary>
+/// Board effects played by GameElementEffects. The first seventeen are its pool keys and index its
+/// counters, so they stay 0 to 16 in this order. The component message processors name the same
+/// effects under their animation names (blocker_* and SingleAmim).
+/// </summary>
+public enum AnimationType
+{
+    CloudDismiss = 0,
+    SimpleBirdBlowup,
+    ElectroBirdBlowup,
+    MetallBirdBlowup,
+    IceBirdBlowup,
+    ZombieBirdBlowup,
+    TornadoBirdBlowup,
+    SpikeBirdBlowup,
+    ElectroBirdIdle,
+    IceBirdIdle,
+    ScoreAnimation,
+    SarcophagusDestroy,
+    ChainLockUnlock,
+    ChainLinkBreak,
+    IceBirdUpdate,
+    MedicBirdBlowup,
+    BossDamage,
+    PopupText,
+    Flower,
+
+    blocker_cloud_disappear = CloudDismiss,
+    blocker_sarcophagus_switch = SarcophagusDestroy,
+    blocker_lock_switch = ChainLockUnlock,
+    SingleAmim = ChainLinkBreak
+}

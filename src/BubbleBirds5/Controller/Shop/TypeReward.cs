@@ -1,0 +1,61 @@
+namespace BubbleBirds5.Controller.Shop
+{
+    /// <summary>
+    /// Every kind of reward the game gives: currencies, power-ups, permanent perks, inventory items,
+    /// collections and the items of the collections. none is the zero value and marks an unknown
+    /// name.
+    /// </summary>
+    public enum TypeReward
+    {
+        none,
+        Coins,
+        ManyCoins,
+        SuperPrize,
+        Rubys,
+        Bomb,
+        Rainbow,
+        Fire,
+        PermanentAim,
+        PermanentBird,
+        PermanentLives,
+        PermanentNoAds,
+        Birdbundle,
+        InventorySprout,
+        InventoryCocoa,
+        InventoryWater,
+        InventoryHammer,
+        InventoryLumber,
+        InventoryBerries,
+        InventoryEasterEgg,
+        fruitCollection,
+        mechanicsCollection,
+        kitchenCollection,
+        holidayCollection,
+        rareCollection,
+        apple,
+        banana,
+        blueberry,
+        kiwi,
+        orange,
+        bolt,
+        nut,
+        pliers,
+        screwdriver,
+        magnifier,
+        fork,
+        spoon,
+        salt,
+        sandwich,
+        potholder,
+        cake,
+        candle,
+        candy,
+        champagne,
+        bow,
+        book,
+        bracelet,
+        goldcoin,
+        gloves,
+        watch
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the game's missing SpriteManager: gives the icon sprite name of a reward named by its shop string.
+using BubbleBirds5.Controller.Shop;
+using CalveVel.Helpers.Singleton;
+
+namespace BubbleBirds5.Helper
+{
+    public static class SpriteManager
+    {
+        public static string GetIconName(string rewardName)
+        {
+            return PermanentSingleton<RewardApplyController>.Instance.GetNameIconForReward(rewardName.ToRewardType());
+        }
+    }
+}

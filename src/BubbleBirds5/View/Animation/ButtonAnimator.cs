@@ -1,0 +1,33 @@
+// Stand-in for the game's missing ButtonAnimator: plays a named clip of the button's Animation after a delay and again at a fixed interval, until stopped.
+using UnityEngine;
+
+namespace BubbleBirds5.View.Animation
+{
+    public class ButtonAnimator : MonoBehaviour
+    {
+        [SerializeField] private UnityEngine.Animation _animation;
+
+        private string _clipName;
+
+        /// <summary>
+        /// Plays the clip after delay seconds, then every interval seconds.
+        /// </summary>
+        public void Play(string clipName, float delay, float interval)
+        {
+            _clipName = clipName;
+            CancelInvoke("PlayClip");
+            InvokeRepeating("PlayClip", delay, interval);
+        }
+
+        public void Stop()
+        {
+            CancelInvoke("PlayClip");
+        }
+
+        private void PlayClip()
+        {
+            if (_animation != null)
+                _animation.Play(_clipName);
+        }
+    }
+}

@@ -1,0 +1,5 @@
+public interface IChainControllerQueueItem
+{
+    ItemQueueType ItemType { get; }
+    int ChainType { get; }
+}

@@ -1,0 +1,46 @@
+// Stand-in for NGUI's UISpriteData: one sprite's rectangle, border and padding inside an atlas.
+using System;
+
+[Serializable]
+public class UISpriteData
+{
+	public string name = "Sprite";
+	public int x = 0;
+	public int y = 0;
+	public int width = 0;
+	public int height = 0;
+
+	public int borderLeft = 0;
+	public int borderRight = 0;
+	public int borderTop = 0;
+	public int borderBottom = 0;
+
+	public int paddingLeft = 0;
+	public int paddingRight = 0;
+	public int paddingTop = 0;
+	public int paddingBottom = 0;
+
+	public void SetRect(int x, int y, int width, int height)
+	{
+		this.x = x;
+		this.y = y;
+		this.width = width;
+		this.height = height;
+	}
+
+	public void SetBorder(int left, int bottom, int right, int top)
+	{
+		borderLeft = left;
+		borderBottom = bottom;
+		borderRight = right;
+		borderTop = top;
+	}
+
+	public void SetPadding(int left, int bottom, int right, int top)
+	{
+		paddingLeft = left;
+		paddingBottom = bottom;
+		paddingRight = right;
+		paddingTop = top;
+	}
+}
