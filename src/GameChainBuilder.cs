@@ -576,7 +576,7 @@ public class GameChainBuilder : IGameChainBuilder
 	private bool ShouldDrop(GameBoardPoint elementPosition)
 	{
 		_logger.LogFormat(this, "GameChainBuilder ShouldDrop {0}, {1}", elementPosition.X, elementPosition.Y);
-		if (PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Default)
+		if (PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Normal)
 		{
 			GameElementBase elementByCoordinates = Singleton<GameUtils>.Instance.GetElementByCoordinates(elementPosition);
 			if ((bool)elementByCoordinates)

@@ -13,8 +13,34 @@ public class GameChainConsts
 		Blownup,
 		Matched,
 		PreModify,
-		PostModify
+		PostModify,
+		// Other names the board manager uses for the same chains; the third is the mock-match
+		// chain (SecondaryChainType.MockMatched).
+		ModifyCloudType1 = PreModify,
+		ModifyCloudType2 = PostModify,
+		ModifyCloudType3 = 8
 	}
+
+	/// <summary>
+	/// Chain ids under the names the chain controller and processor use. The controller builds
+	/// them in the order line, bomb, snowflake, snowball, circle, final, the order GameChainBuilder
+	/// needs (match, blow-up, destroy, pre-modify, drop, post-modify); horizontal to final span
+	/// ids 1 to 7.
+	/// </summary>
+	public const int CHAIN_HORIZONTAL = (int)ChainType.Updated;
+	public const int CHAIN_LINE = (int)ChainType.Matched;
+	public const int CHAIN_BOMB = (int)ChainType.Blownup;
+	public const int CHAIN_SNOWFLAKE = (int)ChainType.Destroyed;
+	public const int CHAIN_SNOWBALL = (int)ChainType.PreModify;
+	public const int CHAIN_CIRCLE = (int)ChainType.Dropped;
+	public const int CHAIN_FINAL = (int)ChainType.PostModify;
+
+	public const int LIGHTNING_CHAIN = (int)ChainType.Matched;
+	public const int RAINBOW_CHAIN = (int)ChainType.Blownup;
+	public const int ICE_CHAIN = (int)ChainType.Updated;
+	public const int DROP_CHAIN = (int)ChainType.Dropped;
+	public const int LOCK_CHAIN = (int)ChainType.PreModify;
+	public const int UNLOCK_CHAIN = (int)ChainType.PostModify;
 
 	public enum SecondaryChainType
 	{

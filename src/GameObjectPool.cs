@@ -95,7 +95,7 @@ public class GameObjectPool : Singleton<GameObjectPool>
     {
         //Check if the element is not simple bird.
         BirdColored birdScript = usedBird as BirdColored;
-        if (birdScript != null && birdScript.ActualType == GameConsts.BirdType)
+        if (birdScript != null && birdScript.ActualType == ElementType.BirdSimple)
         {
             if (birdScript.State == ElementState.Reset)
                 return;

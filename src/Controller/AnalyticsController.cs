@@ -647,6 +647,25 @@ namespace Controller
             }, AnalyticsType.Infinario);
         }
 
+        public void LogWindowOpening(string windowName)
+        {
+            AnalyticsManager.Instance.SendEvent("window_opening", new Dictionary<string, object>
+            {
+                {"window_name", windowName},
+                { "game_version", BundleConsts.BUNDLE_VERSION }
+            }, AnalyticsType.Infinario);
+        }
+
+        public void LogWindowClosing(string windowName, string closeType)
+        {
+            AnalyticsManager.Instance.SendEvent("window_closing", new Dictionary<string, object>
+            {
+                {"window_name", windowName},
+                {"close_type", closeType},
+                { "game_version", BundleConsts.BUNDLE_VERSION }
+            }, AnalyticsType.Infinario);
+        }
+
         public void LogContentPackLoaded(string packId, string duration, string result, string progress = "undefined", string description = "")
         {
             AnalyticsManager.Instance.SendEvent("content_pack_loaded", new Dictionary<string, object>
@@ -1107,6 +1126,82 @@ namespace Controller
             };
 
             AnalyticsManager.Instance.SendEvent("rewarded_ad_requested", dict, AnalyticsType.Infinario);
+        }
+
+        public void CollectionCompleted(int levelNumber, string collectionId, string techParams)
+        {
+            AnalyticsManager.Instance.SendEvent("collection_completed", new Dictionary<string, object>
+            {
+                {"level_number", levelNumber},
+                {"collection_id", collectionId},
+                {"tech_params", techParams}
+            }, AnalyticsType.Infinario);
+        }
+
+        public void CollectionRewarded(int levelNumber, string collectionId, string techParams)
+        {
+            AnalyticsManager.Instance.SendEvent("collection_rewarded", new Dictionary<string, object>
+            {
+                {"level_number", levelNumber},
+                {"collection_id", collectionId},
+                {"tech_params", techParams}
+            }, AnalyticsType.Infinario);
+        }
+
+        public void CollectionItemReceived(int levelNumber, string source, string method, string itemType, string collectionType)
+        {
+            AnalyticsManager.Instance.SendEvent("collection_item_received", new Dictionary<string, object>
+            {
+                {"level_number", levelNumber},
+                {"source", source},
+                {"method", method},
+                {"item_type", itemType},
+                {"collection_type", collectionType}
+            }, AnalyticsType.Infinario);
+        }
+
+        public void CollectionItemSpent(int levelNumber, string itemType, string collectionType)
+        {
+            AnalyticsManager.Instance.SendEvent("collection_item_spent", new Dictionary<string, object>
+            {
+                {"level_number", levelNumber},
+                {"item_type", itemType},
+                {"collection_type", collectionType}
+            }, AnalyticsType.Infinario);
+        }
+
+        public void BonusLocationPresented(int levelNumber)
+        {
+            AnalyticsManager.Instance.SendEvent("bonus_location_presented", new Dictionary<string, object>
+            {
+                {"level_number", levelNumber}
+            }, AnalyticsType.Infinario);
+        }
+
+        public void BonusLocationOpened(int levelNumber, string source)
+        {
+            AnalyticsManager.Instance.SendEvent("bonus_location_opened", new Dictionary<string, object>
+            {
+                {"level_number", levelNumber},
+                {"source", source}
+            }, AnalyticsType.Infinario);
+        }
+
+        public void BonusLocationRewardReceived(int levelNumber)
+        {
+            AnalyticsManager.Instance.SendEvent("bonus_location_reward_received", new Dictionary<string, object>
+            {
+                {"level_number", levelNumber}
+            }, AnalyticsType.Infinario);
+        }
+
+        public void BonusLocationFinished(int levelNumber, bool isPassed)
+        {
+            AnalyticsManager.Instance.SendEvent("bonus_location_finished", new Dictionary<string, object>
+            {
+                {"level_number", levelNumber},
+                {"is_passed", isPassed}
+            }, AnalyticsType.Infinario);
         }
 
         public void LogBossLevelCompleteEvent(LevelResultData levelResultData)

@@ -39,7 +39,7 @@ namespace Controller
         {
             get
             {
-                return PermanentSingleton<LoggerController>.Instance.Logger ?? new Melteria.Logger.Logic.LogProvider.CustomLogProvider();
+                return PermanentSingleton<LoggerController>.Instance.Logger ?? new Melteria.Logger.Logic.LogProvider.CustomLogProvider(true);
             }
         }
 

@@ -29,7 +29,7 @@ namespace Player
             Dictionary<string, string> options = ReadOptions(args);
             if (options == null)
             {
-                Console.Error.WriteLine("usage: Player [--data DIR] [--resources DIR] [--server URL] [--seconds N] [--device-id ID] [--scenes FILE] [--realtime]");
+                Console.Error.WriteLine("usage: Player [--data DIR] [--resources DIR] [--server URL (default http://127.0.0.1:5080)] [--seconds N] [--device-id ID] [--scenes FILE] [--realtime]");
                 return 2;
             }
             string seconds = Option(options, "seconds", "PLAYER_SECONDS", null);
@@ -43,11 +43,8 @@ namespace Player
             Console.WriteLine("[player] data " + Application.persistentDataPath + ", resources " + EngineSettings.ResourcesFolder);
 
             LoadGameAssembly();
-            string server = Option(options, "server", "PLAYER_SERVER", null);
-            if (server != null)
-                SetServer(server.TrimEnd('/'));
-            else
-                Console.WriteLine("[player] no --server given: the game keeps its own server addresses");
+            // The game's server is always this machine: the game-server stand-in, at the given address.
+            SetServer(Option(options, "server", "PLAYER_SERVER", "http://127.0.0.1:5080").TrimEnd('/'));
 
             string scenes = Option(options, "scenes", "PLAYER_SCENES", Path.Combine(AppContext.BaseDirectory, "scenes.json"));
             RegisterScenes(File.ReadAllText(scenes));

@@ -63,7 +63,7 @@ namespace AppEngine.SceneInit
             _chestBonuseRewardManager = new ChestBonuseRewardManager(_bonusController.Progress, WindowController.Instance, _bonusViewController);
 
             var initializeBonuseLocationItem = new ProcessInitializeMaterial();
-            var initMusic = new CustomProcessInitialize(OnInitMusic);
+            var initMusic = new CustomProcessInitialize(OnInitMusic, null);
 
             // Setup order is energy refill, then the material item, then music, then the menu,
             // then the view; each one starts only after the one before it.
@@ -118,7 +118,7 @@ namespace AppEngine.SceneInit
         {
            // Completion is reported right after the clip is requested, so setup does not wait for
            // the music to load.
-           Singleton<AudioLoader>.Instance.GetClip("ST_map_1", PlayTheme);
+           Singleton<AudioLoader>.Instance.GetClip("ST_map_1", PlayTheme, false);
             if (onComplete != null)
             {
                 onComplete.Invoke();

@@ -31,6 +31,22 @@ namespace BubbleBirds5.ABTest
             protected set { _numberExtraBirdsForAds = value; }
         }
 
+        /// <summary>
+        /// The floor of a generated level's domain is its base domain divided by this; 1 (group
+        /// a) leaves the board builder's level settings off. Only the test panels change it.
+        /// </summary>
+        private int _minDifficultyDivider = 1;
+
+        public int GetMinDifficultyDivider()
+        {
+            return _minDifficultyDivider;
+        }
+
+        public void SetTestMinDifficultyDivider(int divider)
+        {
+            _minDifficultyDivider = divider;
+        }
+
         public virtual void Parse(JSONObject jsonParam)
         {
             

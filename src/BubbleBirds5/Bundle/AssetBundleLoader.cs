@@ -6,7 +6,6 @@ namespace BubbleBirds5.Bundle
 
 	using Melteria.Logger;
 	using Melteria.Logger.Logic.LogProvider;
-	using Melteria.Logger.Settings;
 
 	using CalveVel.Helpers.Singleton;
 	using CalveVel.Download;

@@ -8,7 +8,6 @@ namespace BubbleBirds5.Bundle
 
 	using Melteria.Logger;
 	using Melteria.Logger.Logic.LogProvider;
-	using Melteria.Logger.Settings;
 
 	using CalveVel.Helpers.Singleton;
 	using CalveVel.Download;
@@ -276,7 +275,7 @@ namespace BubbleBirds5.Bundle
 		/// </summary>
 		private void PackLoadedCallback(IContentProcessResult loadContentResult, object requestObject)
 		{
-			if (loadContentResult.State == Assets.Scripts.CalveVel.Download.ProcessResultState.Success)
+			if (loadContentResult.State == Assets.Scripts.CalveVel.Download.ProcessResultState.Ok)
 			{
 				RestartLoadBundle();
 			}
@@ -303,7 +302,7 @@ namespace BubbleBirds5.Bundle
 
 		private void MsgDialogComplete(MessageBox.DialogResult dialogResult, object requestObject)
 		{
-			if (dialogResult == MessageBox.DialogResult.OK)
+			if (dialogResult == MessageBox.DialogResult.Ok)
 			{
 				// requestObject carries the bundle name passed originally, so OK retries the same
 				// content.

@@ -3,7 +3,6 @@ namespace BubbleBirds5.Bundle
 	using System;
 
 	using Melteria.Logger;
-	using Melteria.Logger.Settings;
 
 	public sealed class FailRequestLoad
 	{

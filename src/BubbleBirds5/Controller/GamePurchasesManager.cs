@@ -31,7 +31,7 @@ namespace BubbleBirds5.Controller
 		{
 			// The caller's callback travels with the request as ClientRequestObject.
 			var callback = httpResult.ClientRequestObject as Action<GamePurchasesContainer>;
-			if (httpResult.ResponseState == HttpResult.State.Success)
+			if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
 			{
 				GamePurchasesContainer newContainer = GamePurchasesContainer.Parse(httpResult.ResponseString);
 				if (newContainer != null)
@@ -55,7 +55,7 @@ namespace BubbleBirds5.Controller
 		private void SaveResponseCallback(HttpResult httpResult)
 		{
 			var callback = httpResult.ClientRequestObject as Action<bool>;
-			if (httpResult.ResponseState == HttpResult.State.Success)
+			if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
 			{
 				if (callback != null) callback(true);
 			}

@@ -105,7 +105,7 @@ namespace BubbleBirds5.Controller
             PermanentSingleton<XSFHttpManager>.Instance.GetFileAsString("Levels.json", GetBaseLevelsResponseCallback, hashtable, FileRequestMode.Normal);
         }
 
-        public int GetGameElementCount(string levelId, Game.ElementType elementType, Model.Game.Birds.Color elementColor = Model.Game.Birds.Color.Undefined)
+        public int GetGameElementCount(string levelId, BubbleBirds5.Game.ElementType elementType, Model.Game.Birds.Color elementColor = Model.Game.Birds.Color.Undefined)
         {
             var typeForResult = GetEditorType(elementType, elementColor);
 
@@ -243,15 +243,15 @@ namespace BubbleBirds5.Controller
                 if (result.State == ProcessResultState.NoSpace)
                 {
                     // Formats the message twice with the same description.
-                    MessageBox.Show(string.Format(string.Format(Settings.GameplaySettings.Messages.MsgUnableUnpackContent, result.Description), result.Description), MessageBox.ShowType.onTop, MessageBox.MessageBoxIcon.Error, MessageBox.MessageBoxButtons.OkCancel, RetryLoad, arg, MessageBox.ErrorPopupType.UnpackError);
+                    MessageBox.Show(string.Format(string.Format(BubbleBirds5.Settings.GameplaySettings.Messages.MsgUnableUnpackContent, result.Description), result.Description), MessageBox.ShowType.onTop, MessageBox.MessageBoxIcon.Error, MessageBox.MessageBoxButtons.OkCancel, RetryLoad, arg, MessageBox.ErrorPopupType.UnpackError);
                 }
                 else if (result.State == ProcessResultState.SaveError)
                 {
-                    MessageBox.Show(string.Format(Settings.GameplaySettings.Messages.MsgUnableSaveFile, result.Description), MessageBox.ShowType.onTop, MessageBox.MessageBoxIcon.Error, MessageBox.MessageBoxButtons.OkCancel, RetryLoad, arg, MessageBox.ErrorPopupType.FileSaveError);
+                    MessageBox.Show(string.Format(BubbleBirds5.Settings.GameplaySettings.Messages.MsgUnableSaveFile, result.Description), MessageBox.ShowType.onTop, MessageBox.MessageBoxIcon.Error, MessageBox.MessageBoxButtons.OkCancel, RetryLoad, arg, MessageBox.ErrorPopupType.FileSaveError);
                 }
                 else
                 {
-                    MessageBox.Show(I2.Loc.ScriptLocalization.Get(Settings.GameplaySettings.Messages.MsgUnableDownloadContent), MessageBox.ShowType.onTop, MessageBox.MessageBoxIcon.Error, MessageBox.MessageBoxButtons.OkCancel, RetryLoad, arg, MessageBox.ErrorPopupType.ContentDownloadError);
+                    MessageBox.Show(I2.Loc.ScriptLocalization.Get(BubbleBirds5.Settings.GameplaySettings.Messages.MsgUnableDownloadContent), MessageBox.ShowType.onTop, MessageBox.MessageBoxIcon.Error, MessageBox.MessageBoxButtons.OkCancel, RetryLoad, arg, MessageBox.ErrorPopupType.ContentDownloadError);
                 }
             }
         }
@@ -311,7 +311,7 @@ namespace BubbleBirds5.Controller
             }
             else
             {
-                MessageBox.Show(Settings.GameplaySettings.Messages.ServerNotAvailable,
+                MessageBox.Show(BubbleBirds5.Settings.GameplaySettings.Messages.ServerNotAvailable,
                                         MessageBox.ShowType.onTop,
                                         MessageBox.MessageBoxIcon.Error,
                                         MessageBox.MessageBoxButtons.Ok,
@@ -352,11 +352,11 @@ namespace BubbleBirds5.Controller
         /// Maps an element to its key in LevelScheme. Simple birds use their colour (0–5), others
         /// fixed keys up to 16; all animal kinds share 16. -1 means not counted.
         /// </summary>
-        private int GetEditorType(Game.ElementType elementType, Model.Game.Birds.Color elementColor)
+        private int GetEditorType(BubbleBirds5.Game.ElementType elementType, Model.Game.Birds.Color elementColor)
         {
             switch (elementType)
             {
-                case Game.ElementType.BirdSimple:
+                case BubbleBirds5.Game.ElementType.BirdSimple:
                     switch (elementColor)
                     {
                         case Model.Game.Birds.Color.Red:
@@ -374,29 +374,29 @@ namespace BubbleBirds5.Controller
                         default:
                             return -1;
                     }
-                case Game.ElementType.BirdLightning:
+                case BubbleBirds5.Game.ElementType.BirdLightning:
                     return 6;
-                case Game.ElementType.BirdMedic:
+                case BubbleBirds5.Game.ElementType.BirdMedic:
                     return 7;
-                case Game.ElementType.BirdZombie:
+                case BubbleBirds5.Game.ElementType.BirdZombie:
                     return 8;
-                case Game.ElementType.BirdMetal:
+                case BubbleBirds5.Game.ElementType.BirdMetal:
                     return 9;
-                case Game.ElementType.BirdIce:
+                case BubbleBirds5.Game.ElementType.BirdIce:
                     return 11;
-                case Game.ElementType.BirdSpike:
+                case BubbleBirds5.Game.ElementType.BirdSpike:
                     return 10;
-                case Game.ElementType.BirdNest:
+                case BubbleBirds5.Game.ElementType.BirdNest:
                     return 14;
-                case Game.ElementType.BirdTornado:
+                case BubbleBirds5.Game.ElementType.BirdTornado:
                     return 12;
-                case Game.ElementType.BirdCaged:
+                case BubbleBirds5.Game.ElementType.BirdCaged:
                     return 13;
-                case Game.ElementType.BossX7:
+                case BubbleBirds5.Game.ElementType.BossX7:
                     return 15;
-                case Game.ElementType.AnimalX1:
-                case Game.ElementType.AnimalX3:
-                case Game.ElementType.AnimalX7:
+                case BubbleBirds5.Game.ElementType.AnimalX1:
+                case BubbleBirds5.Game.ElementType.AnimalX3:
+                case BubbleBirds5.Game.ElementType.AnimalX7:
                     return 16;
                 default:
                     return -1;

@@ -1,6 +1,5 @@
 using BubbleBirds5.View;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace BubbleBirds5.Controller
 {

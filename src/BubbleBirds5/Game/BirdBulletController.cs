@@ -514,7 +514,7 @@ namespace BubbleBirds5.Game
                                         }
 
                                         GameBoardManager.Instance.GetChainController().ChainUtils
-                                            .AddChainElement(comp.Center, (int) GameElement.ChainElementType.ChainLink);
+                                            .AddChainElement(comp.Center, GameChainConsts.LOCK_CHAIN);
                                         
                                         comp.PlayFastDestroyAnim(new ElementAnimator.ElementAnimParams
                                             {Score = ScoreManager.Instance.GetMatchMultiplier()});
@@ -522,7 +522,7 @@ namespace BubbleBirds5.Game
 
                                     GameBoardManager.Instance.GetChainController().ChainUtils.AddCandidateElement(
                                         hittedElement.Center,
-                                        (int) GameElement.ChainCandidateType.SimpleChainCandidate);
+                                        (int) GameChainConsts.ChainType.ModifyCloudType1);
                                 }
                             }
                             else

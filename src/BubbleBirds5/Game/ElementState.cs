@@ -6,13 +6,16 @@ namespace BubbleBirds5.Game
     public enum ElementState
     {
         Default = 0,
-        Matched,
+        // 1 to 6 share their numbers with GameChainConsts.ChainType: the chain builder casts
+        // one to the other and compares them.
         Updated,
-        Reset,
-        Blownup,
-        Active,
-        Modified,
         Dropped,
+        Destroyed,
+        Blownup,
+        Matched,
+        Modified,
+        Active,
+        Reset,
         Bleak
     }
 }

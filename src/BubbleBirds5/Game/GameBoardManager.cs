@@ -268,7 +268,7 @@ namespace BubbleBirds5.Game
 			}
 		}
 
-		public void SpawnBird(GameBoardPoint point, ElementType type, int elementParam, Dictionary<GameComponentType, IComponentParams> modifiers)
+		public void SpawnBird(GameBoardPoint point, ElementType type, int elementParam, Dictionary<GameComponentType, IComponentParams> modifiers = null)
 		{
 			if (type == ElementType.BirdSimple)
 			{
@@ -283,7 +283,7 @@ namespace BubbleBirds5.Game
 						_simpleBirdsCounter++;
 					}
 					
-					newElement.StartAnim((int)GameElementAnimator.SwitchTable.Destroy);
+					newElement.StartAnim((int)BirdAnimations.Spawn);
 				}
 				else
 				{
@@ -320,7 +320,7 @@ namespace BubbleBirds5.Game
 				GameElementAnimated animatedElement = newElement as GameElementAnimated;
 				if (animatedElement != null)
 				{
-					animatedElement.StartAnim((int)GameElementAnimator.SwitchTable.Create);
+					animatedElement.StartAnim((int)BirdAnimations.Spawn);
 				}
 			}
 		}
@@ -372,7 +372,7 @@ namespace BubbleBirds5.Game
 		
 		public void UpdateGameBoardPosition(bool initMove = false)
 		{
-			if (CalveVel.Helpers.Singleton.PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Square)
+			if (CalveVel.Helpers.Singleton.PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Normal)
 			{
 				MoveGameBoard(initMove);
 			}
@@ -838,7 +838,7 @@ namespace BubbleBirds5.Game
 			{
 				UpdateShowEndLine();
 				GEvents.RemoveListener<GE_Common.ChangeShowLoading>(OnChangeLoadingState);
-				if (CalveVel.Helpers.Singleton.PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Square)
+				if (CalveVel.Helpers.Singleton.PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Normal)
 				{
 					CalveVel.Helpers.Singleton.Singleton<GameEventManager>.Instance.GameBoardMoveComplete += UpdateInitialBoardPosition;
 					UpdateGameBoardPosition(true);
@@ -1339,7 +1339,7 @@ namespace BubbleBirds5.Game
 		{
 			RemoveBird(callbackObject);
 			
-			bool simpleLevelWin = CalveVel.Helpers.Singleton.PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Square
+			bool simpleLevelWin = CalveVel.Helpers.Singleton.PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Normal
 			                      && _itemCounter <= 0;
 			bool circleLevelWin = CalveVel.Helpers.Singleton.PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Rotate
 			                      && BirdsCounter <= 1 /*only center bird*/;
@@ -1466,7 +1466,7 @@ namespace BubbleBirds5.Game
 				return;
 			}
 			
-			if (CalveVel.Helpers.Singleton.PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Square
+			if (CalveVel.Helpers.Singleton.PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Normal
 			    && _itemCounter <= 0 ||
 				CalveVel.Helpers.Singleton.PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Rotate
 				&& CalveVel.Helpers.Singleton.Singleton<GameUtils>.Instance.GetOccupiedPositions(_centerGameElement.Center, ElementState.Default, false, 1).Count == 0)

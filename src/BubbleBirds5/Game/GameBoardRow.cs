@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using BubbleBirds5.Controller;
+using BubbleBirds5.Model.Level;
 using BubbleBirds5.Model.Game.Birds;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
@@ -60,7 +61,7 @@ namespace BubbleBirds5.Game
                 _colorsCounter[(int) bird.Color]++;
             }
 
-            if (LevelController.Instance.CurrentLevel.Type == LevelType.Classic && ElementCount == GameConsts.RowLength)
+            if (LevelController.Instance.CurrentLevel.Type == LevelType.Normal && ElementCount == GameConsts.RowLength)
             {
                 // Row index is Y divided by the cell width.
                 GameUtils.Instance.UpdateFullRow((int) Y / GameConsts.CellWidth, true);
@@ -95,7 +96,7 @@ namespace BubbleBirds5.Game
             }
             // Reports only the change from full to one short, and not for the row at or below Y =
             // 0.
-            if (LevelController.Instance.CurrentLevel.Type == LevelType.Classic && ElementCount == GameConsts.RowLength - 1 && Y > 0f)
+            if (LevelController.Instance.CurrentLevel.Type == LevelType.Normal && ElementCount == GameConsts.RowLength - 1 && Y > 0f)
             {
                 GameUtils.Instance.UpdateFullRow((int) Y / GameConsts.CellWidth, false);
             }

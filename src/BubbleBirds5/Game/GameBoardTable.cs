@@ -106,7 +106,7 @@ namespace BubbleBirds5.Game
         {
             // On any level type other than the default, one row just above the board also counts
             // as adjacent; one row past the bottom always does.
-            return (index + _gameBoardDy >= (PermanentSingleton<LevelController>.Instance.CurrentLevel.Type != default(Level.LevelType) ? -1 : 0))
+            return (index + _gameBoardDy >= (PermanentSingleton<LevelController>.Instance.CurrentLevel.Type != default(Model.Level.LevelType) ? -1 : 0))
                 && !(index + _gameBoardDy > _boardRowsCount);
         }
 
@@ -128,7 +128,7 @@ namespace BubbleBirds5.Game
             }
 
             // Pegar tambem as fileiras lá de cima para rotation
-            if (PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == Level.LevelType.Rotate)
+            if (PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == Model.Level.LevelType.Rotate)
             {
                 while (_boardRowsCount > 1
                     && GetBoardRow(0).ElementCount == 0)

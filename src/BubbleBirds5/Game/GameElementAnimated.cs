@@ -23,6 +23,21 @@ namespace BubbleBirds5.Game
             public object data;
         }
 
+        /// <summary>
+        /// Animation types the chain processor starts, as ints for StartAnim; each element's
+        /// animator reads them as its own animation enum.
+        /// </summary>
+        public const int DESTROY_ANIMATION = (int)AnimSubTypeDefault.match;
+        public const int STRIKE_DESTROY = (int)AnimSubTypeDefault.blowUp;
+        public const int RAINBOW_DESTROY = (int)AnimSubTypeDefault.match;
+        public const int RAINBOW_EXPLOSION = (int)AnimSubTypeDefault.blowUp;
+        public const int TORNADO_EXPLOSION = (int)AnimSubTypeDefault.update;
+        public const int MEDIC_DESTROY = (int)AnimSubTypeDefault.match;
+        public const int ANIMAL_DROP = (int)AnimSubTypeDefault.drop;
+        public const int X7_DESTROY = (int)BossAnimator.StateBossAnim.hit;
+        public const int BOSS_DESTROY = (int)BossAnimator.StateBossAnim.death;
+        public const int BOSS_DROP = (int)BossAnimator.StateBossAnim.drop;
+
         public IAnimator Animator
         {
             get { return _animatorComponent; }
@@ -161,8 +176,8 @@ namespace BubbleBirds5.Game
 			    });
 
 			    // Cloud is Active when no modifiers are given or the Cloud key is absent, and
-			    // Hidden when the key is present.
-			    _cloudComponent.Init(GameComponentType.Cloud, modifiers == null || !modifiers.ContainsKey(GameComponentType.Cloud) ? GameComponentState.Active : GameComponentState.Hidden, null);
+			    // Disabled when the key is present.
+			    _cloudComponent.Init(GameComponentType.Cloud, modifiers == null || !modifiers.ContainsKey(GameComponentType.Cloud) ? GameComponentState.Active : GameComponentState.Disabled, null);
 		    }
 		
 		    InitAnimator(_animatorComponent);

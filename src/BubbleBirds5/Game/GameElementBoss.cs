@@ -178,7 +178,7 @@ namespace BubbleBirds5.Game
 
             switch (eData)
             {
-                case BossAnimator.OutEventAnimBoss.SetNextColor:
+                case BossAnimator.OutEventAnimBoss.updateColor:
                     {
                         SetNextColorBoss();
                     }
@@ -277,7 +277,7 @@ namespace BubbleBirds5.Game
         /// </summary>
         public void PlayBoostAnimation(int damage)
         {
-            StartAnim((int)BossAnimator.StateBossAnim.boss_hit);
+            StartAnim((int)BossAnimator.StateBossAnim.hit);
             DealBoostDamage(-1 * damage);
         }
 
@@ -408,7 +408,7 @@ namespace BubbleBirds5.Game
                 // No hit animation on the killing blow. CheckDeath starts the blowup instead.
                 if (!CheckDeath() && _isActive)
                 {
-                    StartAnim((int)BossAnimator.StateBossAnim.boss_hit);
+                    StartAnim((int)BossAnimator.StateBossAnim.hit);
                 }
             }
         }
@@ -500,7 +500,7 @@ namespace BubbleBirds5.Game
 
                     if (_isActive)
                     {
-                        StartAnim((int)BossAnimator.StateBossAnim.boss_interactive_idle);
+                        StartAnim((int)BossAnimator.StateBossAnim.idle);
                     }
 
                     _logger.LogFormat(this, "Boss active = {0}", _isActive);
@@ -510,7 +510,7 @@ namespace BubbleBirds5.Game
 
         private void SpawnBossMinions()
         {
-            StartAnim((int)BossAnimator.StateBossAnim.boss_spawn, null, OnAnimationCompleted);
+            StartAnim((int)BossAnimator.StateBossAnim.show, null, OnAnimationCompleted);
         }
 
         void OnAnimationCompleted(object data)
@@ -625,7 +625,7 @@ namespace BubbleBirds5.Game
             // Integer percent of full hp. A 10 % boost on 120 hp removes 12. Small totals can
             // round down to 0.
             UpdateHealPoints(_fullBossHp * damage / 100);
-            Singleton<BoostApplier>.Instance.OnBoostApplied(BubbleBirds5.Model.Boosts.GameBoostType.BossHP);
+            Singleton<BoostApplier>.Instance.OnBoostApplied(BubbleBirds5.Model.Boosts.GameBoostType.BossHP, true);
         }
         #endregion
     }

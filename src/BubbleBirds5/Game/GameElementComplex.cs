@@ -105,7 +105,7 @@ namespace BubbleBirds5.Game
                     // placed first.
                     _cloudComponents[cIndex].transform.position = new Vector2(_colliders[cIndex].gameObject.transform.position.x, _colliders[cIndex].gameObject.transform.position.y);
                     _cloudComponents[cIndex].SetCenterOffset(p.X, p.Y);
-                    _cloudComponents[cIndex].Init(GameComponentType.Cloud, hasCloud ? GameComponentState.Active : GameComponentState.Blocked);
+                    _cloudComponents[cIndex].Init(GameComponentType.Cloud, hasCloud ? GameComponentState.Active : GameComponentState.Disabled, null);
                     AddModifier(GameComponentType.Cloud, _cloudComponents[cIndex]);
                 }
 
@@ -117,7 +117,7 @@ namespace BubbleBirds5.Game
             if (Size == ElementSize.x7)
             {
                 // The last cloud slot covers the skipped centre of the seven-cell shape.
-                _cloudComponents[_cloudComponents.Length - 1].Init(GameComponentType.Cloud, hasCloud ? GameComponentState.Active : GameComponentState.Blocked);
+                _cloudComponents[_cloudComponents.Length - 1].Init(GameComponentType.Cloud, hasCloud ? GameComponentState.Active : GameComponentState.Disabled, null);
             }
 
             SetLayer(elementCenter.X, elementCenter.Y);

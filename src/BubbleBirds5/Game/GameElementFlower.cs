@@ -1,6 +1,7 @@
 using BubbleBirds5.Model.Game.Birds;
 using DG.Tweening;
 using Game.GameElements.GameComponent;
+using static BubbleBirds5.Game.AnimatorBase;
 
 namespace BubbleBirds5.Game
 {

@@ -6,6 +6,7 @@ using Game.GameElements.GameComponent.Interfaces.ComponentData;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
 using Color = BubbleBirds5.Model.Game.Birds.Color;
+using static BubbleBirds5.Game.AnimatorBase;
 
 namespace BubbleBirds5.Game
 {
@@ -90,11 +91,11 @@ namespace BubbleBirds5.Game
                 case AnimSubTypeDefault.match:
                     // Match both grants the shots and returns the element to the pool; fastDestroy
                     // only grants them and leaves disposal to other code.
-                    Singleton<ShotCounter>.Instance.ApplyExtraBirds(Power);
+                    Singleton<ShotCounter>.Instance.ApplyExtraBirds(Power, false);
                     DestroySelf();
                     break;
                 case AnimSubTypeDefault.fastDestroy:
-                    Singleton<ShotCounter>.Instance.ApplyExtraBirds(Power);
+                    Singleton<ShotCounter>.Instance.ApplyExtraBirds(Power, false);
                     break;
             }
         }

@@ -9,6 +9,7 @@ using UnityEngine;
 using CalveVel.Helpers;
 using CalveVel.Helpers.Singleton;
 using Color = BubbleBirds5.Model.Game.Birds.Color;
+using static BubbleBirds5.Game.AnimatorBase;
 
 namespace BubbleBirds5.Game
 {

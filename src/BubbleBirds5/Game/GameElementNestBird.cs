@@ -44,7 +44,7 @@ namespace BubbleBirds5.Game
                 CurrentBulletType = type;
                 if (_currentBullet != null)
                     Singleton<GameObjectPool>.Instance.ReturnToPool(_currentBullet);
-                _currentBullet = Singleton<GameElementFactory>.Instance.CreateBullet(type, _pointAttachBullet);
+                _currentBullet = Singleton<GameElementFactory>.Instance.CreateBullet(type, _pointAttachBullet, 200);
             }
 
             if (_currentBullet != null)

@@ -7,6 +7,7 @@ using Game.GameElements.GameComponent.Interfaces.ComponentData;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
 using Color = BubbleBirds5.Model.Game.Birds.Color;
+using static BubbleBirds5.Game.AnimatorBase;
 
 namespace BubbleBirds5.Game
 {
@@ -26,7 +27,7 @@ namespace BubbleBirds5.Game
 
         private readonly RainbowAnimator.ParamAnim _curAnimParam = new RainbowAnimator.ParamAnim();
 
-        public void Init(GameBoardPoint elementCenter, GameElementBase hitElement, Dictionary<GameComponentType, IComponentParams> modifiers)
+        public void Init(GameBoardPoint elementCenter, GameElementBase hitElement, Dictionary<GameComponentType, IComponentParams> modifiers = null)
         {
             base.Init(elementCenter, ElementType.BirdRainbow, modifiers);
             SetHitElement(hitElement);

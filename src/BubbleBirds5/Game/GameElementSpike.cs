@@ -4,6 +4,7 @@ using Game.GameElements.GameComponent;
 using Game.GameElements.GameComponent.Interfaces.ComponentData;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
+using static BubbleBirds5.Game.AnimatorBase;
 
 namespace BubbleBirds5.Game
 {

@@ -7,6 +7,7 @@ using Game.GameElements.GameComponent.Interfaces.ComponentData;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
 using Random = System.Random;
+using static BubbleBirds5.Game.AnimatorBase;
 
 namespace BubbleBirds5.Game
 {

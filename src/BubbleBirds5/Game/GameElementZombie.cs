@@ -13,6 +13,7 @@ using Game.GameElements.GameElement.Components;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
 using Color = BubbleBirds5.Model.Game.Birds.Color;
+using static BubbleBirds5.Game.AnimatorBase;
 
 namespace BubbleBirds5.Game
 {

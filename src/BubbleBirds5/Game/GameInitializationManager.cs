@@ -221,7 +221,7 @@ namespace BubbleBirds5.Game
             _sightHelperTop.GetComponent<BoxCollider2D>().size = new Vector2(GameUtils.Instance.GetRightBound() - GameUtils.Instance.GetLeftBound(), 1);
             _sightHelperTop.transform.position = new Vector3(0, GameUtils.Instance.GetTopBound());
 
-            if (LevelController.Instance.CurrentLevel.Type == Model.Level.LevelType.Default)
+            if (LevelController.Instance.CurrentLevel.Type == Model.Level.LevelType.Normal)
             {
                 _ceiling.transform.parent = GameBoardManager.Instance.GetGameBoardContainer().transform;
                 _ceiling.transform.localPosition = new Vector3(0, (GameConsts.CellWidth + GameConsts.WallWidth) / 2.0f, 0);
@@ -254,7 +254,7 @@ namespace BubbleBirds5.Game
         private void ResetCeilingParent()
         {
             SetGameBoardPosition();
-            if (LevelController.Instance.CurrentLevel.Type == Model.Level.LevelType.Default)
+            if (LevelController.Instance.CurrentLevel.Type == Model.Level.LevelType.Normal)
             {
                 _ceiling.transform.parent = _gameBoardObject.transform;
             }

@@ -197,6 +197,15 @@ namespace BubbleBirds5.Game
 			_bulletTypes[birdIndex] = type;
 		}
 
+		/// <summary>
+		/// Debug panel: recolours the bird to be shot next.
+		/// </summary>
+		public void SetFirstBirdColor(BulletType type)
+		{
+			_bulletTypes[0] = type;
+			SetBullet(0, type);
+		}
+
 		public void DisableFirstBird()
 		{
 			SetBirdState(0, false);

@@ -672,7 +672,7 @@ namespace BubbleBirds5.Game
                 SightPoint.DataPoint dataPoint = new SightPoint.DataPoint()
                 {
                     position = _sightPivots[i],
-                    type = i == 0 ? SightPoint.TypePoint.Start : (i == _sightPivots.Count - 1) ? SightPoint.TypePoint.End : SightPoint.TypePoint.Body
+                    type = i == 0 ? SightPoint.TypePoint.start : (i == _sightPivots.Count - 1) ? SightPoint.TypePoint.end : SightPoint.TypePoint.turn
                 };
                 _pointSight.Add(dataPoint);
             }

@@ -292,7 +292,7 @@ namespace BubbleBirds5.Game
                                                                ElementState.Default);
                         }
                     }
-                    else if (bottomRow == 0 && PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Standart)
+                    else if (bottomRow == 0 && PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Normal)
                     {
                         var newPosition = new GameBoardPoint(0, i);
 
@@ -316,7 +316,7 @@ namespace BubbleBirds5.Game
         public GameBoardPoint GetNearestPoint(Vector2 bulletPosition, GameBoardPoint hitPoint)
         {
             var freeArounds = GetFreePositions(hitPoint);
-            var minDistance = GameConsts.CellWidth * 5;
+            float minDistance = GameConsts.CellWidth * 5;
             GameBoardPoint target = null;
 
             for (int i = 0, freeAroundsCount = freeArounds.Count; i < freeAroundsCount; i++)
@@ -527,7 +527,7 @@ namespace BubbleBirds5.Game
                 }
             }
 
-            if (PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Standart)
+            if (PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Normal)
             {
                 if (maxColumn >= GameConsts.RowLength || minColumn < 0)
                 {
@@ -666,6 +666,15 @@ namespace BubbleBirds5.Game
         public Vector2 GetCameraResolution(bool target)
         {
             return target ? _targetScreenRes : _nativeScreenRes;
+        }
+
+        /// <summary>
+        /// Takes a position seen by the player camera (the interface) through the screen to the
+        /// same spot in the world of the screen camera, where the board lives.
+        /// </summary>
+        public Vector3 GetPositionByWorldCamera(Vector3 position)
+        {
+            return _screenCamera.ScreenToWorldPoint(_playerCamera.WorldToScreenPoint(position));
         }
 
         public int GetScreenWidth()
@@ -1153,7 +1162,7 @@ namespace BubbleBirds5.Game
             {
                 // On standard levels columns outside 0..RowLength-1 are ignored; rotate levels
                 // accept any column.
-                if (PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Standart && column > -1 && column < GameConsts.RowLength 
+                if (PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Normal && column > -1 && column < GameConsts.RowLength 
                     || PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Rotate)
                 {
                     var birdElement = Singleton<GameBoardTable>.Instance.GetBoardRow(row).GetElement(column);
@@ -1199,7 +1208,7 @@ namespace BubbleBirds5.Game
 
             if (isRowAvailable)
             {
-                if (PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Standart && column > -1 && column < GameConsts.RowLength
+                if (PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Normal && column > -1 && column < GameConsts.RowLength
                     || PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Rotate)
                 {
                     if (!getNull)

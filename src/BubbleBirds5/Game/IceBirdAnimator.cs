@@ -46,6 +46,8 @@ namespace BubbleBirds5.Game
 
         public class ParamAnim : ElementAnimParams
         {
+            // The ice breaks and shows the bird of ElementColor.
+            public const int APPEAR = (int)AnimSubTypeDefault.update;
             public Color ElementColor = Color.Blue;
         }
 

@@ -1,11 +1,11 @@
 namespace BubbleBirds5.Game
 {
     /// <summary>
-    /// Sorting layers of the game scene, from back to front.
+    /// Sorting layers of the game scene, from back to front; rows for GameplaySettings.Game.GetLayer.
     /// </summary>
-    public enum SpriteLayer
+    public static class SpriteLayer
     {
-        Background = 0,
-        Elements
+        public const int Background = 0;
+        public const int Elements = 1;
     }
 }

@@ -1,4 +1,5 @@
 using BubbleBirds5.Controller;
+using BubbleBirds5.Model.Level;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
 
@@ -26,7 +27,7 @@ namespace BubbleBirds5.Game
 		{
 			// Removing before adding stops the handler being registered twice.
 			GameEventManager.Instance.BirdLaunchAction -= SetTrigger;
-            if (LevelController.Instance.CurrentLevel.Type == LevelType.Classic)
+            if (LevelController.Instance.CurrentLevel.Type == LevelType.Normal)
 			{
 				GameEventManager.Instance.BirdLaunchAction += SetTrigger;
 			}

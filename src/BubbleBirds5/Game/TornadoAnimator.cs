@@ -4,6 +4,7 @@ using Spine.Unity;
 using CalveVel.Helpers;
 using CalveVel.Helpers.Singleton;
 using BubbleBirds5.Model.Game.Birds;
+using BubbleBirds5.Settings;
 using static BubbleBirds5.Settings.GameplaySettings;
 using Color = BubbleBirds5.Model.Game.Birds.Color;
 

@@ -8,6 +8,7 @@ namespace BubbleBirds5.Helper
         None,
         LuckyBox,
         Collection,
-        ApplyReward
+        ApplyReward,
+        CollectionItemBack
     }
 }

@@ -74,6 +74,7 @@ namespace BubbleBirds5.Settings
 		public class Common
 		{
 			private static bool _IsBlockedUI = false;
+			public const string KeyForceUpdate = "forceUpdate";
 										
 			public static int NumberLaunchSession
 			{
@@ -227,6 +228,11 @@ namespace BubbleBirds5.Settings
 			public const string KEY_MOVES = "Boost/ExtraMoves_name";
 			public const string KEY_FREE_MOVES = "Common/FreeMoves";
 
+			/// <summary>
+			/// Set to bonuse by the bonus location scene; read by the game views and loaders.
+			/// </summary>
+			public static GameMode GameMode;
+
 			public static int OffsetLayerFx = 100;
 			public static int OffsetLayerText = 110;
 
@@ -271,9 +277,10 @@ namespace BubbleBirds5.Settings
 			/// <summary>
 			/// Sets the sorting order of every sprite, particle system, text, Spine renderer and
 			/// component in each layer group from the bird's row, column and the group's own
-			/// Offset. A null array, null entries and null sub-lists are skipped.
+			/// Offset. A null array, null entries and null sub-lists are skipped. Effects give no
+			/// column; the default odd column adds no column offset.
 			/// </summary>
-			public static void SetLayer(Tk2DSpriteArray[] SprLayersArray, int row, int col)
+			public static void SetLayer(Tk2DSpriteArray[] SprLayersArray, int row, int col = 1)
 			{
 				if (SprLayersArray == null)
 				{

@@ -189,7 +189,7 @@ namespace BubbleBirds5.Space
         private void MsgDialogComplete(MessageBox.DialogResult dialogResult, object arg)
         {
             // Cancel or any other result ends the retries; the planet stays locked.
-            if (dialogResult == MessageBox.DialogResult.OK)
+            if (dialogResult == MessageBox.DialogResult.Ok)
             {
                 SpacePlanetElement pl = null;
                 if (arg != null)

@@ -22,7 +22,8 @@ namespace CalveVel.Application
             {TypeScenes.menu, GetSceneName("Menu")},
             {TypeScenes.metaGame, GetSceneName("MetaGame")},
             {TypeScenes.game, GetSceneName("Game")},
-			{TypeScenes.space, GetSceneName("CardsLocation")}
+			{TypeScenes.space, GetSceneName("CardsLocation")},
+			{TypeScenes.bonusLocation, GetSceneName("BonusLocation")}
         };
        
         #region Static Methods

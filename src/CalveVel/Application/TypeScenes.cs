@@ -11,6 +11,7 @@ namespace CalveVel.Application
         menu,
         game,
         metaGame,
-        space
+        space,
+        bonusLocation
     }
 }

@@ -48,7 +48,7 @@ namespace CalveVel.Controller
         void LoadResponseCallback(HttpResult httpResult)
         {
             // Responses other than OK are ignored, leaving any earlier boosters in place.
-            if (httpResult.ResponseState == HttpResult.ResponseStates.OK)
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
 				try 
 				{

@@ -82,7 +82,7 @@ namespace CalveVel.Controller
             var tag = clientReq["tag"];
             var user = clientReq["user"] as CalveVel.Users.User;
 
-            if (httpResult.ResponseState == CalveVel.Helpers.Http.HttpResult.ResponseStates.OK)
+            if (httpResult.ResponseState == CalveVel.Helpers.Http.HttpResult.ResponseStatesEnum.OK)
             {
                 var hst = HighScoresTable.Create(user,httpResult.ResponseString);
                 if (callback != null)

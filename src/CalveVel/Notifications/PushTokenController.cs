@@ -52,7 +52,7 @@ namespace CalveVel.Notifications {
 			// not held up by the network round trip.
 			if (_initComplete != null)
 				_initComplete();
-			PermanentSingleton<XSFProfileManager>.Instance.GetProfileValue(new List<string> { PUSH_TOKENS_KEY }, OnGetPushTokenCallback);
+			PermanentSingleton<XSFProfileManager>.Instance.GetProfileValue(new List<string> { PUSH_TOKENS_KEY }, OnGetPushTokenCallback, null);
 			if (_enablelog) {
 				UnityEngine.Debug.LogFormat("[PushTokenController] CheckPushtoken - OK, anonim: {0}, deviceID: {1}", isAnonim, UIDUtility.GetDeviceID());
 			}
@@ -72,12 +72,12 @@ namespace CalveVel.Notifications {
 					UnityEngine.Debug.LogFormat("[PushTokenController] ProfileLoadedCallback - OK, token:{0}, deviceID: {1}", pushData, UIDUtility.GetDeviceID());
 				}
 				if (addValue) {
-					PermanentSingleton<XSFProfileManager>.Instance.AddProfileValueToList(new Dictionary<string, object>() { { PUSH_TOKENS_KEY, tokenData.ToString() } }, OnSendPushTokenToServer);
+					PermanentSingleton<XSFProfileManager>.Instance.AddProfileValueToList(new Dictionary<string, object>() { { PUSH_TOKENS_KEY, tokenData.ToString() } }, OnSendPushTokenToServer, null);
 				}
 				else {
 					// Overwrites the whole list with the current token only. addValue=true would
 					// append instead, but the only caller uses the default.
-					PermanentSingleton<XSFProfileManager>.Instance.SetProfileValue(new Dictionary<string, object>() { { PUSH_TOKENS_KEY, allTokensData.ToString() } }, OnSendPushTokenToServer);
+					PermanentSingleton<XSFProfileManager>.Instance.SetProfileValue(new Dictionary<string, object>() { { PUSH_TOKENS_KEY, allTokensData.ToString() } }, OnSendPushTokenToServer, null);
 				}
 			}
 		}

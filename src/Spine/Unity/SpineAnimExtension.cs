@@ -32,5 +32,10 @@ namespace Spine.Unity
         {
             return SpineAnimHelper.GetLayer(spineAnimation);
         }
+
+        public static void WaitStopParticle(this ParticleSystem particleEffect, Action callback)
+        {
+            SpineAnimHelper.WaitStopParticle(particleEffect, callback);
+        }
     }
 }

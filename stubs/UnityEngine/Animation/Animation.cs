@@ -1,8 +1,11 @@
 // Stand-in for UnityEngine.Animation (the legacy clip player): it keeps which clip plays; with no clip data each
 // clip counts as lasting one second of game time, after which it is no longer playing.
+using System.Collections;
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
-    public sealed class Animation : Behaviour
+    public sealed class Animation : Behaviour, IEnumerable
     {
         /// <summary>The length every clip is taken to have.</summary>
         public const float ClipLength = 1f;
@@ -10,6 +13,7 @@ namespace UnityEngine
         string m_Clip;
         float m_StartTime;
         bool m_Playing;
+        readonly List<AnimationState> m_States = new List<AnimationState>();
 
         /// <summary>The default clip's name (what Play() plays).</summary>
         public string clipName { get; set; }
@@ -41,6 +45,7 @@ namespace UnityEngine
         public bool Play(string animation)
         {
             m_Clip = animation;
+            GetState(animation);
             m_StartTime = Time.time;
             m_Playing = true;
             return true;
@@ -49,6 +54,24 @@ namespace UnityEngine
         public bool Play(string animation, PlayMode mode)
         {
             return Play(animation);
+        }
+
+        /// <summary>The states of the clips known here: the default clip and each clip played.</summary>
+        public IEnumerator GetEnumerator()
+        {
+            if (!string.IsNullOrEmpty(clipName)) GetState(clipName);
+            return m_States.GetEnumerator();
+        }
+
+        AnimationState GetState(string name)
+        {
+            var state = m_States.Find(s => s.name == name);
+            if (state == null)
+            {
+                state = new AnimationState { name = name };
+                m_States.Add(state);
+            }
+            return state;
         }
 
         public void Stop()

@@ -57,6 +57,26 @@ namespace UnityEngine
             return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
         }
 
+        /// <summary>
+        /// With allowInverse, a rect of negative width or height is first turned into its positive
+        /// equivalent.
+        /// </summary>
+        public bool Overlaps(Rect other, bool allowInverse)
+        {
+            Rect self = this;
+            if (allowInverse)
+            {
+                self = OrderMinMax(self);
+                other = OrderMinMax(other);
+            }
+            return self.Overlaps(other);
+        }
+
+        static Rect OrderMinMax(Rect rect)
+        {
+            return MinMaxRect(Math.Min(rect.xMin, rect.xMax), Math.Min(rect.yMin, rect.yMax), Math.Max(rect.xMin, rect.xMax), Math.Max(rect.yMin, rect.yMax));
+        }
+
         public static bool operator ==(Rect lhs, Rect rhs) { return lhs.Equals(rhs); }
         public static bool operator !=(Rect lhs, Rect rhs) { return !lhs.Equals(rhs); }
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Assets.Scripts.Chests.StaticData;
 using Assets.Scripts.EventNotificationSystem;
+using Assets.Scripts.QuestSystem;
 using Assets.Scripts.QuestSystem.StaticData;
 using Assets.Scripts.TriggerSystems.Reactions;
 using Assets.Scripts.TutorialSystem.Base;

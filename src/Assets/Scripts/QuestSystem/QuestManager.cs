@@ -121,9 +121,9 @@ namespace Assets.Scripts.QuestSystem
 				return;
 			}
 
-			// Only a quest saved in Waiting state with a name is rebuilt from static data; any
+			// Only a quest saved in Open state with a name is rebuilt from static data; any
 			// other saved state moves straight on to the next queued quest.
-			var waitingQuest = parentalQuestState.State == QuestStates.Waiting && !string.IsNullOrEmpty(questName);
+			var waitingQuest = parentalQuestState.State == QuestStates.Open && !string.IsNullOrEmpty(questName);
 			if (waitingQuest)
 			{
 				PrepareQuestStaticData(questName);

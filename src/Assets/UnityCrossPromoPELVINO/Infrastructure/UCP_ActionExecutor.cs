@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Assets.UnityCrossPromoPELVINO.Engine;
+using Assets.SyleLin.Infrastructure.Shared;
 using Assets.UnityCrossPromoPELVINO.Engine.DebugTools;
 using Assets.UnityCrossPromoPELVINO.Engine.Requests;
 using Assets.UnityCrossPromoPELVINO.Interfaces;

@@ -80,7 +80,7 @@ namespace BubbleBirds5.BonusLocation.Logic
             if (level != null)
             {
                 LevelController.Instance.CurrentLevel = level;
-                NavigationManager.Instance.Next(TypeScenes.game);
+                NavigationManager.Instance.Next(ApplicationInfo.GetSceneName(TypeScenes.game));
             }
             else
             {

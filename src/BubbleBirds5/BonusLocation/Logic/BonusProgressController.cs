@@ -165,9 +165,9 @@ namespace BubbleBirds5.BonusLocation.Logic
             {
                 PermanentSingleton<RewardApplyController>.Instance.ApplyRewards(AvailableRewards, new InfoApplyReward
                 {
-                    OrderShow = 5,
-                    Place = "BonusLocation.ChestReward",
-                    OnCompleteApply = onCompleteAnim
+                    orderShow = 5,
+                    place = "BonusLocation.ChestReward",
+                    onCompleteApply = onCompleteAnim
                 });
                 // The chest number moves on right after the reward apply is started, not when its
                 // animation ends.
@@ -199,7 +199,7 @@ namespace BubbleBirds5.BonusLocation.Logic
 
         private void LoadSettings()
         {
-            PermanentSingleton<XSFHttpManager>.Instance.GetFileAsJson("BonusRewardSettings.json", LoadSettingsCallback);
+            PermanentSingleton<XSFHttpManager>.Instance.GetFileAsJson("BonusRewardSettings.json", LoadSettingsCallback, null);
         }
 
         private void LoadSettingsCallback(HttpResult httpResult)

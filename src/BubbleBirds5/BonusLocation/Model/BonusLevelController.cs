@@ -151,14 +151,14 @@ namespace BubbleBirds5.BonusLocation.Model
         {
             // Asynchronous; the sequence stays empty until LoadDataCallback parses the response.
             var http = PermanentSingleton<XSFHttpManager>.Instance;
-            http.GetFileAsString("BonusLocationLevels.json", LoadDataCallback);
+            http.GetFileAsString("BonusLocationLevels.json", LoadDataCallback, null);
         }
 
         private void LoadDataCallback(HttpResult httpResult)
         {
             // A failed request or a parse error leaves the previous sequence in place and never
             // calls _onComplete.
-            if (httpResult.ResponseState == HttpResult.State.Success)
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
                 try
                 {

@@ -154,8 +154,8 @@ namespace BubbleBirds5.BonusLocation.View
         private void UpdateLocationTimer()
         {
             var time = _timer.RemainTime;
-            // 2 is passed to TimeManager.GetLocalizeTime along with the seconds left.
-            _locationTimeLabel.text = TimeManager.GetLocalizeTime(time.TotalSeconds, 2);
+            // 2 is passed to TimeHelper.GetLocalizeTime along with the seconds left.
+            _locationTimeLabel.text = TimeHelper.GetLocalizeTime(time.TotalSeconds, 2);
         }
     }
 }

@@ -145,7 +145,7 @@ namespace BubbleBirds5.BonusLocation.View
             _logger.Log(this, string.Format("PackLoaded {0}", result));
             // Percent display is switched off only on success; on failure the loading screen stays
             // up under the message box.
-            if (result.State == ProcessResultState.Success)
+            if (result.State == ProcessResultState.Ok)
             {
                 PermanentSingleton<LoadingController>.Instance.View.ShowPercentRoot(false);
                 LoadBonuseLoactionScene();
@@ -157,25 +157,25 @@ namespace BubbleBirds5.BonusLocation.View
                 {
                     MessageBox.Show(string.Format(GameplaySettings.Messages.MsgUnableUnpackContent, result.Description),
                         MessageBox.ShowType.onTop,
-                        MessageBox.MessageBoxType.Error, 
+                        MessageBox.MessageBoxIcon.Error, 
                         MessageBox.MessageBoxButtons.Ok, MessageBoxCallback, 
-                        type:MessageBox.ErrorPopupType.UnpackError);
+                        errorType:MessageBox.ErrorPopupType.UnpackError);
                 }
                 else if (result.State == ProcessResultState.SaveError)
                 {
                     MessageBox.Show(string.Format(GameplaySettings.Messages.MsgUnableSaveFile, result.Description),
                         MessageBox.ShowType.onTop,
-                        MessageBox.MessageBoxType.Error, 
+                        MessageBox.MessageBoxIcon.Error, 
                         MessageBox.MessageBoxButtons.OkCancel, MessageBoxCallback,
-                        type:MessageBox.ErrorPopupType.FileSaveError);                    
+                        errorType:MessageBox.ErrorPopupType.FileSaveError);                    
                 }
                 else
                 {                    
                     MessageBox.Show(GameplaySettings.Messages.ServerNotAvailable,
                         MessageBox.ShowType.onTop,
-                        MessageBox.MessageBoxType.Error, 
+                        MessageBox.MessageBoxIcon.Error, 
                         MessageBox.MessageBoxButtons.Ok, MessageBoxCallback,
-                        type:MessageBox.ErrorPopupType.ContentDownloadError);
+                        errorType:MessageBox.ErrorPopupType.ContentDownloadError);
                 }
             }
         }
@@ -218,7 +218,7 @@ namespace BubbleBirds5.BonusLocation.View
         {
             // The loading screen is hidden only once the location is ready, so it covers both
             // download and init.
-            PermanentSingleton<NavigationManager>.Instance.Next(CalveVel.Application.TypeScenes.bonusLocation);
+            PermanentSingleton<NavigationManager>.Instance.Next(CalveVel.Application.ApplicationInfo.GetSceneName(CalveVel.Application.TypeScenes.bonusLocation));
             PermanentSingleton<LoadingController>.Instance.Hide(nameof(TransitionBonuseLocationManager), nameof(TransitionBonuseLocation));
             // Analytics get the player's last reached level, not the stage's unlock level.
             var playerLevel = PermanentSingleton<ProfileController>.Instance.Current.GetProgress().GetLastLocationLevelProgress().LevelNumber;
@@ -285,7 +285,7 @@ namespace BubbleBirds5.BonusLocation.View
         {
             TimeSpan remainTime = _bonuseLocation.TimerEndBonus.RemainTime; 
             // The remaining time is shown with at most two units.
-            _lblTimer.text = TimeManager.GetLocalizeTime(remainTime.TotalSeconds, 2, false, TimeFormat.All);
+            _lblTimer.text = TimeHelper.GetLocalizeTime(remainTime.TotalSeconds, 2, false, TimeFormat.All);
         }
 
     }

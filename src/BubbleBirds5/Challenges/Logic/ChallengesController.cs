@@ -275,7 +275,7 @@ namespace BubbleBirds5.Challenges.Logic
             // Shown here and hidden in LoadResponseCallback whatever the outcome, so the two keys
             // must stay paired.
             LoadingController.Instance.Show("ChallengesController", "LoadChallenges", true);
-            XSFHttpManager.Instance.GetFileAsString("Challenges.json", LoadResponseCallback);
+            XSFHttpManager.Instance.GetFileAsString("Challenges.json", LoadResponseCallback, null);
         }
 
         #endregion

@@ -150,8 +150,8 @@ namespace BubbleBirds5.Challenges.Reward
             var iconNames = PermanentSingleton<RewardApplyController>.Instance.GetNameIconForReward(reward.type);
 
             PermanentSingleton<AudioManager>.Instance.PlayEffectRndPitchWithFade(AudioManager.ClipType.RewardOpenView,
-                speed: 1, volumeStep: 4,
-                fadeStep: -1);
+                volumeScale: 1, rndPitchBounds: 4,
+                clipArrayId: -1);
 
             if (iconsReward != null)
             {

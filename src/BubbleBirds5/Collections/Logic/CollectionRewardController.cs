@@ -65,9 +65,8 @@ namespace BubbleBirds5.Collections.Logic
             var rewards = collection.Rewards;
             var infoApplyReward = new InfoApplyReward
             {
-                IsDefaultUIAward = false,
-                OrderShow = -1,
-                Place = "CollectionView"
+                orderShow = -1,
+                place = "CollectionView"
             };
 
             rewardController.ApplyRewards( rewards, infoApplyReward );

@@ -67,7 +67,7 @@ namespace BubbleBirds5.Collections.View
 		    if (IsTimerActive)
 		    {
 			    MessageBox.Show("IdAdsRewardMapTimer", GameplaySettings.AdsBoxReward.msgTimerShowVideo,
-				    MessageBox.MessageBoxType.LuckyBox);
+				    MessageBox.MessageBoxIcon.LuckyBox);
 			    return;
 		    }
 		    
@@ -83,7 +83,7 @@ namespace BubbleBirds5.Collections.View
 		    if (val == RewardVideoController.AdState.ready)
 		    {
 			    MessageBox.Show("IdAdsRewardMap", GameplaySettings.AdsBoxReward.msgAskShowVideo,
-				    MessageBox.MessageBoxType.LuckyBox, MessageBox.MessageBoxButtons.SwitchOkCancel, OnCompleteMsgDialog);
+				    MessageBox.MessageBoxIcon.LuckyBox, MessageBox.MessageBoxButtons.SwitchOkCancel, OnCompleteMsgDialog);
 		    }
 		    else
 		    {
@@ -127,15 +127,15 @@ namespace BubbleBirds5.Collections.View
 		    {
 			    case RewardVideoController.AdState.noAds:
 			    case RewardVideoController.AdState.noInited:
-				    MessageBox.Show(GameplaySettings.VideoReward.MsgAdsNoAvaliable, MessageBox.ShowType.onTop, MessageBox.MessageBoxType.Info);
+				    MessageBox.Show(GameplaySettings.VideoReward.MsgAdsNoAvaliable, MessageBox.ShowType.onTop, MessageBox.MessageBoxIcon.Info);
 				    break;
 			    case RewardVideoController.AdState.adsFail:
 				    MessageBox.Show(GameplaySettings.VideoReward.MsgFailAds,
-					    MessageBox.ShowType.onTop, MessageBox.MessageBoxType.Info);
+					    MessageBox.ShowType.onTop, MessageBox.MessageBoxIcon.Info);
 				    break;
 			    case RewardVideoController.AdState.noInternet:
 				    MessageBox.Show(GameplaySettings.VideoReward.FailInternetConnection,
-					    MessageBox.ShowType.onTop, MessageBox.MessageBoxType.Info);
+					    MessageBox.ShowType.onTop, MessageBox.MessageBoxIcon.Info);
 				    break;
 		    }
 		    UpdateAdState(state);

@@ -320,7 +320,7 @@ namespace BubbleBirds5.Controller.DailyBonus
             
             // The amount before applying is read first, so the analytics event can report both
             // before and after.
-            int numberBefore = PermanentSingleton<RewardApplyController>.Instance.GetCurrentNumberReward(newReward.type, out timerBefore);
+            int numberBefore = PermanentSingleton<RewardApplyController>.Instance.GetCurrentNumberReward(newReward.type, ref timerBefore);
             
             BaseReward rewardBefore = new BaseReward(newReward.type, numberBefore);
             rewardBefore.timer = timerBefore;

@@ -1,7 +1,6 @@
 using Analytics;
 using Analytics.DataProvider;
 using BubbleBirds5.BonusLocation.Logic;
-using BubbleBirds5.Controller.Reward;
 using BubbleBirds5.Energy.Logic;
 using BubbleBirds5.Game;
 using BubbleBirds5.GlobalEvents;
@@ -21,12 +20,12 @@ using Assets.Scripts.QuestSystem.Interfaces;
 using CalveVel.Analitycs;
 using CalveVel.Controller;
 using CalveVel.Controller.Reward;
-using CalveVel.Helpers.Extension;
 using CalveVel.Model.Rewards;
 using CalveVel.Profile.Progress;
 using Assets.Scripts.CardsScreen.Controller;
 using Assets.Scripts.CardsScreen.DataBase;
 using Assets.Scripts.CardsScreen.Model;
+using LevelProgress = CalveVel.Profile.Progress.LevelProgress;
 
 namespace BubbleBirds5.Controller.Game
 {
@@ -194,11 +193,11 @@ namespace BubbleBirds5.Controller.Game
 				if (mapElemProgress != null)
 				{
 					// State is computed from the element's old Stars before they are overwritten
-					// below. A win, or earlier stars, gives Completed; otherwise Actual. A failed
-					// replay keeps Completed but sets stars and points to 0.
+					// below. A win, or earlier stars, gives Finished; otherwise Opened. A failed
+					// replay keeps Finished but sets stars and points to 0.
 					mapElemProgress.State = success || (!success && mapElemProgress.Stars > 0)
-						? MapElementProgressState.Completed
-						: MapElementProgressState.Actual;
+						? MapElementProgressState.Finished
+						: MapElementProgressState.Opened;
 					mapElemProgress.Stars = success ? levelResult.Stars : 0;
 					mapElemProgress.Points = success ? levelResult.Score : 0;
 					// Map attempts count every round, won or lost, unlike level progress attempts.

@@ -146,6 +146,14 @@ namespace BubbleBirds5.Controller.Game
             PlayerPrefs.SetInt("ExtraBirdsUsageDay", (int)Time.Instance.LocalizeSeverTime.Subtract(DateTime.MinValue).TotalDays);
         }
 
+        /// <summary>
+        /// Debug panel: moves the stored usage day one day back, so the ad button is offered again.
+        /// </summary>
+        public void TestDay()
+        {
+            PlayerPrefs.SetInt("ExtraBirdsUsageDay", PlayerPrefs.GetInt("ExtraBirdsUsageDay") - 1);
+        }
+
         private void CheckAdsButtonEnabled(Action<bool> onComplete)
         {
             // While the cheaper offer is active, the ad option is never offered.

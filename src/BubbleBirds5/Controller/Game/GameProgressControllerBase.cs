@@ -1,5 +1,4 @@
 using Analytics.DataProvider;
-using BubbleBirds5.Controller.Reward;
 using BubbleBirds5.Game;
 using BubbleBirds5.GlobalEvents;
 using BubbleBirds5.Logger;
@@ -19,7 +18,6 @@ using CalveVel.Model.Rewards;
 using CalveVel.Profile.Progress;
 using Melteria.Logger.Logic.LogProvider;
 using GE_Offer = BubbleBirds5.GlobalEvents.GE_Offer;
-using Settings = BubbleBirds5.Offers.Settings;
 
 namespace BubbleBirds5.Controller.Game
 {

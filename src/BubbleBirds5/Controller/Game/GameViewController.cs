@@ -233,7 +233,7 @@ namespace BubbleBirds5.Controller.Game
             
             // On score goals CurrentElements is returned as is; otherwise it is the goal count
             // minus what was collected.
-            if (PermanentSingleton<LevelController>.Instance.CurrentLevel.Goal == GoalType.Score)
+            if (PermanentSingleton<LevelController>.Instance.CurrentLevel.Goal == LevelGoal.MaximumScore)
                 return _gameView.GameTopView.CurrentElements;
             else
                 return _gameView.GameTopView.CurrentLevel.GoalElementsCount - _gameView.GameTopView.CurrentElements;
@@ -375,7 +375,7 @@ namespace BubbleBirds5.Controller.Game
                 {
                     // After a loss on a level that never had stars the map element stays Open;
                     // every other case sets it to Closed.
-                    levelElementProgress.State = (!success && levelElementProgress.Stars <= 0) ? MapElementProgressState.Open : MapElementProgressState.Closed;
+                    levelElementProgress.State = (!success && levelElementProgress.Stars <= 0) ? MapElementProgressState.Opened : MapElementProgressState.Finished;
                     levelElementProgress.Stars = success ? stars : 0;
                     levelElementProgress.Points = success ? points : 0;
                     levelElementProgress.Attempts = levelElementProgress.Attempts + 1;
@@ -599,6 +599,15 @@ namespace BubbleBirds5.Controller.Game
         {
             if (PermanentSingleton<UIEventManager>.Exist)
                 PermanentSingleton<UIEventManager>.Instance.RemoveAction(UIEventManager.ActionId.KeyUp, InstanceOnKeyUp);
+        }
+
+        private void InstanceOnKeyUp(KeyCode keyCode)
+        {
+            // Escape is the device back key.
+            if (keyCode == KeyCode.Escape)
+            {
+                OnBackButtonClicked();
+            }
         }
 
         /// <summary>

@@ -84,7 +84,7 @@ namespace BubbleBirds5.Controller.Game
         private void FreeBoostPopupClosed(MessageBox.DialogResult result, object obj)
         {
             // Both Yes and OK count as consent, so either button layout starts the video.
-            if (result == MessageBox.DialogResult.Yes || result == MessageBox.DialogResult.OK)
+            if (result == MessageBox.DialogResult.Yes || result == MessageBox.DialogResult.Ok)
             {
                 var ads = CalveVel.Helpers.Singleton.PermanentSingleton<RewardVideoController>.Instance;
                 // The string tags this ad placement; success and failure come back through the two

@@ -275,7 +275,7 @@ namespace BubbleBirds5.Controller.Map
             NGUITools.SetActive(_objAvatar, false);
 
             //Add key queue for lock UI
-            ShowQueueController.Instance.RegisterItem("keyAnimEagle");
+            ShowQueueController.Instance.RegisterItem("keyAnimEagle", null, 0);
 
             var blockerUi = new BlockerUIActive {idSender = GetType().ToString(), active = true};
             GEvents.Report(blockerUi);
@@ -321,7 +321,7 @@ namespace BubbleBirds5.Controller.Map
                 if (_needCentredOnCurBtn)
                 {
                     //Hard centred map on current level btn
-                    MapViewController.Instance.MapView.MapProgressView.CentredOnCurrentLevel();
+                    MapViewController.Instance.MapView.MapProgressView.CentredOnCurrentLevel(null);
                 }
             });
         }

@@ -162,7 +162,7 @@ namespace BubbleBirds5.Controller.Map
             base.Init();
 
             ProgressGroup progress = GetCurrentProgress();
-            _menuGroupProgress = progress ?? new ProgressGroup(ProgressType.initMenu);
+            _menuGroupProgress = progress ?? new ProgressGroup(ProgressType.initMenu, 1);
 
             _bootstrapperProgress = new SimpleProgress(ProgressType.bootstraperscene);
             SimpleProgress loadMaterialProgress = new SimpleProgress(ProgressType.loadMaterials);
@@ -336,7 +336,7 @@ namespace BubbleBirds5.Controller.Map
         private IEnumerator WaitingFirstInit()
         {
             yield return new WaitForEndOfFrame();
-            SessionController.Instance.CurrentViewType = NavigationManager.Instance.IsFirstTime ? SessionController.ApplicationViewType.NEW_PLAYER_MAP : SessionController.ApplicationViewType.MAP;
+            SessionController.Instance.CurrentViewType = SessionController.ApplicationViewType.Map;
             yield return new WaitForEndOfFrame();
 
             _bootstrapperProgress.UpdateProgress(0.1f);
@@ -414,6 +414,15 @@ namespace BubbleBirds5.Controller.Map
                 if (ShowQueueController.Instance.IsExistQueue) return;
 
                 UIController.Instance.Get<ExitFromGameView>().Show();
+            }
+        }
+
+        private void InstanceOnKeyUp(KeyCode keyCode)
+        {
+            // Escape is the device back key.
+            if (keyCode == KeyCode.Escape)
+            {
+                BackButtonClicked();
             }
         }
 
@@ -749,7 +758,7 @@ namespace BubbleBirds5.Controller.Map
             // later code always find progress for it.
             if (progress == null)
             {
-                ProfileController.Instance.Current.GetProgress().AddLevelProgress(LevelProgress.Create(levelControl.ID, 0, 0));
+                ProfileController.Instance.Current.GetProgress().AddLevelProgress(CalveVel.Profile.Progress.LevelProgress.Create(levelControl.ID, 0, 0));
             }
 
             ShowLoadOutView(levelControl.Level);

@@ -249,7 +249,7 @@ namespace BubbleBirds5.Controller.PowerUps
             }
         }
 
-        public void SetPowerupCount(Game.BulletType powerUpType, int count)
+        public void SetPowerupCount(BulletType powerUpType, int count)
         {
             // Only positive returns are added; zero or negative counts leave the view as it is.
             if (count > 0)

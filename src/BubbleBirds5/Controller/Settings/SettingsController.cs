@@ -143,7 +143,7 @@ namespace BubbleBirds5.Controller.Settings
 
             // Rate-us goes through the show queue under a fixed key instead of opening at once, so
             // it waits its turn behind other queued popups.
-            PermanentSingleton<BubbleBirds5.Queue.ShowQueueController>.Instance.RegisterItem("keyQueueRateUs",OnStartRateUs);
+            PermanentSingleton<BubbleBirds5.Queue.ShowQueueController>.Instance.RegisterItem("keyQueueRateUs",OnStartRateUs, 0);
         }
 
         void OnStartRateUs(object data)

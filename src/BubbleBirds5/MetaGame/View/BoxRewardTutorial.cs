@@ -161,14 +161,14 @@ namespace BubbleBirds5.MetaGame.View
         {
             _stepTutorial = 0;
             _onTapBack = OnEndTutorial;
-            _lightObj.Show(null, active: true, animationDuration: ANIMATION_DURATION, targetPreset: TutorialLightObjectMap.LightPreset.normalBack);
+            _lightObj.Show(null, withAnim: true, speed: ANIMATION_DURATION, preset: TutorialLightObjectMap.LightPreset.normalBack);
             _animTutorial.SetInteger(_keyStepAnim, _stepTutorial);
         }
 
         private void StartStep2()
         {
             _stepTutorial = 1;
-            _lightObj.Show(null, active: true, animationDuration: DEFAULT_SPEED, targetPreset: TutorialLightObjectMap.LightPreset.normalBack);
+            _lightObj.Show(null, withAnim: true, speed: DEFAULT_SPEED, preset: TutorialLightObjectMap.LightPreset.normalBack);
             _onTapBack = OnEndTutorial;
             _animTutorial.SetInteger(_keyStepAnim, _stepTutorial);
             NGUITools.SetActive(_arrowAnim, false);

@@ -19,8 +19,8 @@ namespace BubbleBirds5.Model.Game
         void ClearCandidates(int chainType);
         void RemoveElementFromChain(GameBoardPoint point, int chainType);
         void RemoveElementFromChains(GameBoardPoint point);
-        void UnionChainList(List<GameBoardPoint> newList, int chainType, int state);
-        void UnionCandidateList(List<GameBoardPoint> newList, int chainType, int state);
-        void UnionChainCandidateList(int chainType, int state);
+        void UnionChainList(List<GameBoardPoint> newList, int chainType, int state = 0);
+        void UnionCandidateList(List<GameBoardPoint> newList, int chainType, int state = 0);
+        void UnionChainCandidateList(int chainType, int state = 0);
     }
 }

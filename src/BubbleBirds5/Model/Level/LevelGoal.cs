@@ -6,6 +6,8 @@ namespace BubbleBirds5.Model.Level {
         Boss,
         Nest,
         Cages,
-        Animal
+        Animal,
+        ClearTheGameBoard,
+        MaximumScore
     }
 }

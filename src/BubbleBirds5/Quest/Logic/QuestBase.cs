@@ -87,7 +87,7 @@ namespace BubbleBirds5.Quest.Logic {
 
             // Loading is asynchronous. The onComplete callback runs only after the file arrives
             // and every condition has initialized.
-            CalveVel.Helpers.Singleton.PermanentSingleton<CalveVel.Helpers.XSF.XSFHttpManager>.Instance.GetFileAsString(dataFileName, OnLoadQuestFileData);
+            CalveVel.Helpers.Singleton.PermanentSingleton<CalveVel.Helpers.XSF.XSFHttpManager>.Instance.GetFileAsString(dataFileName, OnLoadQuestFileData, null);
         }
 
         public void UpdateQuestProgress(QuestData questProgress) {
@@ -207,7 +207,7 @@ namespace BubbleBirds5.Quest.Logic {
         private void OnLoadQuestFileData(CalveVel.Helpers.Http.HttpResult httpResult) {
             // On a failed request nothing is called, so neither OnEndInitialize nor the quest's
             // onComplete ever runs.
-            if (httpResult.ResponseState == CalveVel.Helpers.Http.HttpResult.State.Success) {
+            if (httpResult.ResponseState == CalveVel.Helpers.Http.HttpResult.ResponseStatesEnum.OK) {
                 try {
                     var jsonData = Boomlagoon.JSON.JSONObject.Parse(httpResult.ResponseString);
                     // OnEndInitialize is handed to the last created condition. If no condition

@@ -89,7 +89,7 @@ namespace BubbleBirds5.Quest.Logic {
             _onComplete = onComplete;
 
             PermanentSingleton<LoadingController>.Instance.Show("QuestController", "Initialize", true);
-            CalveVel.Helpers.Singleton.PermanentSingleton<CalveVel.Helpers.XSF.XSFHttpManager>.Instance.GetFileAsString("Quests.json", LoadResponseCallback);
+            CalveVel.Helpers.Singleton.PermanentSingleton<CalveVel.Helpers.XSF.XSFHttpManager>.Instance.GetFileAsString("Quests.json", LoadResponseCallback, null);
 
         }
 
@@ -118,8 +118,8 @@ namespace BubbleBirds5.Quest.Logic {
             return curentQuest != null ? _allQuest.IndexOf(curentQuest) : 0;
         }
         private void LoadResponseCallback(HttpResult httpResult) {
-            if (httpResult.ResponseState == HttpResult.State.Success
-                && !string.IsNullOrEmpty(httpResult.ResponseString) && httpResult.ResponseString.StartsWith("{")) {
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK
+                && !string.IsNullOrEmpty(httpResult.ResponseString) && httpResult.ResponseString.StartsWith("[")) {
                 try {
                     var jsonData = Boomlagoon.JSON.JSONArray.Parse(httpResult.ResponseString);
                     ParseJSONQuests(jsonData);

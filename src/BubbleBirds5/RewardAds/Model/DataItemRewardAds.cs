@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using CalveVel.Analitycs.EventConsts.BuyEvent;
 using BubbleBirds5.Controller.Shop;
 
 namespace BubbleBirds5.RewardAds.Model

@@ -243,7 +243,7 @@ namespace BubbleBirds5.RewardAds.View
 
                 // Timed rewards show a duration with GetStringTimer(2) instead of a count.
                 if (_curDataReward.IsTemporary)
-                    numberReward.text = "+" + _curDataReward.Timer.TotalSeconds.GetStringTimer(2);
+                    numberReward.text = "+" + TimeManager.GetStringTimer(_curDataReward.Timer.TotalSeconds, 2);
                 else
                     numberReward.text = "+" + _curDataReward.number;
             }

@@ -180,7 +180,7 @@ namespace BubbleBirds5.View.Facebook
 
 		private void GetUserDataCallback(HttpResult httpResult)
 		{
-			if (httpResult.ResponseState == HttpResult.EReponseState.Success)
+			if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
 			{
 				JSONObject jSONObject = JSONObject.Parse(httpResult.ResponseString);
 				string text = jSONObject.GetString("name");

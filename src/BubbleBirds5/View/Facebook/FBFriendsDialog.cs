@@ -320,11 +320,11 @@ FBFriendsDialog
       
       MessageBox
         .Show(I2.Loc.ScriptLocalization
-             .Get(Settings.GameplaySettings.Messages.PleaseConnectToInternet),
+             .Get(BubbleBirds5.Settings.GameplaySettings.Messages.PleaseConnectToInternet),
              MessageBox.ShowType.onTop,
              MessageBox.MessageBoxIcon.Error,
              MessageBox.MessageBoxButtons.Ok,
-             errorPopupType: MessageBox.ErrorPopupType.NoInternet);
+             errorType: MessageBox.ErrorPopupType.NoInternet);
     }
   }
 

@@ -59,11 +59,11 @@ namespace BubbleBirds5.View.Facebook
                         // A zero size means no target size is set, so the image loads without one.
                         if (_avatarControl.WebTexture.Size != Vector2.zero)
                         {
-                            _avatarControl.WebTexture.LoadImage(_user.Picture.URL, true, _avatarControl.WebTexture.Size);
+                            _avatarControl.WebTexture.LoadImage(_user.Picture.URL, true, _avatarControl.WebTexture.Size, null, null);
                         }
                         else
                         {
-                            _avatarControl.WebTexture.LoadImage(_user.Picture.URL, true);
+                            _avatarControl.WebTexture.LoadImage(_user.Picture.URL, true, null, null);
                         }
                     }
                     else
@@ -95,11 +95,11 @@ namespace BubbleBirds5.View.Facebook
                 {
                     if (_avatarControl.WebTexture.Size != Vector2.zero)
                     {
-                        _avatarControl.WebTexture.LoadImage(_user.Picture.URL, true, _avatarControl.WebTexture.Size);
+                        _avatarControl.WebTexture.LoadImage(_user.Picture.URL, true, _avatarControl.WebTexture.Size, null, null);
                     }
                     else
                     {
-                        _avatarControl.WebTexture.LoadImage(_user.Picture.URL, true);
+                        _avatarControl.WebTexture.LoadImage(_user.Picture.URL, true, null, null);
                     }
                 }
                 else

@@ -1,6 +1,7 @@
 using System;
 using BubbleBirds5.Model.Game;
 using BubbleBirds5.Model.Game.Birds;
+using Birds = BubbleBirds5.Model.Game.Birds;
 using DG.Tweening;
 using UnityEngine;
 using Color = UnityEngine.Color;

@@ -3,6 +3,7 @@ using BubbleBirds5.GlobalEvents;
 using static BubbleBirds5.GlobalEvents.GE_Game;
 using BubbleBirds5.Model.Game;
 using BubbleBirds5.Model.Game.Birds;
+using Birds = BubbleBirds5.Model.Game.Birds;
 using UnityEngine;
 using Color = UnityEngine.Color;
 using CalveVel.Helpers.Singleton;

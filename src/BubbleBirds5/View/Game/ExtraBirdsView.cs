@@ -34,15 +34,28 @@ namespace BubbleBirds5.View.Game
 		public event Action FreeBoostButtonClicked;
 		public event Action CloseButtonClicked;
 
-		[SerializeField] private ExtraBirdsStateBase _stateNormal;
-		[SerializeField] private ExtraBirdsStateBase _stateOffer;
+		[SerializeField] protected ExtraBirdsStateBase _stateNormal;
+		[SerializeField] protected ExtraBirdsStateBase _stateOffer;
 		[SerializeField] private UILabel _lbCoins;
 
 		private ExtraBirdsStateBase _curStateView;
 
+		protected ExtraBirdsStateBase CurrentState
+		{
+			get { return _curStateView; }
+			set { _curStateView = value; }
+		}
+
+		protected int NumberBombs { get; private set; }
+
 
 		EventsManager<EventExtraBirds> _eventsManager = 
 			new EventsManager<EventExtraBirds>();
+
+		protected EventsManager<EventExtraBirds> EventsManager
+		{
+			get { return _eventsManager; }
+		}
 
 		public UIButton BuyButton
 		{
@@ -111,16 +124,30 @@ namespace BubbleBirds5.View.Game
 		{
 			Number = numberMoves;
 			Cost = cost;
-			// Any bomb count above zero switches to the offer variant and adds that many bombs as
-			// a bonus reward.
-			_curStateView = numberBombs <= 0 ? _stateNormal : _stateOffer;
-			NGUITools.SetActive(_stateOffer.gameObject, _stateOffer == _curStateView);
-			NGUITools.SetActive(_stateNormal.gameObject, _stateNormal == _curStateView);
+			NumberBombs = numberBombs;
+			UpdateStates();
+			// Any bomb count above zero adds that many bombs as a bonus reward.
 			var addReward = numberBombs <= 0 ? null : new BaseReward(TypeReward.Bomb, numberBombs);
 			// Show runs before SetState, so BeforeShow and the close-button logic run before the
 			// labels are filled in.
 			Show();
 			_curStateView.SetState(cost, numberMoves, addReward, showAdsBtn);
+		}
+
+		/// <summary>
+		/// Any bomb count above zero switches to the offer variant.
+		/// </summary>
+		protected virtual void UpdateStates()
+		{
+			_curStateView = NumberBombs <= 0 ? _stateNormal : _stateOffer;
+			NGUITools.SetActive(_stateOffer.gameObject, _stateOffer == _curStateView);
+			NGUITools.SetActive(_stateNormal.gameObject, _stateNormal == _curStateView);
+		}
+
+		protected virtual void InitSpecificSettings()
+		{
+			_stateOffer.Init(_eventsManager);
+			_stateNormal.Init(_eventsManager);
 		}
 
 		private void SetActiveCloseBtn(bool val)
@@ -138,8 +165,7 @@ namespace BubbleBirds5.View.Game
 			_eventsManager.AddListener<BuyBirds>(BuyButtonOnClick);
 			_eventsManager.AddListener<BirdsByAds>(FreeBoostButtonOnClick);
 			_eventsManager.AddListener<CloseView>(CloseButtonOnClick);
-			_stateOffer.Init(_eventsManager);
-			_stateNormal.Init(_eventsManager);
+			InitSpecificSettings();
 		}
 
 		/// <summary>

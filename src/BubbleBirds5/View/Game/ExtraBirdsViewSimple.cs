@@ -9,9 +9,6 @@ namespace BubbleBirds5.View.Game
     /// </summary>
     public class ExtraBirdsViewSimple : ExtraBirdsView
     {
-        [SerializeField] private ExtraBirdsStateBase _stateNormal;
-        [SerializeField] private ExtraBirdsStateBase _stateOffer;
-        
         protected override void UpdateStates()
         {
             // Zero or negative bombs select the normal state; any positive count selects the

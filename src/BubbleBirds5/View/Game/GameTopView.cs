@@ -200,7 +200,7 @@ namespace BubbleBirds5.View.Game
 
             // Boss levels start the counter full and swap the level info panel for the boss health
             // bar; other levels count up from zero.
-            if (goal == LevelGoal.KillBoss)
+            if (goal == LevelGoal.Boss)
 			{
 			    _goalControl.CurerntGoalElements = maximum;
 			    NGUITools.SetActive(_levelInfoContainer.gameObject, false);

@@ -24,7 +24,7 @@ namespace BubbleBirds5.View.Game
 {
     /// <summary>
     /// Result popup shown at level end; Show(level, ...) must run before the base popup's show
-    /// callbacks, since BeforeShow reads _level.ID.
+    /// callbacks, since ResultViewSimple.BeforeShow reads _level.ID.
     /// </summary>
     public class ResultView : PopupAnimated
     {
@@ -39,7 +39,7 @@ namespace BubbleBirds5.View.Game
         [SerializeField] private UIWidget _winPanel;
         [SerializeField] private StarComponent[] _starsComponents;
         [SerializeField] private UILabel _scoreLabel;
-        [SerializeField] private UILabel _bestLabel;
+        [SerializeField] protected UILabel _bestLabel;
 
         [SerializeField] private UIWidget _losePanel;
         [SerializeField] private LoseHeartManager _loseHeartManager;
@@ -57,6 +57,7 @@ namespace BubbleBirds5.View.Game
 
         public event Action ContinueButtonClicked;
         public event Action RetryButtonClicked;
+        public event Action AdsButtonClicked;
 
         public event Action CloseButtonClicked;
 
@@ -73,7 +74,7 @@ namespace BubbleBirds5.View.Game
 
         private int _currentLevelNumber;
 
-        private Level _level;
+        protected Level _level;
 
         private int _currentStars;
 
@@ -123,6 +124,49 @@ namespace BubbleBirds5.View.Game
             {
                 _starsDict.Add(i + 1, false);
             }
+            InitSpecificSettings();
+        }
+
+        /// <summary>
+        /// The win UI (win panel and its continue button) is shown only after a successful round.
+        /// </summary>
+        protected bool IsShowWinUI
+        {
+            get { return _success; }
+        }
+
+        /// <summary>
+        /// Hooks for the mode-specific result views: extra buttons wired at Awake, their state
+        /// refreshed on each Show, and the lose animations played after it.
+        /// </summary>
+        protected virtual void InitSpecificSettings()
+        {
+        }
+
+        protected virtual void UpdateState()
+        {
+        }
+
+        protected virtual void ShowAnims()
+        {
+            if (ProfileController.Instance.Current != null)
+            {
+                if (!EnergyController.Instance.IsUnlimLives)
+                {
+                    // The heart is taken only with a loaded profile and no unlimited lives.
+                    ShowHeartLosing(EnergyController.Instance.Energy);
+                }
+            }
+        }
+
+        protected virtual string GetLevelName(Level level, int levelNumber)
+        {
+            return level.NameLevel;
+        }
+
+        protected void ShowHeartLosing(int energy)
+        {
+            _loseHeartManager.LoseHeart(energy);
         }
 
         private void OnDestroy()
@@ -142,7 +186,7 @@ namespace BubbleBirds5.View.Game
             }
         }
 
-        private void CheckActiveBtnConnect()
+        protected void CheckActiveBtnConnect()
         {
             // Facebook users get the share button (except after a loss); others get the connect
             // button, and only on a win.
@@ -255,6 +299,14 @@ namespace BubbleBirds5.View.Game
             }
         }
 
+        protected void AdsButtonOnClick(GameObject go)
+        {
+            if (AdsButtonClicked != null)
+            {
+                AdsButtonClicked();
+            }
+        }
+
         private void CloseButtonOnClick(GameObject go)
         {
             if (CloseButtonClicked != null)
@@ -263,7 +315,7 @@ namespace BubbleBirds5.View.Game
             }
         }
 
-        private void RetryButtonOnClick(GameObject go)
+        protected void RetryButtonOnClick(GameObject go)
         {
             if (RetryButtonClicked != null)
             {
@@ -271,7 +323,7 @@ namespace BubbleBirds5.View.Game
             }
         }
 
-        private void ContinueButtonOnClick(GameObject go)
+        protected void ContinueButtonOnClick(GameObject go)
         {
             // Continue is ignored after a loss even if a listener is attached.
             if (ContinueButtonClicked != null && _success)
@@ -305,12 +357,13 @@ namespace BubbleBirds5.View.Game
                 _bestLabel.text = "0";
             }
 
-            _levelNameLabel.text = level.NameLevel;
+            _levelNameLabel.text = GetLevelName(level, level.LevelNumber);
 
             NGUITools.SetActive(_winPanel.cachedGameObject, success);
             NGUITools.SetActive(_losePanel.cachedGameObject, !success);
             NGUITools.SetActive(_continueButton.gameObject, success);
             NGUITools.SetActive(gameObject, true);
+            UpdateState();
 
             if (success)
             {
@@ -335,15 +388,7 @@ namespace BubbleBirds5.View.Game
             
             if (!success && _loseHeartManager != null)
             {
-                if (ProfileController.Instance.Current != null)
-                {
-                    if (!EnergyController.Instance.IsUnlimLives)
-                    {
-                        // The heart is taken only with a loaded profile and no unlimited lives.
-                        _loseHeartManager.LoseHeart(EnergyController.Instance.Energy);
-                    }
-                }
-                
+                ShowAnims();
             }
         }
 
@@ -352,15 +397,6 @@ namespace BubbleBirds5.View.Game
             PermanentSingleton<ADController>.Instance.TriggerShowCallback();
             NGUITools.SetActive(gameObject, true);
             CheckActiveBtnConnect();
-
-            var leaders = Singleton<UIController>.Instance.Get<LeaderboardView>();
-            if (leaders!=null)
-            {
-                leaders.Show(new LeaderboardView.ViewParam
-                {
-                    level = _level.ID
-                });
-            }
         }
 
         public void ResetResultView()

@@ -30,7 +30,7 @@ namespace BubbleBirds5.View.Game
             if(leaderboardView != null)
                 leaderboardView.Show(new LeaderboardView.ViewParam
                 {
-                    Level = _level.ID
+                    level = _level.ID
                 });
         }
 

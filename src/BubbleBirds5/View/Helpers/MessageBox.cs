@@ -126,7 +126,7 @@ namespace BubbleBirds5.View.Helpers
             }
         }
 
-        public static void Show(string message, ShowType tShow, MessageBoxIcon icon = MessageBoxIcon.None,
+        public static void Show(string message, ShowType onTop, MessageBoxIcon icon = MessageBoxIcon.None,
             MessageBoxButtons buttons = MessageBoxButtons.Ok, Action<DialogResult, object> callback = null,
             object tagObj = null, ErrorPopupType errorType = ErrorPopupType.Undefined)
         {
@@ -148,7 +148,7 @@ namespace BubbleBirds5.View.Helpers
                     buttons = buttons,
                     callback = callback,
                     tagObj = tagObj,
-                    typeShow = tShow
+                    typeShow = onTop
 
                 };
                 view.Show(param);

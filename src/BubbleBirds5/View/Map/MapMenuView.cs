@@ -44,6 +44,14 @@ namespace BubbleBirds5.View.Map
 		}
 
 		/// <summary>
+		/// True while the menu's object is active; Hide turns it off.
+		/// </summary>
+		public bool Showed
+		{
+			get { return gameObject.activeSelf; }
+		}
+
+		/// <summary>
 		/// Number of unread messages; the badge is shown only when there is at least one.
 		/// </summary>
 		public int MessageCount
@@ -81,6 +89,17 @@ namespace BubbleBirds5.View.Map
 		{
 			if (_buttonsGrid != null)
 				_buttonsGrid.Reposition();
+		}
+
+		/// <summary>
+		/// Hides the menu while a screen covers the map; there is no hide animation, so the
+		/// callback, if any, gets tagObj at once.
+		/// </summary>
+		public void Hide(bool animate, Action<object> callback, object tagObj)
+		{
+			gameObject.SetActive(false);
+			if (callback != null)
+				callback(tagObj);
 		}
 
 		//--callbacks--

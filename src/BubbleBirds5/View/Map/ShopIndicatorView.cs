@@ -118,11 +118,11 @@ namespace BubbleBirds5.View.Map
 
 		private void OnEnable()
 		{
-			GEvents.AddListener<GE_Common.ChangeActiveBtnMainPanel>(new GEvents.EventDelegate<GE_Common.ChangeActiveBtnMainPanel>(this.OnChangeActiveBtnMainPanel));
-			GEvents.AddListener<GE_Common.ChangeShowMainPanel>(new GEvents.EventDelegate<GE_Common.ChangeShowMainPanel>(this.OnChangeShowPanel));
-			GEvents.AddListener<GE_Profile.UpdateEnergy>(new GEvents.EventDelegate<GE_Profile.UpdateEnergy>(this.OnChangeEnergy));
-			GEvents.AddListener<GE_Common.UpdateServerTime>(new GEvents.EventDelegate<GE_Common.UpdateServerTime>(this.OnUpdateTime));
-			GEvents.AddListener<GE_Shop.RealPurchaseItem>(new GEvents.EventDelegate<GE_Shop.RealPurchaseItem>(this.OnRealRurchase));
+			GEvents.AddListener<GE_Common.ChangeActiveBtnMainPanel>(new BubbleBirds5.Events.EventsManager<GlobalEvent>.EventDelegate<GE_Common.ChangeActiveBtnMainPanel>(this.OnChangeActiveBtnMainPanel));
+			GEvents.AddListener<GE_Common.ChangeShowMainPanel>(new BubbleBirds5.Events.EventsManager<GlobalEvent>.EventDelegate<GE_Common.ChangeShowMainPanel>(this.OnChangeShowPanel));
+			GEvents.AddListener<GE_Profile.UpdateEnergy>(new BubbleBirds5.Events.EventsManager<GlobalEvent>.EventDelegate<GE_Profile.UpdateEnergy>(this.OnChangeEnergy));
+			GEvents.AddListener<GE_Common.UpdateServerTime>(new BubbleBirds5.Events.EventsManager<GlobalEvent>.EventDelegate<GE_Common.UpdateServerTime>(this.OnUpdateTime));
+			GEvents.AddListener<GE_Shop.RealPurchaseItem>(new BubbleBirds5.Events.EventsManager<GlobalEvent>.EventDelegate<GE_Shop.RealPurchaseItem>(this.OnRealRurchase));
 			// The star count comes from the location that contains the current level, not from the
 			// map being viewed.
 			int levelNumber = CalveVel.Helpers.Singleton.PermanentSingleton<LevelController>.Instance.CurrentLevel.LevelNumber;
@@ -136,11 +136,11 @@ namespace BubbleBirds5.View.Map
 
 		private void OnDisable()
 		{
-			GEvents.RemoveListener<GE_Common.ChangeActiveBtnMainPanel>(new GEvents.EventDelegate<GE_Common.ChangeActiveBtnMainPanel>(this.OnChangeActiveBtnMainPanel));
-			GEvents.RemoveListener<GE_Common.ChangeShowMainPanel>(new GEvents.EventDelegate<GE_Common.ChangeShowMainPanel>(this.OnChangeShowPanel));
-			GEvents.RemoveListener<GE_Profile.UpdateEnergy>(new GEvents.EventDelegate<GE_Profile.UpdateEnergy>(this.OnChangeEnergy));
-			GEvents.RemoveListener<GE_Common.UpdateServerTime>(new GEvents.EventDelegate<GE_Common.UpdateServerTime>(this.OnUpdateTime));
-			GEvents.RemoveListener<GE_Shop.RealPurchaseItem>(new GEvents.EventDelegate<GE_Shop.RealPurchaseItem>(this.OnRealRurchase));
+			GEvents.RemoveListener<GE_Common.ChangeActiveBtnMainPanel>(new BubbleBirds5.Events.EventsManager<GlobalEvent>.EventDelegate<GE_Common.ChangeActiveBtnMainPanel>(this.OnChangeActiveBtnMainPanel));
+			GEvents.RemoveListener<GE_Common.ChangeShowMainPanel>(new BubbleBirds5.Events.EventsManager<GlobalEvent>.EventDelegate<GE_Common.ChangeShowMainPanel>(this.OnChangeShowPanel));
+			GEvents.RemoveListener<GE_Profile.UpdateEnergy>(new BubbleBirds5.Events.EventsManager<GlobalEvent>.EventDelegate<GE_Profile.UpdateEnergy>(this.OnChangeEnergy));
+			GEvents.RemoveListener<GE_Common.UpdateServerTime>(new BubbleBirds5.Events.EventsManager<GlobalEvent>.EventDelegate<GE_Common.UpdateServerTime>(this.OnUpdateTime));
+			GEvents.RemoveListener<GE_Shop.RealPurchaseItem>(new BubbleBirds5.Events.EventsManager<GlobalEvent>.EventDelegate<GE_Shop.RealPurchaseItem>(this.OnRealRurchase));
 		}
 
 		private void OnRealRurchase(GE_Shop.RealPurchaseItem data)

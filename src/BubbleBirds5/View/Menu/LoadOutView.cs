@@ -240,7 +240,7 @@ namespace BubbleBirds5.View.Menu
 				CalveVel.Helpers.Singleton.PermanentSingleton<global::Controller.AnalyticsController>.Instance.LogLevelPresented(this._levelProgress.LevelNumber);
 			}
 			// Subscribed only while shown and removed in BeforeHide.
-			GEvents.AddListener<GE_Common.ChangeShowLoading>(new GEvents.EventDelegate<GE_Common.ChangeShowLoading>(this.OnChangeStateLoadingView));
+			GEvents.AddListener<GE_Common.ChangeShowLoading>(this.OnChangeStateLoadingView);
 			this.btnContainer.Reposition();
 			this.btnContainer.repositionNow = true;
 		}
@@ -253,7 +253,7 @@ namespace BubbleBirds5.View.Menu
 
 		public override void BeforeHide()
 		{
-			GEvents.RemoveListener<GE_Common.ChangeShowLoading>(new GEvents.EventDelegate<GE_Common.ChangeShowLoading>(this.OnChangeStateLoadingView));
+			GEvents.RemoveListener<GE_Common.ChangeShowLoading>(this.OnChangeStateLoadingView);
 			base.BeforeHide();
 			LeaderboardView leaderboardView = Singleton<UIController>.Instance.Get<LeaderboardView>();
 			if (leaderboardView != null)
@@ -288,12 +288,12 @@ namespace BubbleBirds5.View.Menu
 		/// </summary>
 		private void OnEnable()
 		{
-			GEvents.AddListener<GE_Common.ConnectToFacebook>(new GEvents.EventDelegate<GE_Common.ConnectToFacebook>(this.OnConnectToFB));
+			GEvents.AddListener<GE_Common.ConnectToFacebook>(this.OnConnectToFB);
 		}
 
 		private void OnDisable()
 		{
-			GEvents.RemoveListener<GE_Common.ConnectToFacebook>(new GEvents.EventDelegate<GE_Common.ConnectToFacebook>(this.OnConnectToFB));
+			GEvents.RemoveListener<GE_Common.ConnectToFacebook>(this.OnConnectToFB);
 		}
 
 		private void OnConnectToFB(GE_Common.ConnectToFacebook data)

@@ -1,7 +1,6 @@
 using BubbleBirds5.Events;
 using BubbleBirds5.GlobalEvents;
 using static BubbleBirds5.GlobalEvents.GE_Shop;
-using CalveVel.Helpers.Extension;
 using UnityEngine;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Model.Rewards;

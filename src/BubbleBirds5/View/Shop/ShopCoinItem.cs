@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BubbleBirds5.Controller.Shop;
 using CalveVel.Controller;
-using CalveVel.Helpers.Extension;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Model.Rewards;
 using UnityEngine;
@@ -30,7 +29,7 @@ namespace BubbleBirds5.View.Shop {
 		[SerializeField] UIButton _buyButton;
 		[SerializeField] UILabel _currencyCountLabel;
 		[SerializeField] UILabel _priceLabel;
-		[SerializeField] UISprite _iconSprite;
+		[SerializeField] protected UISprite _iconSprite;
 
 		ShopItemPresets _curPreset;
 		[SerializeField] List<ShopItemPresets> _presetsBtn = new List<ShopItemPresets>();

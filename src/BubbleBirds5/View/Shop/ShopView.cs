@@ -12,7 +12,6 @@ using Controller;
 using UnityEngine;
 using CalveVel.Application;
 using CalveVel.Controller;
-using CalveVel.Helpers.Extension;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Model.Shop;
 using CalveVel.Profile;
@@ -274,7 +273,7 @@ namespace BubbleBirds5.View.Shop {
 			foreach (var type in Enum.GetValues(typeof(ShopItemsContainer.TabShopType))) {
 				ShopItemsContainer.TabShopType tabType = (ShopItemsContainer.TabShopType)type;
 
-				if (tabType == ShopItemsContainer.TabShopType.None) {
+				if (tabType == ShopItemsContainer.TabShopType.none) {
 					continue;
 				}
 

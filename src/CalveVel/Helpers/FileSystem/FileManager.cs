@@ -51,6 +51,11 @@ namespace CalveVel.Helpers.FileSystem
             _storedCallbacks = new Dictionary<string, IFileRequestObject>();
         }
 
+        public IFileVersionManager GetFileVersionManager()
+        {
+            return _versionManager;
+        }
+
         public bool FileExists(string relativeRemoteFilePath)
         {
             string absolutePath = _pathConverter.RelativeToAbsolute(relativeRemoteFilePath);

@@ -5,7 +5,7 @@ namespace CalveVel.Helpers.Singleton
     /// Scene-bound singleton: it adopts an existing instance found in the scene but never creates
     /// one, so Instance is null when none is present.
     /// </summary>
-    public abstract class Singleton<T> : SingletonMonoBehaviourBase where T : SingletonMonoBehaviourBase
+    public abstract class Singleton<T> : SingletonMonoBehaviourBase, BubbleBirds5.Initializer.IInitializeItem where T : SingletonMonoBehaviourBase
     {
         private static object _lockObj = new object();
         /// <summary>
@@ -56,6 +56,29 @@ namespace CalveVel.Helpers.Singleton
         public override void Init()
         {
             //nothing to do
+        }
+
+        /// <summary>
+        /// Lets a scene initializer chain a scene singleton: Init runs once when the instance is
+        /// first found (Awake or Instance), so the step completes as soon as it is reached.
+        /// </summary>
+        public void Initialize(System.Action onComplete)
+        {
+            if (_instance == null)
+            {
+                CheckInstance();
+            }
+            if (onComplete != null)
+            {
+                onComplete();
+            }
+        }
+
+        /// <summary>
+        /// Nothing to release here; the singleton tears down in its own OnDestroy.
+        /// </summary>
+        public void Destroy()
+        {
         }
 
         private void OnApplicationQuit()

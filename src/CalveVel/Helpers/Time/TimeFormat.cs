@@ -8,5 +8,6 @@ namespace CalveVel.Helpers.Time
         All,
         Days,
         Hours,
+        ShortLocalize
     }
 }

@@ -35,6 +35,10 @@ namespace CalveVel.Helpers.XSF
         /// </summary>
         internal const float TIMEOUT = 20.0f;
         /// <summary>
+        /// How long HttpRequestManager lets one request run before it disposes it as timed out.
+        /// </summary>
+        internal const float WWW_TIMEOUT_INTERVAL = TIMEOUT;
+        /// <summary>
         /// Writable, unlike TIMEOUT, so it can be tuned at runtime.
         /// </summary>
         public static float TIMEOUT_SHORT = 2.0f;

@@ -46,6 +46,11 @@ namespace  CalveVel.Helpers.XSF
             _fileManager = fileManager;
         }
 
+        public IFileManager GetFileManager()
+        {
+            return _fileManager;
+        }
+
         /// <summary>
         /// An empty error string marks success, so a success whose response is empty still reaches
         /// the caller as OK.

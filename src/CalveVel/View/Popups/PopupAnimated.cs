@@ -29,6 +29,16 @@ namespace CalveVel.View.Popups
         bool needHideDarkBackground = true;
 
         /// <summary>
+        /// Effect played each time the popup opens; a popup may pick its own in Awake.
+        /// </summary>
+        protected BubbleBirds5.Controller.AudioManager.ClipType _audioClipOpen = BubbleBirds5.Controller.AudioManager.ClipType.PopupOpen;
+
+        protected void SetAudioClipOpen(BubbleBirds5.Controller.AudioManager.ClipType clip)
+        {
+            _audioClipOpen = clip;
+        }
+
+        /// <summary>
         /// Need this to fix a strange movements of UIPanelScrolling.
         /// Logic is looking simple: force to change some values to UIScrollingView
         /// </summary>
@@ -57,6 +67,9 @@ namespace CalveVel.View.Popups
                 Singleton<PopupAnimatedController>.Instance.Show( this );
 
             base.Show();
+
+            if(PermanentSingleton<BubbleBirds5.Controller.AudioManager>.IsInitied())
+                PermanentSingleton<BubbleBirds5.Controller.AudioManager>.Instance.PlayEffect(_audioClipOpen, 1f, 1f, -1);
         }
       
         public virtual void CustomHide()

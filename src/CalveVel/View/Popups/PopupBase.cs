@@ -24,6 +24,15 @@ namespace CalveVel.View.Popups
         public virtual void Show()
         {
             Showed = true;
+            SetHandlers();
+        }
+
+        /// <summary>
+        /// Tells the ShowPopup listeners this popup is shown; popups that show themselves without
+        /// Show call it after setting Showed.
+        /// </summary>
+        protected void SetHandlers()
+        {
             if (ShowPopup != null)
                 ShowPopup(this);
         }

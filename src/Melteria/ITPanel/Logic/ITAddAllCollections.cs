@@ -28,7 +28,7 @@ namespace Melteria.ITPanel.Logic
             foreach (var value in System.Enum.GetValues(typeof(CollectionItemType)))
             {
                 var item = (CollectionItemType) value;
-                if (item == CollectionItemType.undefined)
+                if (item == CollectionItemType.none)
                     continue;
                 
                 PermanentSingleton<RewardApplyController>.Instance.ApplyReward(

@@ -45,7 +45,7 @@ namespace Melteria.ITPanel.Logic
                 // apart from real rewards.
                 PermanentSingleton<RewardApplyController>.Instance.ApplyReward(
                     _item.ToRewardType(), _count,
-                    new InfoApplyReward{Place = "Debug panel", AnalyticMsg = "Debug message"});
+                    new InfoApplyReward{place = "Debug panel", analyticMsg = "Debug message"});
         }
 
         private void UpdateLabel()

@@ -49,9 +49,8 @@ namespace Melteria.ITPanel.Logic
 
         protected override void OnClick()
         {
-            // IsDefaultUIAward false is passed, unlike the collection button.
             PermanentSingleton<RewardApplyController>.Instance.ApplyReward(
-                _reward, _count, new InfoApplyReward{Place = _place, IsDefaultUIAward = false});
+                _reward, _count, new InfoApplyReward{place = _place});
         }
     }
 }

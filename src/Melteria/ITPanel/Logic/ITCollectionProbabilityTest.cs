@@ -34,11 +34,11 @@ namespace Melteria.ITPanel.Logic
 
         protected override void OnClick()
         {
-            // Each defined group except undefined gets its own report.
+            // Each defined group except none gets its own report.
             System.Array values = System.Enum.GetValues(typeof(CollectionsGroup));
             foreach (CollectionsGroup value in values)
             {
-                if (value == CollectionsGroup.undefined)
+                if (value == CollectionsGroup.none)
                     continue;
                 
                 PrintProbability(_type, value, _countIteration);

@@ -14,7 +14,7 @@ namespace Melteria.ITPanel.Logic
         string _idOffer = string.Empty;
         string _idGroup = string.Empty;
 
-        public ITStartPackOffer(string label, string idOffer, string idGroup)
+        public ITStartPackOffer(string label, string idOffer, string idGroup = "")
         {
             Label = string.Format("{0} - {1} : {2}", label, idOffer, idGroup);
             _idOffer = idOffer;

@@ -156,7 +156,7 @@ namespace Assets.Scripts.CardsScreen.Controller
 		private void OnLoadBundle(GE_Common.OnLoadAllMaterial e)
 		{
 			GEvents.RemoveListener<GE_Common.OnLoadAllMaterial>(OnLoadBundle);
-			Singleton<AudioLoader>.Instance.GetClip("Space", PlayTheme);
+			Singleton<AudioLoader>.Instance.GetClip("Space", PlayTheme, false);
 		}
 
 		private void PlayTheme(AudioClip clip)
@@ -490,22 +490,22 @@ namespace Assets.Scripts.CardsScreen.Controller
 			PermanentSingleton<LoggerController>.Instance.Logger.LogFormat("#LocationManager", _logger, "PackLoaded planet: {0} isSuccess: {1}", locationID, successLoadContent);
 
 			// Any state not matched below falls through to the download-error dialog.
-			if (successLoadContent.State == ProcessResultState.Success && arg != null)
+			if (successLoadContent.State == ProcessResultState.Ok && arg != null)
 				ExitToMap(locationID);
 			else if (successLoadContent.State == ProcessResultState.NoSpace)
 			{
 				var message = string.Format(string.Format(GameplaySettings.Messages.MsgUnableUnpackContent, successLoadContent.Description), successLoadContent.Description);
-				MessageBox.Show(message, MessageBox.ShowType.Alert, MessageBox.MessageBoxIcon.Error, MessageBox.MessageBoxButtons.OK, MsgDialogComplete, arg, MessageBox.ErrorPopupType.UnpackError);
+				MessageBox.Show(message, MessageBox.ShowType.onTop, MessageBox.MessageBoxIcon.Error, MessageBox.MessageBoxButtons.Ok, MsgDialogComplete, arg, MessageBox.ErrorPopupType.UnpackError);
 			}
 			else if (successLoadContent.State == ProcessResultState.SaveError)
 			{
 				var message = string.Format(GameplaySettings.Messages.MsgUnableSaveFile, successLoadContent.Description);
-				MessageBox.Show(message, MessageBox.ShowType.Alert, MessageBox.MessageBoxIcon.Error, MessageBox.MessageBoxButtons.OK, MsgDialogComplete, arg, MessageBox.ErrorPopupType.FileSaveError);
+				MessageBox.Show(message, MessageBox.ShowType.onTop, MessageBox.MessageBoxIcon.Error, MessageBox.MessageBoxButtons.Ok, MsgDialogComplete, arg, MessageBox.ErrorPopupType.FileSaveError);
 			}
 			else //IContentProcessResult.ProcessResult.DownloadError
 			{
 				var message = ScriptLocalization.Get(GameplaySettings.Messages.MsgUnableDownloadContent);
-				MessageBox.Show(message, MessageBox.ShowType.Alert, MessageBox.MessageBoxIcon.Error, MessageBox.MessageBoxButtons.OK, MsgDialogComplete, arg, MessageBox.ErrorPopupType.ContentDownloadError);
+				MessageBox.Show(message, MessageBox.ShowType.onTop, MessageBox.MessageBoxIcon.Error, MessageBox.MessageBoxButtons.Ok, MsgDialogComplete, arg, MessageBox.ErrorPopupType.ContentDownloadError);
 			}
 		}
 
@@ -513,7 +513,7 @@ namespace Assets.Scripts.CardsScreen.Controller
 		{
 			// OK on the error dialog retries the same download, so the user can loop until it
 			// succeeds.
-			if (dialogResult == MessageBox.DialogResult.OK)
+			if (dialogResult == MessageBox.DialogResult.Ok)
 			{
 				int locationID = (arg as int?) ?? 0;
 				LoadContent(locationID);

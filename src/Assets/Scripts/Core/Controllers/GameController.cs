@@ -290,14 +290,14 @@ namespace Assets.Scripts.Core.Controllers
 
         private void SubscribeToEventMessage()
         {
-            EventNotificationSystem.EventNotificationSystem.Global.Subscribe<ApplicationPauseMessage>(this);
-            EventNotificationSystem.EventNotificationSystem.Global.Subscribe<ApplicationExitMessage>(this);
+            EventNotificationSystem.Global.Subscribe<ApplicationPauseMessage>(this);
+            EventNotificationSystem.Global.Subscribe<ApplicationExitMessage>(this);
         }
 
         private void UnsubscribeFromMessage()
         {
-            EventNotificationSystem.EventNotificationSystem.Global.Unsubscribe<ApplicationPauseMessage>(this);
-            EventNotificationSystem.EventNotificationSystem.Global.Unsubscribe<ApplicationExitMessage>(this);
+            EventNotificationSystem.Global.Unsubscribe<ApplicationPauseMessage>(this);
+            EventNotificationSystem.Global.Unsubscribe<ApplicationExitMessage>(this);
         }
 
         /// <summary>
@@ -370,7 +370,7 @@ namespace Assets.Scripts.Core.Controllers
             var chestController = ChestManager.GetChestController(chestInformer.ID);
 
             // The analytics message is posted before the reward is applied.
-            EventNotificationSystem.EventNotificationSystem.Global.Post(this, new global::QuestSystem.EventMessage.Analytics.EventPrizeReceivedMessage());
+            EventNotificationSystem.Global.Post(this, new global::QuestSystem.EventMessage.Analytics.EventPrizeReceivedMessage());
 
             chestController.ApplyReward();
         }

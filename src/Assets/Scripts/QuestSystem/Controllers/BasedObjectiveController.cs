@@ -46,6 +46,7 @@ namespace Assets.Scripts.QuestSystem.Controllers
         public IReadOnlyReactiveProperty<int> CurrentProgress => _currentProgress;
         public IReadOnlyReactiveProperty<QuestStates> CurrentState => _currentState;
         public string ObjectiveSprite => _baseObjectiveParameter.SpriteName;
+        public string NotificationTitle => _baseObjectiveParameter.NotificationTitle;
         public object AdditionalParameter => _baseObjectiveParameter.GetAdditionalParameters();
 
         public event Action<IQuestObjective> OnQuestObjectiveCompletedEvent;

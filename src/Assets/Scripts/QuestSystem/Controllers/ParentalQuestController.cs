@@ -209,7 +209,7 @@ namespace Assets.Scripts.QuestSystem.Controllers
             _compositeDisposable.Dispose();
             ChangeParentalQuesState(QuestStates.Completed);
 
-            var reason = byTime ? QuestCompleteReason.Lose : QuestCompleteReason.PassedAllQuests;
+            var reason = byTime ? QuestCompleteReason.TimeIsUp : QuestCompleteReason.PassedAllQuests;
             ChangeCompleteReason(reason);
 
             if (_enableLog)  Debug.LogFormat("[{0}] CompleteParentalQuest - OK, reason: {1}", GetType().Name, reason);

@@ -68,6 +68,11 @@ namespace Assets.Scripts.QuestSystem.Controllers
 
         #endregion
 
+        public IChainQuestInformer GetChainQuestInformer()
+        {
+            return _chainQuestInformerGetter();
+        }
+
         #region Private methods
 
         private bool ReadyToApplyChainQuestReward()

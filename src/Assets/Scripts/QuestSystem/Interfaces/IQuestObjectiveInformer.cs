@@ -19,6 +19,7 @@ namespace Assets.Scripts.QuestSystem.Interfaces
         IReadOnlyReactiveProperty<int> CurrentProgress { get; }
         IReadOnlyReactiveProperty<QuestStates> CurrentState { get; }
         string ObjectiveSprite { get; }
+        string NotificationTitle { get; }
         /// <summary>
         /// дополнительный параметр, используемый в некоторых местах. 
         /// </summary>

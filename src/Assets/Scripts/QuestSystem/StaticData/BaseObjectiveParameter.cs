@@ -12,6 +12,7 @@ namespace Assets.Scripts.QuestSystem.StaticData
 		public ObjectiveTypes ObjectiveType;
 		public int ID;
 		public string SpriteName;
+		public string NotificationTitle;
 
 		protected BaseObjectiveParameter()
 		{

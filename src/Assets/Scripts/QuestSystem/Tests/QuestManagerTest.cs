@@ -195,7 +195,7 @@ namespace Assets.Scripts.QuestSystem.Tests
         {
             Debug.LogFormat("[QuestManagerTest] PostStartParentalQuestMessage - OK");
 
-            IEventNotificationPoster poster = EventNotificationSystem.Global;
+            IEventNotificationPoster poster = EventNotificationSystem.EventNotificationSystem.Global;
             poster.Post(this, new ConditionQuestStartEventMessage(FIRST_QUEST_NAME));
         }
 
@@ -259,7 +259,7 @@ namespace Assets.Scripts.QuestSystem.Tests
         [ContextMenu("Post Red Bird Event Message")]
         private void PostRedBirdEventMessage()
         {
-            IEventNotificationPoster poster = EventNotificationSystem.Global;
+            IEventNotificationPoster poster = EventNotificationSystem.EventNotificationSystem.Global;
             poster.Post(this, new CollectBirdEventMessage(Color.Red, DEFAULT_BIRD_COUNT));
 
             Debug.LogFormat("[QuestManagerTest] PostRedBirdEventMessage - OK");
@@ -268,7 +268,7 @@ namespace Assets.Scripts.QuestSystem.Tests
         [ContextMenu("Post Yellow Bird Event Message")]
         private void PostYellowBirdEventMessage()
         {
-            IEventNotificationPoster poster = EventNotificationSystem.Global;
+            IEventNotificationPoster poster = EventNotificationSystem.EventNotificationSystem.Global;
             poster.Post(this, new CollectBirdEventMessage(Color.Yellow, DEFAULT_BIRD_COUNT));
 
             Debug.LogFormat("[QuestManagerTest] PostYellowBirdEventMessage - OK");
@@ -277,7 +277,7 @@ namespace Assets.Scripts.QuestSystem.Tests
         [ContextMenu("Post Green Bird Event Message")]
         private void PostGreenBirdEventMessage()
         {
-            IEventNotificationPoster poster = EventNotificationSystem.Global;
+            IEventNotificationPoster poster = EventNotificationSystem.EventNotificationSystem.Global;
             poster.Post(this, new CollectBirdEventMessage(Color.Green, DEFAULT_BIRD_COUNT));
 
             Debug.LogFormat("[QuestManagerTest] PostGreenBirdEventMessage - OK");
@@ -286,7 +286,7 @@ namespace Assets.Scripts.QuestSystem.Tests
         [ContextMenu("Post Blue Bird Event Message")]
         private void PostBlueBirdEventMessage()
         {
-            IEventNotificationPoster poster = EventNotificationSystem.Global;
+            IEventNotificationPoster poster = EventNotificationSystem.EventNotificationSystem.Global;
             poster.Post(this, new CollectBirdEventMessage(Color.Blue, DEFAULT_BIRD_COUNT));
 
             Debug.LogFormat("[QuestManagerTest] PostBlueBirdEventMessage - OK");
@@ -295,7 +295,7 @@ namespace Assets.Scripts.QuestSystem.Tests
         [ContextMenu("Post Pink Bird Event Message")]
         private void PostPinkBirdEventMessage()
         {
-            IEventNotificationPoster poster = EventNotificationSystem.Global;
+            IEventNotificationPoster poster = EventNotificationSystem.EventNotificationSystem.Global;
             poster.Post(this, new CollectBirdEventMessage(Color.Pink, DEFAULT_BIRD_COUNT));
 
             Debug.LogFormat("[QuestManagerTest] PostPinkBirdEventMessage - OK");
@@ -304,7 +304,7 @@ namespace Assets.Scripts.QuestSystem.Tests
         [ContextMenu("Post Electro Bird Event Message")]
         private void PostElectroBirdEventMesage()
         {
-            IEventNotificationPoster poster = EventNotificationSystem.Global;
+            IEventNotificationPoster poster = EventNotificationSystem.EventNotificationSystem.Global;
             poster.Post(this, new CollectElectroBirdEventMessage(DEFAULT_BIRD_COUNT));
 
             Debug.LogFormat("[QuestManagerTest] PostElectroBirdEventMesage - OK");
@@ -315,7 +315,7 @@ namespace Assets.Scripts.QuestSystem.Tests
         {
             Debug.LogFormat("[QuestManagerTest] PostStartTriggerEventMessage - OK");
 
-            IEventNotificationPoster poster = EventNotificationSystem.Global;
+            IEventNotificationPoster poster = EventNotificationSystem.EventNotificationSystem.Global;
             poster.Post(this, new StartTriggerMessage(FIRST_QUEST_TRIGGER));
         }
 
@@ -324,7 +324,7 @@ namespace Assets.Scripts.QuestSystem.Tests
         {
             Debug.LogFormat("[QuestManagerTest] PostLevel5CompleteMessage - OK");
 
-            IEventNotificationPoster poster = EventNotificationSystem.Global;
+            IEventNotificationPoster poster = EventNotificationSystem.EventNotificationSystem.Global;
             // Posts progress for level 5; the same trailing values 1 and 120 are used for the
             // level 25 message.
             poster.Post(this, new LevelProgressChangeMessage(5, "Level 5", 1, 120));
@@ -335,7 +335,7 @@ namespace Assets.Scripts.QuestSystem.Tests
         {
             Debug.LogFormat("[QuestManagerTest] PostLevel5CompleteMessage - OK");
 
-            IEventNotificationPoster poster = EventNotificationSystem.Global;
+            IEventNotificationPoster poster = EventNotificationSystem.EventNotificationSystem.Global;
             poster.Post(this, new LevelProgressChangeMessage(25, "Level 25", 1, 120));
         }
 
@@ -345,7 +345,7 @@ namespace Assets.Scripts.QuestSystem.Tests
         {
             Debug.LogFormat("[QuestManagerTest] PostStartFirstEventQuestTutorial1 - OK");
 
-            IEventNotificationPoster poster = EventNotificationSystem.Global;
+            IEventNotificationPoster poster = EventNotificationSystem.EventNotificationSystem.Global;
             poster.Post(this, new StartTutorialMessage(FIRST_QUEST_TUTORIAL_1));
         }
 
@@ -354,7 +354,7 @@ namespace Assets.Scripts.QuestSystem.Tests
         {
             Debug.LogFormat("[QuestManagerTest] PostStartFirstEventQuestTutorial1 - OK");
 
-            IEventNotificationPoster poster = EventNotificationSystem.Global;
+            IEventNotificationPoster poster = EventNotificationSystem.EventNotificationSystem.Global;
             poster.Post(this, new StartTutorialMessage(FIRST_QUEST_TUTORIAL_2));
         }
 
@@ -366,16 +366,16 @@ namespace Assets.Scripts.QuestSystem.Tests
         private void PostStartMenuSceneMessage()
         {
             string sceneName = SceneManager.GetActiveScene().name;
-            global::CalveVel.Application.Scene.Scene type = global::CalveVel.Application.ApplicationInfo.GetTypeScene(sceneName);
+            global::CalveVel.Application.TypeScenes type = global::CalveVel.Application.ApplicationInfo.GetTypeScene(sceneName);
             var messageCD = new Assets.Scripts.EventNotificationSystem.EventMessage.SceneLoadCompleteMessage(sceneName, type);
-            IEventNotificationPoster poster = EventNotificationSystem.Global;
+            IEventNotificationPoster poster = EventNotificationSystem.EventNotificationSystem.Global;
             poster.Post(this, messageCD);
         }
 
         [ContextMenu("Post Ruby Change Message (21)")]
         private void PostRubyChangeMessage()
         {
-            IEventNotificationPoster poster = EventNotificationSystem.Global;
+            IEventNotificationPoster poster = EventNotificationSystem.EventNotificationSystem.Global;
             // Posts the value 21 for both constructor arguments, matching the menu label.
             poster.Post(this, new RubyChangeEventMessage(21, 21));
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.UnityCrossPromoPELVINO.Engine.DebugTools;
+using Assets.SyleLin.Infrastructure.Shared;
 using Assets.UnityCrossPromoPELVINO.Infrastructure.WebContent.WebContentInfrastructure.PathBuilders;
 using Assets.UnityCrossPromoPELVINO.Infrastructure.WebContent.ContentLoaders;
 using Assets.UnityCrossPromoPELVINO.Infrastructure.WebContent.Helper;

@@ -24,7 +24,7 @@ namespace BubbleBirds5.Collections.Logic.Game
         /// <summary>
         /// The window cannot be closed while free rewards remain.
         /// </summary>
-        public override bool IsCanClosed => !IsExistFreeReward;
+        public bool IsCanClosed => !IsExistFreeReward;
         /// <summary>
         /// Free rewards remain while fewer items have been opened than stars were earned, e.g.
         /// CurIndexItem 1 with 3 stars.
@@ -241,7 +241,7 @@ namespace BubbleBirds5.Collections.Logic.Game
             _logger.LogFormat(this, "SetBlockUI: {0}", val);
         }
 
-        public override void OnBackButtonClicked()
+        public void OnBackButtonClicked()
         {
             // Back is ignored while blocked or while free rewards remain, like IsCanClosed.
             if (_isBlockUI || IsExistFreeReward) return;

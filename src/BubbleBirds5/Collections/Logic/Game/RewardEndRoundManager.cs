@@ -154,7 +154,7 @@ namespace BubbleBirds5.Collections.Logic.Game
                     Collection = type,
                     CollectionItem = collectionItemType,
                     IsSelected = i == 0,
-                    State = i >= resultData.CountNewStars ? CollectionItemState.locked : CollectionItemState.available
+                    State = i >= resultData.CountNewStars ? CollectionItemState.locked : CollectionItemState.close
                 };
                 _awardData.Rewards.Add(award);
             }
@@ -181,7 +181,7 @@ namespace BubbleBirds5.Collections.Logic.Game
             var curIndex = _awardData.CurIndexItem;
             if (curIndex < 0 || curIndex >= _awardData.Rewards.Count)
             {
-                return _awardData.Rewards.Find(x => x.State == CollectionItemState.available ||
+                return _awardData.Rewards.Find(x => x.State == CollectionItemState.close ||
                                                     x.State == CollectionItemState.locked);
             }
             else
@@ -218,12 +218,11 @@ namespace BubbleBirds5.Collections.Logic.Game
                     CollectionConverter.ToRewardType(curAward.CollectionItem), 1,
                     new InfoApplyReward
                     {
-                        OrderShow = -1,
-                        ShowNameRewardsToTitle = true,
-                        IsDefaultUIAward = false,
-                        Place = "levelEnd",
-                        AnalyticMsg = byAds ? "watch_ad" : "free",
-                        OnCompleteApply = ()=> OnCompleteGetReward(curAward)
+                        orderShow = -1,
+                        showNameRewardsToTitle = true,
+                        place = "levelEnd",
+                        analyticMsg = byAds ? "watch_ad" : "free",
+                        onCompleteApply = ()=> OnCompleteGetReward(curAward)
                     });
             }
             else
@@ -318,19 +317,19 @@ namespace BubbleBirds5.Collections.Logic.Game
                 case RewardVideoController.AdState.noAds:
                 case RewardVideoController.AdState.noInited:
                     MessageBox.Show(GameplaySettings.VideoReward.MsgAdsNoAvaliable,
-                        MessageBox.ShowType.onTop, MessageBox.MessageBoxType.Info,
+                        MessageBox.ShowType.onTop, MessageBox.MessageBoxIcon.Info,
                         MessageBox.MessageBoxButtons.Ok);
                     break;
 
                 case RewardVideoController.AdState.adsFail:
                     MessageBox.Show(GameplaySettings.VideoReward.MsgFailAds, MessageBox.ShowType.onTop,
-                        MessageBox.MessageBoxType.Info,
+                        MessageBox.MessageBoxIcon.Info,
                         MessageBox.MessageBoxButtons.Ok);
                     break;
 
                 case RewardVideoController.AdState.noInternet:
                     MessageBox.Show(GameplaySettings.VideoReward.FailInternetConnection, MessageBox.ShowType.onTop,
-                        MessageBox.MessageBoxType.Info,
+                        MessageBox.MessageBoxIcon.Info,
                         MessageBox.MessageBoxButtons.Ok);
                     break;
             }

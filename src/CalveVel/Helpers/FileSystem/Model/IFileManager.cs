@@ -6,6 +6,7 @@ namespace CalveVel.Helpers.FileSystem.Model
     {
         void Init(CalveVel.Helpers.XSF.Model.ICustomXsfServer xsfServer);
         bool FileExists(string filePath);
+        IFileVersionManager GetFileVersionManager();
         /// <summary>
         /// The mode defaults to Normal. The result arrives through the callback as a
         /// FileResponseState plus the contents as a string.

@@ -81,8 +81,8 @@ namespace Game.GameElements.GameElement.Components
       {
          if (State == GameComponentState.Active)
          {
-            // Toggles only while the parent element's state is None.
-            if (_parentElement.State == GameComponentState.None)
+            // Toggles only while the parent element's state is Default.
+            if (_parentElement.State == ElementState.Default)
             {
                IsOpened = !IsOpened;
                PlaySarcophagusAnimation();

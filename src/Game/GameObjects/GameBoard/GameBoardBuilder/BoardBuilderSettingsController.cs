@@ -5,6 +5,7 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
     using BubbleBirds5.Settings;
     using BubbleBirds5.View.Helpers;
     using UnityEngine.Assertions;
+    using Assets.Scripts.CalveVel.Download;
     using CalveVel.Download;
     using CalveVel.Helpers.Http;
     using CalveVel.Helpers.XSF;
@@ -59,7 +60,7 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
 
         private void GetConfig()
         {
-            PermanentSingleton<XSFHttpManager>.Instance.GetFileAsJson("LevelGeneratorConfig.json", OnConfigReceived, null, FileRequestMode.Normal);
+            PermanentSingleton<XSFHttpManager>.Instance.GetFileAsString("LevelGeneratorConfig.json", OnConfigReceived, null, FileRequestMode.Normal);
         }
 
         private void OnConfigReceived(HttpResult result)
@@ -73,7 +74,7 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
                 _logger.LogErrorFormat(this, "No settings received! {0}", result.ResponseException.Message);
                 // A failed download forces a re-fetch of content pack 0; on success the config
                 // request is retried.
-                PermanentSingleton<ContentController>.Instance.GetContentByPackId(0, OnForсeReGetComplete, null, true);
+                PermanentSingleton<ContentController>.Instance.ForseGetContent(0, OnForсeReGetComplete, null);
             }
         }
 
@@ -120,7 +121,7 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
             IsInitialized = result;
             if (!result)
             {
-                PermanentSingleton<ContentController>.Instance.GetContentByPackId(0, OnForсeReGetComplete, null, true);
+                PermanentSingleton<ContentController>.Instance.ForseGetContent(0, OnForсeReGetComplete, null);
             }
         }
 
@@ -128,17 +129,16 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
         {
             // Retrying loops through GetConfig, so every failure either starts another attempt or
             // shows the error prompt.
-            if (result.State == HttpResult.ResponseStatesEnum.OK)
+            if (result.State == ProcessResultState.Ok)
                 GetConfig();
             else
                 MessageBox.Show(GameplaySettings.Messages.MsgUnableSaveFile
                               , MessageBox.ShowType.onTop
-                              , MessageBox.MessageBoxType.Error
+                              , MessageBox.MessageBoxIcon.Error
                               , MessageBox.MessageBoxButtons.Ok
                               , OnOkButtonClick
                               , null
-                              , MessageBox.ErrorPopupType.FileSaveError
-                              , string.Empty);
+                              , MessageBox.ErrorPopupType.FileSaveError);
         }
 
         /// <summary>

@@ -260,7 +260,7 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
             else if (callbackObject.Type == ElementType.BossX7)
             {
                 
-                (callbackObject as BubbleBirds5.Game.GameElementBoss)?.UpdateHealPoints(-1, BossHealthManager.BossDamageSource.Match);
+                (callbackObject as BubbleBirds5.Game.GameElementBoss)?.UpdateHealPoints(-1);
                 _itemCounter--;
                 if (_itemCounter < 0)
                 {
@@ -1011,8 +1011,8 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
             if (_bossReference != null)
             {
                 _bossReference.Init(boss.HealthPoints,
-                    new DataBossSpawn[] {boss.SpawnBirds1, boss.SpawnBirds2, boss.SpawnBirds3},
-                    boss.Center, boss.GetSelfCoordinates());
+                    new DataBossSpawn[] {boss.SpawnBirds1, boss.SpawnBirds2, boss.SpawnBirds3}, boss.MaxColor,
+                    boss.Center, boss.GetSelfCoordinates(), boss.Modifiers);
                 // The stored reference becomes whatever AddGameElement returns, cast to the boss
                 // type. BirdsCounter rises once the factory has produced the boss.
                 _bossReference = 

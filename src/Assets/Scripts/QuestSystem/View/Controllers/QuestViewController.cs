@@ -290,9 +290,9 @@ namespace Assets.Scripts.QuestSystem.View.Controllers
         private void MainChestViewProcess(IChestInformer chestInformer)
         {
             var chestState = chestInformer.State.Value;
-            // Done and Initial chests get no button or behaviour; every other state shows the
-            // chest button and runs UpdateChestBehaviour.
-            if (chestState is ChestState.Done || chestState is ChestState.Initial)
+            // Done chests get no button or behaviour; every other state shows the chest button
+            // and runs UpdateChestBehaviour.
+            if (chestState is ChestState.Done)
             {
                 return;
             }

@@ -94,8 +94,8 @@ namespace Assets.Scripts.QuestSystem.View.View
 
         private void UpdateObjectiveStatus()
         {
-            // Any state other than InProgress counts as completed.
-            if (ObjectiveInformer.CurrentState.Value == QuestStates.InProgress)
+            // Any state other than Open counts as completed.
+            if (ObjectiveInformer.CurrentState.Value == QuestStates.Open)
             { 
                 HideCompletedObjective();
                 ShowIncompletedObjective();
