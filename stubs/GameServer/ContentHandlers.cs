@@ -11,10 +11,12 @@ using System.Text.Json.Nodes;
 namespace GameServer
 {
     /// <summary>
-    /// Files are served from the --files folder at /files/PATH (and at /uploads/bbirdsv/PATH, the
-    /// layout the client's content links use). Links carry the file's MD5 (lowercase hex of its
-    /// bytes, as the client's FileVersionManager computes): "?MD5" from /link, "?version=MD5" from
-    /// /dir and /versions.
+    /// Files are served from the --files folder at /files/PATH (*json in the client's CryptoScript
+    /// form, see ServedBytes) and at /uploads/bbirdsv/PATH (the stored bytes, the layout the client's
+    /// content updates use). Links carry an MD5 (lowercase hex, as the client's FileVersionManager
+    /// computes of the copy it keeps): "?MD5" from /link and "?version=MD5" from /versions, of what the
+    /// /files/ link gives; "?version=MD5" from /dir, of the stored file, which the client's file
+    /// updater fetches from /uploads/bbirdsv/.
     ///
     /// config.json in the data folder (written with defaults on first start; a test may edit it):
     ///   {"values":{"debugPanel":false,...},              config values (/ask debug_config)
@@ -54,7 +56,45 @@ namespace GameServer
             {
                 return null;
             }
-            return Response.Bytes(File.ReadAllBytes(path), "application/octet-stream");
+            var bytes = request.Segments[0] == "files" ? ServedBytes(path) : File.ReadAllBytes(path);
+            return Response.Bytes(bytes, "application/octet-stream");
+        }
+
+        /// <summary>
+        /// The bytes a /files/ link gives. The client reads what it fetches through those links
+        /// (XSFHttpManager.GetFileAsString/GetFileAsJson) with CryptoScript.Decrypt and keeps them so,
+        /// as its first-run seed copy does; the files folder holds the data plain, so a *json file is
+        /// sent in that form. /uploads/bbirdsv/ sends the stored bytes: the client reads
+        /// LevelsChangeLog.json from there as plain text and writes the content updates it fetches
+        /// there into its data folder as they come, so files put under Content/ must already be in
+        /// the client's form.
+        /// </summary>
+        private static byte[] ServedBytes(string path)
+        {
+            var bytes = File.ReadAllBytes(path);
+            return path.EndsWith("json", StringComparison.Ordinal) ? ClientCrypt(bytes) : bytes;
+        }
+
+        private static readonly byte[] ClientKey = Encoding.ASCII.GetBytes("BubbleBirds5.Encryption");
+
+        /// <summary>The client's CryptoScript.Crypt (src/BubbleBirds5/Encryption): XOR with its key, then Base64.</summary>
+        private static byte[] ClientCrypt(byte[] data)
+        {
+            var result = new byte[data.Length];
+            for (int i = 0; i < data.Length; i++)
+            {
+                result[i] = (byte)(data[i] ^ ClientKey[i % ClientKey.Length]);
+            }
+            return Encoding.ASCII.GetBytes(Convert.ToBase64String(result));
+        }
+
+        /// <summary>The MD5 of what the file's /files/ link gives, as the client hashes the copy it keeps.</summary>
+        private static string ServedMd5(string path)
+        {
+            using (var md5 = MD5.Create())
+            {
+                return Hex(md5.ComputeHash(ServedBytes(path)));
+            }
         }
 
         /// <summary>The full path of a path relative to the files folder, or null when it leaves the folder.</summary>
@@ -116,7 +156,7 @@ namespace GameServer
             {
                 return Response.Error(4, "no such file " + relative);
             }
-            var md5 = Md5(full);
+            var md5 = ServedMd5(full);
             return Response.Ok(new JsonObject
             {
                 ["data"] = new JsonObject { ["link"] = FileUrl(request, Relative(full)) + "?" + md5, ["md5"] = md5 },
@@ -165,7 +205,7 @@ namespace GameServer
                 var full = FullPath(folder.Length == 0 ? pair.Key : folder + "/" + pair.Key);
                 if (full != null && File.Exists(full))
                 {
-                    var md5 = Md5(full);
+                    var md5 = ServedMd5(full);
                     answer[pair.Key] = new JsonObject { ["link"] = FileUrl(request, Relative(full)) + "?version=" + md5, ["version"] = md5 };
                 }
             }

@@ -120,7 +120,7 @@ namespace Player
 
         // The game's server addresses are public statics; set by name so the player builds whatever
         // part of the game is in the build.
-        static void SetServer(string server)
+        public static void SetServer(string server)
         {
             SetStatic("CalveVel.Helpers.XSF.XSFHttpConsts", "XSF_URL", server);
             SetStatic("CalveVel.Helpers.XSF.XSFHttpConsts", "XSF_STATIC_URL", server + "/builds");
@@ -140,7 +140,7 @@ namespace Player
             Console.WriteLine("[player] " + typeName + "." + fieldName + " = " + value);
         }
 
-        static void RegisterScenes(string json)
+        public static void RegisterScenes(string json)
         {
             using (JsonDocument doc = JsonDocument.Parse(json))
             {
@@ -181,7 +181,7 @@ namespace Player
             }
         }
 
-        static void Run(string line)
+        public static void Run(string line)
         {
             int space = line.IndexOf(' ');
             string command = space < 0 ? line : line.Substring(0, space);
@@ -279,10 +279,16 @@ namespace Player
 
         static void PrintScreen()
         {
+            Console.Write(ScreenText());
+        }
+
+        /// <summary>The active objects of the loaded scenes with their labels' text, as `screen` prints them.</summary>
+        public static string ScreenText()
+        {
             StringBuilder sb = new StringBuilder();
             foreach (GameObject root in Roots())
                 PrintTree(root.transform, 0, sb);
-            Console.Write(sb.ToString());
+            return sb.ToString();
         }
 
         static void PrintTree(Transform t, int depth, StringBuilder sb)

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -18,6 +19,7 @@ namespace UnityEngine
         static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
         static readonly List<Object> s_PendingDestroy = new List<Object>();
         static readonly List<KeyValuePair<float, Object>> s_TimedDestroy = new List<KeyValuePair<float, Object>>();
+        static readonly List<AsyncOperation> s_Watched = new List<AsyncOperation>();
         static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
         static readonly Dictionary<string, int> s_Failures = new Dictionary<string, int>();
         static int s_Stamp;
@@ -71,6 +73,7 @@ namespace UnityEngine
             }
 
             SceneManagement.SceneManager.ProcessPending();
+            RaiseFinishedOperations();
             RunStarts();
             CallAll("Update", true);
             RunInvokes();
@@ -598,7 +601,11 @@ namespace UnityEngine
         static void ResumeCoroutines(Wait phase)
         {
             int phaseStamp = ++s_Stamp;
-            foreach (Coroutine co in s_Coroutines.ToArray())
+            Coroutine[] all = s_Coroutines.ToArray();
+            // end-of-frame waits resume in the order they were yielded, as Unity's queue does
+            if (phase == Wait.EndOfFrame)
+                all = all.OrderBy(c => c.m_Stamp).ToArray();
+            foreach (Coroutine co in all)
             {
                 if (co.m_Done)
                     continue;
@@ -623,6 +630,30 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Raises the operation's completed event on the frame where it is first seen done (web requests finish on worker threads).</summary>
+        internal static void WatchOperation(AsyncOperation operation)
+        {
+            s_Watched.Add(operation);
+        }
+
+        static void RaiseFinishedOperations()
+        {
+            foreach (AsyncOperation operation in s_Watched.ToArray())
+            {
+                if (!operation.isDone)
+                    continue;
+                s_Watched.Remove(operation);
+                try
+                {
+                    operation.InvokeCompleted();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+
         /// <summary>Forgets every object, coroutine and pending call (a fresh engine, for tests).</summary>
         public static void Reset()
         {
@@ -636,6 +667,7 @@ namespace UnityEngine
             s_Invokes.Clear();
             s_PendingDestroy.Clear();
             s_TimedDestroy.Clear();
+            s_Watched.Clear();
             ExternalWaits = 0;
             QuitRequested = false;
             s_FixedAccumulator = 0f;

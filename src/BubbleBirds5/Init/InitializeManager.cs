@@ -613,6 +613,7 @@ namespace BubbleBirds5.Init
             _initUpdateVersion.UpdateProgress(1);
             _logger.Log(this, "InitializeManager InitChallenges");
             PermanentSingleton<Collections.Logic.CollectionsController>.Instance.Initialize(null);
+            PermanentSingleton<Quest.Logic.QuestController>.Instance.Initialize(null);
             // A missing challenges controller is logged, and no callback is called. Startup stops
             // at this step in that case.
             if (PermanentSingleton<Challenges.Logic.ChallengesController>.Instance == null)
@@ -652,6 +653,7 @@ namespace BubbleBirds5.Init
             PermanentSingleton<TimerItems.Logic.TimerItemsController>.InstantiateSingleton();
             //Initialize Shop++++++++++++++++++++
             PermanentSingleton<TemporaryItems.Logic.TemporaryItemsController>.Instance.Initialize(null);
+            PermanentSingleton<BonusLocation.Logic.BonusLocationController>.Instance.Initialize(null);
             //Initialize Shop-------------------
             //Initialize permanent items++++++++++++++
             PermanentSingleton<Controller.Permanents.PermanentController>.InstantiateSingleton();

@@ -43,9 +43,8 @@ namespace CalveVel.Notifications {
 				}
 				int lifeNotRecharged = maxEnergy - energyNow;
 				// Example: energy 2 with a 1800 s refill and 600 s left on the current one gives
-				// 3*1800+600 = 6000 s. Both the cap and the running refill are counted, so the
-				// total may overshoot by one interval.
-				int timeForRechargeAllLives = lifeNotRecharged * (int)PermanentSingleton<EnergyController>.Instance.RefillEnergySpan.TotalSeconds;
+				// 2*1800+600 = 4200 s: the running refill brings the first missing life.
+				int timeForRechargeAllLives = (lifeNotRecharged - 1) * (int)PermanentSingleton<EnergyController>.Instance.RefillEnergySpan.TotalSeconds;
 				timeForRechargeAllLives += (int)PermanentSingleton<EnergyController>.Instance.RemainingTimeAddEnergy.TotalSeconds;
 				_needToNotify = true;
 				_timeToRechargeAllLives = timeForRechargeAllLives;

@@ -31,13 +31,28 @@ namespace Facebook.Unity
     }
 
     /// <summary>
-    /// A container made from the raw text alone carries no error and is not cancelled.
+    /// A container made from the raw text takes its error and cancelled flag from the answer's
+    /// "error" and "cancelled" keys when the text is a JSON object, as the SDK does; other text
+    /// carries no error and is not cancelled.
     /// </summary>
     public class ResultContainer
     {
         public ResultContainer(string result)
         {
             RawResult = result;
+            if (string.IsNullOrEmpty(result) || !result.TrimStart().StartsWith("{"))
+                return;
+            try
+            {
+                var answer = Newtonsoft.Json.Linq.JObject.Parse(result);
+                var error = answer["error"];
+                Error = error == null ? null : error.ToString();
+                var cancelled = answer["cancelled"];
+                Cancelled = cancelled != null && cancelled.Type == Newtonsoft.Json.Linq.JTokenType.Boolean && (bool)cancelled;
+            }
+            catch (Newtonsoft.Json.JsonException)
+            {
+            }
         }
 
         internal ResultContainer(string result, string error, bool cancelled)

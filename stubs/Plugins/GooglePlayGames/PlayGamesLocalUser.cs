@@ -1,10 +1,11 @@
 // Stand-in for Google Play Games' local user: not signed in unless a test signed a player in.
 using System;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames
 {
-    public class PlayGamesLocalUser
+    public class PlayGamesLocalUser : ILocalUser
     {
         private readonly PlayGamesPlatform _platform;
 
@@ -23,6 +24,16 @@ namespace GooglePlayGames
         public string id
         {
             get { return authenticated ? SignedInId : string.Empty; }
+        }
+
+        public string userName
+        {
+            get { return id; }
+        }
+
+        public void Authenticate(Action<bool> callback)
+        {
+            Authenticate(callback == null ? null : new Action<bool, string>((ok, message) => callback(ok)));
         }
 
         public void Authenticate(Action<bool, string> callback)

@@ -3,10 +3,11 @@ using System;
 using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames
 {
-    public class PlayGamesPlatform
+    public class PlayGamesPlatform : ISocialPlatform
     {
         private static PlayGamesPlatform _instance;
 
@@ -29,15 +30,24 @@ namespace GooglePlayGames
 
         public PlayGamesLocalUser localUser { get; private set; }
 
+        ILocalUser ISocialPlatform.localUser
+        {
+            get { return localUser; }
+        }
+
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
             Debug.Log("[GPGS stand-in] InitializeInstance");
             _instance = new PlayGamesPlatform(configuration);
         }
 
+        /// <summary>
+        /// Makes this platform the one Unity's Social class answers through.
+        /// </summary>
         public static PlayGamesPlatform Activate()
         {
             Debug.Log("[GPGS stand-in] Activate");
+            Social.Active = Instance;
             return Instance;
         }
 

@@ -1,5 +1,5 @@
-// Stand-in for the platform bridges: AndroidJavaClass/AndroidJavaObject (each call is logged and answers the
-// type's default, as off Android), UnityEngine.iOS (named by an import only) and UnityEngine.Assertions.Assert.
+// Stand-in for the platform bridges: AndroidJavaClass/AndroidJavaObject (each call is logged and answers a blank
+// Java object or the type's default; Settings.Secure's android_id is the player's device id), UnityEngine.iOS (named by an import only) and UnityEngine.Assertions.Assert.
 using System;
 
 namespace UnityEngine
@@ -15,19 +15,26 @@ namespace UnityEngine
 
         public T Call<T>(string methodName, params object[] args)
         {
-            Debug.Log("AndroidJavaObject " + m_ClassName + "." + methodName + ": no Java runtime here, returning default");
-            return default(T);
+            return Answer<T>(methodName, args);
         }
 
         public T GetStatic<T>(string fieldName)
         {
-            Debug.Log("AndroidJavaObject " + m_ClassName + "." + fieldName + ": no Java runtime here, returning default");
-            return default(T);
+            return Answer<T>(fieldName, null);
         }
 
         public T CallStatic<T>(string methodName, params object[] args)
         {
-            Debug.Log("AndroidJavaObject " + m_ClassName + "." + methodName + ": no Java runtime here, returning default");
+            return Answer<T>(methodName, args);
+        }
+
+        T Answer<T>(string member, object[] args)
+        {
+            if (m_ClassName == "android.provider.Settings$Secure" && member == "getString" && args != null && args.Length == 2 && (string)args[1] == "android_id")
+                return (T)(object)EngineSettings.DeviceId;
+            Debug.Log("AndroidJavaObject " + m_ClassName + "." + member + ": no Java runtime here, returning " + (typeof(T) == typeof(AndroidJavaObject) ? "a blank object" : "default"));
+            if (typeof(T) == typeof(AndroidJavaObject))
+                return (T)(object)new AndroidJavaObject(m_ClassName + "." + member);
             return default(T);
         }
 

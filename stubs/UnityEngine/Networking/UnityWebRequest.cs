@@ -134,6 +134,7 @@ namespace UnityEngine.Networking
             if (m_Operation != null)
                 throw new InvalidOperationException("UnityWebRequest has already been sent; its method cannot be changed");
             m_Operation = new UnityWebRequestAsyncOperation(this);
+            EngineLoop.WatchOperation(m_Operation);
             m_Transfer = new WebTransfer();
             byte[] body = uploadHandler != null ? uploadHandler.data : null;
             Dictionary<string, string> headers = new Dictionary<string, string>(m_RequestHeaders);

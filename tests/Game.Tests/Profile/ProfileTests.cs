@@ -1,11 +1,6 @@
 using System;
-using System.IO;
 using Boomlagoon.JSON;
-using BubbleBirds5.Controller;
-using CalveVel.Model.Currency;
-using CalveVel.Model.Rewards;
 using CalveVel.Profile;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Profile
@@ -31,21 +26,6 @@ namespace Game.Tests.Profile
             var rewritten = new JSONObject();
             copy.ToJSON(rewritten);
             Assert.Equal(written.ToString(), rewritten.ToString());
-        }
-
-        [Fact(Skip = "needs the profile controller's scene set-up (boot job)")]
-        public void ACoinRewardRaisesTheProfilesCoins()
-        {
-            EngineSettings.DataFolder = Path.Combine(Path.GetTempPath(), "profile-" + Path.GetRandomFileName());
-            ProfileController.Instance.LoadMainProfile(null);
-            GameCurrency coins = ProfileController.Instance.Current.Currency.GetCurrency("goldCoins");
-            float before = coins.Value;
-
-            var reward = new GameCurrency("goldCoins");
-            reward.Value = 150;
-            RewardApplier.Default.ApplyReward(CurrencyReward.Create(reward));
-
-            Assert.Equal(before + 150, coins.Value);
         }
     }
 }

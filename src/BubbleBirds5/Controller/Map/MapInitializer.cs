@@ -27,6 +27,8 @@ namespace BubbleBirds5.Controller.Map
 		{
 			// Show and Hide use the same ("MapInitializer", "Init") pair to match the loading
 			// screen.
+			// The map is played in the normal mode, also after the bonus location set its own.
+			BubbleBirds5.Settings.GameplaySettings.Game.GameMode = BubbleBirds5.Settings.GameMode.normal;
 			_initManager = new Initializer.Initializer("MapInitializer");
 			PermanentSingleton<LoadingController>.Instance.Show("MapInitializer", "Init", true);
 			_initManager.AddInitItem(_refillEnergyController);

@@ -1,3 +1,5 @@
+using BubbleBirds5.Collections.Logic;
+using BubbleBirds5.Collections.Logic.Converter;
 using BubbleBirds5.Controller.Permanents;
 using BubbleBirds5.GlobalEvents;
 using static BubbleBirds5.GlobalEvents.GE_Profile;
@@ -71,6 +73,8 @@ namespace BubbleBirds5.Controller.Shop
                 case TypeReward.InventoryEasterEgg:
                     return PermanentSingleton<ProfileController>.Instance.Current.Inventory.GetItem(ConvertRewardToInventory(type)).Count;
             }
+            if (type.IsCollectionItem())
+                return PermanentSingleton<CollectionsController>.Instance.RewardController.GetItemsCount(type.ToCollectionItemType());
             return 0;
         }
 
@@ -268,6 +272,11 @@ namespace BubbleBirds5.Controller.Shop
                 case TypeReward.InventoryEasterEgg:
                     ApplyInventory(reward, info);
 					break;
+                default:
+                    // Collection items are kept in the profile's collections by the collections' reward controller.
+                    if (type.IsCollectionItem())
+                        PermanentSingleton<CollectionsController>.Instance.RewardController.AddItem(type.ToCollectionItemType(), reward.number, info == null ? string.Empty : info.place, info == null ? string.Empty : info.analyticMsg);
+                    break;
             }
 
             // Reported once per reward, after its storage write, whether or not the type had a

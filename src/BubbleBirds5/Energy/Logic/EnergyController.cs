@@ -276,6 +276,11 @@ namespace BubbleBirds5.Energy.Logic
                     }
                 }
             }
+            else
+            {
+                // While full the clock keeps restarting, so the first life spent waits a whole period.
+                ProfileLastEnergyTime = dateTime;
+            }
         }
 
         private void CheckRemainingTimeAddEnergy(DateTime dateTime)

@@ -26,6 +26,9 @@ namespace BubbleBirds5.TemporaryItems.Logic
             CreateItem<StarterPackTemporary>("StarterPack");
             CreateItem<PurchasePackTemporary>("PurchasePack");
             CreateItem<BuyExtraMovesTemporary>("buyExtraMovesTimer");
+            // The bonus location's open time and the wait before the next one (BonusLocationController).
+            CreateItem<TemporaryItemBase>("BLEnd");
+            CreateItem<TemporaryItemBase>("BLNextLocation");
         }
 
         /// <summary>

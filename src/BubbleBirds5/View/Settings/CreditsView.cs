@@ -28,6 +28,7 @@ namespace BubbleBirds5.View.Settings
 		private void Awake()
 		{
 			UIEventListener.Get(_closeButton.gameObject).onClick = CloseButtonOnClick;
+			Init();
 		}
 
 		private void CloseButtonOnClick(GameObject go)

@@ -111,12 +111,9 @@ namespace CalveVel.Helpers.FileSystem
                 needResetFileBase = true;
             }
 
-            // Runs on every path, so the map always starts empty even when the file parsed
-            // successfully.
-            _versionBaseJsonObject = new JSONObject();
-
             if (needResetFileBase)
             {
+                _versionBaseJsonObject = new JSONObject();
                 // Writing zero bytes into an existing file leaves its old contents in place, since
                 // the stream is opened without truncation.
                 SaveBytesToFile(Encoding.ASCII.GetBytes(String.Empty));

@@ -560,8 +560,8 @@ namespace CalveVel.Helpers.Http
         }
         /// <summary>
         /// On a successful init, the new token is saved first and the wrapped request is queued
-        /// after it. Any failure is answered through the share callback with a "FB login canceled"
-        /// result, and that call also frees the queue.
+        /// after it. Any failure answers the wrapped share's callback with a cancelled "FB login
+        /// canceled" result; InvokeCallback, which called this, then frees the queue.
         /// </summary>
         private void CheckInitCallback(HttpResult httpResult) {
             _logger.LogFormat(this, "CheckInitCallback({0});", httpResult.ResponseString);
@@ -578,8 +578,8 @@ namespace CalveVel.Helpers.Http
                             _fbQueue.Add(nextItem);
                             ProcessProfileQueue();
                         }
-                        else 
-                            InvokeShareCallback(new ShareResult(new ResultContainer("FB login canceled")));
+                        else if (nextItem.ShareCallback != null)
+                            nextItem.ShareCallback(new ShareResult(new ResultContainer("{\"cancelled\":true,\"message\":\"FB login canceled\"}")));
                         return;
                     }
                 }

@@ -46,11 +46,11 @@ namespace Assets.Scripts.QuestSystem.Controllers
         }
 
         /// <summary>
-        /// Duplicate IDs are not filtered; registering the same ID twice adds it twice and
-        /// subscribes its informer twice.
+        /// An ID already kept is ignored: ChestManager registers its saved chests again on each start.
         /// </summary>
         public void RegisterChest(string chestID)
         {
+            if (_chestIDList.Contains(chestID)) return;
             _chestIDList.Add(chestID);
             AddChestInformer(chestID);
             SaveState();
@@ -98,10 +98,7 @@ namespace Assets.Scripts.QuestSystem.Controllers
 
             var loadState = (QuestChestKeeperState)Serialization.Serialization.Json.DeSerialize(state, typeof(QuestChestKeeperState));
 
-            // Appends rather than replaces, so calling Init twice doubles every ID and every
-            // subscription.
-            _chestIDList.AddRange(loadState.ChestIDList);
-            PrepareChestInformers();
+            foreach (var chestID in loadState.ChestIDList) RegisterChest(chestID);
         }
 
         #endregion

@@ -21,11 +21,12 @@ namespace BubbleBirds5.View.Settings.FAQ
         [SerializeField] private List<FAQItem> _items;
 
         /// <summary>
-        /// Wires items serialized in the scene; items built by Init get no Changed handler here.
+        /// Builds the items from the FAQ file, then wires them.
         /// </summary>
         private void Awake()
         {
             UIEventListener.Get(_closeButton.gameObject).onClick = CloseButtonOnClick;
+            Init();
 
             var count = _items.Count;
 

@@ -1,0 +1,77 @@
+using System.Globalization;
+using BubbleBirds5.Controller;
+using BubbleBirds5.Controller.Permanents;
+using BubbleBirds5.Game;
+using BubbleBirds5.Model.Level;
+using BubbleBirds5.Model.Permanents;
+using CalveVel.Controller;
+using CalveVel.Helpers.Singleton;
+using Game.Tests.Shop;
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Ads
+{
+    // A level won from the map ends with an interstitial, unless the player holds no-ads.
+    [Collection("Engine")]
+    public class InterstitialTests
+    {
+        const string Shown = "[Ad network stand-in] ShowFullScreenAd(Interstitial)";
+
+        // A level of one red pair, opened as the map's Play opens a loaded level; one shot under the
+        // pair clears the board (the board's cells as tests/Game.Tests/Game/PlayLevelTests.cs measures them).
+        static void WinALevel(GameRun run)
+        {
+            PermanentSingleton<LevelController>.Instance.CurrentLevel = Level.Parse(
+                "{ \"ID\": \"Level 2\", \"Type\": \"Normal\", \"Goal\": \"Cages\", \"Balls\": 5, \"Hard\": -1, \"Stars\": { \"1\": 10, \"2\": 20, \"3\": 30 }, \"PowerUps\": [], " +
+                "\"GameBoard\": { \"Elements\": [ { \"Element\": \"ColorBird\", \"ID\": \"T-0-4\", \"Center\": { \"X\": 0, \"Y\": 4 }, \"Color\": \"Red\" }, " +
+                "{ \"Element\": \"ColorBird\", \"ID\": \"T-0-5\", \"Center\": { \"X\": 0, \"Y\": 5 }, \"Color\": \"Red\" } ] } }");
+            NavigationManager.Instance.Next("(xHD) Game");
+            Assert.True(run.StepUntil(() => GameBoardTable.Exist && GameBoardTable.Instance.GetRowsCount() > 0, 30));
+            // Level 2's tutorial popup waits for its OK.
+            run.Step(60);
+            run.Click("TutorialController/TutorialPopup/OkButton");
+            Assert.True(run.StepUntil(() => GameEventManager.Instance.GameboardMouseDrag != null, 20));
+            run.Step(30);
+
+            float x = -535.5f + 51f + 102f * 4, y = 797.7f;
+            string px = ((x / 1280f + 0.5f) * Screen.width).ToString(CultureInfo.InvariantCulture);
+            string py = ((y / 2276f + 0.5f) * Screen.height).ToString(CultureInfo.InvariantCulture);
+            run.Command("press " + px + " " + py);
+            run.Step(3);
+            run.Command("move " + px + " " + py);
+            run.Step(3);
+            run.Command("release " + px + " " + py);
+            Assert.True(run.StepUntil(() => GameBoardManager.Instance.GetBirdsCounter() == 0, 10f));
+            run.Step(300);
+        }
+
+        [Fact(Skip = "the end of a won level hides WinGameWindow, which the \"(xHD) Game\" scene's UIController does not hold yet")]
+        public void AWonLevelShowsAnInterstitialUnlessNoAdsIsHeld()
+        {
+            GameRun run = ShopTests.BootToMap();
+            try
+            {
+                WinALevel(run);
+                Assert.Contains(Shown, run.Log);
+            }
+            finally
+            {
+                run.Delete();
+            }
+
+            run = ShopTests.BootToMap();
+            try
+            {
+                PermanentSingleton<PermanentController>.Instance.GivePermanent(PermanentType.NoAds);
+                WinALevel(run);
+                Assert.DoesNotContain(Shown, run.Log);
+            }
+            finally
+            {
+                run.Delete();
+            }
+        }
+    }
+}

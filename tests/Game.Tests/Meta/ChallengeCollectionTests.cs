@@ -1,0 +1,107 @@
+using System.Linq;
+using BubbleBirds5.Challenges.Logic;
+using BubbleBirds5.Collections.Logic;
+using BubbleBirds5.Controller.Shop;
+using BubbleBirds5.Game;
+using BubbleBirds5.GlobalEvents;
+using CalveVel.Helpers.Singleton;
+using BubbleBirds5.Controller;
+using Game.Tests.Support;
+using Xunit;
+
+namespace Game.Tests.Meta
+{
+    // Challenges and collections as the boot loads them (InitializeManager: Challenges.json, Collections.json
+    // from the server), driven by the game's own events, their rewards reaching the loaded profile.
+    [Collection("Engine")]
+    public class ChallengeCollectionTests
+    {
+        private static double Coins()
+        {
+            return PermanentSingleton<ProfileController>.Instance.Current.Currency.GetCurrency("goldCoins").Value;
+        }
+
+        [Fact]
+        public void FiftyRedLaunchesCompleteTheChallengeAndItsCoinsReachTheProfile()
+        {
+            GameRun run = GameRun.Start();
+            try
+            {
+                Assert.True(run.Boot(), run.ActiveSceneName);
+                var controller = PermanentSingleton<ChallengesController>.Instance;
+                Assert.True(run.StepUntil(() => controller.AllChallenges.Count > 0, 10f));
+                Challenge challenge = controller.GetChallengeByID("launchRedBirds");
+                double before = Coins();
+
+                for (int i = 0; i < 49; i++)
+                    GEvents.Report(new GE_Game.LaunchBird { type = BulletType.Red });
+                GEvents.Report(new GE_Game.LaunchBird { type = BulletType.Blue });
+                Assert.False(challenge.ActiveCondition.IsCompleteCondition);
+                GEvents.Report(new GE_Game.LaunchBird { type = BulletType.Red });
+                Assert.True(challenge.ActiveCondition.IsCompleteCondition);
+                Assert.Contains(challenge, controller.CurrentCompletedChallenges);
+
+                challenge.GetReward();
+                Assert.Equal(before + 100, Coins());
+                Assert.Equal(1, challenge.ActiveCondition.Level);
+                Assert.Equal(1, PermanentSingleton<ProfileController>.Instance.Current.Challenges.GetDataChallenge("launchRedBirds").Level);
+            }
+            finally
+            {
+                run.Stop();
+                run.Delete();
+            }
+        }
+            // The fruit set of Collections.json: five items, 300 coins for a full set.
+        private static readonly TypeReward[] Fruit = { TypeReward.apple, TypeReward.banana, TypeReward.kiwi, TypeReward.blueberry, TypeReward.orange };
+
+        [Fact]
+        public void CollectionItemsGivenAsRewardsAreKeptAndAFullSetGivesItsReward()
+        {
+            GameRun run = GameRun.Start();
+            string folder = run.DataFolder;
+            try
+            {
+                Assert.True(run.Boot(), run.ActiveSceneName);
+                var collections = PermanentSingleton<CollectionsController>.Instance;
+                ICollection fruit = collections.GetCollection(CollectionsType.fruit);
+                var rewards = PermanentSingleton<RewardApplyController>.Instance;
+
+                rewards.ApplyReward(TypeReward.apple, 2);
+                foreach (TypeReward item in Fruit.Skip(1).Take(3))
+                    rewards.ApplyReward(item, 1);
+                Assert.Equal(2, collections.RewardController.GetItemsCount(CollectionItemType.apple));
+                Assert.Equal(4, fruit.FoundItems);
+                Assert.False(fruit.IsCollected());
+                // The reward window reads the count from before the grant.
+                Assert.Equal(0, rewards.GetCurrentNumberReward(TypeReward.orange));
+
+                rewards.ApplyReward(TypeReward.orange, 1);
+                Assert.True(fruit.IsCollected());
+                Assert.Equal(1, fruit.FullSetCount);
+                run.Pause();
+                run.Stop();
+
+                // The next launch reads the items back from the saved profile.
+                run = GameRun.Start(folder);
+                Assert.True(run.Boot(), run.ActiveSceneName);
+                collections = PermanentSingleton<CollectionsController>.Instance;
+                fruit = collections.GetCollection(CollectionsType.fruit);
+                Assert.True(fruit.IsCollected());
+                double before = Coins();
+
+                // The collections window's "get reward" (CollectionsView): the set's coins, one of each item spent.
+                collections.RewardController.OnRewardApplied(fruit);
+                Assert.Equal(before + 300, Coins());
+                Assert.Equal(1, collections.RewardController.GetItemsCount(CollectionItemType.apple));
+                Assert.Equal(0, collections.RewardController.GetItemsCount(CollectionItemType.kiwi));
+                Assert.False(fruit.IsCollected());
+            }
+            finally
+            {
+                run.Stop();
+                run.Delete();
+            }
+        }
+    }
+}

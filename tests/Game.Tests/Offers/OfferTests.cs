@@ -1,0 +1,53 @@
+using BubbleBirds5.Controller;
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Offers
+{
+    // The starter pack (Offers.json: past level 5, a day long) opens on the map with its timer.
+    [Collection("Engine")]
+    public class OfferTests
+    {
+        static bool Shown(string name)
+        {
+            GameObject view = GameObject.Find(name);
+            return view != null && view.activeInHierarchy;
+        }
+
+        // A first launch, then progress up to the given level saved, then the next launch on the map.
+        internal static GameRun BootToMapAtLevel(int lastLevel)
+        {
+            GameRun first = GameRun.Start();
+            Assert.True(first.Boot(), first.ActiveSceneName);
+            for (int level = 2; level <= lastLevel; level++)
+                ProfileController.Instance.Current.GetProgress().AddLevelProgress("Level " + level, 3, 1000);
+            ProfileController.Instance.SaveProfileLocally();
+            first.Stop();
+            GameRun run = GameRun.Start(first.DataFolder);
+            Assert.True(run.Boot(), run.ActiveSceneName);
+            return run;
+        }
+
+        [Fact]
+        public void TheStarterPackIsShownWithItsTimer()
+        {
+            GameRun run = BootToMapAtLevel(6);
+            try
+            {
+                // The show queue opens the daily bonus first (it is due too); claiming it lets the offer follow.
+                Assert.True(run.StepUntil(() => Shown("DailyBonusView") || Shown("OfferNewsView"), 10f), run.Screen());
+                if (Shown("DailyBonusView"))
+                    run.Click("DailyBonusView/_btnClaimAward");
+                Assert.True(run.StepUntil(() => Shown("OfferNewsView"), 10f), run.Screen());
+                string screen = run.Screen();
+                Assert.Contains("OfferNewsItemBoy(Clone)", screen);
+                Assert.Matches("_lbTimer \"2[34]:[0-9][0-9]:[0-9][0-9]\"", screen);
+            }
+            finally
+            {
+                run.Delete();
+            }
+        }
+    }
+}
