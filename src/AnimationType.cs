@@ -1,7 +1,8 @@
 /// <summary>
 /// Board effects played by GameElementEffects. The first seventeen are its pool keys and index its
 /// counters, so they stay 0 to 16 in this order. The component message processors name the same
-/// effects under their animation names (blocker_* and SingleAmim).
+/// effects under their animation names (blocker_* and SingleAmim); the score popup of a bomb or top
+/// hit takes the score effect's parameters ("score", "textColor"), so PopupText names that effect.
 /// </summary>
 public enum AnimationType
 {
@@ -22,11 +23,11 @@ public enum AnimationType
     IceBirdUpdate,
     MedicBirdBlowup,
     BossDamage,
-    PopupText,
     Flower,
 
     blocker_cloud_disappear = CloudDismiss,
     blocker_sarcophagus_switch = SarcophagusDestroy,
     blocker_lock_switch = ChainLockUnlock,
-    SingleAmim = ChainLinkBreak
+    SingleAmim = ChainLinkBreak,
+    PopupText = ScoreAnimation
 }

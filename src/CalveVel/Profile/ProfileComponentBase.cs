@@ -24,12 +24,12 @@ namespace CalveVel.Profile
         public ComponentTypeEnum ComponentType { get; set; }
 
         /// <summary>
-        /// Whether the profile writes this component out; by default only components marked with
-        /// one of the Serializibale kinds are written.
+        /// Whether the profile writes this component out; every component is written unless it
+        /// says otherwise (pending requests and invite responses come from the server).
         /// </summary>
         public virtual bool Serialize
         {
-            get { return ComponentType != ComponentTypeEnum.Default; }
+            get { return true; }
         }
 
         public void Init(string profileJson)

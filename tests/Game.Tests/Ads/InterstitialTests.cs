@@ -47,7 +47,7 @@ namespace Game.Tests.Ads
             run.Step(300);
         }
 
-        [Fact(Skip = "the end of a won level hides WinGameWindow, which the \"(xHD) Game\" scene's UIController does not hold yet")]
+        [Fact]
         public void AWonLevelShowsAnInterstitialUnlessNoAdsIsHeld()
         {
             GameRun run = ShopTests.BootToMap();

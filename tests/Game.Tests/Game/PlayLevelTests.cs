@@ -1,6 +1,4 @@
-using System;
 using System.Globalization;
-using System.IO;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Game;
 using BubbleBirds5.Model.Level;
@@ -20,17 +18,30 @@ namespace Game.Tests.Game
     {
         // The board's cells in world units (GameUtils with the scene's cameras): even rows start at
         // x -535.5, odd rows half a cell to the right, 102 apart; row 0 at y 886, row 1 at 797.7.
-        const float Row1Y = 797.7f;
+        internal const float Row1Y = 797.7f;
 
-        static float CellX(int row, int column)
+        internal static float CellX(int row, int column)
         {
             return -535.5f + (row % 2 == 0 ? 0f : 51f) + 102f * column;
         }
 
-        // The boot stops in "(xHD) Init" for now, so the test does the rest of the first launch's way
-        // to level 1 (InitializeManager: the profile loaded, the level made current, the game scene
-        // opened through the navigation, the Init scene's loading screen hidden). The level's tutorial
-        // popup waits for its OK; then the boosts apply and the sight listens to the board.
+        // The first launch's boot opens level 1; its tutorial popup waits for its OK, then the boosts
+        // apply and the sight listens to the board.
+        internal static GameRun BootToLevelOne()
+        {
+            GameRun run = GameRun.Start();
+            Assert.True(run.Boot());
+            Assert.Equal("(xHD) Game", run.ActiveSceneName);
+            run.Step(90);
+            run.Click("TutorialController/TutorialPopup/OkButton");
+            Assert.True(run.StepUntil(() => GameEventManager.Instance.GameboardMouseDrag != null, 20));
+            run.Step(30);
+            return run;
+        }
+
+        // A board of the test's own: the way InitializeManager opens a level (the profile loaded, the
+        // level made current, the game scene opened through the navigation, the Init scene's loading
+        // screen hidden), with the test's level in place of the boot's.
         static GameRun PlayLevel(string levelJson)
         {
             GameRun run = GameRun.Start();
@@ -51,7 +62,7 @@ namespace Game.Tests.Game
         // A press, a move and a release at a world point (the sight runs from the nest through it), as
         // the player's commands send them in screen pixels (the screen camera shows 1280 x 2276 world
         // units on the 720 x 1280 screen).
-        static void Shoot(GameRun run, float x, float y)
+        internal static void Shoot(GameRun run, float x, float y)
         {
             string px = ((x / 1280f + 0.5f) * Screen.width).ToString(CultureInfo.InvariantCulture);
             string py = ((y / 2276f + 0.5f) * Screen.height).ToString(CultureInfo.InvariantCulture);
@@ -86,7 +97,7 @@ namespace Game.Tests.Game
         [Fact]
         public void LevelOneBuildsItsBoardAndAShotFliesToIt()
         {
-            using (GameRun run = PlayLevel(File.ReadAllText(Path.Combine(GameRun.Root, "src", "Resources", "JSON", "Level 1.json"))))
+            using (GameRun run = BootToLevelOne())
             {
 
                 Assert.Equal(2, GameBoardTable.Instance.GetRowsCount());
@@ -108,7 +119,7 @@ namespace Game.Tests.Game
         // Two mirrored groups, so whichever colour the nest deals first has its pair: red pair (0,2)
         // (0,3) with a blue bird hanging from both at (1,2); blue pair (0,7) (0,8) with a red one at
         // (1,7); a cage far off keeps the round going.
-        [Fact(Skip = "fails about half the runs: the hit bird is sometimes put in the PreModify chain instead of the Matched one, which then stays empty, so the pair is left Matched on the board (see the play helper's report)")]
+        [Fact]
         public void AShotAtAPairRemovesThreeAndTheBirdHangingFromThemDrops()
         {
             string level = LevelJson(5, string.Join(", ", Bird("ColorBird", 0, 2, "Red"), Bird("ColorBird", 0, 3, "Red"),
@@ -125,7 +136,8 @@ namespace Game.Tests.Game
                 }
                 Assert.Equal(BulletType.Blue, GameNestController.Instance.GetBird(0).CurrentBulletType);
 
-                Shoot(run, CellX(1, 8), Row1Y);
+                // Up to the free cell (1, 6) beside the pair; the cage stays out of reach.
+                Shoot(run, CellX(1, 6), Row1Y);
                 // 7 + the shot bird - the three matched - the one left hanging
                 Assert.Equal(4, GameBoardManager.Instance.GetBirdsCounter());
                 Assert.False(Occupied(0, 7));
@@ -135,6 +147,28 @@ namespace Game.Tests.Game
                 Assert.True(Occupied(1, 2));
                 Assert.True(ScoreManager.Instance.CurrentScore > 0);
                 Assert.Equal(4, ShotCounter.Instance.GetCounter());
+            }
+        }
+
+        // A tap on the nest's first bird swaps the two birds and shoots nothing: the sight shows only
+        // for a point above the nest's top.
+        [Fact]
+        public void ATapOnTheNestSwapsItsBirdsAndShootsNothing()
+        {
+            string level = LevelJson(5, string.Join(", ", Bird("BirdCage", 0, 0, "Red"), Bird("ColorBird", 0, 6, "Blue")));
+            using (GameRun run = PlayLevel(level))
+            {
+                BulletType first = GameNestController.Instance.GetBird(0).CurrentBulletType;
+                BulletType second = GameNestController.Instance.GetBird(1).CurrentBulletType;
+                Assert.NotEqual(first, second);
+
+                Tap(run, GameNestController.Instance.GetBirdPosition(0));
+                run.Step(60);
+
+                Assert.Equal(second, GameNestController.Instance.GetBird(0).CurrentBulletType);
+                Assert.Equal(first, GameNestController.Instance.GetBird(1).CurrentBulletType);
+                Assert.Equal(5, ShotCounter.Instance.GetCounter());
+                Assert.Equal(2, GameBoardManager.Instance.GetBirdsCounter());
             }
         }
 

@@ -22,6 +22,9 @@ namespace Game.Tests.Offers
             Assert.True(first.Boot(), first.ActiveSceneName);
             for (int level = 2; level <= lastLevel; level++)
                 ProfileController.Instance.Current.GetProgress().AddLevelProgress("Level " + level, 3, 1000);
+            // A player this far has been through the map's tutorials.
+            ProfileController.Instance.Current.Tutorial.AddStrip("Tutorial_FirstLoading");
+            ProfileController.Instance.Current.Tutorial.AddStrip("TutorialMapStartLevelCompleted");
             ProfileController.Instance.SaveProfileLocally();
             first.Stop();
             GameRun run = GameRun.Start(first.DataFolder);

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests.Ops
 {
-    // The IT (tester) panel: ITPanelController shows its button only when the server config holds
+    // The IT (tester) panel, held by the map and game scenes: ITPanelController shows its button only when the server config holds
     // "debugPanel": true and the loading screen is hidden; the button opens the groups ITGroupFabric builds, each row a view loaded
     // from Resources by its type name, and a row's click runs its command into the controllers.
     [Collection("Engine")]
@@ -28,7 +28,8 @@ namespace Game.Tests.Ops
             {
                 Assert.True(OpsRun.StepUntilPlay(run), run.ActiveSceneName);
                 Assert.True(run.StepUntil(() => !CalveVel.Controller.LoadingController.Instance.Showed, 30f));
-                Object.Instantiate(Resources.Load<GameObject>("ITPanel"));
+                // The map scene holds the panel: the program itself made it.
+                Assert.True(Singleton<ITPanelController>.Exist);
                 Assert.True(Singleton<ITPanelController>.Instance.IsActive);
 
                 run.Click("ITButton");
@@ -55,7 +56,8 @@ namespace Game.Tests.Ops
             try
             {
                 Assert.True(OpsRun.StepUntilPlay(run), run.ActiveSceneName);
-                GameObject panel = Object.Instantiate(Resources.Load<GameObject>("ITPanel"));
+                GameObject panel = GameObject.Find("ITPanel");
+                Assert.NotNull(panel);
                 Assert.False(Singleton<ITPanelController>.Instance.IsActive);
                 Assert.False(panel.transform.Find("View/ITButton").gameObject.activeSelf);
             }

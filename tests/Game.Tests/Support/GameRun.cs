@@ -171,6 +171,15 @@ namespace Game.Tests.Support
             Player.Program.Run(line);
         }
 
+        /// <summary>The player's `key` command: the key is down for one frame, then up (the player releases it after the frame).</summary>
+        public void Key(KeyCode key)
+        {
+            Command("key " + key);
+            Step(1);
+            Input.QueueKey(key, false);
+            Step(1);
+        }
+
         public void Pause()
         {
             EngineLoop.SendApplicationPause(true);

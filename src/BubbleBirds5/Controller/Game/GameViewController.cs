@@ -33,7 +33,9 @@ using Assets.Scripts.CardsScreen.Controller;
 using Assets.Scripts.CardsScreen.DataBase;
 using Assets.Scripts.CardsScreen.Model;
 using Assets.Scripts.Core.Interfaces;
+using Assets.Scripts.EventNotificationSystem;
 using Assets.Scripts.QuestSystem.Interfaces;
+using Assets.Scripts.TriggerSystems.EventMessage;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Controller;
 using Fabric.Crashlytics;
@@ -508,6 +510,7 @@ namespace BubbleBirds5.Controller.Game
 	                PermanentSingleton<ProfileController>.Instance.Current.GetMapProgress().AddMapElement(levelMapProgress);
 	                newLevelProgress = LevelProgress.Create(nextLevelFileData.LevelID, 0, 0);
 	                PermanentSingleton<ProfileController>.Instance.Current.GetProgress().AddLevelProgress(newLevelProgress);
+	                ((IEventNotificationPoster)EventNotificationSystem.Global).Post(this, new LevelProgressChangeMessage(newLevelProgress.LevelNumber, newLevelProgress.LevelID, newLevelProgress.Stars, newLevelProgress.Points));
 	            }
 	        }
 	    }

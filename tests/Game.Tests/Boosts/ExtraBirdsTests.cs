@@ -1,0 +1,80 @@
+using BubbleBirds5.Controller.Game;
+using BubbleBirds5.Game;
+using BubbleBirds5.Model.PowerUps;
+using Game.Tests.Support;
+using Xunit;
+
+namespace Game.Tests.Boosts
+{
+    // Out of shots with the level not won: GameBoardManager.DisplayContinuePopup opens the extra
+    // birds popup (ExtraBirdsController.Show with the "extraBirds" game purchase); buying pays its
+    // coins and ContinuePopupCallback adds the shots.
+    [Collection("Engine")]
+    public class ExtraBirdsTests
+    {
+        // One shot, a lone red bird to shoot at and a cage far off, so the round is not won.
+        static string OneShotLevel()
+        {
+            return PowerUpTests.LevelJson(1, "", string.Join(", ", PowerUpTests.Bird("ColorBird", 0, 4, "Red"), PowerUpTests.Bird("BirdCage", 0, 10, "Blue")));
+        }
+
+        static GameRun OutOfShots(int coins)
+        {
+            GameRun run = PowerUpTests.Play(OneShotLevel());
+            PowerUpTests.GiveCoins(coins);
+            PowerUpTests.Shoot(run, PowerUpTests.CellX(1, 4), PowerUpTests.Row1Y);
+            Assert.Equal(0, ShotCounter.Instance.GetCounter());
+            Assert.True(run.StepUntil(() => ExtraBirdsController.Instance.View.gameObject.activeInHierarchy, 10), run.Screen());
+            return run;
+        }
+
+        [Fact]
+        public void OutOfShotsFiveMoreAreBoughtWithCoinsAndThePaymentIsKept()
+        {
+            GameRun run = OutOfShots(100);
+            string folder = run.DataFolder;
+            try
+            {
+                run.Click("UIController/ExtraBirdsView/StateNormal/_buyButton");
+                run.Step(60);
+
+                Assert.Equal(40f, PowerUpTests.Coins);
+                Assert.Equal(5, ShotCounter.Instance.GetCounter());
+                Assert.False(ExtraBirdsController.Instance.View.gameObject.activeInHierarchy);
+
+                // The next launch (the map) has the coins left after the purchase.
+                run.Pause();
+                run.Kill();
+                GameRun next = GameRun.Start(folder);
+                try
+                {
+                    Assert.True(next.StepUntilScene("(xHD) Menu", 30f), next.ActiveSceneName);
+                    Assert.Equal(40f, PowerUpTests.Coins);
+                }
+                finally
+                {
+                    next.Stop();
+                }
+            }
+            finally
+            {
+                run.Delete();
+            }
+        }
+
+        // Too few coins: the coin shop opens over the popup, nothing is taken and no shot is added.
+        [Fact]
+        public void ExtraBirdsCostingMoreThanTheCoinsTakeAndGiveNothing()
+        {
+            using (GameRun run = OutOfShots(59))
+            {
+                run.Click("UIController/ExtraBirdsView/StateNormal/_buyButton");
+                run.Step(60);
+
+                Assert.Equal(59f, PowerUpTests.Coins);
+                Assert.Equal(0, ShotCounter.Instance.GetCounter());
+                Assert.True(ExtraBirdsController.Instance.View.gameObject.activeInHierarchy);
+            }
+        }
+    }
+}

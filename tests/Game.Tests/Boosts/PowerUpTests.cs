@@ -1,0 +1,165 @@
+using System.Globalization;
+using BubbleBirds5.Controller;
+using BubbleBirds5.Controller.PowerUps;
+using BubbleBirds5.Game;
+using BubbleBirds5.Model.Game;
+using BubbleBirds5.Model.Level;
+using BubbleBirds5.Model.PowerUps;
+using CalveVel.Controller;
+using CalveVel.Helpers.Singleton;
+using CalveVel.Model.Currency;
+using CalveVel.Model.Rewards;
+using Game.Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Boosts
+{
+    // In-game power-ups: the bar's item with none left opens the buy popup, a buy button pays coins
+    // through GamePurchasesManager and loads the bought power-up in the nest, and the shot then
+    // removes what the power-up removes.
+    [Collection("Engine")]
+    public class PowerUpTests
+    {
+        // The board's cells in world units (see PlayLevelTests): even rows start at x -535.5, odd
+        // rows half a cell to the right, 102 apart; row 0 at y 886, row 1 at 797.7.
+        internal static float CellX(int row, int column)
+        {
+            return -535.5f + (row % 2 == 0 ? 0f : 51f) + 102f * column;
+        }
+
+        internal const float Row1Y = 797.7f;
+
+        internal static string Bird(string element, int row, int column, string color)
+        {
+            return "{ \"Element\": \"" + element + "\", \"ID\": \"T-" + row + "-" + column + "\", \"Center\": { \"X\": " + row + ", \"Y\": " + column + " }, \"Color\": \"" + color + "\" }";
+        }
+
+        internal static string LevelJson(int balls, string powerUps, string elements)
+        {
+            return "{ \"ID\": \"Level 1\", \"Type\": \"Normal\", \"Goal\": \"Cages\", \"Balls\": " + balls +
+                ", \"Hard\": -1, \"Stars\": { \"1\": 10, \"2\": 20, \"3\": 30 }, \"PowerUps\": [ " + powerUps + " ], \"GameBoard\": { \"Elements\": [ " + elements + " ] } }";
+        }
+
+        // The first launch boots into level 1; the test's own level is then opened the way the map
+        // opens one (the level made current, the game scene entered through the navigation), and
+        // the level's tutorial popup is closed so the boosts apply and the board listens.
+        internal static GameRun Play(string levelJson)
+        {
+            GameRun run = GameRun.Start();
+            Assert.True(run.Boot(), run.ActiveSceneName);
+            run.Step(30);
+            PermanentSingleton<LevelController>.Instance.CurrentLevel = Level.Parse(levelJson);
+            NavigationManager.Instance.Next("(xHD) Game");
+            run.Step(5);
+            Assert.True(run.StepUntil(() => GameBoardTable.Exist && GameBoardTable.Instance.GetRowsCount() > 0, 30));
+            run.Step(60);
+            run.Click("TutorialController/TutorialPopup/OkButton");
+            Assert.True(run.StepUntil(() => GameEventManager.Instance.GameboardMouseDrag != null, 20));
+            run.Step(30);
+            return run;
+        }
+
+        internal static void Shoot(GameRun run, float x, float y)
+        {
+            string px = ((x / 1280f + 0.5f) * Screen.width).ToString(CultureInfo.InvariantCulture);
+            string py = ((y / 2276f + 0.5f) * Screen.height).ToString(CultureInfo.InvariantCulture);
+            run.Command("press " + px + " " + py);
+            run.Step(3);
+            run.Command("move " + px + " " + py);
+            run.Step(3);
+            run.Command("release " + px + " " + py);
+            run.Step(240);
+        }
+
+        internal static float Coins
+        {
+            get { return PermanentSingleton<ProfileController>.Instance.Current.Currency.GetCurrency("goldCoins").Value; }
+        }
+
+        internal static void GiveCoins(int value)
+        {
+            GameCurrency coins = new GameCurrency("goldCoins");
+            coins.Value = value;
+            RewardApplier.Default.ApplyReward(CurrencyReward.Create(coins));
+        }
+
+        internal static int PowerUps(PowerUpType type)
+        {
+            return PermanentSingleton<ProfileController>.Instance.Current.PowerUps.GetPowerUpCount(type);
+        }
+
+        static bool Occupied(int row, int column)
+        {
+            return GameUtils.Instance.GetElementByCoordinates(new GameBoardPoint(row, column)) != null;
+        }
+
+        // Three birds of three colours side by side (a plain shot there matches nothing) and a cage
+        // far off; the level offers the bomb.
+        static string BombLevel()
+        {
+            return LevelJson(5, "{ \"Type\": \"Bomb\" }", string.Join(", ", Bird("ColorBird", 0, 3, "Red"), Bird("ColorBird", 0, 4, "Green"),
+                Bird("ColorBird", 0, 5, "Pink"), Bird("BirdCage", 0, 10, "Blue")));
+        }
+
+        [Fact]
+        public void ABombBoughtWithCoinsIsLoadedAndItsShotBlowsUpBirdsOfAnyColour()
+        {
+            using (GameRun run = Play(BombLevel()))
+            {
+                PermanentSingleton<ProfileController>.Instance.Current.PowerUps.SetPowerUpCount(PowerUpType.Bomb, 0);
+                GiveCoins(100);
+                float coins = Coins;
+
+                // None left: the tap on the bar's bomb opens the buy popup; its first button buys one for 30.
+                run.Click("PowerUpsController/PowerUpsView/Bomb");
+                run.Step(30);
+                Assert.True(PowerUpsController.Instance.PowerUpPopup.gameObject.activeInHierarchy);
+                run.Click("PowerUpsController/PowerUpPopup/Buy1/_button");
+                run.Step(60);
+
+                Assert.Equal(coins - 30, Coins);
+                Assert.Equal(1, PowerUps(PowerUpType.Bomb));
+                Assert.Equal(BulletType.TypeBomb, GameNestController.Instance.GetBird(0).CurrentBulletType);
+                int shots = ShotCounter.Instance.GetCounter();
+
+                Shoot(run, CellX(1, 4), Row1Y);
+
+                // Red, green and pink around the bomb are gone, the bomb with them; the cage stays.
+                Assert.False(Occupied(0, 3));
+                Assert.False(Occupied(0, 4));
+                Assert.False(Occupied(0, 5));
+                Assert.True(Occupied(0, 10));
+                Assert.Equal(1, GameBoardManager.Instance.GetBirdsCounter());
+                // The bomb was spent from the profile; the extra shot it brought is used.
+                Assert.Equal(0, PowerUps(PowerUpType.Bomb));
+                Assert.Equal(shots - 1, ShotCounter.Instance.GetCounter());
+            }
+        }
+
+        // The popup's buy with fewer coins than the price opens the coin shop instead: no coins
+        // are taken, no bomb is given and the nest keeps its bird.
+        [Fact]
+        public void ABombCostingMoreThanTheCoinsTakesAndGivesNothing()
+        {
+            using (GameRun run = Play(BombLevel()))
+            {
+                PermanentSingleton<ProfileController>.Instance.Current.PowerUps.SetPowerUpCount(PowerUpType.Bomb, 0);
+                GiveCoins(29);
+                BulletType loaded = GameNestController.Instance.GetBird(0).CurrentBulletType;
+                int shots = ShotCounter.Instance.GetCounter();
+
+                run.Click("PowerUpsController/PowerUpsView/Bomb");
+                run.Step(30);
+                run.Click("PowerUpsController/PowerUpPopup/Buy1/_button");
+                run.Step(60);
+
+                Assert.Equal(29f, Coins);
+                Assert.Equal(0, PowerUps(PowerUpType.Bomb));
+                Assert.Equal(loaded, GameNestController.Instance.GetBird(0).CurrentBulletType);
+                Assert.Equal(shots, ShotCounter.Instance.GetCounter());
+                Assert.True(PowerUpsController.Instance.PowerUpPopup.gameObject.activeInHierarchy);
+            }
+        }
+    }
+}
