@@ -1,6 +1,7 @@
 using BubbleBirds5.Controller.Game;
 using BubbleBirds5.Game;
 using BubbleBirds5.Model.PowerUps;
+using Game.Tests.Game;
 using Game.Tests.Support;
 using Xunit;
 
@@ -22,7 +23,7 @@ namespace Game.Tests.Boosts
         {
             GameRun run = PowerUpTests.Play(OneShotLevel());
             PowerUpTests.GiveCoins(coins);
-            PowerUpTests.Shoot(run, PowerUpTests.CellX(1, 4), PowerUpTests.Row1Y);
+            PlayLevelTests.Shoot(run, PlayLevelTests.CellX(1, 4), PlayLevelTests.Row1Y);
             Assert.Equal(0, ShotCounter.Instance.GetCounter());
             Assert.True(run.StepUntil(() => ExtraBirdsController.Instance.View.gameObject.activeInHierarchy, 10), run.Screen());
             return run;

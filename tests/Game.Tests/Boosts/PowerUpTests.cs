@@ -9,6 +9,7 @@ using CalveVel.Controller;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Model.Currency;
 using CalveVel.Model.Rewards;
+using Game.Tests.Game;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -21,15 +22,6 @@ namespace Game.Tests.Boosts
     [Collection("Engine")]
     public class PowerUpTests
     {
-        // The board's cells in world units (see PlayLevelTests): even rows start at x -535.5, odd
-        // rows half a cell to the right, 102 apart; row 0 at y 886, row 1 at 797.7.
-        internal static float CellX(int row, int column)
-        {
-            return -535.5f + (row % 2 == 0 ? 0f : 51f) + 102f * column;
-        }
-
-        internal const float Row1Y = 797.7f;
-
         internal static string Bird(string element, int row, int column, string color)
         {
             return "{ \"Element\": \"" + element + "\", \"ID\": \"T-" + row + "-" + column + "\", \"Center\": { \"X\": " + row + ", \"Y\": " + column + " }, \"Color\": \"" + color + "\" }";
@@ -58,18 +50,6 @@ namespace Game.Tests.Boosts
             Assert.True(run.StepUntil(() => GameEventManager.Instance.GameboardMouseDrag != null, 20));
             run.Step(30);
             return run;
-        }
-
-        internal static void Shoot(GameRun run, float x, float y)
-        {
-            string px = ((x / 1280f + 0.5f) * Screen.width).ToString(CultureInfo.InvariantCulture);
-            string py = ((y / 2276f + 0.5f) * Screen.height).ToString(CultureInfo.InvariantCulture);
-            run.Command("press " + px + " " + py);
-            run.Step(3);
-            run.Command("move " + px + " " + py);
-            run.Step(3);
-            run.Command("release " + px + " " + py);
-            run.Step(240);
         }
 
         internal static float Coins
@@ -123,7 +103,7 @@ namespace Game.Tests.Boosts
                 Assert.Equal(BulletType.TypeBomb, GameNestController.Instance.GetBird(0).CurrentBulletType);
                 int shots = ShotCounter.Instance.GetCounter();
 
-                Shoot(run, CellX(1, 4), Row1Y);
+                PlayLevelTests.Shoot(run, PlayLevelTests.CellX(1, 4), PlayLevelTests.Row1Y);
 
                 // Red, green and pink around the bomb are gone, the bomb with them; the cage stays.
                 Assert.False(Occupied(0, 3));
