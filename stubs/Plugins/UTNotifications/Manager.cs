@@ -1,4 +1,4 @@
-// Stand-in for UTNotifications' Manager: keeps the scheduled local notifications in a list that can be read and logs them; shows nothing. A push registration id is a generated token, reported once Initialize runs with push on.
+// Stand-in for UTNotifications' Manager: keeps the scheduled local notifications in a list that can be read and logs them; shows nothing. A push registration id, made from the device id and so the same each launch, is reported once Initialize runs with push on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,7 +48,7 @@ namespace UTNotifications
                 OnInitialized();
 
             if (firstTime && Settings.Instance.PushNotificationsEnabledFirebase && OnSendRegistrationId != null)
-                OnSendRegistrationId("FCM", Guid.NewGuid().ToString("N"));
+                OnSendRegistrationId("FCM", "fcm-" + SystemInfo.deviceUniqueIdentifier);
             return true;
         }
 

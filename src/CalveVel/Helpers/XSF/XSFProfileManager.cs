@@ -756,9 +756,8 @@ namespace CalveVel.Helpers.XSF
         private void InvokeCallback(Action<HttpResult> responseCallback, string serveResponse, string errorResponse, object requestObject)
         {
             // Target.Equals(null) uses Unity's overloaded equality, so callbacks on destroyed
-            // UnityEngine.Objects are skipped. A static method has a null Target, so a static
-            // callback is never invoked.
-            if ((responseCallback != null) && (responseCallback.Target != null) && !responseCallback.Target.Equals(null))
+            // UnityEngine.Objects are skipped. A static method has a null Target and is invoked.
+            if ((responseCallback != null) && (responseCallback.Target == null || !responseCallback.Target.Equals(null)))
             {
                 // An empty errorResponse means success. Any non-empty text becomes an
                 // HttpException result with an empty response string.
