@@ -98,18 +98,16 @@ namespace Assets.Scripts.QuestSystem.Controllers
 
             var loadState = (QuestChestKeeperState)Serialization.Serialization.Json.DeSerialize(state, typeof(QuestChestKeeperState));
 
-            foreach (var chestID in loadState.ChestIDList) RegisterChest(chestID);
-        }
-
-        #endregion
-
-        private void PrepareChestInformers()
-        {
-            foreach (var chestID in _chestIDList)
+            // IDs ChestManager has registered again this start are already kept and subscribed.
+            foreach (var chestID in loadState.ChestIDList)
             {
+                if (_chestIDList.Contains(chestID)) continue;
+                _chestIDList.Add(chestID);
                 AddChestInformer(chestID);
             }
         }
+
+        #endregion
 
         private void AddChestInformer(string chestID)
         {
