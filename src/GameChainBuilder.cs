@@ -96,20 +96,20 @@ public class GameChainBuilder : IGameChainBuilder
 				{
 					Color expectColor2 = Color.Undefined;
 					GameElementColored gameElementColored = Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[i]) as GameElementColored;
-					if ((bool)gameElementColored && gameElementColored.MatchColor != 0)
+					if ((bool)gameElementColored && gameElementColored.MatchColor != Color.Undefined)
 					{
 						expectColor2 = gameElementColored.MatchColor;
 					}
 					else if (i + 1 < _chainUtils.GetChainCount(5))
 					{
 						gameElementColored = (Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[i + 1]) as GameElementColored);
-						if ((bool)gameElementColored && gameElementColored.MatchColor != 0)
+						if ((bool)gameElementColored && gameElementColored.MatchColor != Color.Undefined)
 						{
 							expectColor2 = gameElementColored.MatchColor;
 						}
 						_chainUtils.GetChain(5).RemoveAt(i);
 					}
-					if (expectColor2 != 0)
+					if (expectColor2 != Color.Undefined)
 					{
 						// The list grows while it is being iterated, so the loop condition
 						// re-reads the count and newly matched points are expanded in turn.
@@ -158,7 +158,7 @@ public class GameChainBuilder : IGameChainBuilder
 				if ((bool)elementByCoordinates && elementByCoordinates is GameElementColored)
 				{
 					color = (elementByCoordinates as GameElementColored).MatchColor;
-					if (color != 0)
+					if (color != Color.Undefined)
 					{
 						needCheck = true;
 					}
@@ -247,7 +247,7 @@ public class GameChainBuilder : IGameChainBuilder
 					if (elementByCoordinates.Type == ElementType.Default || elementByCoordinates.Type == ElementType.BirdCaged || elementByCoordinates.Type == ElementType.BirdMedic)
 					{
 						GameElementColored gameElementColored = elementByCoordinates as GameElementColored;
-						if ((bool)gameElementColored && gameElementColored.MatchColor != 0)
+						if ((bool)gameElementColored && gameElementColored.MatchColor != Color.Undefined)
 						{
 							item = gameElementColored.MatchColor;
 							flag = true;
@@ -256,7 +256,7 @@ public class GameChainBuilder : IGameChainBuilder
 					else if (elementByCoordinates.Type == ElementType.BossX7)
 					{
 						GameElementBoss gameElementBoss = elementByCoordinates as GameElementBoss;
-						if ((bool)gameElementBoss && gameElementBoss.Color != 0)
+						if ((bool)gameElementBoss && gameElementBoss.Color != Color.Undefined)
 						{
 							item = gameElementBoss.Color;
 							flag = true;

@@ -215,8 +215,8 @@ namespace GameServer
         /// <summary>
         /// POST /archive — request: form files=["RELATIVE_PATH",...] (a JSON array), save=1.
         /// Zips the listed files (and the files of listed folders) that exist into
-        /// files/archives/MD5_OF_LIST.zip, entries named by their relative paths.
-        /// answer: {"rc":0,"download_path":"archives/MD5_OF_LIST.zip"} (a path in the files folder);
+        /// archives/MD5_OF_LIST.zip in the data folder, entries named by their relative paths.
+        /// answer: {"rc":0,"download_path":"archives/MD5_OF_LIST.zip"} (served at /archives/, see ServeArchive);
         /// {"rc":4} when none of them exists.
         /// </summary>
         public Response Archive(Request request)
@@ -250,7 +250,7 @@ namespace GameServer
                 name = Hex(md5.ComputeHash(Encoding.UTF8.GetBytes(list.ToJsonString())));
             }
             var relative = "archives/" + name + ".zip";
-            var zipPath = FullPath(relative);
+            var zipPath = Store.PathOf(relative);
             Directory.CreateDirectory(Path.GetDirectoryName(zipPath));
             if (File.Exists(zipPath))
             {
@@ -264,6 +264,17 @@ namespace GameServer
                 }
             }
             return Response.Ok(new JsonObject { ["download_path"] = relative });
+        }
+
+        /// <summary>GET /archives/NAME.zip: an archive /archive made, 404 when missing.</summary>
+        public Response ServeArchive(Request request)
+        {
+            if (request.Segments.Length != 2 || request.Segments[1] != Path.GetFileName(request.Segments[1]))
+            {
+                return null;
+            }
+            var path = Store.PathOf("archives/" + request.Segments[1]);
+            return File.Exists(path) ? Response.Bytes(File.ReadAllBytes(path), "application/octet-stream") : null;
         }
 
         /// <summary>

@@ -143,6 +143,7 @@ namespace GameServer
                 { "dir", content.Dir },
                 { "link", content.Link },
                 { "archive", content.Archive },
+                { "archives", content.ServeArchive },
                 { "upload", content.Upload },
                 { "backup", content.Backup },
                 { "ask", content.Ask },

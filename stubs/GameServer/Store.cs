@@ -9,6 +9,7 @@ namespace GameServer
     /// <summary>
     /// Files kept in the data folder:
     ///   users.json    {"users":{UID:{"uid","name","device_id","token","type"}},"devices":{DEVICE:UID},"sessions":{TOKEN:UID},"next":N}
+    ///                 (a Facebook player's UID is its Facebook user id, and it has no device_id)
     ///   profiles/UID.json   the profile object the profile ops read and write (scores are its "_points_LEVEL" keys)
     ///   items/UID.json      the items object of the items protocol
     ///   gifts.json    {"begging":{UID:{TYPE:{"they_asked_me":[{"uid","name"}],"granted_for_me":[...]}}},"invited":{UID:[{"uid","name"}]}}

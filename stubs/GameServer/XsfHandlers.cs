@@ -80,7 +80,73 @@ namespace GameServer
                 Store.Child(users, "sessions")[token] = uid;
                 Store.Save("users.json", users);
             }
+            return SignedIn(user);
+        }
 
+        /// <summary>
+        /// POST /register/mobile/facebook
+        /// request: form token=FACEBOOK_TOKEN and the fields of the anonymous sign-in.
+        /// answer: as the anonymous sign-in, for the player whose uid is the Facebook user id (made on
+        ///   the first sign-in, "type":"facebook"): one player and one session per Facebook id. The
+        ///   Facebook stand-in issues "USER_ID|RANDOM" tokens, whose user id is read here where the real
+        ///   server asks Facebook; any other token gets {"rc":10} with no Set-Cookie, which the client's
+        ///   auth parser reads as a failure.
+        /// </summary>
+        public Response FacebookAuth(Request request)
+        {
+            var facebookId = FacebookId(request.Field("token"));
+            if (facebookId == null)
+            {
+                return Response.Error(RcNoFacebook, "facebook token not recognised");
+            }
+
+            var users = Store.Load("users.json");
+            var all = Store.Child(users, "users");
+            var user = all[facebookId] as JsonObject;
+            if (user == null)
+            {
+                int next = users["next"] == null ? 1 : users["next"].GetValue<int>();
+                users["next"] = next + 1;
+                var token = Guid.NewGuid().ToString("N");
+                user = new JsonObject
+                {
+                    ["uid"] = facebookId,
+                    ["name"] = "Player " + next,
+                    ["token"] = token,
+                    ["type"] = "facebook",
+                };
+                all[facebookId] = user;
+                Store.Child(users, "sessions")[token] = facebookId;
+                Store.Save("users.json", users);
+            }
+            return SignedIn(user);
+        }
+
+        /// <summary>
+        /// POST /check_fb_token (and /fb_token_update) — request: token=FACEBOOK_TOKEN.
+        /// answer: {"rc":0,"message":FACEBOOK_TOKEN} (the token still holds) when it names a signed-in
+        /// Facebook player; else {"rc":10} and no "message", so the client gets no token.
+        /// </summary>
+        public Response CheckFbToken(Request request)
+        {
+            var token = request.Field("token");
+            var facebookId = FacebookId(token);
+            if (facebookId == null || Store.Child(Store.Load("users.json"), "users")[facebookId] == null)
+            {
+                return Response.Error(RcNoFacebook, "facebook token not recognised");
+            }
+            return Response.Ok(new JsonObject { ["message"] = token });
+        }
+
+        /// <summary>The user id of a "USER_ID|RANDOM" token, or null.</summary>
+        private static string FacebookId(string token)
+        {
+            int bar = string.IsNullOrEmpty(token) ? -1 : token.LastIndexOf('|');
+            return bar > 0 && bar < token.Length - 1 ? token.Substring(0, bar) : null;
+        }
+
+        private static Response SignedIn(JsonObject user)
+        {
             var response = Response.Ok(new JsonObject
             {
                 ["uid"] = user["uid"].GetValue<string>(),
@@ -89,24 +155,6 @@ namespace GameServer
             });
             response.Headers["Set-Cookie"] = string.Format("{0}={1}; Path=/", CookieName, user["token"].GetValue<string>());
             return response;
-        }
-
-        /// <summary>
-        /// POST /register/mobile/facebook — no Facebook here: always
-        /// {"rc":10,"msg":...} with no Set-Cookie, which the client's auth parser reads as a failure.
-        /// </summary>
-        public Response FacebookAuth(Request request)
-        {
-            return Response.Error(RcNoFacebook, "facebook sign-in is not available on this server");
-        }
-
-        /// <summary>
-        /// POST /check_fb_token (and /fb_token_update) — refused like Facebook sign-in: {"rc":10}
-        /// and no "message", so the client gets no token.
-        /// </summary>
-        public Response CheckFbToken(Request request)
-        {
-            return Response.Error(RcNoFacebook, "facebook is not available on this server");
         }
 
         /// <summary>The player who sent the request, or null.</summary>

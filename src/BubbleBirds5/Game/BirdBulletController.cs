@@ -513,16 +513,13 @@ namespace BubbleBirds5.Game
                                                 GameComponentMessage.Unlock;
                                         }
 
-                                        GameBoardManager.Instance.GetChainController().ChainUtils
-                                            .AddChainElement(comp.Center, GameChainConsts.LOCK_CHAIN);
-                                        
                                         comp.PlayFastDestroyAnim(new ElementAnimator.ElementAnimParams
                                             {Score = ScoreManager.Instance.GetMatchMultiplier()});
                                     }
 
                                     GameBoardManager.Instance.GetChainController().ChainUtils.AddCandidateElement(
                                         hittedElement.Center,
-                                        (int) GameChainConsts.ChainType.ModifyCloudType1);
+                                        (int) GameChainConsts.ChainType.Destroyed);
                                 }
                             }
                             else

@@ -716,6 +716,10 @@ namespace BubbleBirds5.Game
 						AddBoss(element as Boss);
 						_itemCounter++;
 					}
+					else if (element is Flower)
+					{
+						AddSimpleElement(element, ElementType.Flower, element.Modifiers);
+					}
 					else
 					{
 						_logger.Log(this, "GameBoardManager LevelLoadedCallback ERROR! Unknown element");
@@ -874,6 +878,10 @@ namespace BubbleBirds5.Game
 			{
 				((GameElementMedic) newElement).SetBirdColor(((BirdMedic) element).Color);
 				((GameElementMedic) newElement).SetPower(((BirdMedic) element).Power);
+			}
+			else if (type == ElementType.Flower)
+			{
+				((GameElementFlower) newElement).SetBirdColor(((Flower) element).Color);
 			}
 
 			newElement = CalveVel.Helpers.Singleton.Singleton<GameUtils>.Instance.AddGameElement(newElement, type);

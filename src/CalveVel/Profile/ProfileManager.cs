@@ -1,8 +1,10 @@
 using System;
-using Boomlagoon.JSON;
+using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using CalveVel.Helpers.Http;
 using CalveVel.Helpers.Singleton;
+using CalveVel.Helpers.XSF;
+using CalveVel.Profile.Progress;
 using CalveVel.Users;
 
 namespace CalveVel.Profile
@@ -51,28 +53,26 @@ namespace CalveVel.Profile
         }
 
         /// <summary>
-        /// Signs in to Facebook; on success the profile's user becomes the Facebook user. The
-        /// callback gets the profile either way, so the caller reads the outcome from its user type.
+        /// Signs in to Facebook and, with its token, to the game server, whose session becomes the
+        /// Facebook player's; on success the profile's user becomes the Facebook user. The callback
+        /// gets the profile either way, so the caller reads the outcome from its user type.
         /// </summary>
         public void ConnectFB(Action<BubbleBirds5.Model.Profile.Profile, object> callback, object tagObj)
         {
-            PermanentSingleton<FBManager>.Instance.GetAccessToken(result =>
+            PermanentSingleton<XSFProfileManager>.Instance.InitXsfProfile(result =>
             {
-                if (result.ResponseState == HttpResult.ResponseStatesEnum.OK && !string.IsNullOrEmpty(result.ResponseString))
+                // The sign-in answers with the Facebook user id.
+                string userId = result.ResponseString;
+                if (result.ResponseState == HttpResult.ResponseStatesEnum.OK && !string.IsNullOrEmpty(userId))
                 {
-                    JSONObject tokenObj = JSONObject.Parse(result.ResponseString);
-                    string userId = tokenObj != null ? tokenObj.GetString("uid") : string.Empty;
-                    if (!string.IsNullOrEmpty(userId))
-                    {
-                        Current.User = User.Create(UserType.Facebook, userId, new UserInfo(userId, string.Empty, 0, GenderType.Unknown));
-                        SaveProfileLocaly();
-                    }
+                    Current.User = User.Create(UserType.Facebook, userId, new UserInfo(userId, string.Empty, 0, GenderType.Unknown));
+                    SaveProfileLocaly();
                 }
                 if (callback != null)
                 {
                     callback(Current, tagObj);
                 }
-            }, true, null);
+            }, null);
         }
 
         public void SetProfileHandlers(BubbleBirds5.Model.Profile.Profile profile)
@@ -81,11 +81,21 @@ namespace CalveVel.Profile
             profile.AddPropertyChangeAction(OnProfilePropertyChanged);
         }
 
+        /// <summary>
+        /// Also sends a Facebook player's level points to the server profile as "_points_LEVEL", the
+        /// key the server's leaderboards rank; the progress component reports the level's merged
+        /// (best) progress.
+        /// </summary>
         private void OnProfilePropertyChanged(IProfileComponent component, string propertyName, object value)
         {
             if (Current != null)
             {
                 ObscuredPrefs.SetString(PROFILE_KEY, Current.ToJSON().ToString());
+                ILevelProgress level = value as ILevelProgress;
+                if (level != null && level.Points > 0 && Current.User.Type == UserType.Facebook)
+                {
+                    PermanentSingleton<XSFProfileManager>.Instance.SetProfileValue(new Dictionary<string, object> { { "_points_" + level.LevelID, level.Points } }, null, null);
+                }
             }
         }
     }

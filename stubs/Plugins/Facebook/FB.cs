@@ -99,11 +99,13 @@ namespace Facebook.Unity
         }
 
         /// <summary>
-        /// Test hook: logs a user in with the given id and token, so later calls answer with success.
+        /// Test hook: logs a user in with the given id, so later calls answer with success. The token
+        /// issued is "USER_ID|RANDOM": the game-server stand-in reads the user id from it, as the real
+        /// server asks Facebook whose token it is.
         /// </summary>
-        public static void TestLogIn(string userId, string token)
+        public static void TestLogIn(string userId)
         {
-            AccessToken.CurrentAccessToken = new AccessToken(token, userId);
+            AccessToken.CurrentAccessToken = new AccessToken(userId + "|" + Guid.NewGuid().ToString("N"), userId);
         }
 
         /// <summary>

@@ -1,7 +1,4 @@
-using System.Collections.Generic;
-using System.Reflection;
 using BubbleBirds5.Controller;
-using BubbleBirds5.Controller.Game;
 using BubbleBirds5.Game;
 using BubbleBirds5.Model.Boosts;
 using BubbleBirds5.Model.PowerUps;
@@ -11,34 +8,52 @@ using Xunit;
 
 namespace Game.Tests.Boosts
 {
-    // Pre-level boosts: when the level's start popup closes, GameViewController spends the chosen
-    // boosts from the profile and BoostApplier.ApplyBoosts applies them (extra moves on the shot
-    // counter, the combo's bomb and rainbow into the profile with the bomb loaded in the nest).
+    // Pre-level boosts: the map's load-out shows the boosts the level offers (Levels.json) with the
+    // profile's counts, a tap selects one, Play carries the choice to the game scene, and when the
+    // level's start popup closes GameViewController spends the chosen boosts from the profile and
+    // BoostApplier.ApplyBoosts applies them (extra moves on the shot counter, the combo's bomb and
+    // rainbow into the profile with the bomb loaded in the nest).
     [Collection("Engine")]
     public class BoostTests
     {
+        const string Items = "UIController/LoadOutView/BoostsView/";
+
         static int Boosts(GameBoostType type)
         {
             return PermanentSingleton<ProfileController>.Instance.Current.Boosts.GetBoostCount(type);
         }
 
-        [Fact]
-        public void BoostsChosenForLevelOneAreSpentAndAppliedWhenItStarts()
+        // A second launch opens the map; the tap on level 2 opens its load-out.
+        static GameRun LoadOutOfLevelTwo()
         {
-            GameRun run = GameRun.Start();
+            GameRun first = GameRun.Start();
+            Assert.True(first.Boot(), first.ActiveSceneName);
+            first.Stop();
+            GameRun run = GameRun.Start(first.DataFolder);
+            Assert.True(run.StepUntilScene("(xHD) Menu", 30f), run.ActiveSceneName);
+            run.Step(30);
+            run.Click("Control_Point_02/_levelButton");
+            run.Step(10);
+            return run;
+        }
+
+        [Fact]
+        public void BoostsChosenInTheMapsLoadOutAreSpentAndAppliedWhenTheLevelStarts()
+        {
+            GameRun run = LoadOutOfLevelTwo();
             try
             {
-                Assert.True(run.Boot(), run.ActiveSceneName);
+                run.Click(Items + "ExtraMoves/_boostSprite");
+                run.Click(Items + "ComboPowerUps/_boostSprite");
+                run.Step(2);
+                run.Click("UIController/LoadOutView/_playButton");
+                Assert.True(run.StepUntilScene("(xHD) Game", 30f), run.ActiveSceneName);
                 Assert.True(run.StepUntil(() => run.Screen().Contains("OkButton"), 20));
                 int extraMoves = Boosts(GameBoostType.ExtraMoves);
                 int combos = Boosts(GameBoostType.ComboPowerUps);
                 int bombs = PowerUpTests.PowerUps(PowerUpType.Bomb);
                 int rainbows = PowerUpTests.PowerUps(PowerUpType.Rainbow);
                 int shots = ShotCounter.Instance.GetCounter();
-                // The load-out's choice (this version of the code has no link from the map's
-                // BoostsView to the game scene: the test sets the list GameViewController applies).
-                typeof(GameViewController).GetField("_boosts", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GameViewController.Instance,
-                    new List<Boost> { new Boost(GameBoostType.ExtraMoves), new Boost(GameBoostType.ComboPowerUps) });
 
                 run.Click("TutorialController/TutorialPopup/OkButton");
                 run.Step(240);

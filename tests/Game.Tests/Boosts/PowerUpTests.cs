@@ -36,11 +36,14 @@ namespace Game.Tests.Boosts
         // The first launch boots into level 1; the test's own level is then opened the way the map
         // opens one (the level made current, the game scene entered through the navigation), and
         // the level's tutorial popup is closed so the boosts apply and the board listens.
-        internal static GameRun Play(string levelJson)
+        internal static GameRun Play(string levelJson, int levelsPlayed = 1)
         {
             GameRun run = GameRun.Start();
             Assert.True(run.Boot(), run.ActiveSceneName);
             run.Step(30);
+            // The bar unlocks a power-up once the last level played reaches its tutorial's level.
+            for (int level = 2; level <= levelsPlayed; level++)
+                PermanentSingleton<ProfileController>.Instance.Current.GetProgress().AddLevelProgress("Level " + level, 0, 0);
             PermanentSingleton<LevelController>.Instance.CurrentLevel = Level.Parse(levelJson);
             NavigationManager.Instance.Next("(xHD) Game");
             run.Step(5);
@@ -139,6 +142,61 @@ namespace Game.Tests.Boosts
                 Assert.Equal(loaded, GameNestController.Instance.GetBird(0).CurrentBulletType);
                 Assert.Equal(shots, ShotCounter.Instance.GetCounter());
                 Assert.True(PowerUpsController.Instance.PowerUpPopup.gameObject.activeInHierarchy);
+            }
+        }
+
+        // Loads a power-up the way the bar does: one in the profile, then the tap on its item.
+        static void LoadFromTheBar(GameRun run, PowerUpType type, BulletType bullet)
+        {
+            PermanentSingleton<ProfileController>.Instance.Current.PowerUps.SetPowerUpCount(type, 1);
+            run.Step(5);
+            run.Click("PowerUpsController/PowerUpsView/" + type);
+            run.Step(30);
+            Assert.Equal(bullet, GameNestController.Instance.GetBird(0).CurrentBulletType);
+        }
+
+        // The fire flies through the birds on its way to the ceiling and takes them all, whatever
+        // their colours; the blue one hanging from them drops and the cage off the path stays.
+        [Fact]
+        public void AFireShotRemovesTheBirdsOnItsPath()
+        {
+            string level = LevelJson(5, "{ \"Type\": \"Fire\" }", string.Join(", ", Bird("ColorBird", 0, 4, "Red"), Bird("ColorBird", 1, 4, "Green"),
+                Bird("ColorBird", 0, 5, "Pink"), Bird("ColorBird", 1, 3, "Blue"), Bird("BirdCage", 0, 10, "Blue")));
+            using (GameRun run = Play(level, 6))
+            {
+                LoadFromTheBar(run, PowerUpType.Fire, BulletType.TypeFire);
+
+                PlayLevelTests.Shoot(run, PlayLevelTests.CellX(1, 4), PlayLevelTests.Row1Y);
+
+                Assert.False(Occupied(1, 4));
+                Assert.False(Occupied(0, 4));
+                Assert.False(Occupied(0, 5));
+                Assert.False(Occupied(1, 3));
+                Assert.True(Occupied(0, 10));
+                Assert.Equal(1, GameBoardManager.Instance.GetBirdsCounter());
+                Assert.Equal(0, PowerUps(PowerUpType.Fire));
+            }
+        }
+
+        // The rainbow takes the colour of the birds it touches, red (the colour numbered 0) as
+        // well as any other: the red pair goes with it, the green pair beside them stays.
+        [Fact]
+        public void ARainbowShotMatchesTheColourItTouches()
+        {
+            string level = LevelJson(5, "{ \"Type\": \"Rainbow\" }", string.Join(", ", Bird("ColorBird", 0, 3, "Red"), Bird("ColorBird", 0, 4, "Red"),
+                Bird("ColorBird", 0, 5, "Green"), Bird("ColorBird", 0, 6, "Green"), Bird("BirdCage", 0, 10, "Blue")));
+            using (GameRun run = Play(level, 6))
+            {
+                LoadFromTheBar(run, PowerUpType.Rainbow, BulletType.TypeRainbow);
+
+                PlayLevelTests.Shoot(run, PlayLevelTests.CellX(1, 3), PlayLevelTests.Row1Y);
+
+                Assert.False(Occupied(0, 3));
+                Assert.False(Occupied(0, 4));
+                Assert.False(Occupied(1, 3));
+                Assert.True(Occupied(0, 5));
+                Assert.True(Occupied(0, 6));
+                Assert.Equal(3, GameBoardManager.Instance.GetBirdsCounter());
             }
         }
     }

@@ -81,7 +81,7 @@ namespace Game.Tests.Energy
         {
             run.Click("Control_Point_01/_levelButton");
             run.Step(5);
-            run.Click("_loadOutView/_playButton");
+            run.Click("UIController/LoadOutView/_playButton");
             Assert.True(run.StepUntilScene("(xHD) Game", 20f), run.ActiveSceneName);
         }
 
@@ -102,7 +102,7 @@ namespace Game.Tests.Energy
 
                 run.Click("Control_Point_01/_levelButton");
                 run.Step(5);
-                run.Click("_loadOutView/_playButton");
+                run.Click("UIController/LoadOutView/_playButton");
                 run.Step(5);
                 Assert.Equal("(xHD) Menu", run.ActiveSceneName);
                 run.Click("RefillEnergyController/_refillEnergyView/_buyButton");

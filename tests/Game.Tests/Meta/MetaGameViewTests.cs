@@ -1,8 +1,11 @@
 using System;
 using System.Globalization;
+using BubbleBirds5.Controller;
 using BubbleBirds5.MetaGame.Controller;
+using BubbleBirds5.Quest.Logic;
 using BubbleBirds5.ServerConfig.Logic;
 using CalveVel.Helpers.Singleton;
+using CalveVel.Profile;
 using Game.Tests.Ops;
 using Game.Tests.Support;
 using UnityEngine;
@@ -12,12 +15,14 @@ namespace Game.Tests.Meta
 {
     // The map's meta game button (MetaGameView in "(xHD) Menu"): the event is available while the server
     // config's "metagame_end_date" lies ahead, and the button then shows the event map's icon and the time
-    // left; the config arrives on one launch and is read on the next.
+    // left; the config arrives on one launch and is read on the next. While the event runs, the meta map's buildings
+    // (QuestController over Quests.json, one MetaMapBuilding quest a building) run in turn and the quests
+    // button's badge tells when the running building has what it needs in the profile's inventory.
     [Collection("Engine")]
     public class MetaGameViewTests
     {
         [Fact]
-        public void WithAnEndDateAheadTheMapShowsTheEventButtonWithTheTimeLeft()
+        public void WithAnEndDateAheadTheMapShowsTheEventButtonTheTimeLeftAndTheRunningBuildingsState()
         {
             string end = DateTime.UtcNow.AddDays(2).AddHours(3).ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
             string data = OpsRun.NewDataFolder("{\"values\":{\"metagame_end_date\":\"" + end + "\"}}");
@@ -38,6 +43,22 @@ namespace Game.Tests.Meta
                 Assert.NotNull(GameObject.Find("UIController/MetaGameView/MetaGameButton/MetaGameIcon"));
                 Assert.Null(GameObject.Find("UIController/MetaGameView/MetaGameButton/HomeIcon"));
                 Assert.StartsWith("2d 2h", GameObject.Find("UIController/MetaGameView/MetaGameButton/Timer").GetComponent<UILabel>().text);
+
+                // The first building (Quests.json: building_1, Quest_building_1.json: 3 sprouts, 2 water) runs; its
+                // badge shows once the profile holds what it needs and no queued window (here the map's
+                // level-button tutorial, ended by tapping level 1) is up.
+                Assert.NotNull(GameObject.Find("UIController/MetaGameView/QuestsButton"));
+                Assert.Equal("building_1", PermanentSingleton<QuestController>.Instance.RunningQuest.ID);
+                InventoryComponent inventory = PermanentSingleton<ProfileController>.Instance.Current.Inventory;
+                inventory.GetItem(MetaGameConsts.InventoryItemId.Sprout).Count = 3;
+                Assert.True(run.StepUntil(() => GameObject.Find("TutorialLightCurLevelBtn/Hint") != null, 30f));
+                run.Click("Control_Point_01/_levelButton");
+                run.Step(5);
+                Assert.Null(GameObject.Find("UIController/MetaGameView/QuestsButton/Indicator"));
+                inventory.GetItem(MetaGameConsts.InventoryItemId.Water).Count = 2;
+                run.Step(2);
+                Assert.Equal(QuestState.completed, PermanentSingleton<QuestController>.Instance.RunningQuest.State);
+                Assert.NotNull(GameObject.Find("UIController/MetaGameView/QuestsButton/Indicator"));
             }
             finally
             {

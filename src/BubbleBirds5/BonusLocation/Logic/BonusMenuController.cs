@@ -2,6 +2,7 @@ using System;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.Events;
+using BubbleBirds5.Game;
 using BubbleBirds5.Initializer;
 using BubbleBirds5.Logger;
 using UnityEngine;
@@ -79,7 +80,7 @@ namespace BubbleBirds5.BonusLocation.Logic
             // A null level is only logged, and the player stays on the bonus menu.
             if (level != null)
             {
-                LevelController.Instance.CurrentLevel = level;
+                LevelController.Instance.CurrentLevel = new BonusLevelPreProcessor(level).UpdateLevel();
                 NavigationManager.Instance.Next(ApplicationInfo.GetSceneName(TypeScenes.game));
             }
             else

@@ -103,6 +103,7 @@ namespace BubbleBirds5.Controller.Game
         private List<Boost> _boosts;
 
         private IQuestNotification _questNotification;
+        private IGameProgressController _gameProgressController;
 
         private CustomLogProvider _logger;
 
@@ -276,6 +277,8 @@ namespace BubbleBirds5.Controller.Game
             _usedPowerUps = new Dictionary<string, int>();
             DisablePauseButton();
             Singleton<PowerUpsController>.Instance.DisablePowerUps();
+            _boosts = PermanentSingleton<NavigationManager>.Instance.GetContextValue("boosts") as List<Boost>;
+            PermanentSingleton<NavigationManager>.Instance.RemoveContextValue("boosts");
             SetHandlers();
 
             SetResultView();
@@ -295,6 +298,13 @@ namespace BubbleBirds5.Controller.Game
             if (gameController != null)
             {
                 _questNotification = gameController.QuestNotification;
+            }
+
+            // A round of the bonus location reports its start and end to the location.
+            if (GameplaySettings.Game.GameMode == GameMode.bonuse)
+            {
+                _gameProgressController = new BonuseGameProgressController(PermanentSingleton<BonusLocation.Logic.BonusLocationController>.Instance);
+                _gameProgressController.Init(PermanentSingleton<ProfileController>.Instance.Current, _questNotification, _gameView);
             }
                         
             GE_Leaderboard.GetLeaderboard leaderboardData = new GE_Leaderboard.GetLeaderboard();
@@ -450,6 +460,8 @@ namespace BubbleBirds5.Controller.Game
                                         AverageBadShotDistance = Singleton<GameSight>.Instance.GetAverageBadDistance(),
                                         RicochetShotsCount = Singleton<GameSight>.Instance.GetRicochetShotsCount()
                                     };
+                if (_gameProgressController != null)
+                    _gameProgressController.OnEndRound(levelResult);
                 ShowResultView(levelResult, hard);
             });
         }
@@ -470,6 +482,8 @@ namespace BubbleBirds5.Controller.Game
             RemoveKeyListener();
             RemoveHandlers();
             RemoveLoadOutViewHandlers();
+            if (_gameProgressController != null)
+                _gameProgressController.Destroy();
             base.Dispose();
         }
 
@@ -1122,6 +1136,8 @@ namespace BubbleBirds5.Controller.Game
             // It unsubscribes itself, so it runs once per subscription; ResetLevelInit re-adds it
             // on each restart.
             Singleton<GameEventManager>.Instance.LevelReadyAction -= LevelReadyAction;
+            if (_gameProgressController != null)
+                _gameProgressController.OnStartNewRound();
             
             if (Singleton<UIController>.Instance.Get<StartGamePopup>() != null)
             {

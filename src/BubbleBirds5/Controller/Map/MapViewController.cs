@@ -21,6 +21,7 @@ using BubbleBirds5.Model.Profile;
 using BubbleBirds5.ProgressBar.Logic;
 using BubbleBirds5.Queue;
 using BubbleBirds5.Settings;
+using BubbleBirds5.View.Boosts;
 using BubbleBirds5.View.Helpers;
 using BubbleBirds5.View.Map;
 using BubbleBirds5.View.Map.Controls;
@@ -803,6 +804,8 @@ namespace BubbleBirds5.Controller.Map
             if (LoadOutView != null)
             {
                 LoadOutView.Level = fileData;
+                LoadOutView.BoostsView.Enabled = true;
+                LoadOutView.BoostsView.SetBoosts(fileData, ProfileController.Instance.Current.Boosts, resetBoosts);
 
                 LoadOutView.Show();
 
@@ -821,7 +824,13 @@ namespace BubbleBirds5.Controller.Map
             {
                 LoadOutView.PlayButtonClicked += LoadOutViewOnPlayButtonClicked;
                 LoadOutView.ConnectFBButtonClicked += LoadOutViewOnConnectFBButtonClicked;
+                LoadOutView.BoostsView.ItemClicked += BoostsViewOnItemClicked;
             }
+        }
+
+        private void BoostsViewOnItemClicked(BoostViewItem item)
+        {
+            item.Selected = !item.Selected;
         }
 
         private void LoadOutViewOnConnectFBButtonClicked()
@@ -848,6 +857,7 @@ namespace BubbleBirds5.Controller.Map
                 // Stored before loading so that GetLastPlayedLevel returns the chosen level after
                 // returning to the map.
                 MapController.Instance.SetCurrentLevelNumber(levelNumber);
+                NavigationManager.Instance.AddContextValue("boosts", LoadOutView.BoostsView.SelectedItems.ConvertAll(x => x.Boost));
                 LevelController.Instance.LoadLevel(LoadOutView.Level.LevelID, levelNumber, LoadLevelCallback, string.Empty, "map");
             }
             else
@@ -976,6 +986,7 @@ namespace BubbleBirds5.Controller.Map
             {
                 LoadOutView.PlayButtonClicked -= LoadOutViewOnPlayButtonClicked;
                 LoadOutView.ConnectFBButtonClicked -= LoadOutViewOnConnectFBButtonClicked;
+                LoadOutView.BoostsView.ItemClicked -= BoostsViewOnItemClicked;
             }
         }
 

@@ -88,6 +88,14 @@ namespace BubbleBirds5.Model.Level
 
                 data.LevelRewards = ParseRewards(obj);
 
+                if ( obj.ContainsKey( "Boosts" ) )
+                {
+                    foreach ( JSONValue value in obj.GetArray( "Boosts" ) )
+                    {
+                        data._availibaleBoosts.Add( Boost.Parse( value.Obj ) );
+                    }
+                }
+
                 try
                 {
                     data.LevelID = obj.GetString( "LevelID" );
@@ -194,8 +202,7 @@ namespace BubbleBirds5.Model.Level
         }
 
         /// <summary>
-        /// Rewards and LevelScheme are not written, and Parse never reads "Boosts", so these do not
-        /// survive a round trip.
+        /// Rewards and LevelScheme are not written, so these do not survive a round trip.
         /// </summary>
         public JSONObject ToJSON()
         {

@@ -587,6 +587,7 @@ namespace CalveVel.Helpers.XSF
         {
             _serverReference.RunFacebookAuthRequest(success =>
             {
+                _serverReference.GetDependencyReference().UpdateXsfSid(success.SID);
                 // On success, the caller receives the stored Facebook id, not the server's
                 // response.
                 InvokeCallback(initCallback, _serverReference.GetDependencyReference().FacebookId, string.Empty, clientRequestObject);

@@ -13,7 +13,7 @@ namespace CalveVel.View.Popups
 
         public virtual void Show(PopupParameters param = null)
         {
-            Show();
+            base.Show();
         }
     }
 }
