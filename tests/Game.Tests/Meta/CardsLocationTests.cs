@@ -1,6 +1,7 @@
 using System.IO;
 using BubbleBirds5.Controller.Map;
 using BubbleBirds5.View.Map.Controls;
+using CalveVel.Application;
 using CalveVel.Helpers.Singleton;
 using Game.Tests.Support;
 using UnityEngine;
@@ -10,8 +11,9 @@ using GameProfile = BubbleBirds5.Model.Profile.Profile;
 namespace Game.Tests.Meta
 {
     // The cards screen ("(xHD) CardsLocation": LocationManager over LocationDataBase's locations) as the map's
-    // space button opens it (MapViewController: content pack 1 checked, then the scene), a location chosen with
-    // two taps (the first centres its card, the second enters it) and the map built again on its levels.
+    // space button opens it (MapViewController: content pack 1 fetched from the server, then the scene), a
+    // location chosen with two taps (the first centres its card, the second enters it) and the map built again
+    // on its levels.
     [Collection("Engine")]
     public class CardsLocationTests
     {
@@ -41,27 +43,22 @@ namespace Game.Tests.Meta
         [Fact]
         public void TheSpaceButtonOpensTheCardsTheReachedLocationOpensOnItsLevelsALockedOneStaysShut()
         {
-            // The device already holds content pack 1 (the space screen's files and location 2), as after its download.
-            string data = Path.Combine(Path.GetTempPath(), "gamerun-" + Path.GetRandomFileName());
-            string files = Path.Combine(data, "player", "Data");
-            Directory.CreateDirectory(Path.Combine(files, "Audio"));
-            foreach (string name in new[] { "Audio/Space", "(xhd) spacematerial", "Audio/ST_location_2", "(xhd) background 2", "(xhd) location_2" })
-                File.WriteAllBytes(Path.Combine(files, name), new byte[0]);
-            for (int level = 21; level <= 40; level++)
-                File.WriteAllText(Path.Combine(files, "Level " + level + ".json"), string.Empty);
-
-            GameRun run = GameRun.Start(data);
+            GameRun run = GameRun.Start();
             try
             {
                 Assert.True(run.Boot(), run.ActiveSceneName);
                 run.Stop();
-                run = GameRun.Start(data);
+                run = GameRun.Start(run.DataFolder);
                 Assert.True(run.Boot(), run.ActiveSceneName);
                 Assert.Equal(Menu, run.ActiveSceneName);
                 Assert.True(run.StepUntil(MapBuilt, 30f));
 
+                // The space button fetches content pack 1 (the space screen's files) from the server, then opens the cards.
+                string material = ApplicationInfo.PathForDocumentsFile() + "(xhd) spacematerial";
+                Assert.False(File.Exists(material));
                 run.Click("UIController/MapMenuView/SpaceButton");
-                Assert.True(run.StepUntilScene(Cards, 20f), run.ActiveSceneName);
+                Assert.True(run.StepUntilScene(Cards, 30f), run.ActiveSceneName);
+                Assert.True(File.Exists(material));
                 run.Step(30);
                 // Three cards: the current one golden, the two not reached locked.
                 string screen = run.Screen();
