@@ -3,6 +3,7 @@ using BubbleBirds5.Game;
 using BubbleBirds5.Model.Boosts;
 using BubbleBirds5.Model.PowerUps;
 using CalveVel.Helpers.Singleton;
+using Game.Tests.Shop;
 using Game.Tests.Support;
 using Xunit;
 
@@ -26,11 +27,7 @@ namespace Game.Tests.Boosts
         // A second launch opens the map; the tap on level 2 opens its load-out.
         static GameRun LoadOutOfLevelTwo()
         {
-            GameRun first = GameRun.Start();
-            Assert.True(first.Boot(), first.ActiveSceneName);
-            first.Stop();
-            GameRun run = GameRun.Start(first.DataFolder);
-            Assert.True(run.StepUntilScene("(xHD) Menu", 30f), run.ActiveSceneName);
+            GameRun run = ShopTests.BootToMap();
             run.Step(30);
             run.Click("Control_Point_02/_levelButton");
             run.Step(10);

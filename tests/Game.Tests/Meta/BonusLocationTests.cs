@@ -9,6 +9,7 @@ using BubbleBirds5.View.Win;
 using CalveVel.Controller;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Profile.Progress;
+using Game.Tests.Shop;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -24,17 +25,6 @@ namespace Game.Tests.Meta
     public class BonusLocationTests
     {
         const string Bonus = "(xHD) BonusLocation";
-
-        static GameRun SecondLaunchMap()
-        {
-            GameRun run = GameRun.Start();
-            Assert.True(run.Boot(), run.ActiveSceneName);
-            run.Stop();
-            run = GameRun.Start(run.DataFolder);
-            Assert.True(run.Boot(), run.ActiveSceneName);
-            Assert.Equal("(xHD) Menu", run.ActiveSceneName);
-            return run;
-        }
 
         // The location's minimum level (12, BonusLocationSettings.json) reached: the end of the next
         // round opens the location.
@@ -61,7 +51,7 @@ namespace Game.Tests.Meta
         [Fact]
         public void TheMapOpensTheLocationABonusLevelIsWonAndItsProgressAndChestAreKept()
         {
-            GameRun run = SecondLaunchMap();
+            GameRun run = ShopTests.BootToMap();
             try
             {
                 ReachLocation();
@@ -124,7 +114,7 @@ namespace Game.Tests.Meta
         [Fact]
         public void ALockedLocationOnlyShowsItsNewsAndNoEnergyOffersTheRefill()
         {
-            GameRun run = SecondLaunchMap();
+            GameRun run = ShopTests.BootToMap();
             try
             {
                 GEvents.Report(new GE_Game.EndRoundGame { isWin = true });

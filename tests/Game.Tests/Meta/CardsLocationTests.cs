@@ -3,6 +3,7 @@ using BubbleBirds5.Controller.Map;
 using BubbleBirds5.View.Map.Controls;
 using CalveVel.Application;
 using CalveVel.Helpers.Singleton;
+using Game.Tests.Shop;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -43,14 +44,9 @@ namespace Game.Tests.Meta
         [Fact]
         public void TheSpaceButtonOpensTheCardsTheReachedLocationOpensOnItsLevelsALockedOneStaysShut()
         {
-            GameRun run = GameRun.Start();
+            GameRun run = ShopTests.BootToMap();
             try
             {
-                Assert.True(run.Boot(), run.ActiveSceneName);
-                run.Stop();
-                run = GameRun.Start(run.DataFolder);
-                Assert.True(run.Boot(), run.ActiveSceneName);
-                Assert.Equal(Menu, run.ActiveSceneName);
                 Assert.True(run.StepUntil(MapBuilt, 30f));
 
                 // The space button fetches content pack 1 (the space screen's files) from the server, then opens the cards.
