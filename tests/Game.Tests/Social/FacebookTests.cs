@@ -1,4 +1,8 @@
 using BubbleBirds5.Controller;
+using BubbleBirds5.Controller.Share;
+using BubbleBirds5.GlobalEvents;
+using CalveVel.Helpers.Http;
+using CalveVel.Helpers.Singleton;
 using CalveVel.Users;
 using Facebook.Unity;
 using Game.Tests.Support;
@@ -42,6 +46,28 @@ namespace Game.Tests.Social
             finally
             {
                 run.Delete();
+            }
+        }
+
+        [Fact]
+        public void AShareWhoseLoginFailsIsAnsweredAsNotShared()
+        {
+            FB.TestReset();
+            using (GameRun run = SocialStart.Start())
+            {
+                PermanentSingleton<ShareController>.Instance.ToString();
+                IShareResult direct = null;
+                bool? shared = null;
+
+                PermanentSingleton<FBManager>.Instance.ShareLink("http://game.example", "title", "text", "http://game.example/p.png", r => direct = r);
+                var share = new GE_Common.Share { IdShare = "win", UrlPicture = "http://game.example/p.png", Title = "t", Description = "d" };
+                share.onShare = (ok, id) => shared = ok;
+                GEvents.Report(share);
+                run.StepUntil(() => direct != null && shared.HasValue, 30);
+
+                Assert.NotNull(direct);
+                Assert.True(direct.Cancelled);
+                Assert.False(shared);
             }
         }
     }
