@@ -63,21 +63,9 @@ namespace GameServer
             }
             else
             {
-                int next = users["next"] == null ? 1 : users["next"].GetValue<int>();
-                users["next"] = next + 1;
-                var uid = "u" + next;
-                var token = Guid.NewGuid().ToString("N");
-                user = new JsonObject
-                {
-                    ["uid"] = uid,
-                    ["name"] = "Player " + next,
-                    ["device_id"] = deviceId,
-                    ["token"] = token,
-                    ["type"] = "anonymous",
-                };
-                all[uid] = user;
-                devices[deviceId] = uid;
-                Store.Child(users, "sessions")[token] = uid;
+                user = NewUser(users, null, "anonymous");
+                user["device_id"] = deviceId;
+                devices[deviceId] = user["uid"].GetValue<string>();
                 Store.Save("users.json", users);
             }
             return SignedIn(user);
@@ -101,25 +89,35 @@ namespace GameServer
             }
 
             var users = Store.Load("users.json");
-            var all = Store.Child(users, "users");
-            var user = all[facebookId] as JsonObject;
+            var user = Store.Child(users, "users")[facebookId] as JsonObject;
             if (user == null)
             {
-                int next = users["next"] == null ? 1 : users["next"].GetValue<int>();
-                users["next"] = next + 1;
-                var token = Guid.NewGuid().ToString("N");
-                user = new JsonObject
-                {
-                    ["uid"] = facebookId,
-                    ["name"] = "Player " + next,
-                    ["token"] = token,
-                    ["type"] = "facebook",
-                };
-                all[facebookId] = user;
-                Store.Child(users, "sessions")[token] = facebookId;
+                user = NewUser(users, facebookId, "facebook");
                 Store.Save("users.json", users);
             }
             return SignedIn(user);
+        }
+
+        /// <summary>
+        /// A new player in users (not saved yet): the next number names it ("Player N") and, without a
+        /// uid, gives its uid "uN"; a new session token is kept for it.
+        /// </summary>
+        private static JsonObject NewUser(JsonObject users, string uid, string type)
+        {
+            int next = users["next"] == null ? 1 : users["next"].GetValue<int>();
+            users["next"] = next + 1;
+            uid = uid ?? "u" + next;
+            var token = Guid.NewGuid().ToString("N");
+            var user = new JsonObject
+            {
+                ["uid"] = uid,
+                ["name"] = "Player " + next,
+                ["token"] = token,
+                ["type"] = type,
+            };
+            Store.Child(users, "users")[uid] = user;
+            Store.Child(users, "sessions")[token] = uid;
+            return user;
         }
 
         /// <summary>
