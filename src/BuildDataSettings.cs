@@ -1,5 +1,6 @@
-// Stand-in for the game's missing BuildDataSettings: the build's settings as plain values of a release build (debug switches off, store purchases real).
 /// <summary>
+/// The build's settings as plain values of a release build (debug switches off, store purchases
+/// real).
 /// The settings of this build. Get returns the one instance; the log and FPS switches can be
 /// changed at run time, the others are fixed.
 /// </summary>

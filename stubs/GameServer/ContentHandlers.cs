@@ -75,7 +75,7 @@ namespace GameServer
             return path.EndsWith("json", StringComparison.Ordinal) ? ClientCrypt(bytes) : bytes;
         }
 
-        private static readonly byte[] ClientKey = Encoding.ASCII.GetBytes("BubbleBirds5.Encryption");
+        private static readonly byte[] ClientKey = Encoding.ASCII.GetBytes("bubble-shooter-save-key");
 
         /// <summary>The client's CryptoScript.Crypt (src/BubbleBirds5/Encryption): XOR with its key, then Base64.</summary>
         private static byte[] ClientCrypt(byte[] data)

@@ -1,4 +1,3 @@
-// Stand-in for the game's missing UIEventManager: reports the key presses the UI listens for (the back key) to the actions added for them.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,6 +6,7 @@ using CalveVel.Helpers.Singleton;
 namespace BubbleBirds5.Controller
 {
     /// <summary>
+    /// Reports the key presses the UI listens for (the back key) to the actions added for them.
     /// Each frame in which the back key (Escape) goes up, the KeyUp actions are called with it.
     /// </summary>
     public class UIEventManager : PermanentSingleton<UIEventManager>

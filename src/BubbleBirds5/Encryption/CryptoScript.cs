@@ -1,16 +1,17 @@
-// Stand-in for the game's missing CryptoScript: a reversible transform of its own (XOR with a fixed project key, then Base64) so that saved state and copied content read back; no original key or format.
 using System;
 using System.Text;
 
 namespace BubbleBirds5.Encryption
 {
     /// <summary>
+    /// A reversible transform of its own (XOR with a fixed project key, then Base64) so that saved
+    /// state and copied content read back; no original key or format.
     /// Encrypted text is the Base64 form of the bytes XORed with a fixed key, so it is plain ASCII
     /// and can be written as bytes (Crypt) and read back as a string (Decrypt).
     /// </summary>
     public static class CryptoScript
     {
-        private static readonly byte[] Key = Encoding.ASCII.GetBytes("BubbleBirds5.Encryption");
+        private static readonly byte[] Key = Encoding.ASCII.GetBytes("bubble-shooter-save-key");
 
         /// <summary>
         /// Returns the encrypted form of the bytes as ASCII bytes.

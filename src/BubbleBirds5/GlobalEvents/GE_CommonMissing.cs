@@ -1,6 +1,9 @@
-// Stand-in for the GE_Common events the game's code names but GE_Common.cs lacks: LoadingHideComplete, NotificationType and the notification's type and custom data.
 namespace BubbleBirds5.GlobalEvents
 {
+	/// <summary>
+	/// The GE_Common events the game's code names but GE_Common.cs lacks: LoadingHideComplete,
+	/// NotificationType and the notification's type and custom data.
+	/// </summary>
 	public partial class GE_Common
 	{
 		public enum NotificationType

@@ -1,9 +1,11 @@
-// Stand-in for the game's missing SpriteManager: gives the icon sprite name of a reward named by its shop string.
 using BubbleBirds5.Controller.Shop;
 using CalveVel.Helpers.Singleton;
 
 namespace BubbleBirds5.Helper
 {
+    /// <summary>
+    /// Gives the icon sprite name of a reward named by its shop string.
+    /// </summary>
     public static class SpriteManager
     {
         public static string GetIconName(string rewardName)

@@ -1,8 +1,10 @@
-// Stand-in for the game's missing UIBtnAnimHelper: the button animation that CollectionView switches on and off through enabled.
 using UnityEngine;
 
 namespace BubbleBirds5.Helper
 {
+    /// <summary>
+    /// The button animation that CollectionView switches on and off through enabled.
+    /// </summary>
     public class UIBtnAnimHelper : MonoBehaviour
     {
     }

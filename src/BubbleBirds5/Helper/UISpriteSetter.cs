@@ -1,9 +1,9 @@
-// Stand-in for the game's missing UISpriteSetter: sets a sprite by its item id and scales it for the place it is shown in.
 using UnityEngine;
 
 namespace BubbleBirds5.Helper
 {
     /// <summary>
+    /// Sets a sprite by its item id and scales it for the place it is shown in.
     /// The sprite name is the item id; the place only says where the icon stands.
     /// </summary>
     public class UISpriteSetter : MonoBehaviour

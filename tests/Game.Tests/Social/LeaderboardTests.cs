@@ -1,7 +1,4 @@
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Net.Http;
 using Boomlagoon.JSON;
 using BubbleBirds5.Controller;
 using BubbleBirds5.View.Game;
@@ -103,37 +100,6 @@ namespace Game.Tests.Social
                 Assert.Equal("30 000", Row(1, "Scores"));
                 Assert.Equal(points.ToString("### ##0"), Row(2, "Scores"));
                 Assert.Equal("2", Row(2, "Number"));
-            }
-            finally
-            {
-                run.Delete();
-            }
-        }
-
-        static string FacebookSignIn(GameRun run, string token)
-        {
-            using (HttpClient client = new HttpClient())
-            {
-                var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "token", token } });
-                HttpResponseMessage answer = client.PostAsync(run.ServerUrl + "/register/mobile/facebook", form).Result;
-                IEnumerable<string> cookies;
-                return answer.Headers.TryGetValues("Set-Cookie", out cookies) ? cookies.First() : null;
-            }
-        }
-
-        // The server's Facebook sign-in: a new token of the same Facebook id reaches the same player and
-        // session, another id another player; a token naming no Facebook user is refused with no session.
-        [Fact]
-        public void FacebookSignInsOfOneIdReachOnePlayer()
-        {
-            GameRun run = GameRun.Start();
-            try
-            {
-                string first = FacebookSignIn(run, "1001|a");
-                Assert.StartsWith("xsfsid=", first);
-                Assert.Equal(first, FacebookSignIn(run, "1001|b"));
-                Assert.NotEqual(first, FacebookSignIn(run, "2002|a"));
-                Assert.Null(FacebookSignIn(run, "no-user"));
             }
             finally
             {

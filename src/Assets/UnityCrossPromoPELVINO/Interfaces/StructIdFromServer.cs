@@ -1,6 +1,8 @@
-// Stand-in for the game's missing StructIdFromServer: the type of UCP_IServerResponseData.IdFromServer; nothing reads a member of it.
 namespace Assets.UnityCrossPromoPELVINO.Interfaces
 {
+    /// <summary>
+    /// The type of UCP_IServerResponseData.IdFromServer; nothing reads a member of it.
+    /// </summary>
     public struct StructIdFromServer
     {
     }

@@ -1,6 +1,8 @@
-// Stand-in for the game's missing StateBtn of the challenge scroll button: the state its button shows.
 namespace BubbleBirds5.Challenges.UI
 {
+    /// <summary>
+    /// The state its button shows.
+    /// </summary>
     public enum StateBtn
     {
         none,

@@ -1,4 +1,3 @@
-// Stand-in for the game's missing MetagameNewsView: the meta-game news popup, shown from the show queue with the state of the news.
 using BubbleBirds5.Queue;
 using UnityEngine;
 using CalveVel.View.Popups;
@@ -6,6 +5,7 @@ using CalveVel.View.Popups;
 namespace BubbleBirds5.MetaGame.View
 {
     /// <summary>
+    /// The meta-game news popup, shown from the show queue with the state of the news.
     /// MetaGameView queues this popup under "keyQueueVDNews"; BeforeHide marks that item completed
     /// so the queue goes on.
     /// </summary>

@@ -1,10 +1,10 @@
-// Stand-in for the game's missing BaseCharacterAnimation: drives the character's Animator from the PlayCharacterAnimation events.
 using BubbleBirds5.GlobalEvents;
 using UnityEngine;
 
 namespace BubbleBirds5.View.Animation
 {
     /// <summary>
+    /// Drives the character's Animator from the PlayCharacterAnimation events.
     /// Each state sets the Animator trigger of the same name. FewBalls and ManyBalls are the
     /// character's lasting mood; the other states play once, and when the happy idle that follows
     /// them ends, the lasting mood is set again.

@@ -1,8 +1,11 @@
-// Stand-in for the game's missing ButtonAnimator: plays a named clip of the button's Animation after a delay and again at a fixed interval, until stopped.
 using UnityEngine;
 
 namespace BubbleBirds5.View.Animation
 {
+    /// <summary>
+    /// Plays a named clip of the button's Animation after a delay and again at a fixed interval,
+    /// until stopped.
+    /// </summary>
     public class ButtonAnimator : MonoBehaviour
     {
         [SerializeField] private UnityEngine.Animation _animation;

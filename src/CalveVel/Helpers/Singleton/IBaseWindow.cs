@@ -1,8 +1,10 @@
-// Stand-in for the game's missing IBaseWindow: what UIController and WindowController call on a window (BaseWindow implements it).
 using Assets.Scripts.View.Window;
 
 namespace CalveVel.Helpers.Singleton
 {
+    /// <summary>
+    /// What UIController and WindowController call on a window (BaseWindow implements it).
+    /// </summary>
     public interface IBaseWindow
     {
         bool IsShow { get; }

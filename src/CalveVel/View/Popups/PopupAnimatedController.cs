@@ -1,4 +1,3 @@
-// Stand-in for the game's missing PopupAnimatedController: keeps the open popups and the dark background; shows and hides at once, with no animation.
 using System.Collections.Generic;
 using BubbleBirds5.Game;
 using CalveVel.Helpers.Singleton;
@@ -6,6 +5,7 @@ using CalveVel.Helpers.Singleton;
 namespace CalveVel.View.Popups
 {
     /// <summary>
+    /// Keeps the open popups and the dark background; shows and hides at once, with no animation.
     /// The popup shown last is the current one; Hide and OnHideComplete act on it. The dark
     /// background stays on while any sender has asked for it.
     /// </summary>

@@ -1,10 +1,10 @@
-// Stand-in for the game's missing PopupBase: a popup MonoBehaviour that keeps its shown state and reports each show and hide.
 using System;
 using UnityEngine;
 
 namespace CalveVel.View.Popups
 {
     /// <summary>
+    /// A popup MonoBehaviour that keeps its shown state and reports each show and hide.
     /// Show and Hide only change Showed and raise ShowPopup / HidePopup; the derived popups switch
     /// their GameObject on and off.
     /// </summary>

@@ -1,7 +1,7 @@
-// Stand-in for the game's missing PopupCustom: an animated popup that UIController initialises once and shows with parameters.
 namespace CalveVel.View.Popups
 {
     /// <summary>
+    /// An animated popup that UIController initialises once and shows with parameters.
     /// UIController calls Init once for each PopupCustom under it; Show(param) is overridden by the
     /// popups that read their parameters and then call base.Show(param).
     /// </summary>

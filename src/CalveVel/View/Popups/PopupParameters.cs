@@ -1,7 +1,7 @@
-// Stand-in for the game's missing PopupParameters: the base of the values a PopupCustom is shown with.
 namespace CalveVel.View.Popups
 {
     /// <summary>
+    /// The base of the values a PopupCustom is shown with.
     /// Each popup derives its own parameters from this class.
     /// </summary>
     public class PopupParameters

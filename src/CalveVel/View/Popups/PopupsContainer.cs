@@ -1,10 +1,10 @@
-// Stand-in for the game's missing PopupsContainer: the lasting parent of popups made at run time, emptied before each scene change.
 using CalveVel.Helpers.Singleton;
 using UnityEngine;
 
 namespace CalveVel.View.Popups
 {
     /// <summary>
+    /// The lasting parent of popups made at run time, emptied before each scene change.
     /// Clear destroys every child object, so no popup carries over into the next scene.
     /// </summary>
     public class PopupsContainer : PermanentSingleton<PopupsContainer>

@@ -1,8 +1,10 @@
-// Stand-in for the game's missing TimeUtils: turns the server's Unix timestamp into a date.
 using System;
 
 namespace Melteria.XsfClient.Utils
 {
+    /// <summary>
+    /// Turns the server's Unix timestamp into a date.
+    /// </summary>
     public static class TimeUtils
     {
         private static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);

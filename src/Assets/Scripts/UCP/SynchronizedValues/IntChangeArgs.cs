@@ -1,8 +1,10 @@
-// Stand-in for the game's missing IntChangeArgs: the arguments of IUserStorage.CurrencyValueChanged; nothing reads a member of them.
 using System;
 
 namespace Assets.Scripts.UCP.SynchronizedValues
 {
+    /// <summary>
+    /// The arguments of IUserStorage.CurrencyValueChanged; nothing reads a member of them.
+    /// </summary>
     public class IntChangeArgs : EventArgs
     {
     }

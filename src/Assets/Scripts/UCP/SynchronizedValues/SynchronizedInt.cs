@@ -1,6 +1,8 @@
-// Stand-in for the game's missing SynchronizedInt: the type of IUserStorage.Currency; nothing reads a member of it.
 namespace Assets.Scripts.UCP.SynchronizedValues
 {
+    /// <summary>
+    /// The type of IUserStorage.Currency; nothing reads a member of it.
+    /// </summary>
     public class SynchronizedInt
     {
     }

@@ -1,4 +1,3 @@
-// Stand-in for the JSONObject class the XSF client keeps in Melteria.XsfClient.Extensions.JSONObject: a JSON tree with parse and print.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -7,6 +6,7 @@ using System.Text;
 namespace Melteria.XsfClient.Extensions.JSONObject
 {
     /// <summary>
+    /// The JSONObject class of the XSF client: a JSON tree with parse and print.
     /// One JSON value: an object keeps keys and list side by side, an array keeps list only.
     /// ToString prints compact JSON, so a string value keeps its quotes.
     /// </summary>

@@ -1,9 +1,9 @@
-// Stand-in for the game's missing CoroutineHandler: the component on which the XSF client runs its request coroutines.
 using UnityEngine;
 
 namespace Melteria.XsfClient.Infrastructure.Async
 {
     /// <summary>
+    /// The component on which the XSF client runs its request coroutines.
     /// Hands out its own StartCoroutine, so the coroutines live as long as its GameObject.
     /// </summary>
     public class CoroutineHandler : MonoBehaviour, ICoroutineHandler
