@@ -192,6 +192,9 @@ namespace Player
                 case "click":
                     Click(rest);
                     break;
+                case "type":
+                    TypeText(rest);
+                    break;
                 case "press":
                 case "move":
                 case "release":
@@ -223,13 +226,54 @@ namespace Player
                     s_Quit = true;
                     break;
                 default:
-                    Console.WriteLine("[player] commands: click NAME|PATH, press X Y, move X Y, release X Y, key KEYCODE, pause, resume, wait FRAMES, waits SECONDS, screen, quit");
+                    Console.WriteLine("[player] commands: click NAME|PATH|LABEL, type NAME|PATH|LABEL = TEXT, press X Y, move X Y, release X Y, key KEYCODE, pause, resume, wait FRAMES, waits SECONDS, screen, quit");
                     break;
             }
         }
 
-        // As NGUI's UICamera does on a tap: OnPress(true), OnPress(false), OnClick, sent to the object.
+        // As NGUI's UICamera does on a tap: OnPress(true), OnPress(false), OnClick, sent to the object, or else
+        // to the button of the row that shows the text on a label.
         static void Click(string nameOrPath)
+        {
+            GameObject target = FindActiveObject(nameOrPath);
+            if (target == null)
+                target = FindRowButton(nameOrPath);
+            if (target == null)
+            {
+                Console.WriteLine("[player] no active object " + nameOrPath);
+                return;
+            }
+            target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+
+        // As typing does: the text becomes the value of the input field of that name or path, or of the row
+        // that shows the label.
+        static void TypeText(string rest)
+        {
+            int equals = rest.IndexOf('=');
+            string nameOrLabel = equals < 0 ? rest : rest.Substring(0, equals).Trim();
+            string text = equals < 0 ? string.Empty : rest.Substring(equals + 1).Trim();
+            UIInput input = null;
+            GameObject target = FindActiveObject(nameOrLabel);
+            if (target != null)
+                input = target.GetComponent<UIInput>();
+            else
+            {
+                UILabel label = FindLabel(nameOrLabel);
+                if (label != null && label.transform.parent != null)
+                    input = label.transform.parent.GetComponentInChildren<UIInput>();
+            }
+            if (input == null)
+            {
+                Console.WriteLine("[player] no input field " + nameOrLabel);
+                return;
+            }
+            input.value = text;
+        }
+
+        static GameObject FindActiveObject(string nameOrPath)
         {
             GameObject target = GameObject.Find(nameOrPath);
             if (target == null)
@@ -241,14 +285,32 @@ namespace Player
                         break;
                 }
             }
-            if (target == null)
+            return target;
+        }
+
+        // The button or toggle that holds the label, or else the first button of the label's row.
+        static GameObject FindRowButton(string text)
+        {
+            UILabel label = FindLabel(text);
+            if (label == null)
+                return null;
+            for (Transform t = label.transform; t != null; t = t.parent)
             {
-                Console.WriteLine("[player] no active object " + nameOrPath);
-                return;
+                if (t.GetComponent<UIButton>() != null || t.GetComponent<UIToggle>() != null)
+                    return t.gameObject;
             }
-            target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-            target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-            target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            UIButton button = label.transform.parent != null ? label.transform.parent.GetComponentInChildren<UIButton>() : null;
+            return button != null ? button.gameObject : null;
+        }
+
+        static UILabel FindLabel(string text)
+        {
+            foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+            {
+                if (label.text == text)
+                    return label;
+            }
+            return null;
         }
 
         static GameObject FindActive(Transform t, string name)
