@@ -60,6 +60,31 @@ namespace Game.Tests.Ops
         }
 
         [Fact]
+        public void DebugGroupsFpsToggleShowsAndHidesTheFpsHud()
+        {
+            GameRun run = OpenPanel();
+            try
+            {
+                Click(Row<ITGroupView>("Debug"));
+                run.Step(2);
+                Assert.Null(GameObject.Find("HUDFPS"));
+                Row<ITCheckboxView>("FPS").GetComponentInChildren<UIToggle>().SendMessage("OnClick");
+
+                // The scene's HUD shows and takes the counter's samples.
+                Assert.True(run.StepUntil(() => run.Screen().Contains("_curFps \"Cur: "), 5f), run.Screen());
+
+                Row<ITCheckboxView>("FPS").GetComponentInChildren<UIToggle>().SendMessage("OnClick");
+                run.Step(2);
+                Assert.Null(GameObject.Find("HUDFPS"));
+            }
+            finally
+            {
+                BuildDataSettings.Get.showFPS = false;
+                run.Delete();
+            }
+        }
+
+        [Fact]
         public void GameGroupsShotsCommandTakesAShot()
         {
             GameRun run = OpenPanel();

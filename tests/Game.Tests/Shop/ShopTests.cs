@@ -49,6 +49,7 @@ namespace Game.Tests.Shop
                 run.Click("01_ShopItem_coins_small/_buyButton");
                 run.Step(30);
                 Assert.Equal(before, Coins());
+                Assert.Contains("_messageLabel \"The purchase could not be made.\"", run.Screen());
                 string purchval = Path.Combine(run.ServerFolder, "purchval");
                 Assert.False(Directory.Exists(purchval));
 

@@ -19,7 +19,9 @@ namespace Game.Tests.Social
                 run.Click("UIController/MapMenuView/NewsButton");
                 run.Step(30);
 
-                Assert.Contains("Anna asks you for a life", run.Screen());
+                string screen = run.Screen();
+                Assert.Contains("Anna asks you for a life", screen);
+                Assert.Contains("Label \"Send\"", screen);
             }
             finally
             {

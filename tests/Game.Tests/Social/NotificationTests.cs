@@ -32,6 +32,7 @@ namespace Game.Tests.Social
                 Assert.Equal(new[] { 86400, 259200, 518400 },
                     scheduled.Where(n => n.Id >= 2 && n.Id <= 4).OrderBy(n => n.Id).Select(n => n.TriggerInSeconds));
                 Assert.Contains(scheduled, n => n.Id == 5);
+                Assert.All(scheduled, n => Assert.False(string.IsNullOrEmpty(n.Title) || string.IsNullOrEmpty(n.Text)));
 
                 run.Resume();
 

@@ -14,9 +14,10 @@ namespace Game.Tests.Social
         // The map scene's settings root, as the Menu scene holds it: the controller with its views (blank
         // views, buttons and item prefabs are filled in as the scene is loaded).
         const string SettingsRoot = @"{ ""name"": ""SettingsController"",
-  ""components"": [ { ""type"": ""BubbleBirds5.Controller.Settings.SettingsController"", ""fields"": { ""_faqView"": ""@SettingsController/FAQ"", ""_creditsView"": ""@SettingsController/Credits"" } } ],
+  ""components"": [ { ""type"": ""BubbleBirds5.Controller.Settings.SettingsController"", ""fields"": { ""_faqView"": ""@SettingsController/FAQ"", ""_creditsView"": ""@SettingsController/Credits"", ""_settingsView"": ""@SettingsController/_settingsView"" } } ],
   ""children"": [
     { ""name"": ""FAQ"", ""active"": false, ""components"": [ { ""type"": ""BubbleBirds5.View.Settings.FAQ.FAQView"", ""fields"": { ""_prefabFAQItem"": ""res:Settings/FAQItem"" } } ] },
+    { ""name"": ""_settingsView"", ""components"": [ { ""type"": ""BubbleBirds5.View.Settings.SettingsView"", ""fields"": { ""_movePart"": ""@SettingsController/_settingsView/_movePart"", ""_objSelectLang"": ""@SettingsController/_settingsView/_movePart/SelectLang"" } } ], ""children"": [ { ""name"": ""_movePart"", ""children"": [ { ""name"": ""SelectLang"" } ] } ] },
     { ""name"": ""Credits"", ""active"": false, ""components"": [ { ""type"": ""BubbleBirds5.View.Settings.CreditsView"", ""fields"": { ""_creditsGroupPrefab"": ""res:Settings/CreditsGroup"", ""_creditsItemPrefab"": ""res:Settings/CreditsItem"" } } ] } ] }";
 
         static void OpenSettings()
@@ -43,6 +44,26 @@ namespace Game.Tests.Social
                 var settings = ProfileController.Instance.Current.Settings;
                 Assert.False((bool)settings.GetPlayerSettings("sound"));
                 Assert.False((bool)settings.GetPlayerSettings("music"));
+                run.Delete();
+            }
+        }
+
+        // The map's settings button opens the window with its tutorial mode named; the language selector
+        // stays hidden, as the build shows no language button.
+        [Fact]
+        public void TheMapsSettingsOpenWithTheTutorialModeAndWithoutTheLanguageSelector()
+        {
+            GameRun run = SocialStart.ToMap();
+            try
+            {
+                run.Click("UIController/MapMenuView/SettingsButton");
+                run.Step(30);
+
+                Assert.Contains("_tutorialLabel \"Tutorials: always\"", run.Screen());
+                Assert.False(GameObject.Find("SettingsController/_settingsView/_movePart").transform.Find("SelectLang").gameObject.activeInHierarchy);
+            }
+            finally
+            {
                 run.Delete();
             }
         }
