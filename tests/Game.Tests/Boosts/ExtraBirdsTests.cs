@@ -1,6 +1,9 @@
+using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Game;
 using BubbleBirds5.Game;
 using BubbleBirds5.Model.PowerUps;
+using BubbleBirds5.View.Shop;
+using CalveVel.Helpers.Singleton;
 using Game.Tests.Game;
 using Game.Tests.Support;
 using Xunit;
@@ -63,7 +66,8 @@ namespace Game.Tests.Boosts
             }
         }
 
-        // Too few coins: the coin shop opens over the popup, nothing is taken and no shot is added.
+        // Too few coins: the coin shop opens in the popup's place, nothing is taken and no shot is
+        // added; closing the shop brings the popup back.
         [Fact]
         public void ExtraBirdsCostingMoreThanTheCoinsTakeAndGiveNothing()
         {
@@ -72,9 +76,13 @@ namespace Game.Tests.Boosts
                 run.Click("UIController/ExtraBirdsView/StateNormal/_buyButton");
                 run.Step(60);
 
+                Assert.True(Singleton<UIController>.Instance.Get<ShopView>().IsShow);
+                Assert.False(ExtraBirdsController.Instance.View.gameObject.activeInHierarchy);
                 Assert.Equal(59f, PowerUpTests.Coins);
                 Assert.Equal(0, ShotCounter.Instance.GetCounter());
-                Assert.True(ExtraBirdsController.Instance.View.gameObject.activeInHierarchy);
+
+                run.Click("UIController/ShopView/_closeButton");
+                Assert.True(run.StepUntil(() => ExtraBirdsController.Instance.View.gameObject.activeInHierarchy, 10));
             }
         }
     }

@@ -5,6 +5,7 @@ using BubbleBirds5.Game;
 using BubbleBirds5.Model.Game;
 using BubbleBirds5.Model.Level;
 using BubbleBirds5.Model.PowerUps;
+using BubbleBirds5.View.Shop;
 using CalveVel.Controller;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Model.Currency;
@@ -120,8 +121,8 @@ namespace Game.Tests.Boosts
             }
         }
 
-        // The popup's buy with fewer coins than the price opens the coin shop instead: no coins
-        // are taken, no bomb is given and the nest keeps its bird.
+        // The popup's buy with fewer coins than the price opens the coin shop instead, in the popup's
+        // place: no coins are taken, no bomb is given and the nest keeps its bird.
         [Fact]
         public void ABombCostingMoreThanTheCoinsTakesAndGivesNothing()
         {
@@ -137,11 +138,12 @@ namespace Game.Tests.Boosts
                 run.Click("PowerUpsController/PowerUpPopup/Buy1/_button");
                 run.Step(60);
 
+                Assert.True(Singleton<UIController>.Instance.Get<ShopView>().IsShow);
+                Assert.False(PowerUpsController.Instance.PowerUpPopup.gameObject.activeInHierarchy);
                 Assert.Equal(29f, Coins);
                 Assert.Equal(0, PowerUps(PowerUpType.Bomb));
                 Assert.Equal(loaded, GameNestController.Instance.GetBird(0).CurrentBulletType);
                 Assert.Equal(shots, ShotCounter.Instance.GetCounter());
-                Assert.True(PowerUpsController.Instance.PowerUpPopup.gameObject.activeInHierarchy);
             }
         }
 

@@ -3,6 +3,7 @@ using Assets.Scripts.TriggerSystems.EventMessage;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Game;
 using BubbleBirds5.Game;
+using BubbleBirds5.View.PlayerLeaderboard;
 using BubbleBirds5.View.Win;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Profile.Progress;
@@ -13,9 +14,10 @@ using Xunit;
 namespace Game.Tests.Game
 {
     // The end of a round of level 1, opened by the first launch's boot: a win shows the win window and
-    // the result, keeps the stars and opens level 2 on the map; running out of shots offers the continue
-    // popup and a refusal loses; the pause menu, the back key and GameEventManager's keys (Space wins,
-    // LeftCtrl takes five shots, R restarts, Q quits) act in the level.
+    // the result with the level's leaderboard, keeps the stars and opens level 2 on the map; running
+    // out of shots offers the continue popup and a refusal loses; the pause menu, the back key and
+    // GameEventManager's keys (Space wins, LeftCtrl takes five shots, R restarts, Q quits) act in the
+    // level.
     [Collection("Engine")]
     public class RoundEndTests
     {
@@ -59,9 +61,12 @@ namespace Game.Tests.Game
                 Assert.True(run.StepUntil(() => win.IsShow, 10));
                 Assert.True(run.StepUntil(() => Result().Showed, 20));
                 Assert.False(win.IsShow);
+                Assert.True(Singleton<UIController>.Instance.Get<LeaderboardView>().IsShow);
 
                 Assert.True(Progress("Level 1").Stars > 0);
                 Assert.True(Progress("Level 1").Points > 0);
+                // The level's leaderboard under the result holds the round's points.
+                Assert.Equal(Progress("Level 1").Points.ToString("### ##0"), GameObject.Find("UIController/LeaderboardView/Panel/Scores/Player1/Scores").GetComponent<UILabel>().text);
                 Assert.NotNull(Progress("Level 2"));
                 Assert.Equal("Level 2", PermanentSingleton<ProfileController>.Instance.Current.GetMapProgress().Last.MapElementID);
                 Assert.Equal("Level 2", listener.Last.LevelID);
