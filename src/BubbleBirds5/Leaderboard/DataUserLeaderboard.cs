@@ -157,11 +157,13 @@ namespace BubbleBirds5.Leaderboard
             get
             {
                 // When no cached table exists, a local one is built and also stored in the cache
-                // by CreateCacheLeaderboard.
+                // by CreateCacheLeaderboard, under the level it names it by ("Level 1" when none
+                // was loaded yet), which becomes the last level so the next read finds that table.
                 DataCashLeaderboard _leaderBoard = _leaderBoards.Find(val => val.idLevel == lastLevel);
                 if (_leaderBoard == null)
                 {
-                    return CreateCacheLeaderboard(GetOnlyMyLocalLeaderBoard(lastLevel), lastLevel);
+                    _leaderBoard = CreateCacheLeaderboard(GetOnlyMyLocalLeaderBoard(lastLevel), lastLevel);
+                    lastLevel = _leaderBoard.idLevel;
                 }
                 return _leaderBoard;
             }

@@ -1,6 +1,7 @@
 using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Share;
 using BubbleBirds5.GlobalEvents;
+using BubbleBirds5.View.Game;
 using CalveVel.Helpers.Http;
 using CalveVel.Helpers.Singleton;
 using CalveVel.Users;
@@ -14,9 +15,10 @@ namespace Game.Tests.Social
     [Collection("Engine")]
     public class FacebookTests
     {
-        // The load-out's and the settings' Facebook buttons while the sign-in reports not logged in: each
+        // The settings' and the load-out's Facebook buttons while the sign-in reports not logged in: each
         // asks the sign-in, whose refusal the game logs; the player stays a guest with no first-connect
-        // reward and the load-out keeps offering the connect.
+        // reward and the load-out keeps offering the connect. The level played from that load-out and
+        // won then shows its result and returns to the map.
         [Fact]
         public void TheFacebookButtonsWhileNotLoggedInKeepTheGuestAndGiveNoReward()
         {
@@ -25,23 +27,31 @@ namespace Game.Tests.Social
             try
             {
                 float coins = ProfileController.Instance.Current.Currency.GetCurrency("goldCoins").Value;
-                run.Click("Control_Point_01/_levelButton");
-                run.Step(30);
-                run.Click("UIController/LoadOutView/_connectFBButton");
-                run.Step(120);
-                Assert.Single(run.Log.FindAll(l => l.Contains("FBManager login: ERROR!")));
-                Assert.NotNull(GameObject.Find("UIController/LoadOutView/_connectFBButton"));
-
-                run.Click("UIController/LoadOutView/_closeButton");
-                run.Step(30);
                 run.Click("UIController/MapMenuView/SettingsButton");
                 run.Step(30);
                 run.Click("SettingsController/_settingsView/_fbConnectButton");
                 run.Step(120);
+                Assert.Single(run.Log.FindAll(l => l.Contains("FBManager login: ERROR!")));
+
+                run.Click("SettingsController/_settingsView/_closeButton");
+                run.Step(30);
+                run.Click("Control_Point_01/_levelButton");
+                run.Step(30);
+                run.Click("UIController/LoadOutView/_connectFBButton");
+                run.Step(120);
 
                 Assert.Equal(2, run.Log.FindAll(l => l.Contains("FBManager login: ERROR!")).Count);
+                Assert.NotNull(GameObject.Find("UIController/LoadOutView/_connectFBButton"));
                 Assert.Equal(UserType.Anonymus, ProfileController.Instance.Current.User.Type);
                 Assert.Equal(coins, ProfileController.Instance.Current.Currency.GetCurrency("goldCoins").Value);
+
+                run.Click("UIController/LoadOutView/_playButton");
+                Assert.True(run.StepUntilScene("(xHD) Game", 30), run.ActiveSceneName);
+                run.Step(90);
+                run.Key(KeyCode.Space);
+                Assert.True(run.StepUntil(() => Singleton<UIController>.Instance.Get<ResultView>().Showed, 20));
+                run.Click("UIController/ResultView/CloseButton");
+                Assert.True(run.StepUntilScene("(xHD) Menu", 30), run.ActiveSceneName);
             }
             finally
             {
