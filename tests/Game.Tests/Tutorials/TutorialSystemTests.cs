@@ -5,6 +5,8 @@ using Assets.Scripts.EventNotificationSystem;
 using BubbleBirds5.ServiceLocator;
 using Assets.Scripts.TutorialSystem.Base;
 using Assets.Scripts.TutorialSystem.EventMessage;
+using BubbleBirds5.Controller;
+using CalveVel.Helpers.Singleton;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -12,10 +14,10 @@ using Storage = Assets.Scripts.StorageManager.StorageManager;
 
 namespace Game.Tests.Tutorials
 {
-    // The data-driven tutorial system: the boot's GameController runs TutorialManager; on the map its elements
-    // are made in the menu UI's tutorial panel. The shipped FirstEventQuestTutorial_1 (started as the
-    // TriggerManager does, through its trigger's StartTutorial reaction) has two steps, each ended by a tap on
-    // the TapToContinueButton element.
+    // The data-driven tutorial system: the boot's GameController runs TutorialManager; its steps run on the map,
+    // where their elements are made in the menu UI's tutorial panel (elsewhere a started tutorial waits in the
+    // queue). The shipped FirstEventQuestTutorial_1 (started by its trigger once level 10 is done) has two steps,
+    // each ended by a tap on the TapToContinueButton element.
     [Collection("Engine")]
     public class TutorialSystemTests : IHandleEventMessage<TutorialCompleteMessage>, IDisposable
     {
@@ -36,16 +38,18 @@ namespace Game.Tests.Tutorials
         }
 
         [Fact]
-        public void OnTheMapATriggeredTutorialStepsOnTheTapsAndIsNotShownAgainOnTheNextLaunch()
+        public void APassedTriggerLevelShowsTheTutorialOnTheMapOfTheNextLaunchUntilItsEnd()
         {
-            GameRun run = Launch();
+            GameRun run = OnTheMap();
+            // Level 10 (the trigger's) done with 3 stars and level 11 open, in the saved profile.
+            PermanentSingleton<ProfileController>.Instance.Current.GetProgress().Test_SetOpenLevels(10);
+            PermanentSingleton<ProfileController>.Instance.SaveProfileLocally();
             run.Pause();
             run.Kill();
 
+            // The trigger fires in the boot, before the map exists; the steps show on the map.
             run = Launch();
             Assert.Equal("(xHD) Menu", run.ActiveSceneName);
-            StartFromTrigger("FirstEventQuestTutorial_1_trigger");
-            run.Step(30);
             Assert.Contains("A new event has started!", Panel(run.Screen()));
             Assert.Contains("DogAssistant(Clone)", Panel(run.Screen()));
 
@@ -63,65 +67,68 @@ namespace Game.Tests.Tutorials
 
             run = Launch();
             Assert.True(Manager.IsTutorialCompleted(Tutorial1));
-            StartFromTrigger("FirstEventQuestTutorial_1_trigger");
-            run.Step(30);
             Assert.DoesNotContain("(Clone)", Panel(run.Screen()));
         }
 
         [Fact]
         public void ATapBeforeTheStepWaitsForTapsIsNotCounted()
         {
-            GameRun run = Launch();
+            GameRun run = OnTheMap();
             EventNotificationSystem.Global.Post(this, new StartTutorialMessage(Tutorial1));
 
             // Step 1 still runs its 0.5 s Wait: its exit listener is not subscribed yet.
-            Tap();
+            run.Click("TapToContinue");
             run.Step(30);
             Assert.Equal(1, SavedStep());
 
-            Tap();
-            Tap();
+            run.Click("TapToContinue");
+            run.Click("TapToContinue");
             Assert.True(Manager.IsTutorialCompleted(Tutorial1));
         }
 
         [Fact]
-        public void AStoppedTutorialResumesAtTheStepItReached()
+        public void AStoppedTutorialResumesOnTheMapAtTheStepItReached()
         {
-            GameRun run = Launch();
+            GameRun run = OnTheMap();
             EventNotificationSystem.Global.Post(this, new StartTutorialMessage(Tutorial1));
             run.Step(30);
-            Tap();
+            run.Click("TapToContinue");
             Assert.Equal(2, SavedStep());
             run.Kill();
 
-            // The next launch (the map) resumes at step 2, one tap from the end.
+            // The next launch resumes at step 2, which makes the elements it needs: one tap from the end.
             run = Launch();
             Assert.Equal(ManagerState.InProgress, Manager.ManagerState);
-            Assert.False(Manager.IsTutorialCompleted(Tutorial1));
-            Tap();
+            Assert.Contains("Tap the event button to see your quests.", Panel(run.Screen()));
+            run.Click("TapToContinue");
             Assert.True(Manager.IsTutorialCompleted(Tutorial1));
         }
 
         [Fact]
-        public void TutorialsStartedMeanwhileWaitAndRunOnce()
+        public void TutorialsStartedOnALevelWaitForTheMapAndRunOnce()
         {
             GameRun run = Launch();
+            Assert.Equal("(xHD) Game", run.ActiveSceneName);
+            EventNotificationSystem.Global.Post(this, new StartTutorialMessage(Tutorial1));
+            EventNotificationSystem.Global.Post(this, new StartTutorialMessage(Tutorial2));
+            EventNotificationSystem.Global.Post(this, new StartTutorialMessage(Tutorial2));
+            EventNotificationSystem.Global.Post(this, new StartTutorialMessage(Tutorial1));
+            Assert.NotEqual(ManagerState.InProgress, Manager.ManagerState);
+            run.Pause();
+            run.Kill();
+
+            // On the map the first one runs; the second waits behind it for its taps.
+            run = Launch();
             EventNotificationSystem.Global.Subscribe<TutorialCompleteMessage>(this);
             try
             {
-                EventNotificationSystem.Global.Post(this, new StartTutorialMessage(Tutorial1));
-                EventNotificationSystem.Global.Post(this, new StartTutorialMessage(Tutorial2));
-                EventNotificationSystem.Global.Post(this, new StartTutorialMessage(Tutorial2));
-                EventNotificationSystem.Global.Post(this, new StartTutorialMessage(Tutorial1));
-                Assert.Empty(_completed);
-
-                // The second tutorial waits behind the first, which waits for its taps.
-                run.Step(30);
-                Tap();
+                Assert.Contains("A new event has started!", Panel(run.Screen()));
+                run.Click("TapToContinue");
+                run.Step(2);
                 Assert.Empty(_completed);
                 Assert.False(Manager.IsTutorialCompleted(Tutorial2));
 
-                Tap();
+                run.Click("TapToContinue");
                 Assert.True(Manager.IsTutorialCompleted(Tutorial1));
                 Assert.True(Manager.IsTutorialCompleted(Tutorial2));
                 _completed.Sort(StringComparer.Ordinal);
@@ -137,6 +144,15 @@ namespace Game.Tests.Tutorials
         void IHandleEventMessage<TutorialCompleteMessage>.Handle(object sender, TutorialCompleteMessage eventMessage)
         {
             _completed.Add(eventMessage.TutorialName);
+        }
+
+        // The map of a second launch (the first goes to level 1).
+        GameRun OnTheMap()
+        {
+            GameRun run = Launch();
+            run.Pause();
+            run.Kill();
+            return Launch();
         }
 
         // A launch of the game on this test's profile: the first goes to level 1, the next ones to the map;
@@ -175,20 +191,6 @@ namespace Game.Tests.Tutorials
             for (int i = at + 1; i < lines.Length && lines[i].Length - lines[i].TrimStart().Length > depth; i++)
                 panel.Append('\n').Append(lines[i]);
             return panel.ToString();
-        }
-
-        static void StartFromTrigger(string triggerName)
-        {
-            Storage.Trigger.LoadStaticData(triggerName).Reaction.Execute();
-        }
-
-        // The player's tap on the TapToContinueButton element (a copy of its prefab: on level 1 the game has no
-        // tutorial panel to make it in).
-        static void Tap()
-        {
-            GameObject button = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("TutorialSystem/Elements/TapToContinueButton"));
-            global::Player.Program.Run("click TapToContinue");
-            UnityEngine.Object.DestroyImmediate(button);
         }
 
         static int SavedStep()

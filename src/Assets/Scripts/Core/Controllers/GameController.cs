@@ -178,7 +178,9 @@ namespace Assets.Scripts.Core.Controllers
 
         /// <summary>
         /// The chest database and chest manager are initialised first. Quest trigger data is
-        /// initialised before the trigger manager and the view controller.
+        /// initialised before the trigger manager and the view controller. The tutorial manager
+        /// loads its saved state before the trigger manager fires the triggers already met, whose
+        /// reactions queue tutorials and ask which are completed.
         /// </summary>
         public void Init()
         {
@@ -186,8 +188,8 @@ namespace Assets.Scripts.Core.Controllers
             InitChestManager();
             InitQuestManager();
             InitQuestTriggerDataController();
-            InitTriggerManager();
             InitTutorialManger();
+            InitTriggerManager();
             InitQuestViewController();
             InitQuestChestKeeper();
         }

@@ -27,6 +27,7 @@ namespace Assets.Scripts.TutorialSystem.Base
         private readonly List<string> _tutorialQueue = new List<string>();
 
         private TutorialStaticData _currentTutorialData;
+        private TutorialState _tutorialStateToResume;
         private readonly ITutorialCommandController _tutorialCommandController;
 
         private bool _logEnabled;
@@ -81,7 +82,8 @@ namespace Assets.Scripts.TutorialSystem.Base
         /// <summary>
         /// Queues the tutorial unless it is finished, already queued or running, so repeated start
         /// messages never duplicate it. A new tutorial only starts here when nothing is in
-        /// progress; otherwise it waits until the current one completes.
+        /// progress and the map, whose tutorial panel shows its elements, is on; otherwise it
+        /// waits until the current one completes or the map is loaded.
         /// </summary>
         public void Handle(object sender, StartTutorialMessage eventMessage)
         {
@@ -95,12 +97,13 @@ namespace Assets.Scripts.TutorialSystem.Base
                 _tutorialQueue.Add(eventMessage.TutorialName);
             }
 
-            if (ManagerState == ManagerState.InProgress) return;
+            if (ManagerState == ManagerState.InProgress || NavigationManager.Instance.CurrentTypeScene != global::CalveVel.Application.TypeScenes.menu) return;
             UpdateProgress();
         }
 
         /// <summary>
-        /// The command controller's views are bound only when the current scene is the menu scene.
+        /// The command controller's views are bound only when the current scene is the menu scene;
+        /// then the tutorial restored in progress resumes, or the queued ones start.
         /// </summary>
         public void Handle(object sender, CheckEventStateMessage eventMessage)
         {
@@ -110,6 +113,7 @@ namespace Assets.Scripts.TutorialSystem.Base
             }
             if (NavigationManager.Instance.CurrentTypeScene != global::CalveVel.Application.TypeScenes.menu) return;
             InitCommandControllerView();
+            TakeUpTutorial();
         }
 
         #region private
@@ -120,7 +124,7 @@ namespace Assets.Scripts.TutorialSystem.Base
         /// </summary>
         private StorageState GetState()
         {
-            var tutorialState = ManagerState == ManagerState.InProgress ? _tutorialController.GetState() : null;
+            var tutorialState = ManagerState == ManagerState.InProgress ? _tutorialStateToResume ?? _tutorialController.GetState() : null;
 
             var state = new StorageState();
             state.ManagerState = ManagerState;
@@ -134,9 +138,8 @@ namespace Assets.Scripts.TutorialSystem.Base
         }
 
         /// <summary>
-        /// Replaces in-memory lists with the stored ones. A saved InProgress tutorial resumes from
-        /// its stored state instead of being restarted; otherwise the next queued tutorial, if any,
-        /// begins.
+        /// Replaces in-memory lists with the stored ones. A saved InProgress tutorial is kept to
+        /// resume from its stored state instead of being restarted, on the map (TakeUpTutorial).
         /// </summary>
         private void InitTutorialManager(StorageState state)
         {
@@ -155,9 +158,23 @@ namespace Assets.Scripts.TutorialSystem.Base
                 // Static data must be loaded before Init because the controller receives it
                 // together with the saved state.
                 PrepareTutorialStaticData(state.TutorialState.Name);
-                _tutorialController.Init(state.TutorialState, _currentTutorialData);
+                _tutorialStateToResume = state.TutorialState;
             }
-            else
+        }
+
+        /// <summary>
+        /// On the map: the tutorial restored in progress resumes; with none running, the next
+        /// queued tutorial, if any, begins.
+        /// </summary>
+        private void TakeUpTutorial()
+        {
+            if (_tutorialStateToResume != null)
+            {
+                var state = _tutorialStateToResume;
+                _tutorialStateToResume = null;
+                _tutorialController.Init(state, _currentTutorialData);
+            }
+            else if (ManagerState != ManagerState.InProgress)
             {
                 UpdateProgress();
             }
