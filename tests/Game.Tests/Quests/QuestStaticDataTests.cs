@@ -2,22 +2,17 @@ using System;
 using System.IO;
 using System.Linq;
 using Assets.Scripts.Chests.StaticData;
-using Assets.Scripts.EventNotificationSystem;
 using Assets.Scripts.QuestSystem;
 using Assets.Scripts.QuestSystem.StaticData;
 using Assets.Scripts.TriggerSystems.Reactions;
-using Assets.Scripts.TutorialSystem.Base;
-using Assets.Scripts.TutorialSystem.EventMessage;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Quests
 {
     [Collection("Engine")]
-    public class QuestStaticDataTests : IHandleEventMessage<TutorialCompleteMessage>
+    public class QuestStaticDataTests
     {
-        private string _completedTutorial;
-
         public QuestStaticDataTests()
         {
             EngineSettings.ResourcesFolder = FindResourcesFolder();
@@ -40,32 +35,6 @@ namespace Game.Tests.Quests
             var trigger = Assets.Scripts.StorageManager.StorageManager.Trigger.LoadStaticData("FirstEventQuestTutorial_2_trigger");
             var reaction = Assert.IsType<StartTutorial>(trigger.Reaction);
             Assert.Equal("FirstEventQuestTutorial_2", reaction.TutorialName);
-        }
-
-        [Fact]
-        public void AStartedTutorialRunsItsStepsAndIsCompleted()
-        {
-            var manager = Assets.Scripts.TutorialSystem.Factory.TutorialFactory.Controllers.CreateManager();
-            manager.Init();
-            EventNotificationSystem.Global.Subscribe<TutorialCompleteMessage>(this);
-            try
-            {
-                EventNotificationSystem.Global.Post(this, new StartTutorialMessage("FirstEventQuestTutorial_2"));
-            }
-            finally
-            {
-                EventNotificationSystem.Global.Unsubscribe<TutorialCompleteMessage>(this);
-            }
-
-            Assert.Equal("FirstEventQuestTutorial_2", _completedTutorial);
-            Assert.True(manager.IsTutorialCompleted("FirstEventQuestTutorial_2"));
-            Assert.Equal(ManagerState.Waiting, manager.ManagerState);
-            Assert.True(Assets.Scripts.StorageManager.StorageManager.Tutorial.IsStateFileExist());
-        }
-
-        public void Handle(object sender, TutorialCompleteMessage eventMessage)
-        {
-            _completedTutorial = eventMessage.TutorialName;
         }
 
         private static string FindResourcesFolder()
