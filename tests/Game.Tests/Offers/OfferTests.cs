@@ -52,5 +52,28 @@ namespace Game.Tests.Offers
                 run.Delete();
             }
         }
+
+        [Fact]
+        public void WhileTheStarterPackRunsTheShopOpensOnTheOffersTabListingIt()
+        {
+            GameRun run = BootToMapAtLevel(6);
+            try
+            {
+                Assert.True(run.StepUntil(() => Shown("DailyBonusView") || Shown("OfferNewsView"), 10f), run.Screen());
+                if (Shown("DailyBonusView"))
+                    run.Click("DailyBonusView/_btnClaimAward");
+                Assert.True(run.StepUntil(() => Shown("OfferNewsView"), 10f), run.Screen());
+                run.Click("OfferNewsView/_btnClose");
+                run.Step(10);
+                run.Click("_addCurrencyButton");
+                // The shop opens on the offers tab, whose one place holds the starter pack.
+                Assert.True(run.StepUntil(() => GameObject.Find("OffersTab/Content/Anchor/00_ShopItem_starter_pack") != null, 10f), run.Screen());
+                Assert.True(Shown("OffersTab/Content"));
+            }
+            finally
+            {
+                run.Delete();
+            }
+        }
     }
 }
