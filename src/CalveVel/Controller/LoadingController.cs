@@ -274,6 +274,7 @@ namespace CalveVel.Controller
             // notified.
             yield return new WaitForSeconds (0.05f);
             View.Hide ();
+            GEvents.Report(new GE_Common.LoadingHideComplete());
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the native ad network under Melteria's ad client (the Android/iOS bridge behind IPlatformAdClient and its callback listener): every ad loads at once, and a shown ad reports shown, a completed reward video, and closed. Native events reach the listener as "<AdEventType>,<AdType>,<network id>", e.g. "Cached,RewardVideo,1".
+// Stand-in for the native ad network under Melteria's ad client (the Android/iOS bridge behind IPlatformAdClient and its callback listener): every ad loads at once, and a shown ad reports shown, a completed reward video, and closed; the banner's show and hide are printed. Native events reach the listener as "<AdEventType>,<AdType>,<network id>", e.g. "Cached,RewardVideo,1".
 using System;
 using System.Collections.Generic;
 using Melteria.AdClient.Callbacks;
@@ -36,7 +36,17 @@ namespace Melteria.AdClient.Platforms
             get { return "StandInAdNetworkCallbacks"; }
         }
 
-        public bool IsBannerVisible { get; set; }
+        private bool _isBannerVisible;
+
+        public bool IsBannerVisible
+        {
+            get { return _isBannerVisible; }
+            set
+            {
+                Debug.LogFormat("[Ad network stand-in] IsBannerVisible = {0}", value);
+                _isBannerVisible = value;
+            }
+        }
 
         public float BannerScale { get; set; }
 

@@ -6,6 +6,7 @@ using BubbleBirds5.Model.Level;
 using BubbleBirds5.Model.Permanents;
 using CalveVel.Controller;
 using CalveVel.Helpers.Singleton;
+using Game.Tests.Offers;
 using Game.Tests.Shop;
 using Game.Tests.Support;
 using UnityEngine;
@@ -13,7 +14,7 @@ using Xunit;
 
 namespace Game.Tests.Ads
 {
-    // A level won from the map ends with an interstitial, unless the player holds no-ads.
+    // A level won from the map ends with an interstitial, unless the player holds no-ads; the banner likewise.
     [Collection("Engine")]
     public class InterstitialTests
     {
@@ -67,6 +68,38 @@ namespace Game.Tests.Ads
                 PermanentSingleton<PermanentController>.Instance.GivePermanent(PermanentType.NoAds);
                 WinALevel(run);
                 Assert.DoesNotContain(Shown, run.Log);
+            }
+            finally
+            {
+                run.Delete();
+            }
+        }
+
+        // The map shows the banner from level 5 on (BannerVisibilityManager, AdEnableChecker); no-ads hides it.
+        [Fact]
+        public void TheMapShowsTheBannerFromLevelFiveAndNoAdsHidesIt()
+        {
+            const string Banner = "[Ad network stand-in] IsBannerVisible = True";
+            const string NoBanner = "[Ad network stand-in] IsBannerVisible = False";
+            GameRun run = OfferTests.BootToMapAtLevel(4);
+            try
+            {
+                Assert.True(run.StepUntil(() => run.Screen().Contains("_energyLabel"), 10f), run.Screen());
+                run.Step(30);
+                Assert.DoesNotContain(Banner, run.Log);
+            }
+            finally
+            {
+                run.Delete();
+            }
+
+            run = OfferTests.BootToMapAtLevel(5);
+            try
+            {
+                Assert.True(run.StepUntil(() => run.Log.Contains(Banner), 20f));
+                Assert.DoesNotContain(NoBanner, run.Log);
+                PermanentSingleton<PermanentController>.Instance.GivePermanent(PermanentType.NoAds);
+                Assert.Contains(NoBanner, run.Log);
             }
             finally
             {
