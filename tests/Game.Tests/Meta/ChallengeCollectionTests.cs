@@ -6,7 +6,9 @@ using BubbleBirds5.Game;
 using BubbleBirds5.GlobalEvents;
 using CalveVel.Helpers.Singleton;
 using BubbleBirds5.Controller;
+using Game.Tests.Offers;
 using Game.Tests.Support;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Meta
@@ -100,6 +102,62 @@ namespace Game.Tests.Meta
             finally
             {
                 run.Stop();
+                run.Delete();
+            }
+        }
+
+        // Levels 2-5 won with three stars complete allStarsLevels' first level (Challenges.json: 200 coins and an apple).
+        // The map's challenges button opens the challenges window, whose row claims the reward; the apple then
+        // shows in the collections window opened from the map's collection button. A challenge completed on the map
+        // posts a notice whose tap opens the window too.
+        [Fact]
+        public void AChallengeRewardIsClaimedFromTheMapsWindowAndItsCollectionItemShowsInTheCollections()
+        {
+            GameRun run = OfferTests.BootToMapAtLevel(5);
+            try
+            {
+                // The daily bonus, due on this launch, is claimed first.
+                Assert.True(run.StepUntil(() => GameObject.Find("DailyBonusView") != null, 10f), run.Screen());
+                run.Click("DailyBonusView/_btnClaimAward");
+                run.Step(30);
+                Assert.Equal("1", GameObject.Find("ChallengesButton/Count").GetComponent<UILabel>().text);
+                double before = Coins();
+                run.Click("ChallengesButton");
+                Assert.True(run.StepUntil(() => GameObject.Find("ChallengesView/ActiveTab/Scroll/Grid/Item(Clone)/btnGetReward") != null, 10f), run.Screen());
+                run.Click("ChallengesView/ActiveTab/Scroll/Grid/Item(Clone)/btnGetReward");
+                run.Step(5);
+                Assert.Equal(before + 200, Coins());
+                var collections = PermanentSingleton<CollectionsController>.Instance;
+                Assert.Equal(1, collections.RewardController.GetItemsCount(CollectionItemType.apple));
+                Assert.Equal(1, PermanentSingleton<ProfileController>.Instance.Current.Challenges.GetDataChallenge("allStarsLevels").Level);
+
+                // The rest of the fruit set, then the collections window: the apple card is open, the set's reward button gives its coins.
+                foreach (TypeReward item in Fruit.Skip(1))
+                    PermanentSingleton<RewardApplyController>.Instance.ApplyReward(item, 1);
+                run.Click("ChallengesView/_CloseButton");
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/ChallengesView") == null, 10f), run.Screen());
+
+                // A challenge completed on the map posts its notice (OwnNotificationManager); a tap on it opens the window.
+                for (int i = 0; i < 50; i++)
+                    GEvents.Report(new GE_Game.LaunchBird { type = BulletType.Red });
+                Assert.True(run.StepUntil(() => GameObject.Find("OwnNotificationManager/StartPoint/Notification") != null, 10f), run.Screen());
+                run.Click("OwnNotificationManager/StartPoint/Notification");
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/ChallengesView") != null, 10f), run.Screen());
+                run.Click("ChallengesView/_CloseButton");
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/ChallengesView") == null, 10f), run.Screen());
+                run.Click("CollectionButton");
+                const string FruitView = "CollectionsView/Grid/CollectionView(Clone)";
+                Assert.True(run.StepUntil(() => GameObject.Find(FruitView) != null, 10f), run.Screen());
+                Assert.NotNull(GameObject.Find(FruitView + "/Items/Item1/CollectionItemView(Clone)/_openedItem"));
+                Assert.Equal("x1", GameObject.Find(FruitView + "/Items/Item1/CollectionItemView(Clone)/_countLabel").GetComponent<UILabel>().text);
+                before = Coins();
+                run.Click(FruitView + "/_rewardButton");
+                run.Step(5);
+                Assert.Equal(before + 300, Coins());
+                Assert.Equal(0, collections.RewardController.GetItemsCount(CollectionItemType.apple));
+            }
+            finally
+            {
                 run.Delete();
             }
         }

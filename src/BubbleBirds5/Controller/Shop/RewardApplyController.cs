@@ -33,15 +33,15 @@ namespace BubbleBirds5.Controller.Shop
 
         /// <summary>
         /// Lookup is case-insensitive because the input is lowered and every key is lowercase. A
-        /// null type throws on ToLower. Unknown names, and names with no entry such as rubys or
-        /// superprize, give TypeReward.none.
+        /// null type throws on ToLower. Other names are read as collection items (apple, nut...);
+        /// unknown names, and names with no entry such as rubys or superprize, give TypeReward.none.
         /// </summary>
         public TypeReward GetTypeReward(string type)
         {
             type = type.ToLower();
             if (dictTypeAward.ContainsKey(type))
                 return dictTypeAward[type];
-            return TypeReward.none;
+            return type.ToRewardType();
         }
 
         /// <summary>
