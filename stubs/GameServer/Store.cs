@@ -15,6 +15,8 @@ namespace GameServer
     ///   gifts.json    {"begging":{UID:{TYPE:{"they_asked_me":[{"uid","name"}],"granted_for_me":[...]}}},"invited":{UID:[{"uid","name"}]}}
     ///   config.json   config values and A/B tests, see ContentHandlers; a test may edit it between requests
     ///   gdpr.json     {DEVICE:"approved"|"declined"}
+    ///   campaigns.json, banners/   the cross-promo campaigns and their banner files, put there by hand; ucp.json what the
+    ///                 game syncs with the cross-promo service (see TelemetryHandlers.CrossPromo)
     ///   counters.json {"umd":{"total":N,"by_type":{TYPE:N}},"md":{...},"logs":{...},"purchval":{...}}
     ///   logs/, umd/, md/, uploads/, backups/, purchval/   what the client sent, as received
     /// </summary>
