@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine.Animator, AnimatorStateInfo, RuntimeAnimatorController and StateMachineBehaviour: the
-// animator keeps its parameters and speed; there is no state machine, so no state callbacks are raised.
+// animator keeps its parameters and speed; there is no state machine, so no state callbacks are raised. The clips'
+// animation events the code waits on are named in the scene table (clipEvents) and sent when their trigger is set.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -31,8 +33,23 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>
+    /// An animation event of the clip a trigger starts (Unity keeps it in the clip): time seconds after the
+    /// trigger is set, functionName is called on the animator's object.
+    /// </summary>
+    [Serializable]
+    public class AnimatorClipEvent
+    {
+        public string trigger;
+        public float time;
+        public string functionName;
+    }
+
     public class Animator : Behaviour
     {
+        /// <summary>The clips' animation events, from the scene table.</summary>
+        public AnimatorClipEvent[] clipEvents = new AnimatorClipEvent[0];
+
         readonly Dictionary<int, float> m_Floats = new Dictionary<int, float>();
         readonly Dictionary<int, int> m_Ints = new Dictionary<int, int>();
         readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
@@ -64,7 +81,20 @@ namespace UnityEngine
         }
 
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
-        public void SetTrigger(int id) { m_Triggers.Add(id); }
+        public void SetTrigger(int id)
+        {
+            m_Triggers.Add(id);
+            foreach (AnimatorClipEvent clipEvent in clipEvents)
+            {
+                if (StringToHash(clipEvent.trigger) != id)
+                    continue;
+                foreach (MonoBehaviour behaviour in GetComponents<MonoBehaviour>())
+                {
+                    if (EngineLoop.FindMethod(behaviour.GetType(), clipEvent.functionName, 0) != null)
+                        EngineLoop.AddInvoke(behaviour, clipEvent.functionName, clipEvent.time, -1f);
+                }
+            }
+        }
         public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
         public void ResetTrigger(int id) { m_Triggers.Remove(id); }
 

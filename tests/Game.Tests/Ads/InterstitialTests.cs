@@ -4,6 +4,8 @@ using BubbleBirds5.Controller.Permanents;
 using BubbleBirds5.Game;
 using BubbleBirds5.Model.Level;
 using BubbleBirds5.Model.Permanents;
+using BubbleBirds5.RewardAds.Controller;
+using BubbleBirds5.RewardAds.View;
 using CalveVel.Controller;
 using CalveVel.Helpers.Singleton;
 using Game.Tests.Offers;
@@ -100,6 +102,35 @@ namespace Game.Tests.Ads
                 Assert.DoesNotContain(NoBanner, run.Log);
                 PermanentSingleton<PermanentController>.Instance.GivePermanent(PermanentType.NoAds);
                 Assert.Contains(NoBanner, run.Log);
+            }
+            finally
+            {
+                run.Delete();
+            }
+        }
+
+        // The map's reward-video box (UIBtnAdsReward): asked, the ad stand-in plays the video, then the box window
+        // (AdsRewardWindow) shows its prizes, mixes them and lets one box be picked; a first box always holds 100 coins
+        // (PrefabData/DataRewardAdsController), given at the end of the show.
+        [Fact]
+        public void TheRewardVideoBoxGivesItsRewardAfterTheVideo()
+        {
+            GameRun run = ShopTests.BootToMap();
+            try
+            {
+                float before = PermanentSingleton<ProfileController>.Instance.Current.Currency.GetCurrency("goldCoins").Value;
+                run.Click("AdsRewardButton");
+                run.Step(5);
+                run.Click("_messageBoxViewSwitched/_okButton");
+                Assert.True(run.StepUntil(() => run.Log.Contains("[Ad network stand-in] ShowFullScreenAd(RewardVideo)"), 5f));
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/AdsRewardWindow") != null, 20f), run.Screen());
+                UITableAdsReward table = GameObject.Find("AdsRewardWindow/Table").GetComponent<UITableAdsReward>();
+                Assert.True(run.StepUntil(() => table.StateTable == StateAdsReward.shooseReward, 15f), table.StateTable.ToString());
+                run.Click("AdsRewardWindow/Table/Point2/Box(Clone)/Open");
+                Assert.Equal(StateAdsReward.afterChooseReward, table.StateTable);
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/AdsRewardWindow") == null, 15f), run.Screen());
+                Assert.Equal(before + 100, PermanentSingleton<ProfileController>.Instance.Current.Currency.GetCurrency("goldCoins").Value);
+                Assert.True(PermanentSingleton<RewardsAdsController>.Instance.IsAlreadyShowAdsReward);
             }
             finally
             {
