@@ -4,8 +4,11 @@ using BubbleBirds5.Controller.Permanents;
 using BubbleBirds5.Game;
 using BubbleBirds5.Model.Level;
 using BubbleBirds5.Model.Permanents;
+using BubbleBirds5.RewardAds.Controller;
+using BubbleBirds5.RewardAds.View;
 using CalveVel.Controller;
 using CalveVel.Helpers.Singleton;
+using Game.Tests.Offers;
 using Game.Tests.Shop;
 using Game.Tests.Support;
 using UnityEngine;
@@ -13,7 +16,7 @@ using Xunit;
 
 namespace Game.Tests.Ads
 {
-    // A level won from the map ends with an interstitial, unless the player holds no-ads.
+    // A level won from the map ends with an interstitial, unless the player holds no-ads; the banner likewise.
     [Collection("Engine")]
     public class InterstitialTests
     {
@@ -67,6 +70,67 @@ namespace Game.Tests.Ads
                 PermanentSingleton<PermanentController>.Instance.GivePermanent(PermanentType.NoAds);
                 WinALevel(run);
                 Assert.DoesNotContain(Shown, run.Log);
+            }
+            finally
+            {
+                run.Delete();
+            }
+        }
+
+        // The map shows the banner from level 5 on (BannerVisibilityManager, AdEnableChecker); no-ads hides it.
+        [Fact]
+        public void TheMapShowsTheBannerFromLevelFiveAndNoAdsHidesIt()
+        {
+            const string Banner = "[Ad network stand-in] IsBannerVisible = True";
+            const string NoBanner = "[Ad network stand-in] IsBannerVisible = False";
+            GameRun run = OfferTests.BootToMapAtLevel(4);
+            try
+            {
+                Assert.True(run.StepUntil(() => run.Screen().Contains("_energyLabel"), 10f), run.Screen());
+                run.Step(30);
+                Assert.DoesNotContain(Banner, run.Log);
+            }
+            finally
+            {
+                run.Delete();
+            }
+
+            run = OfferTests.BootToMapAtLevel(5);
+            try
+            {
+                Assert.True(run.StepUntil(() => run.Log.Contains(Banner), 20f));
+                Assert.DoesNotContain(NoBanner, run.Log);
+                PermanentSingleton<PermanentController>.Instance.GivePermanent(PermanentType.NoAds);
+                Assert.Contains(NoBanner, run.Log);
+            }
+            finally
+            {
+                run.Delete();
+            }
+        }
+
+        // The map's reward-video box (UIBtnAdsReward): asked, the ad stand-in plays the video, then the box window
+        // (AdsRewardWindow) shows its prizes, mixes them and lets one box be picked; a first box always holds 100 coins
+        // (PrefabData/DataRewardAdsController), given at the end of the show.
+        [Fact]
+        public void TheRewardVideoBoxGivesItsRewardAfterTheVideo()
+        {
+            GameRun run = ShopTests.BootToMap();
+            try
+            {
+                float before = PermanentSingleton<ProfileController>.Instance.Current.Currency.GetCurrency("goldCoins").Value;
+                run.Click("AdsRewardButton");
+                run.Step(5);
+                run.Click("_messageBoxViewSwitched/_okButton");
+                Assert.True(run.StepUntil(() => run.Log.Contains("[Ad network stand-in] ShowFullScreenAd(RewardVideo)"), 5f));
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/AdsRewardWindow") != null, 20f), run.Screen());
+                UITableAdsReward table = GameObject.Find("AdsRewardWindow/Table").GetComponent<UITableAdsReward>();
+                Assert.True(run.StepUntil(() => table.StateTable == StateAdsReward.shooseReward, 15f), table.StateTable.ToString());
+                run.Click("AdsRewardWindow/Table/Point2/Box(Clone)/Open");
+                Assert.Equal(StateAdsReward.afterChooseReward, table.StateTable);
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/AdsRewardWindow") == null, 15f), run.Screen());
+                Assert.Equal(before + 100, PermanentSingleton<ProfileController>.Instance.Current.Currency.GetCurrency("goldCoins").Value);
+                Assert.True(PermanentSingleton<RewardsAdsController>.Instance.IsAlreadyShowAdsReward);
             }
             finally
             {
