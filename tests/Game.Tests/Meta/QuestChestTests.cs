@@ -11,6 +11,8 @@ using Assets.Scripts.TriggerSystems.EventMessage;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.Model.PowerUps;
+using BubbleBirds5.ServiceLocator;
+using QuestSystem.EventMessage;
 using CalveVel.Helpers.Singleton;
 using UnityEngine;
 using Xunit;
@@ -124,49 +126,112 @@ namespace Game.Tests.Meta
             Assert.Equal(ChestState.ReadyToApplyReward, again.State.Value);
             Quit(next);
         }
-            [Fact]
-        public void TheChestRewardClaimedInTheBootedGameReachesTheProfile()
+        // The second launch opens the map; level 11 won there starts the quest by its trigger. The event's
+        // tutorial (two taps) and the map's level-button tutorial (tapping level 1) come first in the queue.
+        private static IGameController MapWithQuest(global::Game.Tests.Support.GameRun run)
+        {
+            Assert.True(run.Boot());
+            Assert.Equal("(xHD) Menu", run.ActiveSceneName);
+            run.Step(60);
+            var game = ServiceLocator.Resolve<IGameController>();
+            Post(new LevelProgressChangeMessage(11, "Level 11", 3, 1500));
+            Assert.Equal("FirstEventQuest", game.QuestManager.QuestController.Name);
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.True(run.StepUntil(() => GameObject.Find("TapToContinue") != null, 10f));
+                run.Click("TapToContinue");
+                run.Step(30);
+            }
+            Assert.True(run.StepUntil(() => GameObject.Find("TutorialLightCurLevelBtn/Hint") != null, 30f));
+            run.Click("Control_Point_01/_levelButton");
+            return game;
+        }
+
+        private static void CloseQuestWindow(global::Game.Tests.Support.GameRun run)
+        {
+            Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestWindowView") != null, 10f));
+            run.Step(2);
+            run.Click("UIController/QuestWindowView/CloseButton");
+            Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestWindowView") == null, 10f));
+        }
+
+        [Fact]
+        public void OnTheMapTheQuestWindowsLeadFromTheTasksToTheChestWhoseRewardReachesTheProfile()
         {
             global::Game.Tests.Support.GameRun run = global::Game.Tests.Support.GameRun.Start();
             try
             {
                 Assert.True(run.Boot(), run.ActiveSceneName);
-                // The next launch opens the map, where the chest reward window shows.
                 run.Stop();
                 run = global::Game.Tests.Support.GameRun.Start(run.DataFolder);
-                Assert.True(run.Boot(), run.ActiveSceneName);
-                Assert.Equal("(xHD) Menu", run.ActiveSceneName);
-                // The boot's quest and chest controllers save and let go, as on quitting; these take over from what they saved.
-                Post(new ApplicationExitMessage());
-                var game = Boot();
+                var game = MapWithQuest(run);
                 var profile = PermanentSingleton<ProfileController>.Instance.Current;
                 double coins = profile.Currency.GetCurrency("goldCoins").Value;
                 int bombs = profile.PowerUps.GetPowerUpCount(PowerUpType.Bomb);
 
-                // Level 11 won starts the quest; its first chain's birds and reward give 5 rubies, 5 more from any
-                // reward fill the first chest's condition (10).
-                Post(new LevelProgressChangeMessage(11, "Level 11", 3, 1500));
+                // The news window, then the quest window with the first chain's tasks.
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestNewsWindow") != null, 10f));
+                run.Click("UIController/QuestNewsWindow/OkButton");
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestWindowView") != null, 10f));
+                Assert.Equal(2, GameObject.Find("UIController/QuestWindowView/Grid").transform.childCount);
+                CloseQuestWindow(run);
+
+                // Each chain's birds collected, the next map load shows the window again and pulses the quest
+                // icon, which gives the chain's rubies; 15 of them ready the first chest (10).
                 Birds(BirdColor.Red, 30);
                 for (int i = 0; i < 5; i++)
                     Post(new CollectElectroBirdEventMessage(1));
-                Birds(BirdColor.Blue, 3);
-                game.QuestManager.QuestController.CurrentChainQuest.ApplyReward();
-                PermanentSingleton<RewardApplyController>.Instance.ApplyReward(TypeReward.Rubys, 5);
+                Post(new CheckEventStateMessage());
+                CloseQuestWindow(run);
+                Assert.True(run.StepUntil(() => Rubies() == 5, 10f));
+                Birds(BirdColor.Blue, 40);
+                Post(new CheckEventStateMessage());
+                CloseQuestWindow(run);
+                Assert.True(run.StepUntil(() => Rubies() == 15, 10f));
+
+                // The chest leaves the map and its reward window opens: taps show the chest, open it, show
+                // the rewards and claim them.
                 var chest = game.ChestManager.GetChestController("EventChest_1");
-                Assert.Equal(ChestState.ReadyToOpen, chest.State.Value);
-                chest.OpenChest();
-                chest.ApplyReward();
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/ChestRewardWindow") != null, 10f));
+                run.Click("UIController/ChestRewardWindow/FullscreenButton");
+                Assert.Equal(ChestState.ReadyToApplyReward, chest.State.Value);
+                run.Click("UIController/ChestRewardWindow/FullscreenButton");
+                run.Click("UIController/ChestRewardWindow/ClaimButton");
+                run.Step(10);
 
                 Assert.Equal(ChestState.Done, chest.State.Value);
                 Assert.Equal(coins + 100, profile.Currency.GetCurrency("goldCoins").Value);
                 Assert.Equal(bombs + 1, profile.PowerUps.GetPowerUpCount(PowerUpType.Bomb));
-                chest.ApplyReward();
-                Assert.Equal(coins + 100, profile.Currency.GetCurrency("goldCoins").Value);
-                Quit(game);
             }
             finally
             {
                 run.Stop();
+                run.Delete();
+            }
+        }
+
+        [Fact]
+        public void AQuestRunningWhenThePlayerQuitsGoesOnAtTheNextLaunch()
+        {
+            global::Game.Tests.Support.GameRun run = global::Game.Tests.Support.GameRun.Start();
+            try
+            {
+                Assert.True(run.Boot(), run.ActiveSceneName);
+                run.Stop();
+                run = global::Game.Tests.Support.GameRun.Start(run.DataFolder);
+                Assert.True(run.Boot(), run.ActiveSceneName);
+                Post(new LevelProgressChangeMessage(11, "Level 11", 3, 1500));
+                Birds(BirdColor.Red, 12);
+                run.Stop();
+
+                run = global::Game.Tests.Support.GameRun.Start(run.DataFolder);
+                Assert.True(run.Boot(), run.ActiveSceneName);
+                var quest = ServiceLocator.Resolve<IGameController>().QuestManager.QuestController;
+                Assert.Equal("FirstEventQuest", quest.Name);
+                Assert.Equal(12, quest.CurrentChainQuest.Objectives[0].CurrentProgress.Value);
+            }
+            finally
+            {
                 run.Delete();
             }
         }

@@ -207,12 +207,15 @@ namespace Assets.Scripts.QuestSystem.View.Controllers
         }
 
         /// <summary>
-        /// Hides the current objectives, then rebinds the quest window to fresh informers and shows
+        /// Binds the quest window (on a map load the chest is handled before the quest, so it may not
+        /// be bound yet) and hides its current objectives, then rebinds it to fresh informers and shows
         /// it in its "QuestComplete" mode, and points the hint controller at the current chain
         /// quest.
         /// </summary>
         private void ShowUpdatedChainQuestObjectives()
         {
+            InitQuestWindowInformers();
+            InitQuestWindow();
             QuestWindowController.HideObjectives();
             UpdateQuestWindowObjectives();
             InitQuestObjectiveHintInformers();
