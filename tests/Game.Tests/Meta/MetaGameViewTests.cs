@@ -59,6 +59,25 @@ namespace Game.Tests.Meta
                 run.Step(2);
                 Assert.Equal(QuestState.completed, PermanentSingleton<QuestController>.Instance.RunningQuest.State);
                 Assert.NotNull(GameObject.Find("UIController/MetaGameView/QuestsButton/Indicator"));
+
+                // The event button queues the event's news popup, which opens and, closed, lets the queue go on.
+                run.Click("UIController/MetaGameView/MetaGameButton");
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/MetagameNewsView") != null, 10f));
+                run.Step(2);
+                run.Click("UIController/MetagameNewsView/CloseButton");
+                Assert.True(run.StepUntil(() => !PermanentSingleton<BubbleBirds5.Queue.ShowQueueController>.Instance.IsExistQueue, 10f));
+
+                // The quests button opens the meta quests' window: the building's goals as the inventory
+                // fills them (the last goal shows, water 2/2), and its completion hands out Quest_building_1's
+                // reward (150 coins).
+                run.Click("UIController/MetaGameView/QuestsButton");
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestView/MovePart/QuestItem/CompletedButton") != null, 10f));
+                Assert.Equal("2/2", GameObject.Find("UIController/QuestView/MovePart/QuestItem/GoalInfo").GetComponent<UILabel>().text);
+                Assert.NotNull(GameObject.Find("UIController/QuestView/MovePart/QuestItem/Building1"));
+                Assert.Null(GameObject.Find("UIController/QuestView/MovePart/QuestItem/Building2"));
+                double coins = PermanentSingleton<ProfileController>.Instance.Current.Currency.GetCurrency("goldCoins").Value;
+                run.Click("UIController/QuestView/MovePart/QuestItem/CompletedButton");
+                Assert.True(run.StepUntil(() => PermanentSingleton<ProfileController>.Instance.Current.Currency.GetCurrency("goldCoins").Value == coins + 150, 20f));
             }
             finally
             {
