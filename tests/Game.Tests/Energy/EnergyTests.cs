@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Game;
+using BubbleBirds5.Controller.Settings;
 using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.Energy.Logic;
 using BubbleBirds5.GlobalEvents;
@@ -118,6 +119,41 @@ namespace Game.Tests.Energy
                 Assert.Equal(4, energy.Energy);
                 ServerTime(now.AddMinutes(31));
                 Assert.Equal(5, energy.Energy);
+            }
+            finally
+            {
+                run.Delete();
+            }
+        }
+
+        // The map's menu stays up when the load-out closes, and when the refill popup that Play
+        // opens with no lives left closes: the lives label shows and the settings button opens
+        // the settings. The refill popup stands hidden until then.
+        [Fact]
+        public void TheMapMenuIsThereAfterTheLoadOutAndTheRefillPopupClose()
+        {
+            GameRun run = ShopTests.BootToMap();
+            try
+            {
+                Assert.DoesNotContain("_refillEnergyView", run.Screen());
+                run.Click("Control_Point_01/_levelButton");
+                run.Step(5);
+                run.Click("UIController/LoadOutView/_closeButton");
+                run.Step(5);
+                Assert.Contains("_energyLabel \"4\"", run.Screen());
+
+                PermanentSingleton<EnergyController>.Instance.Energy = 0;
+                run.Click("Control_Point_01/_levelButton");
+                run.Step(5);
+                run.Click("UIController/LoadOutView/_playButton");
+                run.Step(5);
+                run.Click("RefillEnergyController/_refillEnergyView/_closeButton");
+                run.Step(5);
+                Assert.DoesNotContain("_refillEnergyView", run.Screen());
+                Assert.Contains("_energyLabel \"0\"", run.Screen());
+                run.Click("UIController/MapMenuView/SettingsButton");
+                run.Step(5);
+                Assert.True(Singleton<SettingsController>.Instance.SettingsView.Showed);
             }
             finally
             {

@@ -747,8 +747,9 @@ namespace BubbleBirds5.Controller.Map
         }
 
         /// <summary>
-        /// The menu is hidden first, then the pre-level screen is shown and the map element is
-        /// stored as the "current" context value.
+        /// The menu's animated hide is asked first (the menu has no hide animation, so it stays
+        /// shown), then the pre-level screen is shown and the map element is stored as the
+        /// "current" context value.
         /// </summary>
         private void MapViewOnLevelControlClicked(LevelControl levelControl)
         {

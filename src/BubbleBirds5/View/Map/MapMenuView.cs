@@ -1,4 +1,5 @@
 using System;
+using BubbleBirds5.View.Animation;
 using UnityEngine;
 
 namespace BubbleBirds5.View.Map
@@ -7,7 +8,7 @@ namespace BubbleBirds5.View.Map
 	/// Menu of the map screen: the top bar, the news, settings, space and portal buttons and the
 	/// unread message badge. MapViewController listens to its button events.
 	/// </summary>
-	public class MapMenuView : MonoBehaviour
+	public class MapMenuView : AnimationViewCompanentBase
 	{
 		[SerializeField]
 		private MapTopView _mapTopView;
@@ -41,14 +42,6 @@ namespace BubbleBirds5.View.Map
 		public MapTopView MapTopView
 		{
 			get { return _mapTopView; }
-		}
-
-		/// <summary>
-		/// True while the menu's object is active; Hide turns it off.
-		/// </summary>
-		public bool Showed
-		{
-			get { return gameObject.activeSelf; }
 		}
 
 		/// <summary>
@@ -91,20 +84,11 @@ namespace BubbleBirds5.View.Map
 				_buttonsGrid.Reposition();
 		}
 
-		/// <summary>
-		/// Hides the menu while a screen covers the map; there is no hide animation, so the
-		/// callback, if any, gets tagObj at once.
-		/// </summary>
-		public void Hide(bool animate, Action<object> callback, object tagObj)
-		{
-			gameObject.SetActive(false);
-			if (callback != null)
-				callback(tagObj);
-		}
-
 		//--callbacks--
 		void Awake()
 		{
+			// The menu starts shown: MapViewController's end-of-location handling waits on Showed.
+			Show();
 			UIEventListener.Get(_newsButton.gameObject).onClick = OnNewsButtonClicked;
 			UIEventListener.Get(_settingsButton.gameObject).onClick = OnSettingsButtonClicked;
 			UIEventListener.Get(_spaceButton.gameObject).onClick = OnSpaceButtonClicked;
