@@ -13,9 +13,9 @@ public class BuildDataSettings
     }
 
     /// <summary>
-    /// The version of the game.
+    /// The version of the game: the newest one the profile migrations (UpdateVersion_1_x_y) know.
     /// </summary>
-    public string bundleVersion = "1.0.0";
+    public string bundleVersion = "1.8.5";
     public int bundleVersionCode = 1;
 
     /// <summary>

@@ -73,15 +73,16 @@ namespace CalveVel.Profile
             {
                 return GetLastLevelProgress();
             }
-            return GetLastCompletedLevelProgress() ?? (LocationItems.Count > 0 ? LocationItems[0] : null);
+            return GetLastCompletedLevelProgress();
         }
 
         /// <summary>
-        /// The level with the highest number that has stars, or null.
+        /// The level with the highest number that has stars; without one, the first reached level
+        /// (TransitionLocationValidator reads its number in any case).
         /// </summary>
         public ILevelProgress GetLastCompletedLevelProgress()
         {
-            return LocationItems.FindLast(x => x.Stars > 0);
+            return LocationItems.FindLast(x => x.Stars > 0) ?? (LocationItems.Count > 0 ? LocationItems[0] : null);
         }
 
         public void AddLevelProgress(string levelId, int stars, int points, int attemps = 0, Action<ILevelProgress> callback = null)

@@ -34,6 +34,10 @@ namespace CalveVel.Profile
             Current = _isInitialProfile
                 ? BubbleBirds5.Model.Profile.Profile.CreateDefault()
                 : BubbleBirds5.Model.Profile.Profile.Parse(saved);
+            if (_isInitialProfile)
+            {
+                Current.Currency.GetCurrency("goldCoins").Value = BubbleBirds5.Settings.GameplaySettings.Profile.StartGoldCoinsAmount;
+            }
 
             SetProfileHandlers(Current);
             if (callback != null)

@@ -36,6 +36,11 @@ namespace UnityEngine
         Dictionary<string, Vector2> m_Scales = new Dictionary<string, Vector2>();
         int m_RenderQueue = -1;
 
+        // A material asset loaded from Resources (a placeholder file) is made through this one.
+        Material()
+        {
+        }
+
         public Material(Shader shader)
         {
             this.shader = shader;

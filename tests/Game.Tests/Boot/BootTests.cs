@@ -33,6 +33,10 @@ namespace Game.Tests.Boot
                 Assert.False(ObscuredPrefs.HasKey("UpdatingGift"));
                 // Level 1 was started from the boot and took one energy of five.
                 Assert.Equal(4, PermanentSingleton<EnergyController>.Instance.Energy);
+                // The new profile holds the start coins (A/B count_coins_onStartGame).
+                Assert.Equal(200, ProfileController.Instance.Current.Currency.GetCurrency("goldCoins").Value);
+                // The Init scene's bootstrapper starts its initializer: a plain launch prints no exception.
+                Assert.DoesNotContain(run.Log, l => l.StartsWith("[Exception]"));
             }
             finally
             {
@@ -59,9 +63,11 @@ namespace Game.Tests.Boot
                 try
                 {
                     Assert.True(second.StepUntilScene(Menu, 30f), second.ActiveSceneName);
-                    // The map's top bar: the coins given in the last run ("### ##0"), the energy level 1 took.
-                    Assert.True(second.StepUntil(() => second.Screen().Contains("_currencyLabdel \" 150\""), 10f), second.Screen());
+                    // The map's top bar: the start coins and those given in the last run ("### ##0"), the energy level 1 took.
+                    Assert.True(second.StepUntil(() => second.Screen().Contains("_currencyLabdel \" 350\""), 10f), second.Screen());
                     Assert.Contains("_energyLabel \"4\"", second.Screen());
+                    // The map's and the leaderboard's avatars have their default material: no exception either.
+                    Assert.DoesNotContain(second.Log, l => l.StartsWith("[Exception]"));
                 }
                 finally
                 {

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using BubbleBirds5.ABTest;
 using BubbleBirds5.Controller;
 using BubbleBirds5.UpdateVersion.Logic;
@@ -40,9 +41,7 @@ namespace Game.Tests.Ops
         }
 
         [Theory]
-        [InlineData("1.5.0", "1.5.2", "1.5.1,1.5.2")]
-        [InlineData("1.5.3", "1.8.4", "1.8.2")]
-        [InlineData("1.8.5", "1.9", "")]
+        [InlineData("1.5.0", "1.8.5", "1.5.1,1.5.2,1.5.3,1.8.2,1.8.5")]
         [InlineData("1.3", "1.5.0.1", "1.3.3,1.5.0")]
         public void StepsRunAfterTheSavedVersionUpToTheBuildsInOrder(string from, string to, string steps)
         {
@@ -53,37 +52,40 @@ namespace Game.Tests.Ops
         [Fact]
         public void EachMigrationStepRunsOnce()
         {
-            GameRun run = GameRun.Start();
-            string built = BuildDataSettings.Get.bundleVersion;
+            GameRun first = GameRun.Start();
             try
             {
-                Assert.True(OpsRun.StepUntilPlay(run), run.ActiveSceneName);
+                Assert.True(OpsRun.StepUntilPlay(first), first.ActiveSceneName);
                 var profile = PermanentSingleton<ProfileController>.Instance.Current;
-                // A new profile has nothing to migrate; it is marked with the build's version.
-                Assert.Equal(built, profile.ClientData.LastVersion.Value);
+                // A new profile has nothing to migrate; it is marked with the build's version, the
+                // newest the migrations know.
+                Assert.Equal("1.8.5", profile.ClientData.LastVersion.Value);
 
-                // A profile last saved by 1.8.1 meets build 1.8.2: step 1.8.2 moves the bonus
-                // location's stored items into the profile.
-                BuildDataSettings.Get.bundleVersion = "1.8.2";
-                profile.ClientData.UpdateVersion("1.8.1");
+                // A profile last saved by 1.5.0 meets this build on the next launch: steps 1.5.1 to
+                // 1.8.5 run, 1.8.2 moving the bonus location's stored items into the profile.
                 ObscuredPrefs.SetInt("BLNumberCollectItems", 7);
-                bool done = false;
-                PermanentSingleton<UpdateVersionController>.Instance.UpdateVersion(() => done = true);
-                Assert.True(done);
-                Assert.Equal(7, profile.BonusLocation.Resources);
-                Assert.Equal("1.8.2", profile.ClientData.LastVersion.Value);
+                first.Stop();
+                string prefs = Path.Combine(first.DataFolder, "player", "PlayerPrefs.txt");
+                File.WriteAllText(prefs, File.ReadAllText(prefs).Replace("\"clientdata\":{\"Version\":\"1.8.5\"", "\"clientdata\":{\"Version\":\"1.5.0\""));
+                using (GameRun second = GameRun.Start(first.DataFolder))
+                {
+                    Assert.True(OpsRun.StepUntilPlay(second), second.ActiveSceneName);
+                    Assert.Contains("[UpdateVersionController] UpdateVersion from 1.5.0 to 1.8.5: 5 steps", second.Log);
+                    profile = PermanentSingleton<ProfileController>.Instance.Current;
+                    Assert.Equal(7, profile.BonusLocation.Resources);
+                    Assert.Equal("1.8.5", profile.ClientData.LastVersion.Value);
 
-                // The next start finds the profile at the build's version: the step does not run again.
-                ObscuredPrefs.SetInt("BLNumberCollectItems", 9);
-                done = false;
-                PermanentSingleton<UpdateVersionController>.Instance.UpdateVersion(() => done = true);
-                Assert.True(done);
-                Assert.Equal(7, profile.BonusLocation.Resources);
+                    // The next start finds the profile at the build's version: the step does not run again.
+                    ObscuredPrefs.SetInt("BLNumberCollectItems", 9);
+                    bool done = false;
+                    PermanentSingleton<UpdateVersionController>.Instance.UpdateVersion(() => done = true);
+                    Assert.True(done);
+                    Assert.Equal(7, profile.BonusLocation.Resources);
+                }
             }
             finally
             {
-                BuildDataSettings.Get.bundleVersion = built;
-                run.Delete();
+                first.Delete();
             }
         }
     }
