@@ -62,6 +62,8 @@ namespace Game.Tests.Boosts
 
         internal static void GiveCoins(int value)
         {
+            // A new profile holds the start coins; the tests count from none.
+            PermanentSingleton<ProfileController>.Instance.Current.Currency.GetCurrency("goldCoins").Value = 0;
             GameCurrency coins = new GameCurrency("goldCoins");
             coins.Value = value;
             RewardApplier.Default.ApplyReward(CurrencyReward.Create(coins));

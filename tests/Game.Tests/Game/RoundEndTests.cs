@@ -88,6 +88,8 @@ namespace Game.Tests.Game
             GameRun run = BootToLevelOne();
             try
             {
+                // Without the coins for five more shots the buy tutorial does not take the close button.
+                PermanentSingleton<ProfileController>.Instance.Current.Currency.GetCurrency("goldCoins").Value = 0;
                 for (int i = 0; i < 4; i++)
                     run.Key(KeyCode.LeftControl);
                 Assert.Equal(3, ShotCounter.Instance.GetCounter());

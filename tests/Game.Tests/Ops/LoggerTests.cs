@@ -20,6 +20,9 @@ namespace Game.Tests.Ops
             {
                 Assert.True(run.StepUntil(() => run.ActiveSceneName == "(xHD) Init", 20f));
                 run.Step(30);
+                // Lines wait in the buffer until an error or the app going to the background.
+                run.Pause();
+                run.Resume();
 
                 string logs = Path.Combine(run.DataFolder, "player", "Logs", "LogFiles");
                 string session = Directory.GetDirectories(logs).Single();
