@@ -33,7 +33,7 @@ namespace Game.Tests.Offers
         }
 
         [Fact]
-        public void TheStarterPackIsShownWithItsTimer()
+        public void TheStarterPackIsShownWithItsTimerAndTheShopOpensOnTheOffersTabListingIt()
         {
             GameRun run = BootToMapAtLevel(6);
             try
@@ -46,23 +46,6 @@ namespace Game.Tests.Offers
                 string screen = run.Screen();
                 Assert.Contains("OfferNewsItemBoy(Clone)", screen);
                 Assert.Matches("_lbTimer \"2[34]:[0-9][0-9]:[0-9][0-9]\"", screen);
-            }
-            finally
-            {
-                run.Delete();
-            }
-        }
-
-        [Fact]
-        public void WhileTheStarterPackRunsTheShopOpensOnTheOffersTabListingIt()
-        {
-            GameRun run = BootToMapAtLevel(6);
-            try
-            {
-                Assert.True(run.StepUntil(() => Shown("DailyBonusView") || Shown("OfferNewsView"), 10f), run.Screen());
-                if (Shown("DailyBonusView"))
-                    run.Click("DailyBonusView/_btnClaimAward");
-                Assert.True(run.StepUntil(() => Shown("OfferNewsView"), 10f), run.Screen());
                 run.Click("OfferNewsView/_btnClose");
                 run.Step(10);
                 run.Click("_addCurrencyButton");
