@@ -1,4 +1,3 @@
-using System.Globalization;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Permanents;
 using BubbleBirds5.Game;
@@ -38,14 +37,7 @@ namespace Game.Tests.Ads
             Assert.True(run.StepUntil(() => GameEventManager.Instance.GameboardMouseDrag != null, 20));
             run.Step(30);
 
-            float x = -535.5f + 51f + 102f * 4, y = 797.7f;
-            string px = ((x / 1280f + 0.5f) * Screen.width).ToString(CultureInfo.InvariantCulture);
-            string py = ((y / 2276f + 0.5f) * Screen.height).ToString(CultureInfo.InvariantCulture);
-            run.Command("press " + px + " " + py);
-            run.Step(3);
-            run.Command("move " + px + " " + py);
-            run.Step(3);
-            run.Command("release " + px + " " + py);
+            global::Game.Tests.Game.PlayLevelTests.Shoot(run, -535.5f + 51f + 102f * 4, 797.7f);
             Assert.True(run.StepUntil(() => GameBoardManager.Instance.GetBirdsCounter() == 0, 10f));
             run.Step(300);
         }
