@@ -72,6 +72,7 @@ namespace Game.Tests.Meta
                 // reward (150 coins).
                 run.Click("UIController/MetaGameView/QuestsButton");
                 Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestView/MovePart/QuestItem/CompletedButton") != null, 10f));
+                Assert.Equal("Collect sprouts and water for the first building.", GameObject.Find("UIController/QuestView/MovePart/QuestItem/Description").GetComponent<UILabel>().text);
                 Assert.Equal("2/2", GameObject.Find("UIController/QuestView/MovePart/QuestItem/GoalInfo").GetComponent<UILabel>().text);
                 Assert.NotNull(GameObject.Find("UIController/QuestView/MovePart/QuestItem/Building1"));
                 Assert.Null(GameObject.Find("UIController/QuestView/MovePart/QuestItem/Building2"));

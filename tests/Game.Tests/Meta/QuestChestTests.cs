@@ -169,11 +169,13 @@ namespace Game.Tests.Meta
                 double coins = profile.Currency.GetCurrency("goldCoins").Value;
                 int bombs = profile.PowerUps.GetPowerUpCount(PowerUpType.Bomb);
 
-                // The news window, then the quest window with the first chain's tasks.
+                // The news window, then the quest window with the first chain's text and tasks.
                 Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestNewsWindow") != null, 10f));
                 run.Click("UIController/QuestNewsWindow/OkButton");
                 Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestWindowView") != null, 10f));
                 Assert.Equal(2, GameObject.Find("UIController/QuestWindowView/Grid").transform.childCount);
+                Assert.Equal("Rescue the birds and win a prize.", GameObject.Find("UIController/QuestWindowView/Description").GetComponent<UILabel>().text);
+                Assert.Equal("Collect red birds\n0/30", GameObject.Find("UIController/QuestWindowView/Grid").transform.GetChild(0).Find("Description").GetComponent<UILabel>().text);
                 CloseQuestWindow(run);
 
                 // Each chain's birds collected, the next map load shows the window again and pulses the quest
