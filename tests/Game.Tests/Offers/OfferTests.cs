@@ -1,4 +1,5 @@
 using BubbleBirds5.Controller;
+using BubbleBirds5.View.Shop;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -33,7 +34,7 @@ namespace Game.Tests.Offers
         }
 
         [Fact]
-        public void TheStarterPackIsShownWithItsTimerAndTheShopOpensOnTheOffersTabListingIt()
+        public void TheStarterPackIsShownWithItsTimerAndTheShopOpensOnTheOffersTabListingItAlone()
         {
             GameRun run = BootToMapAtLevel(6);
             try
@@ -52,6 +53,13 @@ namespace Game.Tests.Offers
                 // The shop opens on the offers tab, whose one place holds the starter pack.
                 Assert.True(run.StepUntil(() => GameObject.Find("OffersTab/Content/Anchor/00_ShopItem_starter_pack") != null, 10f), run.Screen());
                 Assert.True(Shown("OffersTab/Content"));
+                // None of the coins tab's packs shows beside it; that tab's table shows its three.
+                Assert.Single(Object.FindObjectsOfType<ShopItemView>());
+                run.Click("CoinsTab/_tabBtn");
+                run.Step(10);
+                ShopItemView[] packs = Object.FindObjectsOfType<ShopItemView>();
+                Assert.Equal(3, packs.Length);
+                Assert.All(packs, pack => Assert.Equal("Table", pack.transform.parent.name));
             }
             finally
             {
