@@ -62,6 +62,8 @@ namespace Game.Tests.Game
                 Assert.True(run.StepUntil(() => Result().Showed, 20));
                 Assert.False(win.IsShow);
                 Assert.True(Singleton<UIController>.Instance.Get<LeaderboardView>().IsShow);
+                // Its avatars have their default material: no exception is logged (nor the log uploaded).
+                Assert.DoesNotContain(run.Log, l => l.StartsWith("[Exception]"));
 
                 Assert.True(Progress("Level 1").Stars > 0);
                 Assert.True(Progress("Level 1").Points > 0);
