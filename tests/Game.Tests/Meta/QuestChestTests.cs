@@ -211,6 +211,41 @@ namespace Game.Tests.Meta
         }
 
         [Fact]
+        public void AnObjectivesShowButtonMarksTheLevelsWhoseBoardsHoldItsBirds()
+        {
+            global::Game.Tests.Support.GameRun run = global::Game.Tests.Support.GameRun.Start();
+            try
+            {
+                Assert.True(run.Boot(), run.ActiveSceneName);
+                run.Stop();
+                run = global::Game.Tests.Support.GameRun.Start(run.DataFolder);
+                MapWithQuest(run);
+                Assert.DoesNotContain(run.Log, line => line.Contains("MapView can't find"));
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestNewsWindow") != null, 10f));
+                run.Click("UIController/QuestNewsWindow/OkButton");
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestWindowView") != null, 10f));
+                run.Step(2);
+
+                // The first row asks for red birds (LevelScheme of Levels.json: two on each shipped board): each
+                // level's button shows that one bird.
+                run.Click("UIController/QuestWindowView/Grid/QuestObjectivesItem(Clone)/ShowButton");
+                run.Step(2);
+                for (int level = 1; level <= 3; level++)
+                {
+                    var hint = GameObject.Find("Control_Point_0" + level + "/LeftHint");
+                    Assert.NotNull(hint);
+                    Assert.Equal("red_icon", hint.transform.Find("Slot1/Sprite").GetComponent<UISprite>().spriteName);
+                    Assert.False(hint.transform.Find("Slot2").gameObject.activeSelf);
+                }
+            }
+            finally
+            {
+                run.Stop();
+                run.Delete();
+            }
+        }
+
+        [Fact]
         public void AQuestRunningWhenThePlayerQuitsGoesOnAtTheNextLaunch()
         {
             global::Game.Tests.Support.GameRun run = global::Game.Tests.Support.GameRun.Start();
