@@ -76,7 +76,7 @@ namespace Game.Tests.Meta
             var game = Boot();
             Assert.Null(game.QuestManager.QuestController);
 
-            // Level 11 won (the message the quest trigger listens to; no game code posts it yet): the quest starts.
+            // Level 11 won (the message GameViewController posts when a level is won, which the quest trigger listens to): the quest starts.
             Post(new LevelProgressChangeMessage(11, "Level 11", 3, 1500));
             var quest = game.QuestManager.QuestController;
             Assert.Equal("FirstEventQuest", quest.Name);
