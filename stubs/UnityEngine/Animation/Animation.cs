@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Animation (the legacy clip player): it keeps which clip plays; with no clip data each
-// clip counts as lasting one second of game time, after which it is no longer playing.
+// clip counts as lasting one second of game time, after which it is no longer playing. The clips' animation events
+// the code waits on are named in the scene table (clipEvents, trigger naming the clip) and sent when their clip plays.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -14,6 +15,9 @@ namespace UnityEngine
         float m_StartTime;
         bool m_Playing;
         readonly List<AnimationState> m_States = new List<AnimationState>();
+
+        /// <summary>The clips' animation events, from the scene table (trigger is the clip's name).</summary>
+        public AnimatorClipEvent[] clipEvents = new AnimatorClipEvent[0];
 
         /// <summary>The default clip's name (what Play() plays).</summary>
         public string clipName { get; set; }
@@ -48,6 +52,18 @@ namespace UnityEngine
             GetState(animation);
             m_StartTime = Time.time;
             m_Playing = true;
+            // the clip played stops the others, and their events with them
+            foreach (AnimatorClipEvent clipEvent in clipEvents)
+            {
+                foreach (MonoBehaviour behaviour in GetComponents<MonoBehaviour>())
+                {
+                    if (EngineLoop.FindMethod(behaviour.GetType(), clipEvent.functionName, 0) == null)
+                        continue;
+                    EngineLoop.CancelInvoke(behaviour, clipEvent.functionName);
+                    if (clipEvent.trigger == animation)
+                        EngineLoop.AddInvoke(behaviour, clipEvent.functionName, clipEvent.time, -1f);
+                }
+            }
             return true;
         }
 

@@ -3,6 +3,7 @@ using BubbleBirds5.Controller.DailyBonus;
 using BubbleBirds5.Controller.Shop;
 using CalveVel.Helpers.Singleton;
 using CodeStage.AntiCheat.ObscuredTypes;
+using Game.Tests.Meta;
 using Game.Tests.Offers;
 using Game.Tests.Support;
 using UnityEngine;
@@ -45,6 +46,10 @@ namespace Game.Tests.DailyBonus
                 Assert.False(BonusShown());
                 Assert.Equal(before + 50, Coins());
                 Assert.Equal(1, ObscuredPrefs.GetInt("StorageDay_Default"));
+                // The reward is announced, then the announcement ends.
+                Assert.Equal("Coins", ChallengeCollectionTests.Announced("Title"));
+                Assert.Equal("+50", ChallengeCollectionTests.Announced("Add"));
+                Assert.True(run.StepUntil(() => !Shown(ChallengeCollectionTests.Announcement), 10f), run.Screen());
 
                 // The show queue goes on to the starter pack's news; closing it ends the queue.
                 Assert.True(run.StepUntil(() => Shown("OfferNewsView"), 5f), run.Screen());

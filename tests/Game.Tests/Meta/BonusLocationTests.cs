@@ -90,6 +90,11 @@ namespace Game.Tests.Meta
                 Assert.True(run.StepUntil(() => bonus.Data.NumberCurrentChest == 1, 20f));
                 Assert.Equal(coins + 100, Coins());
                 Assert.False(bonus.Progress.IsRewardAvailable);
+                // The chest's reward is announced; when the announcement ends the location stores the new chest's progress.
+                Assert.True(run.StepUntil(() => GameObject.Find(ChallengeCollectionTests.Announcement) != null, 5f), run.Screen());
+                Assert.Equal("+100", ChallengeCollectionTests.Announced("Add"));
+                Assert.True(run.StepUntil(() => GameObject.Find(ChallengeCollectionTests.Announcement) == null, 10f), run.Screen());
+                Assert.Equal(bonus.Progress.GetProgressByChest(0), bonus.Progress.SavedChestProgress[0]);
                 run.Pause();
                 run.Stop();
 

@@ -23,6 +23,14 @@ namespace Game.Tests.Meta
             return PermanentSingleton<ProfileController>.Instance.Current.Currency.GetCurrency("goldCoins").Value;
         }
 
+        // The reward announcement: UIRewardApplyManager's effect item, shown while a reward batch plays.
+        internal const string Announcement = "UIRewardApplyManager/AttachPoint/ApplyRewardItem(Clone)";
+
+        internal static string Announced(string label)
+        {
+            return GameObject.Find(Announcement + "/" + label).GetComponent<UILabel>().text;
+        }
+
         [Fact]
         public void FiftyRedLaunchesCompleteTheChallengeAndItsCoinsReachTheProfile()
         {
@@ -127,6 +135,13 @@ namespace Game.Tests.Meta
                 run.Click("ChallengesView/ActiveTab/Scroll/Grid/Item(Clone)/btnGetReward");
                 run.Step(5);
                 Assert.Equal(before + 200, Coins());
+                // The reward is announced after the daily bonus's (the coins, then the apple); the announcement ends and
+                // frees the window queue for the starter pack's news.
+                Assert.True(run.StepUntil(() => GameObject.Find(Announcement) != null && Announced("Add") == "+200", 10f), run.Screen());
+                Assert.Null(GameObject.Find("UIController/OfferNewsView"));
+                Assert.True(run.StepUntil(() => GameObject.Find(Announcement) == null, 20f), run.Screen());
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/OfferNewsView") != null, 5f), run.Screen());
+                run.Click("OfferNewsView/_btnClose");
                 var collections = PermanentSingleton<CollectionsController>.Instance;
                 Assert.Equal(1, collections.RewardController.GetItemsCount(CollectionItemType.apple));
                 Assert.Equal(1, PermanentSingleton<ProfileController>.Instance.Current.Challenges.GetDataChallenge("allStarsLevels").Level);
@@ -145,6 +160,8 @@ namespace Game.Tests.Meta
                 Assert.True(run.StepUntil(() => GameObject.Find("UIController/ChallengesView") != null, 10f), run.Screen());
                 run.Click("ChallengesView/_CloseButton");
                 Assert.True(run.StepUntil(() => GameObject.Find("UIController/ChallengesView") == null, 10f), run.Screen());
+                // The collections window waits in the window queue for the fruit's announcements to end.
+                Assert.True(run.StepUntil(() => GameObject.Find(Announcement) == null, 30f), run.Screen());
                 run.Click("CollectionButton");
                 const string FruitView = "CollectionsView/Grid/CollectionView(Clone)";
                 Assert.True(run.StepUntil(() => GameObject.Find(FruitView) != null, 10f), run.Screen());

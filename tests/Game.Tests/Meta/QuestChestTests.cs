@@ -184,6 +184,8 @@ namespace Game.Tests.Meta
                 Post(new CheckEventStateMessage());
                 CloseQuestWindow(run);
                 Assert.True(run.StepUntil(() => Rubies() == 5, 10f));
+                // The rubies' announcement ends and the quest window opens on the next chain.
+                CloseQuestWindow(run);
                 Birds(BirdColor.Blue, 40);
                 Post(new CheckEventStateMessage());
                 CloseQuestWindow(run);
@@ -206,6 +208,67 @@ namespace Game.Tests.Meta
             finally
             {
                 run.Stop();
+                run.Delete();
+            }
+        }
+
+        // A copy of the data whose quest starts at level 1 and whose chains want 3 birds each.
+        private string QuestAtLevelOne()
+        {
+            string source = Path.Combine(global::Game.Tests.Support.GameRun.Root, "src", "Resources");
+            string copy = Path.Combine(_data, "Resources");
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(copy, Path.GetRelativePath(source, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            string trigger = Path.Combine(copy, "TriggerStaticData", "FirstEventQuestTrigger.json");
+            File.WriteAllText(trigger, File.ReadAllText(trigger).Replace("\"Level\": 10", "\"Level\": 1"));
+            string quest = Path.Combine(copy, "QuestStaticData", "FirstEventQuest.json");
+            File.WriteAllText(quest, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(quest), "\"TargetCount\": [0-9]+", "\"TargetCount\": 3"));
+            return copy;
+        }
+
+        // Level 1 won starts the quest; back on the map the first chain's birds are collected and its rubies are
+        // announced on their way to the chest. The announcement's end posts the chain's reward message, and the
+        // quest window opens on the second chain.
+        [Fact]
+        public void WhenAChainsRewardAnnouncementEndsTheQuestWindowOpensOnTheNextChain()
+        {
+            global::Game.Tests.Support.GameRun run = global::Game.Tests.Support.GameRun.Start(resourcesFolder: QuestAtLevelOne());
+            try
+            {
+                Assert.True(run.Boot(), run.ActiveSceneName);
+                run.Step(90);
+                run.Key(KeyCode.Space);
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/ResultView/CloseButton") != null, 30f), run.Screen());
+                run.Click("UIController/ResultView/CloseButton");
+                Assert.True(run.StepUntilScene("(xHD) Menu", 30f), run.ActiveSceneName);
+                var game = ServiceLocator.Resolve<IGameController>();
+                Assert.Equal("FirstEventQuest", game.QuestManager.QuestController.Name);
+
+                // The level hint holds the window queue until the current level is tapped; the quest window follows.
+                Assert.True(run.StepUntil(() => GameObject.Find("TutorialLightCurLevelBtn/Hint") != null, 30f), run.Screen());
+                run.Click("Control_Point_02/_levelButton");
+                CloseQuestWindow(run);
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestNewsWindow") != null, 10f), run.Screen());
+                run.Click("UIController/QuestNewsWindow/OkButton");
+                Birds(BirdColor.Red, 3);
+                for (int i = 0; i < 3; i++)
+                    Post(new CollectElectroBirdEventMessage(1));
+                Post(new CheckEventStateMessage());
+                CloseQuestWindow(run);
+
+                Assert.True(run.StepUntil(() => GameObject.Find(ChallengeCollectionTests.Announcement) != null, 10f), run.Screen());
+                Assert.Equal("Reward", ChallengeCollectionTests.Announced("Title"));
+                Assert.Equal("+5", ChallengeCollectionTests.Announced("Add"));
+                Assert.Equal(5, Rubies());
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestWindowView") != null, 20f), run.Screen());
+                Assert.Equal("10", GameObject.Find("UIController/QuestWindowView/Reward").GetComponent<UILabel>().text);
+            }
+            finally
+            {
                 run.Delete();
             }
         }

@@ -42,7 +42,7 @@ namespace Game.Tests.Support
 
         public string ActiveSceneName { get { return SceneManager.GetActiveScene().name; } }
 
-        GameRun(string dataFolder, bool withServer, string deviceId, string filesFolder)
+        GameRun(string dataFolder, bool withServer, string deviceId, string filesFolder, string resourcesFolder)
         {
             DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "gamerun-" + Guid.NewGuid().ToString("N"));
             ServerFolder = Path.Combine(DataFolder, "server");
@@ -53,7 +53,7 @@ namespace Game.Tests.Support
             ForgetHandlers(typeof(Application));
             ResetStatics(typeof(AppEngine.EntryPoint).Assembly);
             EngineSettings.DataFolder = Path.Combine(DataFolder, "player");
-            EngineSettings.ResourcesFolder = Path.Combine(s_Root, "src", "Resources");
+            EngineSettings.ResourcesFolder = resourcesFolder ?? Path.Combine(s_Root, "src", "Resources");
             EngineSettings.DeviceId = deviceId;
             Application.logMessageReceived += OnLog;
 
@@ -72,10 +72,10 @@ namespace Game.Tests.Support
 
         /// <summary>Starts the game from the "Start" scene. Pass the data folder of an earlier run to launch again
         /// on what it saved; withServer false leaves the server's address pointing at a closed port; filesFolder is the
-        /// server's --files folder (default src/Resources/JSON).</summary>
-        public static GameRun Start(string dataFolder = null, bool withServer = true, string deviceId = "test-device", string filesFolder = null)
+        /// server's --files folder (default src/Resources/JSON); resourcesFolder is the player's --resources (default src/Resources).</summary>
+        public static GameRun Start(string dataFolder = null, bool withServer = true, string deviceId = "test-device", string filesFolder = null, string resourcesFolder = null)
         {
-            return new GameRun(dataFolder, withServer, deviceId, filesFolder);
+            return new GameRun(dataFolder, withServer, deviceId, filesFolder, resourcesFolder);
         }
 
         /// <summary>The game's log lines (Debug.Log and the rest) since the start, "[Type] " before warnings and errors.</summary>
