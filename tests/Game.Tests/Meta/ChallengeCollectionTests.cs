@@ -135,9 +135,10 @@ namespace Game.Tests.Meta
                 run.Click("ChallengesView/ActiveTab/Scroll/Grid/Item(Clone)/btnGetReward");
                 run.Step(5);
                 Assert.Equal(before + 200, Coins());
-                // The reward is announced after the daily bonus's (the coins, then the apple); the announcement ends and
+                // The reward is announced with the challenge's title after the daily bonus's (the coins, then the apple); the announcement ends and
                 // frees the window queue for the starter pack's news.
                 Assert.True(run.StepUntil(() => GameObject.Find(Announcement) != null && Announced("Add") == "+200", 10f), run.Screen());
+                Assert.Equal("Star collector", Announced("Title"));
                 Assert.Null(GameObject.Find("UIController/OfferNewsView"));
                 Assert.True(run.StepUntil(() => GameObject.Find(Announcement) == null, 20f), run.Screen());
                 Assert.True(run.StepUntil(() => GameObject.Find("UIController/OfferNewsView") != null, 5f), run.Screen());
