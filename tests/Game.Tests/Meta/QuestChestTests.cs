@@ -165,18 +165,31 @@ namespace Game.Tests.Meta
                 run.Stop();
                 run = global::Game.Tests.Support.GameRun.Start(run.DataFolder);
                 var game = MapWithQuest(run);
+                Assert.DoesNotContain(run.Log, line => line.Contains("MapView can't find"));
                 var profile = PermanentSingleton<ProfileController>.Instance.Current;
                 double coins = profile.Currency.GetCurrency("goldCoins").Value;
                 int bombs = profile.PowerUps.GetPowerUpCount(PowerUpType.Bomb);
 
-                // The news window, then the quest window with the first chain's text and tasks.
+                // The news window, then the quest window with the first chain's text and tasks, each with its Show button.
                 Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestNewsWindow") != null, 10f));
                 run.Click("UIController/QuestNewsWindow/OkButton");
                 Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestWindowView") != null, 10f));
                 Assert.Equal(2, GameObject.Find("UIController/QuestWindowView/Grid").transform.childCount);
                 Assert.Equal("Rescue the birds and win a prize.", GameObject.Find("UIController/QuestWindowView/Description").GetComponent<UILabel>().text);
                 Assert.Equal("Collect red birds\n0/30", GameObject.Find("UIController/QuestWindowView/Grid").transform.GetChild(0).Find("Description").GetComponent<UILabel>().text);
-                CloseQuestWindow(run);
+
+                // The first row's Show hides the window and marks the red birds (LevelScheme of Levels.json: two on
+                // each shipped board) on each level's button.
+                run.Step(2);
+                run.Click("UIController/QuestWindowView/Grid/QuestObjectivesItem(Clone)/ShowButton");
+                Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestWindowView") == null, 10f));
+                for (int level = 1; level <= 3; level++)
+                {
+                    var hint = GameObject.Find("Control_Point_0" + level + "/LeftHint");
+                    Assert.NotNull(hint);
+                    Assert.Equal("red_icon", hint.transform.Find("Slot1/Sprite").GetComponent<UISprite>().spriteName);
+                    Assert.False(hint.transform.Find("Slot2").gameObject.activeSelf);
+                }
 
                 // Each chain's birds collected, the next map load shows the window again and pulses the quest
                 // icon, which gives the chain's rubies; 15 of them ready the first chest (10).
@@ -271,41 +284,6 @@ namespace Game.Tests.Meta
             }
             finally
             {
-                run.Delete();
-            }
-        }
-
-        [Fact]
-        public void AnObjectivesShowButtonMarksTheLevelsWhoseBoardsHoldItsBirds()
-        {
-            global::Game.Tests.Support.GameRun run = global::Game.Tests.Support.GameRun.Start();
-            try
-            {
-                Assert.True(run.Boot(), run.ActiveSceneName);
-                run.Stop();
-                run = global::Game.Tests.Support.GameRun.Start(run.DataFolder);
-                MapWithQuest(run);
-                Assert.DoesNotContain(run.Log, line => line.Contains("MapView can't find"));
-                Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestNewsWindow") != null, 10f));
-                run.Click("UIController/QuestNewsWindow/OkButton");
-                Assert.True(run.StepUntil(() => GameObject.Find("UIController/QuestWindowView") != null, 10f));
-                run.Step(2);
-
-                // The first row asks for red birds (LevelScheme of Levels.json: two on each shipped board): each
-                // level's button shows that one bird.
-                run.Click("UIController/QuestWindowView/Grid/QuestObjectivesItem(Clone)/ShowButton");
-                run.Step(2);
-                for (int level = 1; level <= 3; level++)
-                {
-                    var hint = GameObject.Find("Control_Point_0" + level + "/LeftHint");
-                    Assert.NotNull(hint);
-                    Assert.Equal("red_icon", hint.transform.Find("Slot1/Sprite").GetComponent<UISprite>().spriteName);
-                    Assert.False(hint.transform.Find("Slot2").gameObject.activeSelf);
-                }
-            }
-            finally
-            {
-                run.Stop();
                 run.Delete();
             }
         }
