@@ -85,8 +85,8 @@ namespace AppEngine.SceneInit
         
         private void OnEndInit()
         {
-            // The key passed here differs from the one given to Show in Init.
-            LoadingController.Instance.Hide("GameSceneInitializer", "Init");
+            // The key passed here matches the one given to Show in Init.
+            LoadingController.Instance.Hide("BonusLocationInitializer", "Init");
             // The progress animation runs only after all setup items have finished.
             _bonusViewController.StartAnimProgress(OnEndAnimProgress);
         }
