@@ -143,9 +143,9 @@ namespace Assets.Scripts.CardsScreen.Controller
 
                 return LocationState.CurrentProgress;
             }
-            // Earlier levels with stars are marked CurrentProgress, not Passed, so any starred
-            // level makes the location CurrentProgress.
-            return levelProgress.Stars > 0 ? LocationState.CurrentProgress : LocationState.Closed;
+            // Earlier levels with stars are marked Passed; the location stays CurrentProgress
+            // only while the current level is on it.
+            return levelProgress.Stars > 0 ? LocationState.Passed : LocationState.Closed;
         }
 
         private static int GetOpenedLevelCount(List<LevelProgress> levelProgresses)
