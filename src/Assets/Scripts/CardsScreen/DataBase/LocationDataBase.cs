@@ -85,13 +85,12 @@ namespace Assets.Scripts.CardsScreen.DataBase
         public bool TryGetNextLocacationData(int levelCurrent, out LocationStaticData nextLocationData)
         {
             var currentLocation = GetLocationStaticDataByLevel(levelCurrent);
-            // IndexOf gives the index of the current location itself, not the one after it, so the
-            // out value is the location that holds levelCurrent.
-            var nextLocationIndex = LocationsDatas.IndexOf(currentLocation);
+            // IndexOf gives the index of the current location itself; the next one follows it.
+            var nextLocationIndex = LocationsDatas.IndexOf(currentLocation) + 1;
 
             var hasNext = false;
 
-            if (nextLocationIndex >= 0)
+            if (nextLocationIndex > 0 && nextLocationIndex < LocationsDatas.Count)
             {
                 hasNext = true;
                 nextLocationData = LocationsDatas[nextLocationIndex];
