@@ -141,6 +141,10 @@ namespace Assets.Scripts.Chests.Controllers
     /// </summary>
     public void StartProcess()
     {
+      if (ChestOpenCondition != null)
+      {
+        StopProcess();
+      }
       CreateOpenCondition();
       ChestOpenCondition.StartProcessing();
     }
