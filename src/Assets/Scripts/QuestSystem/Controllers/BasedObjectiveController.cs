@@ -23,6 +23,7 @@ namespace Assets.Scripts.QuestSystem.Controllers
         protected BasedObjectiveController(BaseObjectiveParameter parameter)
         {
             _baseObjectiveParameter = parameter;
+            _currentProgress.Subscribe(progress => _calculatedProgress.Value = (float) progress / (float) Target);
         }
 
         public int Target => _baseObjectiveParameter.TargetCount;
@@ -31,7 +32,7 @@ namespace Assets.Scripts.QuestSystem.Controllers
         public int ID => _baseObjectiveParameter.ID;
         public ObjectiveTypes ObjectiveType => _baseObjectiveParameter.ObjectiveType;
         /// <summary>
-        /// Progress is recomputed on each read, so it only changes when this getter is read. A
+        /// Progress is recomputed whenever the current progress changes and on each read. A
         /// Target of 0 gives Infinity or NaN. For example, 3 of 4 gives 0.75.
         /// </summary>
         public IReadOnlyReactiveProperty<float> CalculatedProgress
