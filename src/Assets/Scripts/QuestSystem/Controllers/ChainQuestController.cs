@@ -73,7 +73,7 @@ namespace Assets.Scripts.QuestSystem.Controllers
             foreach (var questObjectiveState in chainQuestState.ObjectiveStates)
             {
                 var iObjective = GetObjectiveByID(questObjectiveState.ID);
-                iObjective.InitProgress(questObjectiveState);
+                iObjective?.InitProgress(questObjectiveState);
             }
 
             // Restored objectives that are no longer Open are stopped and unsubscribed here, and
@@ -164,7 +164,7 @@ namespace Assets.Scripts.QuestSystem.Controllers
                 }
             }
 
-            if (_isAllObjectiveCompleted)
+            if (_isAllObjectiveCompleted && _chainState.Value != QuestStates.Closed)
             {
                 _chainState.Value = QuestStates.Completed;
             }
@@ -216,13 +216,15 @@ namespace Assets.Scripts.QuestSystem.Controllers
                         objective.Name, objective.Target);
                 }
 
+                UnsubscribeForObjective(objective);
+                SubscribeForObjective(objective);
                 objective.StartProcessing();
             }
         }
             
         /// <summary>
-        /// Unsubscribes from completion events as well, so objectives stopped this way stay
-        /// detached even if StartProcessing runs again.
+        /// Unsubscribes from completion events as well; StartProcessing subscribes Open objectives
+        /// again.
         /// </summary>
         private void StopObjectiveProcessing()
         {
