@@ -89,10 +89,11 @@ namespace Assets.Scripts.QuestSystem.Controllers
 
             StartQuestTime = parentalQuestState.StartQuestTimeTicks;
             _completeReason.Value = parentalQuestState.CompleteReason;
+            ChangeParentalQuesState(parentalQuestState.State);
 
             // An expired deadline is checked before any chain is rebuilt, so a quest that ran out
             // while the app was closed ends as lost without rebuilding chains.
-            CheckTimerForComplete();
+            if (_completeReason.Value == QuestCompleteReason.None) CheckTimerForComplete();
 
             // A quest already finished (on load or by the check above) gets no chains and no
             // timer.
