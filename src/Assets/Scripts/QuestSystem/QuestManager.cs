@@ -128,6 +128,7 @@ namespace Assets.Scripts.QuestSystem
 			{
 				PrepareQuestStaticData(questName);
 				PrepareParentalQuestController();
+				ChangeQuestManagerState(QuestManagerState.InProgress);
 				InitParentalQuest(parentalQuestState);
 			}
 			else
