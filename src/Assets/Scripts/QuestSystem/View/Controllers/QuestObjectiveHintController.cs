@@ -81,8 +81,8 @@ namespace Assets.Scripts.QuestSystem.View.Controllers
             {
                 string levelID = LocationDBInfoProvider.LevelNumberToID(levelNumber);
 
-                // Declared per level, not per objective. A Color taken from one objective stays in
-                // effect for the later objectives of the same level.
+                // Declared per level, but set again for every objective, so a Color taken from one
+                // objective does not carry over to the later objectives of the same level.
                 Color additionalParameter = Color.Undefined;
 
                 List<string> objectiveHintSpriteList = new List<string>();
@@ -97,9 +97,10 @@ namespace Assets.Scripts.QuestSystem.View.Controllers
                     ElementType elementType = ObjectiveTypesToElementTypeConverter.ConvertToElementType(objectiveInformer.ObjectiveType);
 
                     // The color narrows the element count and gives a fallback sprite. It is
-                    // replaced only when the objective's parameter is a Color.
-                    if (objectiveInformer.AdditionalParameter is Color)
-                        additionalParameter = (Color)objectiveInformer.AdditionalParameter;
+                    // Undefined when the objective's parameter is not a Color.
+                    additionalParameter = objectiveInformer.AdditionalParameter is Color
+                        ? (Color)objectiveInformer.AdditionalParameter
+                        : Color.Undefined;
 
                     var count = PermanentSingleton<LevelController>.Instance.GetGameElementCount(levelID, elementType, additionalParameter);
 
