@@ -487,8 +487,9 @@ namespace Assets.Scripts.QuestSystem.View.View
             else if (_currentAnimationObject == _chestButton.gameObject)
             {
                 // The hide animation leaves the button at scale zero and then deactivates it; the
-                // scale is reset only when the hide animation next starts.
+                // scale is restored once the button is hidden.
                 HideChestButton();
+                _chestButton.transform.localScale = Vector3.one;
                 RaiseOnChestHideAnimationEndEvent();
             }
         }
