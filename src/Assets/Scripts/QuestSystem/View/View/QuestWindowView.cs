@@ -171,9 +171,9 @@ namespace Assets.Scripts.QuestSystem.View.View
 
         private void InitRewardCount()
         {
-            // Find returns null when there is no Ruby reward. In that case reading Count throws.
+            // Find returns null when there is no Ruby reward. In that case the label is left empty.
             var questReward = _chainQuestInformer.Rewards.Find(reward => reward.Type == QuestRewardType.Ruby);
-            _questRewardLabel.text = questReward.Count.ToString();
+            _questRewardLabel.text = questReward != null ? questReward.Count.ToString() : string.Empty;
         }
 
         #region Quest Timer
