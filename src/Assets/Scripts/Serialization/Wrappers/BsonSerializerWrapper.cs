@@ -31,6 +31,8 @@ namespace Assets.Scripts.Serialization.Wrappers
         {
             using(var jsonReader = new BsonReader(inputStream))
             {
+                jsonReader.ReadRootValueAsArray = type != null && typeof(System.Collections.IEnumerable).IsAssignableFrom(type)
+                    && !typeof(System.Collections.IDictionary).IsAssignableFrom(type) && type != typeof(string);
                 object ret;
                 var serializer = _wrapper.Serializer;
                 try
