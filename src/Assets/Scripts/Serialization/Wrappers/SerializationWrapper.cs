@@ -49,7 +49,9 @@ namespace Assets.Scripts.Serialization.Wrappers
                     return;
                 }
             }
-            _settings.Converters.Add(new TConverter());
+            var converter = new TConverter();
+            _settings.Converters.Add(converter);
+            _serializer.Converters.Add(converter);
         }
     }
 }
