@@ -185,13 +185,13 @@ namespace Assets.Scripts.TutorialSystem.Base {
         /// </summary>
         private void HandleListeners() {
             if (_enableLog) { Debug.LogFormat("[{0}] HandleListeners - OK", GetType().Name); }
-            if (_currentStepEventListeners != null) {
+            if (_currentStepEventListeners != null && _currentStepEventListeners.Count > 0) {
                 foreach (var eventListener in _currentStepEventListeners) {
                     eventListener.OnEventHappened += OnEventHappenedHandler;
                     eventListener.Subscribe();
                 }
-                // This flag is never cleared after being set, so any later CloseTutorial posts a
-                // tap at once.
+                // This flag is cleared with the listeners, so a CloseTutorial later in this phase
+                // posts a tap at once.
                 _subscribtionComplete = true;
                 if (_forseClose) {
                     _forseClose = false;
@@ -213,9 +213,9 @@ namespace Assets.Scripts.TutorialSystem.Base {
 
         private void PrepareStepStateCommands(List<AbstractCommand> stepStateCommands) {
             if (_enableLog) { Debug.LogFormat("[{0}] StartTutorial - OK, PrepareStepStateCommands", GetType().Name); }
-            // The list is used as is, not copied, so GetNextCommand removes entries from the
-            // static data's own list.
-            _currentStepCommands = (stepStateCommands != null) ? stepStateCommands : null;
+            // The list is copied, so GetNextCommand removes entries only from this copy and
+            // leaves the static data's own list intact.
+            _currentStepCommands = (stepStateCommands != null) ? new List<AbstractCommand>(stepStateCommands) : null;
         }
 
         private void HandleCurrentCommand() {
@@ -264,6 +264,7 @@ namespace Assets.Scripts.TutorialSystem.Base {
 
         private void ClearEventListeners() {
             if (_enableLog) { Debug.LogFormat("[{0}] StartTutorial - OK, ClearEventListeners", GetType().Name); }
+            _subscribtionComplete = false;
             if (_currentStepEventListeners == null) return;
 
             _currentStepEventListeners.Clear();
@@ -274,9 +275,8 @@ namespace Assets.Scripts.TutorialSystem.Base {
             if (_enableLog) { Debug.LogFormat("[{0}] GetNextCommand - OK", GetType().Name); }
 
             if (_currentCommand != null) {
-                // The finished command is removed from the live list taken from step data, so a
-                // step's command lists are emptied as they run and the same data object cannot
-                // replay them.
+                // The finished command is removed from this phase's copy of the command list, so
+                // the step data keeps its commands and can replay them.
                 _currentStepCommands.Remove(_currentCommand);
                 _currentCommand = null;
             }
