@@ -44,7 +44,7 @@ namespace Assets.Scripts.TutorialSystem.Commands
             }
             _tutorialElement = TutorialCommandProvider.GetElementView(Type, ElementID);
             PrepareFadeAnimation();
-            if(UseAsync) EndCommand();
+            if(UseAsync || _tutorialElement == null) EndCommand();
         }
 
 
@@ -53,15 +53,15 @@ namespace Assets.Scripts.TutorialSystem.Commands
         #region private
 
         /// <summary>
-        /// Stops the per-frame updates and snaps alpha to the target of 1, so the last frame's
-        /// small shortfall never remains.
+        /// Stops the per-frame updates and snaps alpha to its final value (0 for a fade-out, 1
+        /// otherwise), so the last frame's small shortfall never remains.
         /// </summary>
         private void OnFadeAnimationEnd()
         {
             _updateDisposable.Clear();
             _timerDisposable.Clear();
 
-            _tutorialElement.SetWidgetAlpha(_target);
+            _tutorialElement.SetWidgetAlpha(FadeAnimationType == Assets.Scripts.TutorialSystem.View.FadeAnimationType.FadeOut ? _start : _target);
             if (UseAsync) return;
             EndCommand();
         }
