@@ -17,6 +17,7 @@ namespace Assets.Scripts.View.Window
     {
         private TParam curData;
         private bool _isShow;
+        private bool _isQueued;
         private UIPanel _Panel;
         private AnimatedAlpha _animAlphaPanel;
         protected bool showDarkBack = false;
@@ -91,6 +92,12 @@ namespace Assets.Scripts.View.Window
         public void Show(DefaultWindowParam data)
         {
             InitAlphaComponent();
+            // A hide fade still running is finished first, with the parameters it was hidden
+            // with, so its DeactiveWindow cannot turn off the window shown now.
+            if (!IsShow)
+            {
+                DOTween.Kill(this, true);
+            }
             // A parameter of another DefaultWindowParam subtype becomes null here, and the window
             // then shows without the fade.
             curData = data as TParam;
@@ -116,6 +123,7 @@ namespace Assets.Scripts.View.Window
             {
                 // The queue key is the runtime type name, so two instances of one window type
                 // share a key; DeactiveWindow completes the entry under the same key.
+                _isQueued = true;
                 PermanentSingleton<ShowQueueController>.Instance.RegisterItem(GetType().ToString(), dataQueue => OnShowWindow(curData), data.showOrder);
             }
 
@@ -208,8 +216,9 @@ namespace Assets.Scripts.View.Window
         {
             // Only windows that entered the queue report completion, which lets the next queued
             // popup show.
-            if (curData != null && curData.showOrder != -1000)
+            if (_isQueued)
             {
+                _isQueued = false;
                 PermanentSingleton<ShowQueueController>.Instance.CompletedItem(GetType().ToString());
             }
 
