@@ -64,29 +64,22 @@ namespace Assets.SyleLin.Infrastructure
 				return sb.ToString();
 			}
 
-			// The sequence is walked twice, so its enumerator must support Reset; many do not and
-			// throw.
+			// The sequence is walked once, so its enumerator need not support Reset.
 			if (value is IEnumerable ie)
 			{
 				sb.Append("[");
 				IEnumerator enumerator = ie.GetEnumerator();
-				int count = 0;
-				while (enumerator.MoveNext())
-				{
-					count += 1;
-				}
 				int j = 0;
-				enumerator.Reset();
 				while (enumerator.MoveNext())
 				{
+					if (j > 0)
+					{
+						sb.Append("\x002c ");
+					}
 					object element = enumerator.Current;
 					string s = Serialize(element);
 					sb.Append(s);
 					j += 1;
-					if (j < count)
-					{
-						sb.Append("\x002c ");
-					}
 				}
 				sb.Append("]");
 				return sb.ToString();
