@@ -177,6 +177,10 @@ namespace Assets.SyleLin.Infrastructure
 					return;
 				}
 			}
+
+			var s = obj.ToString();
+			StringSerializer.PackTo(packer, s);
+			sbLog?.AppendFormat("(string){0}", s);
 		}
 
 		public void PackDictionary(MsgPack.Packer packer,Dictionary<object,object> dict,StringBuilder sbLog=null)
