@@ -87,9 +87,9 @@ namespace Assets.SyleLin.Infrastructure
                 // never started or exited without pausing.
                 if (UMDTools.IsDoubleDefined(lastSessionEnd))
                 {
-                    // A resume within the timeout keeps the session, and the stored end time stays
-                    // until the next pause or a new start. Example with timeout 30 and end 1000:
-                    // resuming at 1020 changes nothing. Resuming at 1040 reports an end at 1000
+                    // A resume within the timeout keeps the session and clears the stored end time,
+                    // so ticks describe it again. Example with timeout 30 and end 1000:
+                    // resuming at 1020 keeps the session. Resuming at 1040 reports an end at 1000
                     // and starts a new session at 1040.
                     if (timestamp - lastSessionEnd > timeout)
                     {
@@ -104,6 +104,11 @@ namespace Assets.SyleLin.Infrastructure
                         // stored values. In the other order, the new session would be wiped.
                         ProceedSessionEnd(p);
                         ProceedSessionStart(timestamp, options);
+                    }
+                    else
+                    {
+                        _storage.SaveSessionEnd(double.NaN, null);
+                        _storage.SaveSessionTick(timestamp);
                     }
                 }
                 else
