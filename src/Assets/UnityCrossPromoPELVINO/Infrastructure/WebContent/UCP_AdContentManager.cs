@@ -21,8 +21,8 @@ namespace Assets.UnityCrossPromoPELVINO.Infrastructure.WebContent
   {
     private readonly UCP_IClientIO _clientIO;
     /// <summary>
-    /// Set when any download starts; cleared only when the download manager raises
-    /// DownloadCompleted.
+    /// Set when any download starts; cleared when the download manager raises
+    /// DownloadCompleted or when the root download call fails.
     /// </summary>
     private bool _isBusy;
     private readonly UCP_IWebContentLoader _downloadManager;
@@ -148,6 +148,8 @@ namespace Assets.UnityCrossPromoPELVINO.Infrastructure.WebContent
       {
         // Errors are logged and not rethrown to the caller.
         UCP_TaggedLoger.Log("Error while downloading CP-window: " + e.Message);        
+        UnsubscribeRootContentAnalyzer();
+        _isBusy = false;
       }
 
       
@@ -161,10 +163,10 @@ namespace Assets.UnityCrossPromoPELVINO.Infrastructure.WebContent
     {
       CheckBusyState();
 
+      Assets.UnityCrossPromoPELVINO.Shared.Common.Helper.VerifyListContentDetails(adCampaignDescriptions, UCP_ErrorMessages.ErrorEmptyCampaignDescriptions);
+
       _isBusy = true;      
       UnsubscribeRootContentAnalyzer();
-
-      Assets.UnityCrossPromoPELVINO.Shared.Common.Helper.VerifyListContentDetails(adCampaignDescriptions, UCP_ErrorMessages.ErrorEmptyCampaignDescriptions);
 
       _downloadManager.Clear(WebContentEnum.Campaign);
 
@@ -182,9 +184,9 @@ namespace Assets.UnityCrossPromoPELVINO.Infrastructure.WebContent
     {
       CheckBusyState();
 
+      Assets.UnityCrossPromoPELVINO.Shared.Common.Helper.VerifyListContentDetails(adCampaignButtons, UCP_ErrorMessages.ErrorEmptyCampaignButtons);
       _isBusy = true;      
       UnsubscribeRootContentAnalyzer();
-      Assets.UnityCrossPromoPELVINO.Shared.Common.Helper.VerifyListContentDetails(adCampaignButtons, UCP_ErrorMessages.ErrorEmptyCampaignButtons);
 
       _downloadManager.Clear(WebContentEnum.Button);
       _downloadManager.DownloadCompleted += CallBackRootContentAnalyzer;
