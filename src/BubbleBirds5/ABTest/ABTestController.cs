@@ -219,18 +219,17 @@ namespace BubbleBirds5.ABTest
                 {
                     var keyAnswer = string.Format("{0}_{1}", AnalyticsPlatform, DefaultConfigName); //data is stored with defined key(googleplay_config_0)
                     
-                    // A missing key is passed on as OK with an empty body. That overwrites the
-                    // cache with an empty string and is then reported as failure.
+                    // A missing key (no A/B test runs for this config) or an empty URL is passed on
+                    // as OK with an empty body. That clears the cached config and is then reported as
+                    // failure, so the defaults stay.
                     if (answerObj.ContainsKey(keyAnswer))
                     {
                         var configUrl = answerObj.GetString(keyAnswer);
                         if (!string.IsNullOrEmpty(configUrl))
                         {
-                            // With an empty URL, no callback is invoked at all.
                             StartCoroutine(GetFileAsJson(configUrl,AbTestConfigReceived, httpResult.ClientRequestObject));
+                            return;
                         }
-                        
-                        return;
                     }
                     
                     AbTestConfigReceived(new HttpResult
