@@ -341,6 +341,11 @@ namespace BubbleBirds5.BonusLocation.Logic
 
         private void CheckTimersState()
         {
+            if (_data == null)
+            {
+                return;
+            }
+
             _logger.LogFormat(this, "CheckTimersState IsWasStartedTimer: {0}", _data.IsWasStartedTimer);
             // If a location was started, this checks whether it has ended and the wait should
             // begin. Otherwise it tries to start one.
@@ -435,7 +440,7 @@ namespace BubbleBirds5.BonusLocation.Logic
 
         private void CheckStartTimerNextLocation()
         {
-            if (!IsAvailable)
+            if (!IsAvailable || _data == null)
             {
                 return;
             }
@@ -455,7 +460,7 @@ namespace BubbleBirds5.BonusLocation.Logic
 
         private void CheckStateCurrentTimer()
         {
-            if (!IsAvailable)
+            if (!IsAvailable || _data == null)
             {
                 return;
             }
