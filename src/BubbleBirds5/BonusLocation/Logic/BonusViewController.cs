@@ -87,6 +87,7 @@ namespace BubbleBirds5.BonusLocation.Logic
 
         public void Destroy()
         {
+            _globalEventsManager.RemoveListener<UpdateChestProgress>(OnUpdateChestProgress);
         }
 
         private void OnDisable()
