@@ -43,7 +43,7 @@ namespace BubbleBirds5.BonusLocation.Model
         {
             get
             {
-                if (CurrentLevelIndex < _levelSequence.Count)
+                if (CurrentLevelIndex >= 0 && CurrentLevelIndex < _levelSequence.Count)
                 {
                     return _levelSequence[CurrentLevelIndex];
                 }
@@ -156,7 +156,7 @@ namespace BubbleBirds5.BonusLocation.Model
 
         private void LoadDataCallback(HttpResult httpResult)
         {
-            // A failed request or a parse error leaves the previous sequence in place and never
+            // A failed request or a parse error leaves the previous sequence in place and still
             // calls _onComplete.
             if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
             {
@@ -168,7 +168,12 @@ namespace BubbleBirds5.BonusLocation.Model
                 catch (Exception ex)
                 {
                     _logger.LogException(this, ex.Message);
+                    OnEndInit();
                 }
+            }
+            else
+            {
+                OnEndInit();
             }
         }
 
