@@ -26,6 +26,7 @@ namespace BubbleBirds5.BonusLocation.View
 
         private int _animProgressBarValue;
         private int _progressBarMaxValue;
+        private int _progressBarOffset;
         private bool _needAnimUnblock;
         private BonusChestIconView _animChest;
         private Action _onCompleteAnim;
@@ -49,7 +50,9 @@ namespace BubbleBirds5.BonusLocation.View
             int chestIndex = _progress.CurrentChestNumber;
             var oldProgress = _progress.SavedChestProgress;
             var curOldChestData = oldProgress[chestIndex];
-            UpdateProgressBar(curOldChestData.CurrentValue, curOldChestData.MaxValue);
+            _progressBarOffset = _progress.GetProgressByChest(chestIndex - 1).TargetValue;
+            UpdateProgressBar(curOldChestData.CurrentValue + _progressBarOffset, 
+                curOldChestData.MaxValue + _progressBarOffset);
 
             _animChest = _chests[chestIndex];
 
@@ -133,7 +136,7 @@ namespace BubbleBirds5.BonusLocation.View
 
         private void OnUpdateAnimProgressBar()
         {
-            UpdateProgressBar(_animProgressBarValue, _progressBarMaxValue);
+            UpdateProgressBar(_animProgressBarValue + _progressBarOffset, _progressBarMaxValue + _progressBarOffset);
             // The target is passed as the max value, and the chest state is left locked until the
             // unblock animation.
             _animChest.UpdateState(new BonusProgress(_animProgressBarValue, _progressBarMaxValue, _progressBarMaxValue), false);
