@@ -184,12 +184,16 @@ namespace BubbleBirds5.BonusLocation.View
         {
             _logger.LogFormat(this, "MessageBoxCallback: {0}", arg1);
             // Ok or Yes retries the whole transition, download check included; Cancel or other
-            // answers do nothing more.
+            // answers hide the loading screen.
             if (arg1 == MessageBox.DialogResult.Ok || arg1 == MessageBox.DialogResult.Yes)
             {
                 // Retries are always reported with the news source, even when the first attempt
                 // came from the button.
                 TransitionBonuseLocation("QuestNews");
+            }
+            else
+            {
+                PermanentSingleton<LoadingController>.Instance.Hide(nameof(TransitionBonuseLocationManager), nameof(TransitionBonuseLocation));
             }
         }
 
