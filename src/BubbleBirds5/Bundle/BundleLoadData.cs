@@ -112,9 +112,11 @@ namespace BubbleBirds5.Bundle
 		public void RestartLoadBundle()
 		{
 			_logger.LogFormat(this, "{0} RestartLoadBundle <<<", name);
-			// Unloads every loaded bundle, not only this one, so other in-flight loaders may lose
-			// theirs.
-			AssetBundle.UnloadAllAssetBundles(false);
+			// Unloads only this loader's bundle, if its request has finished, so other loaders keep theirs.
+			if (_reqLoadBundle != null && _reqLoadBundle.isDone && _reqLoadBundle.assetBundle != null)
+			{
+				_reqLoadBundle.assetBundle.Unload(false);
+			}
 			StopAllCoroutines();
 			_prevProgress = -1f;
 			_failCounter = 0;
@@ -307,6 +309,11 @@ namespace BubbleBirds5.Bundle
 				// requestObject carries the bundle name passed originally, so OK retries the same
 				// content.
 				ContentController.Instance.ForseReGetContent(requestObject.ToString(), PackLoadedCallback, requestObject);
+			}
+			else
+			{
+				var err = new FailRequestLoad { code = LoadAssetErrorCode.errorBundle, msgError = string.Format("AssetBundle ({0}) download error: {1}", NameBundle, "Content download cancelled") };
+				OnFailLoadBundle(err);
 			}
 		}
 
