@@ -59,7 +59,7 @@ namespace BubbleBirds5.Bundle
 		void IRequestLoadAsset.LoadComplete(UnityEngine.Object loadAsset)
 		{
 			// Skips callbacks whose target is gone; null-target static delegates are skipped too.
-			if (_onLoad != null && _onLoad.Target != null)
+			if (_onLoad != null && _onLoad.Target != null && !_onLoad.Target.Equals(null))
 			{
 				_onLoad(loadAsset as T, _data);
 			}
