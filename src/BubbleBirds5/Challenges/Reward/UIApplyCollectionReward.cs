@@ -334,9 +334,10 @@ namespace BubbleBirds5.Challenges.Reward
 
                 if (_onComplete != null)
                 {
-                    // Cleared after the call so a later EndShow cannot send the same reward twice.
-                    _onComplete(_reward);
+                    // Cleared before the call so a later EndShow cannot send the same reward twice.
+                    var onComplete = _onComplete;
                     _onComplete = null;
+                    onComplete(_reward);
                 }
             }
         }
