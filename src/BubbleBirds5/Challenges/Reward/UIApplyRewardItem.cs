@@ -77,6 +77,11 @@ namespace BubbleBirds5.Challenges.Reward
             // Without this, a hide queued by the previous reward would close the panel partway
             // through this one.
             CancelInvoke("OnHide");
+            CancelInvoke("StartMoveItem");
+            CancelInvoke("HideAfterDelay");
+            CancelInvoke("EndShow");
+            if (tweenLbNumberItem != null) tweenLbNumberItem.Kill();
+            if (tweenLbScaleItem != null) tweenLbScaleItem.Kill();
             _onComplete = complete;
 
             _curReward = reward;
@@ -240,7 +245,7 @@ namespace BubbleBirds5.Challenges.Reward
                 .SetDelay(timeMove)
                 .OnComplete(() =>
                 {
-                    lbCurNumberItem.transform.DOScale(1, 0.5f)
+                    tweenLbScaleItem = lbCurNumberItem.transform.DOScale(1, 0.5f)
                         .OnComplete(WaitAndEnd);
                 });
         }
