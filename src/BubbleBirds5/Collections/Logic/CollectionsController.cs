@@ -194,6 +194,10 @@ namespace BubbleBirds5.Collections.Logic
                 catch (Exception e)
                 {
                     _logger.LogException(this, e.Message);
+                    if (_collectionGroupManager == null)
+                    {
+                        _collectionGroupManager = new CollectionGroupManager(_collections);
+                    }
                     OnEndInit();
                 }
             }
