@@ -350,6 +350,7 @@ namespace BubbleBirds5.Controller
 
                 if (result != -1)
                 {
+                    _soundAudioSource[result].volume = volumeScale;
                     _soundAudioSource[result].pitch = pitchValue;
                     _soundAudioSource[result].loop = playInLoop;
                     _soundAudioSource[result].clip = clip;
@@ -688,12 +689,11 @@ namespace BubbleBirds5.Controller
         
         public void SourceFade(bool playAmplify = false, bool changeSource = true)
         {
-            // With no fade source yet (-1 on first use) or nothing playing, there is nothing to
-            // fade out. The fade is skipped, but playAmplify below still starts the new clip.
+            // With nothing playing there is nothing to fade out. The fade is skipped, but
+            // playAmplify below still starts the new clip.
             if (_musicAudioSource == null || 
                 _activeMusicSource == -1 || 
-                _fadeMusicSource == -1 || 
-                _musicAudioSource[_fadeMusicSource] == null ||
+                (_fadeMusicSource != -1 && _musicAudioSource[_fadeMusicSource] == null) ||
                 _musicAudioSource[_activeMusicSource] == null ||
                 !_musicAudioSource[_activeMusicSource].isPlaying)
             {
