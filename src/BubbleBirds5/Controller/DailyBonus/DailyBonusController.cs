@@ -180,6 +180,7 @@ namespace BubbleBirds5.Controller.DailyBonus
         {
             _currentDay = _dataReward.GetCurSetReward().CurDayReward;
             _currentBonus = _dataReward.GetCurSetReward().GetCurDayReward();
+            _doubleBonus = false;
             ShowDailyWindow();
         }
 
