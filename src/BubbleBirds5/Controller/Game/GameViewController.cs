@@ -131,6 +131,14 @@ namespace BubbleBirds5.Controller.Game
 
                 SetHandlers();
 
+                Singleton<ScoreManager>.Instance.ScoreChanged += ScoreChanged;
+                Singleton<ScoreManager>.Instance.AnimalBonusAdded += AnimalBonusAdded;
+                Singleton<ScoreManager>.Instance.CageBonusAdded += CageBonusAdded;
+                Singleton<GameEventManager>.Instance.WinAnimationStartedAction += InstanceOnWinAnimationStartedAction;
+                Singleton<GameEventManager>.Instance.MatchChainProcessStartAction += MatchAnimationStartAction;
+                Singleton<PowerUpsController>.Instance.PowerUpUsed += InstanceOnPowerUpUsed;
+                Singleton<BoostApplier>.Instance.BoostApplied += InstanceOnBoostApplied;
+                Singleton<RefillEnergyController>.Instance.RefillEnergyCallback += ReopenLoadOutPopup;
             }
         }
 
@@ -370,9 +378,9 @@ namespace BubbleBirds5.Controller.Game
                 // stored attempts have reached it; a HardAttempts of 0 never marks a level hard.
                 hard = success && PermanentSingleton<LevelController>.Instance.CurrentLevel.HardAttempts > 0 && PermanentSingleton<LevelController>.Instance.CurrentLevel.HardAttempts <= levelProgress.Attemps;
 
-                // A loss writes 0 stars and 0 points, so the stored progress for this level is
-                // replaced, not kept as a best.
-                nextLevelProgress = LevelProgress.Create(currentLevel.ID, success ? stars : 0, success ? points : 0);
+                // A loss keeps the stored stars and points; only a win replaces the stored
+                // progress for this level.
+                nextLevelProgress = success ? LevelProgress.Create(currentLevel.ID, stars, points) : levelProgress;
                 // Attempts are carried over from the stored progress and grow by one only on a
                 // loss, so a win does not add an attempt here.
                 nextLevelProgress.Attemps = levelProgress.Attemps;
@@ -388,15 +396,15 @@ namespace BubbleBirds5.Controller.Game
                     // After a loss on a level that never had stars the map element stays Open;
                     // every other case sets it to Closed.
                     levelElementProgress.State = (!success && levelElementProgress.Stars <= 0) ? MapElementProgressState.Opened : MapElementProgressState.Finished;
-                    levelElementProgress.Stars = success ? stars : 0;
-                    levelElementProgress.Points = success ? points : 0;
+                    levelElementProgress.Stars = success ? stars : levelElementProgress.Stars;
+                    levelElementProgress.Points = success ? points : levelElementProgress.Points;
                     levelElementProgress.Attempts = levelElementProgress.Attempts + 1;
                 }
                 
                 // With no stored progress oldStars stays -1, but this whole block runs only when
                 // progress exists, so deltaStars is always measured against a real star count.
                 // Example: old 1, new 3 gives 2.
-                int deltaStars = stars - oldStars;
+                int deltaStars = success ? stars - oldStars : 0;
                 
                 if (deltaStars > 0)
                 {
