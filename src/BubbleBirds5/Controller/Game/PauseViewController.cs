@@ -151,6 +151,7 @@ namespace BubbleBirds5.Controller.Game
             {
                 PauseView.QuitButtonClicked -= PauseViewOnQuitButtonClicked;
                 PauseView.RetryButtonClicked -= PauseViewOnRetryButtonClicked;
+                PauseView.FreeBoostButtonClicked -= PauseViewOnFreeBoostButtonClicked;
             }
         }
 
