@@ -136,6 +136,7 @@ namespace BubbleBirds5.Controller.Game
 				GameEventManager.Instance.MatchChainProcessStartAction -= PlayMatchAnimation;
 				GameEventManager.Instance.WinAnimationStartedAction -= PlayWinAnimation;
 				GameEventManager.Instance.LoseAnimationStartedAction -= PlayLoseAnimation;
+				GameEventManager.Instance.AlarmAnimationSetAction -= PlayAlarmAnimation;
 				GameEventManager.Instance.LevelRestartInitAction -= ResetAnimation;
 				GEvents.RemoveListener<GE_Game.ContinueAfterBuyBall>(ContinueAfterBuyBall);
 			}
