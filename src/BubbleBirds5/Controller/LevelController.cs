@@ -199,6 +199,7 @@ namespace BubbleBirds5.Controller
                     {"levelName", levelName},
                     {"levelId", levelId},
                     {"server", server},
+                    {"cause", cause},
                 };
 
                 if (Container == null)
@@ -342,7 +343,7 @@ namespace BubbleBirds5.Controller
                     string server = hashtable["server"] as string;
                     var callback = hashtable["callback"] as Action<Level>;
 
-                    LoadLevel(levelName, levelId, callback, server);
+                    LoadLevel(levelName, levelId, callback, server, hashtable["cause"] as string ?? "");
                 }
             }
         }
