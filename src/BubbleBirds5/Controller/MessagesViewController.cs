@@ -72,8 +72,8 @@ namespace BubbleBirds5.Controller
 
         /// <summary>
         /// Non-invite messages are accepted as a batch and invite messages are cleaned as a
-        /// separate batch. Each call passes the full list, so the callbacks see every selected
-        /// item.
+        /// separate batch. Each call passes only its own items, so each callback sees its own
+        /// batch.
         /// </summary>
         private void ViewOnOkButtonClicked(List<MessageItemView> requests)
         {
@@ -88,7 +88,7 @@ namespace BubbleBirds5.Controller
                 // or an empty batch skips the server call.
                 if (ids.Count == requestIDs.Count && ids.Count > 0)
                 {
-                    PermanentSingleton<RequestsManager>.Instance.Accept(ids.ToArray(), requestIDs.ToArray(), AcceptCallback, requests);
+                    PermanentSingleton<RequestsManager>.Instance.Accept(ids.ToArray(), requestIDs.ToArray(), AcceptCallback, requests.Where(x => x.Request.Type != RequestType.Invite).ToList());
                 }
 
                 ids = new List<string>(requests.
@@ -97,7 +97,7 @@ namespace BubbleBirds5.Controller
                 requestIDs = new List<string>(requests.Where(x => x.Request.Type == RequestType.Invite).Select(x => x.Request.FromID));
                 if (ids.Count == requestIDs.Count && ids.Count > 0)
                 {
-                    PermanentSingleton<RequestsManager>.Instance.Clean(requestIDs.ToArray(), AcceptCallback, requests);
+                    PermanentSingleton<RequestsManager>.Instance.Clean(requestIDs.ToArray(), AcceptCallback, requests.Where(x => x.Request.Type == RequestType.Invite).ToList());
                 }
 
                 // Reports the total number of selected messages, invites included, not just the
@@ -149,8 +149,8 @@ namespace BubbleBirds5.Controller
         }
 
         /// <summary>
-        /// Runs after invite friends are accepted. It applies every selected item, not only the
-        /// invites, then refreshes the request lists.
+        /// Runs after invite friends are accepted. It applies every item it was given, then
+        /// refreshes the request lists.
         /// </summary>
         private void ClearInviteCallback(bool b, object o)
         {
