@@ -53,11 +53,7 @@ namespace BubbleBirds5.Controller.PowerUps
         {
             SetPowerUpsHandlers();
             SetPowerUpPopupHandlers();
-            // The view must be assigned before Init, since this handler is taken straight from the
-            // field.
-            GameEventManager.Instance.LevelRestartInitAction += _powerUpsView.ResetItemsCounter;
             GameEventManager.Instance.LevelLoadedAction += ApplyProperties;
-            GameEventManager.Instance.LevelReadyAction += CheckPowerups;
             GameEventManager.Instance.OnSetPowerUp += OnAddNewPowerUps;
         }
 
@@ -95,12 +91,14 @@ namespace BubbleBirds5.Controller.PowerUps
             GameEventManager.Instance.WinAnimationStartedAction += InstanceOnWinAnimationStartedAction;
             GameEventManager.Instance.LevelCompleteAction += DisableEvents;
             GameEventManager.Instance.LevelReadyAction += EnableEvents;
+            GameEventManager.Instance.LevelReadyAction += CheckPowerups;
 
             if (PowerUpsView != null)
             {
                 PowerUpsView.ItemClicked += PowerUpsViewOnItemClicked;
                 PowerUpsView.PlusClicked += PowerUpsViewOnPlusClicked;
                 PowerUpsView.OnSetPowerUpToNest += PowerUpsViewOnItemClicked;
+                GameEventManager.Instance.LevelRestartInitAction += PowerUpsView.ResetItemsCounter;
             }
         }
 
@@ -307,8 +305,8 @@ namespace BubbleBirds5.Controller.PowerUps
                 GameEventManager.Instance.BirdLaunchAction -= InstanceOnBirdLaunchAction;
                 GameEventManager.Instance.LevelCompleteAction -= DisableEvents;
                 GameEventManager.Instance.LevelReadyAction -= EnableEvents;
-                // CheckPowerups is attached in Init, not in SetPowerUpsHandlers, yet it is
-                // detached here. Swapping the view therefore also drops it.
+                // CheckPowerups is attached in SetPowerUpsHandlers, so swapping the view detaches
+                // and reattaches it.
                 GameEventManager.Instance.LevelReadyAction -= CheckPowerups;
             }
 
@@ -317,6 +315,8 @@ namespace BubbleBirds5.Controller.PowerUps
                 PowerUpsView.ItemClicked -= PowerUpsViewOnItemClicked;
                 PowerUpsView.PlusClicked -= PowerUpsViewOnPlusClicked;
                 PowerUpsView.OnSetPowerUpToNest -= PowerUpsViewOnItemClicked;
+                if (GameEventManager.Exist)
+                    GameEventManager.Instance.LevelRestartInitAction -= PowerUpsView.ResetItemsCounter;
             }
         }
 
@@ -373,6 +373,11 @@ namespace BubbleBirds5.Controller.PowerUps
         {
             RemovePowerUpPopupHandlers();
             RemovePowerUpsHandlers();
+            if (GameEventManager.Exist)
+            {
+                GameEventManager.Instance.LevelLoadedAction -= ApplyProperties;
+                GameEventManager.Instance.OnSetPowerUp -= OnAddNewPowerUps;
+            }
             // Clears outside subscribers so that nothing keeps this singleton reachable after
             // disposal.
             PowerUpUsed = null;
