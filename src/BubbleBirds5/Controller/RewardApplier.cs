@@ -65,9 +65,9 @@ namespace BubbleBirds5.Controller
 		}
 
 		private void ApplyEnergyReward( EnergyReward reward ){
-			// Energy is clamped to 5 unless the reward changes the maximum. Example: 4 held plus a
-			// reward of 3 gives 5, not 7; with ChangeMax it gives 7.
-			if (PermanentSingleton<EnergyController>.Instance.ProfileEnergy + reward.Value > 5 && !reward.ChangeMax) {
+			// Energy is clamped to 5 unless the reward changes the maximum or more than 5 is already held.
+			// Example: 4 held plus a reward of 3 gives 5, not 7; with ChangeMax it gives 7.
+			if (PermanentSingleton<EnergyController>.Instance.ProfileEnergy <= 5 && PermanentSingleton<EnergyController>.Instance.ProfileEnergy + reward.Value > 5 && !reward.ChangeMax) {
 				PermanentSingleton<EnergyController>.Instance.ProfileEnergy = 5;
 			} else {
 				PermanentSingleton<EnergyController>.Instance.ProfileEnergy += reward.Value;
