@@ -210,12 +210,12 @@ namespace BubbleBirds5.ForceUpdate.Logic
 
         private System.Collections.IEnumerator WaitBeforeCloseWindow()
         {
-            // Short wait after opening the store before hiding the popup; the button unblocks only
-            // after that.
+            // Short wait after opening the store before hiding an optional popup; a mandatory one
+            // stays shown. The button unblocks only after that.
             yield return new WaitForSeconds(.3f);
 
             ForceUpdateView view = Singleton<UIController>.Instance.Get<ForceUpdateView>();
-            if (view != null)
+            if (view != null && (_updateData.ForceUpdateVersions == null || _updateData.ForceUpdateVersions.Find(x => x == _currentVersion) == null))
             {
                 view.Hide();
             }
