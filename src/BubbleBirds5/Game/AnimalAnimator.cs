@@ -103,6 +103,8 @@ namespace BubbleBirds5.Game
         {
             // OnShowInit runs again after every re-init.
             _isShowInited = false;
+            _isPlayFreeAnim = false;
+            _isEndFreeAnim = false;
 
             if (_visibleManager == null)
                 _visibleManager = GetComponent<CheckVisibleObject>();
