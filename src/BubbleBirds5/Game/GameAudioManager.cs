@@ -424,6 +424,14 @@ namespace BubbleBirds5.Game
                 CalveVel.Helpers.Singleton.Singleton<GameEventManager>.Instance.AnimalFreeAction -= PlayAnimalFreeSound;
                 CalveVel.Helpers.Singleton.Singleton<GameEventManager>.Instance.BirdLaunchAction -= PlayBirdLaunchSound;
                 CalveVel.Helpers.Singleton.Singleton<GameEventManager>.Instance.BirdCollectAnimationAction -= PlayBirdCollectedSound;
+                CalveVel.Helpers.Singleton.Singleton<GameEventManager>.Instance.SightMovedAction -= PlaySightMoveSound;
+                CalveVel.Helpers.Singleton.Singleton<GameEventManager>.Instance.PowerupActiveAction -= PlayPowerupActiveSound;
+                CalveVel.Helpers.Singleton.Singleton<GameEventManager>.Instance.PowerupMatchAction -= PlayPowerupMatchSound;
+                CalveVel.Helpers.Singleton.Singleton<GameEventManager>.Instance.PowerupStartAction -= PlayPowerupStartSound;
+                CalveVel.Helpers.Singleton.Singleton<GameEventManager>.Instance.BirdElectricBlowupAction -= PlayBirdElectricBlowupSound;
+                CalveVel.Helpers.Singleton.Singleton<GameEventManager>.Instance.BirdIceUpdateAction -= PlayBirdIceUpdateSound;
+                CalveVel.Helpers.Singleton.Singleton<GameEventManager>.Instance.BirdTornadoUpdateAction -= PlayBirdTornadoUpdateSound;
+                CalveVel.Helpers.Singleton.Singleton<GameEventManager>.Instance.BirdTornadoBlowupAction -= PlayBirdTornadoBlowupSound;
                 CalveVel.Helpers.Singleton.Singleton<GameEventManager>.Instance.BossSpawnAction -= PlayBossSpawnSound;
                 CalveVel.Helpers.Singleton.Singleton<GameEventManager>.Instance.WinAnimationStartedAction -= PlayWinAnimationSound;
                 CalveVel.Helpers.Singleton.Singleton<GameEventManager>.Instance.LevelReadyAction -= SetListeners;
