@@ -63,11 +63,12 @@ namespace BubbleBirds5.Game
             {
                 AddRow(new GameBoardRow(-1 * _boardRowsCount * GameUtils.Instance.GetBirdDy()));
             }
-            // Rows are inserted above only when top falls before list position 0; the loop count
-            // comes from bottom, not top, so it adds nothing unless bottom is negative.
+            // Rows are inserted above only when top falls before list position 0; enough are
+            // added that top maps to list position 0.
             if(top < -_gameBoardDy)
             {
-                for(int i = 0; i < -1 * bottom; i++)
+                int missedTop = -top - _gameBoardDy;
+                for(int i = 0; i < missedTop; i++)
                 {
                     // Each inserted row sits one bird step above the current first row, and the
                     // offset grows by one so existing indices keep their rows.
@@ -121,7 +122,7 @@ namespace BubbleBirds5.Game
         {
             // Keeps at least one row even when every row is empty.
             while (_boardRowsCount > 1 
-                && GetBoardRow(_boardRowsCount - 1).ElementCount == 0)
+                && _gameBoard[_boardRowsCount - 1].ElementCount == 0)
             {
                 _gameBoard.RemoveAt(_boardRowsCount - 1);
                 UpdateRowsCount(-1);
@@ -131,7 +132,7 @@ namespace BubbleBirds5.Game
             if (PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == Model.Level.LevelType.Rotate)
             {
                 while (_boardRowsCount > 1
-                    && GetBoardRow(0).ElementCount == 0)
+                    && _gameBoard[0].ElementCount == 0)
                 {
                     _gameBoard.RemoveAt(0);
                     // Removing from the front shifts all positions, so the offset shrinks to keep
