@@ -104,7 +104,9 @@ namespace BubbleBirds5.Game
 
             if (_animCallbackStored != null)
             {
-                _animCallbackStored();
+                var storedCallback = _animCallbackStored;
+                _animCallbackStored = null;
+                storedCallback();
             }
 
             if (_animatorComponent != null)
@@ -564,11 +566,16 @@ namespace BubbleBirds5.Game
 
         private void SendAllSaveCallbackAnim(int typeAnim, object data)
         {
-            if (_waitCallback.Count > 0)
+            // All waiters are cleared even when their type did not match, so each registration
+            // fires at most once.
+            var waiters = new List<DataWaitCallback>(_waitCallback);
+            _waitCallback.Clear();
+
+            if (waiters.Count > 0)
             {
-                for (int i = 0; i < _waitCallback.Count; i++)
+                for (int i = 0; i < waiters.Count; i++)
                 {
-                    var obj = _waitCallback[i];
+                    var obj = waiters[i];
 
                     // Target.Equals(null) detects destroyed Unity objects through their overridden
                     // equality; a static delegate has a null Target, so this check throws for it.
@@ -585,10 +592,6 @@ namespace BubbleBirds5.Game
                     }
                 }
             }
-
-            // All waiters are cleared even when their type did not match, so each registration
-            // fires at most once.
-            _waitCallback.Clear();
         }
 
         private void StartNoValidAnimation(int typeAnim, object data = null, Action<object> callback = null)
