@@ -59,12 +59,12 @@ namespace BubbleBirds5.Game
                     Invoke("StartFaceAnimation", GameUtils.Instance.GetRandomGenerator().Next(_animationPeriod) + 1);
             }
             else
-                CancelInvoke("ScheduleAnimalAnimation");
+                CancelInvoke("StartFaceAnimation");
         }
 
         private void CancelInvoke(GameElementBase foo)
         {
-            CancelInvoke("ScheduleAnimalAnimation");
+            CancelInvoke("StartFaceAnimation");
             _faceAnimationScheduled = false;
         }
 
@@ -101,6 +101,7 @@ namespace BubbleBirds5.Game
                 // Waits period plus 0 to rndPeriod-1 seconds, e.g. 5 and 5 gives 5–9 s.
                 yield return new WaitForSeconds(_animationPeriod + GameUtils.Instance.GetRandomGenerator().Next(_animationRndPeriod));
             }
+            _faceAnimationScheduled = false;
         }
         protected override void OnCompleteAnim(int typeAnim, object data)
         {
