@@ -39,7 +39,7 @@ namespace BubbleBirds5.Game
         {
             _actionPeriod = actionPeriod;
             _actionCounter = 0;
-            _fillableType = true;
+            _fillableType = subType;
             Init(elementCenter, ElementType.BirdZombie, modifiers);
             // Sets the active flag for the starting position; later board moves update it through
             // GameBoardMoveComplete.
@@ -210,7 +210,10 @@ namespace BubbleBirds5.Game
             // With a fillable zombie the counter hits the period only once, because _filled then
             // stops further counting.
             if (_actionCounter == _actionPeriod)
+            {
+                _actionCounter = 0;
                 EatNeighbour();
+            }
             else
                 StartAnim(2);
         }
