@@ -216,6 +216,7 @@ namespace BubbleBirds5.Game
             ShotsLeft = SHOTS_MIN_BORDER;
             _alarmAnimationStart = false;
             StopAllCoroutines();
+            _bonusAnimationStart = false;
         }
 
         [ContextMenu("SetFiveShots")]
