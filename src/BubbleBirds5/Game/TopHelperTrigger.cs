@@ -16,9 +16,9 @@ namespace BubbleBirds5.Game
 			// The guard keeps repeated Init calls from subscribing again.
 			if (!_isInit)
 			{
-				// The method runs right here and returns null, so the handler update happens once,
-				// at Init time, and nothing is added to the level-ready event.
-				GameEventManager.Instance.LevelReadyAction += ReAddHandlers();
+				// The handlers are updated now and again each time a level becomes ready.
+				ReAddHandlers();
+				GameEventManager.Instance.LevelReadyAction += OnLevelReady;
 				_isInit = true;
 			}
 		}
@@ -32,6 +32,11 @@ namespace BubbleBirds5.Game
 				GameEventManager.Instance.BirdLaunchAction += SetTrigger;
 			}
 			return null;
+		}
+
+		private void OnLevelReady()
+		{
+			ReAddHandlers();
 		}
 
 		private void SetTrigger(BulletType type)
@@ -54,6 +59,7 @@ namespace BubbleBirds5.Game
 			if (GameEventManager.Exist)
 			{
 				GameEventManager.Instance.BirdLaunchAction -= SetTrigger;
+				GameEventManager.Instance.LevelReadyAction -= OnLevelReady;
 			}
 		}
 	}
