@@ -178,8 +178,12 @@ namespace BubbleBirds5.Game
             _isCanPlayPulse = false;
             StopAnimationPulse();
             _anim.PlayAnim("Death");
-            // The death clip is started but not awaited; the step completes at once.
-            EndAnimDeath();
+            // The death clip is started but not awaited; the step completes at once, unless the
+            // last hit step above has already completed it.
+            if(_curParam.HitCounter > 0)
+            {
+                EndAnimDeath();
+            }
         }
 
         #endregion
@@ -200,7 +204,7 @@ namespace BubbleBirds5.Game
         private void StartAnimationPulse()
         {
             StopAnimationPulse();
-            StartCoroutine(RandomizeAnimPulse());
+            StartCoroutine("RandomizeAnimPulse");
         }
 
         private void StopAnimationPulse()
