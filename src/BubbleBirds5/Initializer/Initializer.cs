@@ -126,6 +126,12 @@ namespace BubbleBirds5.Initializer
 			this._onComplete = onComplete;
 			this._isStartInit = true;
 			
+			if (this._initializeSteps.Count > 0 && this._initializeSteps.TrueForAll((InitializeStep x) => x.IsInitializeComplete))
+			{
+				this.OnEndInit();
+				return;
+			}
+			
 			// Every step is asked to start. Steps whose prerequisites are unfinished refuse and
 			// start later from their prerequisite's completion event.
 			foreach (InitializeStep step in this._initializeSteps)
