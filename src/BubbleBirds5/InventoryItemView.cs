@@ -29,6 +29,7 @@ namespace BubbleBirds5
                     return;
                 }
 
+                UnsubscribeFromInventoryChange();
                 _curInventory = inventory;
                 SubscribeOnInventoryChange();
                 OnInventoryCountChange(_curInventory.Id, _curInventory.Count);
@@ -43,7 +44,10 @@ namespace BubbleBirds5
 
             private void UnsubscribeFromInventoryChange()
             {
-                _curInventory.RemoveCountChangeListener(OnInventoryCountChange);
+                if (_curInventory != null)
+                {
+                    _curInventory.RemoveCountChangeListener(OnInventoryCountChange);
+                }
             }
 
             void OnDestroy()
