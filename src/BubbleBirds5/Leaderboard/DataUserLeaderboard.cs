@@ -364,8 +364,8 @@ namespace BubbleBirds5.Leaderboard
             if (listA != null)
             {
                 // A callback whose target object compares equal to null (a destroyed Unity object)
-                // is not called; a static callback has a null Target and would fail this check.
-                if ((data.onCompleted != null) && (!data.onCompleted.Target.Equals(null)))
+                // is not called; a static callback, whose Target is null, is called.
+                if ((data.onCompleted != null) && (data.onCompleted.Target == null || !data.onCompleted.Target.Equals(null)))
                 {
                     data.onCompleted(listA);
                 }
@@ -462,7 +462,7 @@ namespace BubbleBirds5.Leaderboard
             this.CurState = StateLeaderboard.ok;
             // curRequest is read without a null check, so this callback must only follow a load
             // started by MakeNextRequest.
-            if ((curRequest.onCompleted != null) && (!curRequest.onCompleted.Target.Equals(null)))
+            if ((curRequest.onCompleted != null) && (curRequest.onCompleted.Target == null || !curRequest.onCompleted.Target.Equals(null)))
             {
                 curRequest.onCompleted(dtaCash);
             }
