@@ -289,11 +289,13 @@ namespace BubbleBirds5.Model
 			// queued item.
 			_currentItem = null;
 
+			Action abortRequestComplete = _abortRequestComplete;
+
 			ResetVars();
 
-			if (_abortRequestComplete != null)
+			if (abortRequestComplete != null)
 			{
-				_abortRequestComplete();
+				abortRequestComplete();
 			}
 		}
 
