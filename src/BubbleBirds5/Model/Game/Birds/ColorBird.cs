@@ -81,9 +81,9 @@ namespace BubbleBirds5.Model.Game.Birds
         public override bool Equals(object obj)
         {
             if (!base.Equals(obj)) return false;
-            var other = obj as Bird;
+            var other = obj as ColorBird;
             if (other == null) return false;
-            return base.Equals(other);
+            return Equals(other);
         }
 
         protected bool Equals(ColorBird other)
