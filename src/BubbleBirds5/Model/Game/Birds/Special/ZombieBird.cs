@@ -74,13 +74,14 @@ namespace BubbleBirds5.Model.Game.Birds.Special
         }
 
         /// <summary>
-        /// The copy takes the new position and the start count.
+        /// The copy takes the new position, the start count and the zombie type.
         /// </summary>
         public override IGameBoardElement Clone(GameBoardPoint newCoordinates)
         {
             var zombie = new ZombieBird();
             zombie.Center = newCoordinates;
             zombie.StartCount = StartCount;
+            zombie.Type = Type;
             return zombie;
         }
 
