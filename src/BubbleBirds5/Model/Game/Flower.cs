@@ -116,7 +116,7 @@ namespace BubbleBirds5.Model.Game
                 return false;
 
             Flower cage = obj as Flower;
-            return cage != null && base.Equals(cage);
+            return cage != null && cage.Color == Color;
         }
 
         protected bool Equals(BirdCage other)
