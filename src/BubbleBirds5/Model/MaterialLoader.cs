@@ -217,6 +217,7 @@ namespace BubbleBirds5.Model
 
         void OnDisable()
         {
+            GEvents.RemoveListener<GE_Common.SceneLoadComplete>(OnCompleteLoadScene);
             GEvents.RemoveListener<GE_Common.ClearBundleMaterial>(OnClearMaterial);
             GEvents.RemoveListener<GE_Common.RecoveryBundleMaterial>(OnRecoveryBundleMaterial);
             
@@ -295,8 +296,10 @@ namespace BubbleBirds5.Model
             Progress = 0.1f;
             foreach (var materialsBundleInfo in _materialsBundleInfo)
             {
+                if (materialsBundleInfo.Materials == null) continue;
                 foreach (var m in materialsBundleInfo.Materials)
                 {
+                    if (m == null) continue;
                     // Counters are never reset, so after a clear-and-recover cycle they keep
                     // growing. Progress then depends on both runs together.
                     _needLoadMaterial++;
