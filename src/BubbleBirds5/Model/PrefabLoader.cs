@@ -113,7 +113,7 @@ namespace BubbleBirds5.Model
                 {
 
                     // Each named prefab is loaded one at a time and instantiated; a name that is
-                    // not in the bundle gives a null asset passed to Instantiate.
+                    // not in the bundle gives a null asset, which is logged and skipped.
                     _bundle = www.assetBundle;
                     
                     foreach (string prefabName in _prefabNames)
@@ -121,7 +121,15 @@ namespace BubbleBirds5.Model
                         AssetBundleRequest request = _bundle.LoadAssetAsync(prefabName, typeof(GameObject));
                         yield return request;
 
-                        Instantiate(request.asset as GameObject);
+                        GameObject prefab = request.asset as GameObject;
+                        if (prefab != null)
+                        {
+                            Instantiate(prefab);
+                        }
+                        else
+                        {
+                            Debug.LogError("Prefab (" + prefabName + ") not found in AssetBundle (" + bundlePath + ")");
+                        }
                     }
 
                     // Unload(false) frees the bundle but keeps the instantiated objects and the
