@@ -253,7 +253,7 @@ namespace BubbleBirds5.Queue
         /// Equals(null) also catches destroyed Unity objects, which compare equal to null while the
         /// reference still exists.
         /// </summary>
-        public bool IsExist => _onStart != null && !_onStart.Target.Equals(null);
+        public bool IsExist => _onStart != null && _onStart.Target != null && !_onStart.Target.Equals(null);
 
         /// <summary>
         /// Запустить item queue
