@@ -119,11 +119,12 @@ namespace BubbleBirds5.RewardAds.Controller
         #region Logic
         /// <summary>
         /// The template is refreshed first, so the draw uses whichever parameter set is active now.
-        /// TotalPercent, though, is only computed during init.
+        /// TotalPercent is recomputed after the refresh.
         /// </summary>
         public DataItemRewardAds GenerateReward()
         {
             dataManager.RefreshTemplate();
+            CalculateTotalPercent();
             CheckAvaliableAllRewards();
             // Weighted draw. With weights 5, 3 and 2 the total is 10; a roll of 6.5 passes the
             // cumulative sums 5 and then 8, so the second item wins. The roll is compared strictly
@@ -294,7 +295,7 @@ namespace BubbleBirds5.RewardAds.Controller
         }
 
         /// <summary>
-        /// Sums the weights of the template that is current at init time. GenerateReward relies on
+        /// Sums the weights of the current template. GenerateReward relies on
         /// this as the upper bound of the roll.
         /// </summary>
         private void CalculateTotalPercent()
