@@ -201,6 +201,7 @@ namespace BubbleBirds5.RewardAds.View
                     // from the closed box.
                     SendLayerToFront(false);
                     anim.SetBool("OpenOur", false);
+                    anim.SetBool("OpenOurSuper", false);
                     anim.SetBool("OpenOther", false);
                     break;
             }
