@@ -269,9 +269,9 @@ namespace BubbleBirds5.RewardAds.View
             // still shown exactly once.
             ourReward = RewardsAdsController.Instance.CurReward;
 
-            UIItemAdsReward equalDataBtn = listBtnAdsReward.Find((val) => val.DataReward.Equals(ourReward));
+            UIItemAdsReward equalDataBtn = listBtnAdsReward.Find((val) => val.DataReward != null && val.DataReward.Equals(ourReward));
 
-            if (equalDataBtn != chooseBtn) //если попали не на награду котоаря должна упасть перезаливаем ее на игрока
+            if (equalDataBtn != null && equalDataBtn != chooseBtn) //если попали не на награду котоаря должна упасть перезаливаем ее на игрока
                 equalDataBtn.SetDataReward(chooseBtn.DataReward);
 
             chooseBtn.SetDataReward(ourReward);
