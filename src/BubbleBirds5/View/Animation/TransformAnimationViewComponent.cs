@@ -34,16 +34,16 @@ namespace BubbleBirds5.View.Animation
         protected override void ShowAnimate(Action<object> callback, object tagObj)
         {
             base.ShowAnimate(callback, tagObj);
-            // DOMove works in world space, so _isLocal has no effect here. The completion callback
-            // is attached to the move tween only.
-            CachedTransform.DOMove(_showedPosition, _duration).SetEase(_ease).OnComplete(EndShowAnimate);
+            // Position is tweened in local space when _isLocal is set, otherwise in world space. The
+            // completion callback is attached to the move tween only.
+            (_isLocal ? CachedTransform.DOLocalMove(_showedPosition, _duration) : CachedTransform.DOMove(_showedPosition, _duration)).SetEase(_ease).OnComplete(EndShowAnimate);
             CachedTransform.DORotateQuaternion(_showedRotation, _duration).SetEase(_ease);
         }
         protected override void HideAnimate(Action<object> callback, object tagObj)
         {
             // The hide path calls base.ShowAnimate, and EndHideAnimate is still what completes it.
             base.ShowAnimate(callback, tagObj);
-            CachedTransform.DOMove(_hidedPosition, _duration).SetEase(_ease).OnComplete(EndHideAnimate);
+            (_isLocal ? CachedTransform.DOLocalMove(_hidedPosition, _duration) : CachedTransform.DOMove(_hidedPosition, _duration)).SetEase(_ease).OnComplete(EndHideAnimate);
             CachedTransform.DORotateQuaternion(_hidedRotation, _duration).SetEase(_ease);
         }
     }
