@@ -138,7 +138,7 @@ namespace BubbleBirds5.View.Facebook
 				{
 					// The user ID is preferred, with the info ID as fallback when it is empty; the
 					// requested picture size matches the texture size.
-					PermanentSingleton<UserCache>.Instance.GetUserInfo((!string.IsNullOrEmpty(user.ID)) ? user.ID : user.Info.ID, (int)this._iconTexture.Size.x, (int)this._iconTexture.Size.y, user.Type, LoadUserInfoCallback, true, null);
+					PermanentSingleton<UserCache>.Instance.GetUserInfo((!string.IsNullOrEmpty(user.ID)) ? user.ID : user.Info.ID, (int)this._iconTexture.Size.x, (int)this._iconTexture.Size.y, user.Type, LoadUserInfoCallback, true, user);
 				}
 				if (user.Type == UserType.Virtual)
 				{
@@ -152,7 +152,9 @@ namespace BubbleBirds5.View.Facebook
 
 		private void LoadUserInfoCallback(UserInfo userInfo, object tagObj)
 		{
-			if (userInfo != null)
+			// tagObj is the user the request was made for; a reply for a user this avatar no
+			// longer shows is ignored.
+			if (userInfo != null && tagObj == this._userData)
 			{
 				// Updating the user may raise Change, which calls UpdateUser and SetIcon again.
 				this._userData.UpdateInfo(userInfo);
