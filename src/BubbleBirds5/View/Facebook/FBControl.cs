@@ -74,7 +74,7 @@ namespace BubbleBirds5.View.Facebook
 				NGUITools.SetActive(playerScoresControl.gameObject, true);
 				playerScoresControl.HighScoreResult = enumerator.Current;
 				// The row matching the current user's info ID is highlighted.
-				playerScoresControl.Active = (this._currentUser.Info.ID == enumerator.Current.User.Info.ID);
+				playerScoresControl.Active = (this._currentUser != null && this._currentUser.Info.ID == enumerator.Current.User.Info.ID);
 			}
 		}
 
