@@ -256,11 +256,13 @@ namespace BubbleBirds5.View.Facebook
 
         /// <summary>
         /// Keeps the select-all toggle in step with the active tab after a single item changes;
-        /// this sets the value with its handler attached.
+        /// this sets the value with its handler detached.
         /// </summary>
         private void FBFriendsDialogViewItemOnSelectedChanged(FBFriendsDialogViewItem fbFriendsDialogViewItem, bool b)
         {
+            _selectAllToggle.onChange.Remove(selectEventDelegate);
             _selectAllToggle.value = _activeTab.SelectedAll;
+            _selectAllToggle.onChange.Add(selectEventDelegate);
         }
 
 
