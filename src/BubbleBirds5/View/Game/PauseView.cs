@@ -109,6 +109,7 @@ namespace BubbleBirds5.View.Game
 			UIEventListener.Get(_soundButton.gameObject).onClick = SoundButtonOnClick; 
 			UIEventListener.Get(_profileButton.gameObject).onClick = ProfileButtonOnClick;
             UIEventListener.Get(_musicButton.gameObject).onClick = MusicButtonOnClick;
+            UIEventListener.Get(_freeBoostButton.gameObject).onClick = FreeBoostButtonOnClick;
 		}
 
 	    public override void Show()
