@@ -368,11 +368,17 @@ namespace BubbleBirds5.View.Game
             if (success)
             {
                 // Must run before PLayStateSound, which plays the sound for the state set here.
+                // A lose state left from an earlier loss does not carry over to this win.
+                if (_curStateShare == StateWinView.lose)
+                {
+                    _curStateShare = StateWinView.none;
+                }
                 CheckCurrentStateShare(scores);
                 PLayStateSound(_curStateShare);
             }
             else
             {
+                _curStateShare = StateWinView.lose;
                 BubbleBirds5.Controller.AudioManager.Instance.PlayEffect(BubbleBirds5.Controller.AudioManager.ClipType.LevelLose, 1f);
             }
 
