@@ -15,15 +15,15 @@ namespace BubbleBirds5.View.Game
 
        
         /// <summary>
-        /// param must be a ShareParameters; any other type leaves _curParam null and the log line
-        /// throws.
+        /// param should be a ShareParameters; any other type leaves _curParam null and the log line
+        /// reports false.
         /// </summary>
         public override void Show(PopupParameters param = null)
         {
             _curParam = param as ShareParameters;
             NGUITools.SetActive(gameObject , true);
 
-            Debug.LogError("Show: " + _curParam.testMsg);
+            Debug.LogError("Show: " + (_curParam != null && _curParam.testMsg));
             base.Show(param);
 
         }
