@@ -57,6 +57,8 @@ namespace BubbleBirds5.View.Map.Constructor
             {
                 // Removing before adding keeps names unique, which LoadLocation relies on because
                 // Find returns only the first match.
+                var locationData = locationsDatas.Find(x => x.Name.Equals(locationControl.LocationName))
+                    ?? new LocationControlData();
                 locationsDatas.RemoveAll(x => x.Name.Equals(locationControl.LocationName));
 
                 var levels = locationControl.Levels;
@@ -77,8 +79,6 @@ namespace BubbleBirds5.View.Map.Constructor
 
                     levelsDatas.Add(temp2);
                 }
-
-                var locationData = new LocationControlData();
 
                 locationData.Name = locationControl.LocationName;
                 locationData.StartLevelIndex = locationControl.StartLevelIndex;
@@ -102,8 +102,14 @@ namespace BubbleBirds5.View.Map.Constructor
             {
                 // Lookup uses LocationName but the default is built from the GameObject name, so
                 // the two can differ.
-                var locationData = locationsDatas.Find(x => x.Name.Equals(locationControl.LocationName))
-                    ?? CreateDefaultLocationData(locationControl.name);
+                var locationData = locationsDatas.Find(x => x.Name.Equals(locationControl.LocationName));
+                if (locationData == null)
+                {
+                    locationData = CreateDefaultLocationData(locationControl.name);
+                    locationData.Position = locationControl.CachedTransform.localPosition;
+                    locationData.WidjetWidth = locationControl.CachedUiWidjet.width;
+                    locationData.WidjetHeight = locationControl.CachedUiWidjet.height;
+                }
 
                 if (locationData != null)
                 {
