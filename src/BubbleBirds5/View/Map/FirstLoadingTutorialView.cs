@@ -125,7 +125,8 @@ namespace BubbleBirds5.View.Map
             _isSelectBoy = val;
 
             // Only deselection of the boy is animated; the dog has no select clip.
-            _animBoy.Play(KEY_ANIM_DESELECT_BOY);
+            if (!val)
+                _animBoy.Play(KEY_ANIM_DESELECT_BOY);
         }
 
         private void OnSkip()
