@@ -227,7 +227,7 @@ namespace BubbleBirds5.View.Map
 		public void SetFriendsProgress(Dictionary<User, string> progress)
 		{
 			_friendsProgress = progress;
-			if (!gameObject.activeSelf)
+			if (!gameObject.activeInHierarchy)
 			{
 				_progressUpdate = true;
 			}
@@ -793,16 +793,20 @@ namespace BubbleBirds5.View.Map
 			// A tiny scroll step makes the scroll view re-check its bounds after the spring stops.
 			_mapScrollView.Scroll(0.01f);
 
-			 // The one-shot callback from OnCenterElementMap is cleared after use, while
-			 // _onCompleteCenteredCurrentLevel is left set and runs again on every later spring
-			 // centring.
+			 // The one-shot callbacks from OnCenterElementMap and CentredOnCurrentLevel are
+			 // cleared after use.
 			 if (_callbackCentred != null)
 			{
 				_callbackCentred();
 				_callbackCentred = null;
 			}
 
-			if (_onCompleteCenteredCurrentLevel != null) _onCompleteCenteredCurrentLevel();
+			if (_onCompleteCenteredCurrentLevel != null)
+			{
+				var onCompleteCentered = _onCompleteCenteredCurrentLevel;
+				_onCompleteCenteredCurrentLevel = null;
+				onCompleteCentered();
+			}
 
 			_scroll = false;
 		}
