@@ -81,14 +81,14 @@ namespace BubbleBirds5.View.Map
                     // A location counts once the last level reached is at most one short of its
                     // start index, so the next location's stars appear as soon as it can be
                     // entered.
-                    if (_gameProgress.GetLastLocationLevelProgress().LevelNumber >= Locations[locationIndex].StartLevelIndex - 1)
+                    if (_gameProgress != null && _gameProgress.GetLastLocationLevelProgress().LevelNumber >= Locations[locationIndex].StartLevelIndex - 1)
                     {
                         _totalStars += Locations[locationIndex].Levels.Count * 3;
                     }
 
                     for (int levelIndex = 0; levelIndex < levelsCount; levelIndex++)
                     {
-                        ILevelProgress levelProgress = _gameProgress.GetLevelProgress(Locations[locationIndex].Levels[levelIndex].ID);
+                        ILevelProgress levelProgress = _gameProgress != null ? _gameProgress.GetLevelProgress(Locations[locationIndex].Levels[levelIndex].ID) : null;
                         Locations[locationIndex].Levels[levelIndex].LevelProgress = levelProgress;
                         // A level with no progress record stays disabled. Its stars add nothing to
                         // the current count.
