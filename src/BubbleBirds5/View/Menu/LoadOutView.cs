@@ -92,14 +92,14 @@ namespace BubbleBirds5.View.Menu
 					this._levelNameLabel.text = ScriptLocalization.Get("Common/Level") + " " + this._levelFileData.GetLevelNumber();
 					if (this._levelFileData.LevelRewards != null && this._levelFileData.LevelRewards.Count > 0)
 					{
+						NGUITools.SetActive(this._levelRewardIcon.gameObject, true);
 						this._levelRewardIcon.spriteName = PermanentSingleton<RewardApplyController>.Instance.GetNameIconForReward(this._levelFileData.LevelRewards[0].type);
 						this._levelRewardIcon.MakePixelPerfect();
 						this._levelRewardIcon.SetDirty();
 					}
 					else
 					{
-						// With no rewards the icon is hidden, and nothing here shows it again for
-						// a later level that has rewards.
+						// With no rewards the icon is hidden; a later level with rewards shows it again.
 						NGUITools.SetActive(this._levelRewardIcon.gameObject, false);
 					}
 				}
