@@ -90,6 +90,9 @@ namespace BubbleBirds5.View.Phrases
 		/// </summary>
 		public void PlayVictoryAnimation()
 		{
+			if (!_sprite.gameObject.activeInHierarchy) {
+				NGUITools.SetActive(_sprite.gameObject, true);
+			}
 			SetPhrase("victory");
 			_playVictoryAnimation = false;
 		}
