@@ -46,7 +46,7 @@ namespace BubbleBirds5.View.PlayerLeaderboard
 		{
 			get
 			{
-				if (Parameters != null)
+				if (Parameters != null && !string.IsNullOrEmpty(Parameters.level))
 				{
 					return Parameters.level;
 				}
