@@ -75,7 +75,7 @@ namespace CalveVel.Analitycs
                  {"name", _boostType},
                  {"item_type", _itemType},
                  {"number_in_player_bank", _boostsCount},
-                 {"number_of_energy", ProfileController.Instance.Current.Energy.Value + 1},
+                 {"number_of_energy", ProfileController.Instance.Current.Energy.Value},
                  {"coins", ProfileController.Instance.Current.Currency.GetCurrency("goldCoins").Value},
                  {"objectives_left", _objectivesLeft},
                  {"game_version", BundleConsts.BUNDLE_VERSION}
