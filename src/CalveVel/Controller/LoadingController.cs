@@ -273,7 +273,9 @@ namespace CalveVel.Controller
             // The view is hidden one short beat after Showed is cleared and listeners have been
             // notified.
             yield return new WaitForSeconds (0.05f);
-            View.Hide ();
+            if (!Showed) {
+                View.Hide ();
+            }
             GEvents.Report(new GE_Common.LoadingHideComplete());
         }
 
