@@ -124,6 +124,10 @@ namespace CalveVel.Controller
                     {
                         
                     }
+                    if (index == values.Length - 1)
+                    {
+                        lastValue = string.Empty;
+                    }
                     // A last group of one or two digits is read as cents and a group of three as
                     // thousands. "1,999.00" gives 1999.00, while "$3.500" gives 3500.
                     if (lastValue.Length < 3)
@@ -290,7 +294,7 @@ namespace CalveVel.Controller
                     }
                     else
                     {
-                        GetAllItemsCallback(new UIAPResponse(StoreRequestStatus.Error, StoreRequestType.GetItems, null, null, string.Empty), null);   
+                        GetAllItemsCallback(new UIAPResponse(StoreRequestStatus.Error, StoreRequestType.GetItems, null, null, string.Empty), callback);   
                     }
                 }
             );
