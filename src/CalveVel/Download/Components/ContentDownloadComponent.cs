@@ -35,6 +35,7 @@ namespace CalveVel.Download.Components
 		private bool _needUpdateProgress;
 		private int _packId;
 		private IContentProcessResult _addResult;
+		private int _loadGeneration;
 
 		private IProgressItem _curProgress;
 		private readonly bool _enableLog = false;
@@ -66,6 +67,7 @@ namespace CalveVel.Download.Components
 			}
 
 			_listId = changeList.ListId;
+			_loadGeneration++;
 			_addResult = null;
             _currentFile = string.Empty;
             _currentLocalFile = string.Empty;
@@ -137,7 +139,7 @@ namespace CalveVel.Download.Components
 				}
 				// On failure LoadFile still runs. It skips the download because there is no link,
 				// and reports this error through _addResult.
-				_addResult = new ContentProcessResult(ProcessResultState.Error, string.Format("Unable to get ZIP link, {0}, {1}", httpResult.ResponseString, httpResult.ResponseException.Message));
+				_addResult = new ContentProcessResult(ProcessResultState.Error, string.Format("Unable to get ZIP link, {0}, {1}", httpResult.ResponseString, httpResult.ResponseException != null ? httpResult.ResponseException.Message : string.Empty));
 				StartCoroutine(LoadFile());
 			}
 		}
@@ -161,6 +163,7 @@ namespace CalveVel.Download.Components
 
 		private IEnumerator LoadFile()
 		{
+			int generation = _loadGeneration;
 			if (_currentList.IsProcessingRequired(ListType.Add) && !string.IsNullOrEmpty(_currentList.GetZipLink()))
 			{
 				if (_enableLog)
@@ -201,7 +204,7 @@ namespace CalveVel.Download.Components
 				yield return null;
 			}
 
-			if (_currentState != DownloadStatusEnum.Abort && _processListCallback != null)
+			if (_currentState != DownloadStatusEnum.Abort && _processListCallback != null && generation == _loadGeneration)
 			{
 				_listId = -1;
                 if(_currentList.IsMandatory && PermanentSingleton<LoadingController>.Instance.Showed)
