@@ -121,17 +121,23 @@ namespace CalveVel.Download.Components
 
 		/// <summary>
 		/// A file is deleted only when its stored version is known and older. For example, stored
-		/// "1.2.0" against a remove version of "1.3" gives true. System.Version throws on a
-		/// malformed string.
+		/// "1.2.0" against a remove version of "1.3" gives true. A malformed or
+		/// missing version string gives false.
 		/// </summary>
 		private bool IsDeletionApplicable(string path, string removeVersionString)
 		{
 			var fileVersionString = _versionManager.GetFileVersion(path);
 			if (fileVersionString != null)
 			{
-				var removeVersion = new System.Version(removeVersionString);
-				var fileVersion = new System.Version(fileVersionString);
-				return fileVersion.CompareTo(removeVersion) < 0;
+				try {
+					var removeVersion = new System.Version(removeVersionString);
+					var fileVersion = new System.Version(fileVersionString);
+					return fileVersion.CompareTo(removeVersion) < 0;
+				}
+				catch (Exception)
+				{
+					return false;
+				}
 			}
 			return false;
 		}
