@@ -120,6 +120,7 @@ namespace CalveVel.Download.Components
 			// until the next ChangeShowLoading with isShow true.
 			while (_itemsList != null && _itemsList.Count > 0 && LoadingController.Instance.Showed) {
 				var currentList = _itemsList[0];
+				_unpackResult = null;
 				_currentObject = currentList.GetList(ListType.Unpack);
 				// Iterates over a copy, because InvokeCalback removes finished archives from
 				// _currentObject during the loop.
@@ -127,11 +128,20 @@ namespace CalveVel.Download.Components
 				foreach (var item in bufferList) {
 					_currentItem = item;
 
-					UnPack();
+					try {
+						UnPack();
+					}
+					catch (Exception exception) {
+						_unpackResult = new ContentProcessResult(ProcessResultState.Error, string.Format("File {0} unpack cought exception = {1}", _currentItem.Key, exception));
+						Debug.LogException(exception);
+						InvokeCalback(false);
+					}
 					// UnPack clears IsBusy on every path before it returns.
 					while (IsBusy) {
 						yield return null;
 					}
+					// The run is still in progress, so the flag is set again until the loop ends.
+					IsBusy = true;
 
 				}
 
