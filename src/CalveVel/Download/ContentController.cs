@@ -159,8 +159,8 @@ namespace CalveVel.Download
 				Debug.LogFormat("<color={0}>ContentController</color> ForseReGetContent {1}", _logColor, bundleId);
 			}
 
-			// If no pack lists bundleId, packId stays -1 and CheckContent is called with an
-			// invalid index. The optional data argument is also not passed on.
+			// If no pack lists bundleId, packId stays -1 and the callback gets an error result at
+			// once, as no pack can bring the bundle.
 			int packId = -1;
 			for (int i = 0; i < 13; i++)
 			{
@@ -172,7 +172,16 @@ namespace CalveVel.Download
 				}
 			}
 
-			ForseGetContent(packId, loadedCallback);
+			if (packId < 0)
+			{
+				if (loadedCallback != null)
+				{
+					loadedCallback(new ContentProcessResult(ProcessResultState.Error, string.Format("No content pack lists {0}", bundleId)), data);
+				}
+				return;
+			}
+
+			ForseGetContent(packId, loadedCallback, data);
 		}
 		
 		private void SetVersion()
@@ -208,7 +217,7 @@ namespace CalveVel.Download
 				Debug.Log(string.Format("<color={0}>ContentController</color> PreProcessFileLists", _logColor));
 			}
 			// A null list means fetching failed. Init still counts as incomplete and the callback
-			// below still reports true.
+			// below reports false.
 			if (changeList != null)
 			{
 				_initComplete = true;
@@ -222,7 +231,7 @@ namespace CalveVel.Download
 			}
 			else if (_storedInitCallback != null)
 			{
-				_storedInitCallback(true);
+				_storedInitCallback(_initComplete);
 			}
 		}
 
