@@ -67,7 +67,7 @@ namespace CalveVel.Download
 
 		public void GetListByItem(string bundleId, Action<IContentChangeList> getListCallback)
 		{
-			if (_changeListArray != null)
+			if (_changeListArray != null && Array.TrueForAll(_changeListArray, list => list != null))
 			{
 				// The bundle id is used as a format string. It must contain {0} for the platform
 				// prefix to be inserted.
