@@ -192,9 +192,10 @@ namespace CalveVel.Download
                 if (_changeLists[i] != null && _changeLists[i].ProcessResult.State != ProcessResultState.Ok && _changeLists[i].IsProcessingRequired(ListType.Add))
                 {
                     // One before the found index, because DownloadContent increments first; with
-                    // several matches the last one wins, so the retry starts from the last
+                    // several matches the first one wins, so the retry starts from the first
                     // unfinished list.
                     _downloadListId = i - 1;
+                    break;
                 }
             }
 
@@ -261,7 +262,8 @@ namespace CalveVel.Download
             list.ListProcessed(ListType.Unpack, result);
             // The forced flag is cleared only on a successful unpack; after a failed unpack it
             // stays set until the remove callback.
-            if (result.State == ProcessResultState.Ok && _storedListId == list.ListId)
+            var forcedListUnpacked = result.State == ProcessResultState.Ok && _storedListId == list.ListId;
+            if (forcedListUnpacked)
             {
                 if (_enableLog)
                     Debug.Log(string.Format("<color={0}>ContentProcessManager ContentUnpackedCallback(listId == _storedListId);</color>", LogColor));
@@ -270,6 +272,11 @@ namespace CalveVel.Download
 
             // Removal always runs after unpack, whatever the unpack result.
             _removeComponent.ProcessList(list);            
+
+            // The ordered walk, held back while the list was forced, goes on once its removal is
+            // done.
+            if (forcedListUnpacked && _changeLists != null && _downloadComponent.GetCurrentListId() == -1)
+                DownloadContent();
         }
 
         private void ContentRemovedCallback(IContentChangeList list, IContentProcessResult result)
@@ -288,6 +295,8 @@ namespace CalveVel.Download
                 if (_enableLog)
                     Debug.Log(string.Format("<color={0}>ContentProcessManager ContentRemovedCallback(listId == _storedListId);</color>", LogColor));
                 _storedListId = -1;
+                if (_changeLists != null && _downloadComponent.GetCurrentListId() == -1)
+                    DownloadContent();
             }
         }
 
