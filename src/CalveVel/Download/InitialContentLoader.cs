@@ -75,13 +75,15 @@ namespace CalveVel.Download
             {
                 Directory.CreateDirectory(fileInf.Directory.FullName);
             }
+            // If the resource is missing, asset is null and the copy returns false, keeping any
+            // existing file.
+            var asset = (TextAsset)Resources.Load(relativeName, typeof(TextAsset));
+            if (asset == null)
+                return false;
             if (File.Exists(filePath))
             {
                 File.Delete(filePath);
             }
-            // If the resource is missing, asset is null and the next line throws instead of
-            // returning false.
-            var asset = (TextAsset)Resources.Load(relativeName, typeof(TextAsset));
             var data = CryptoScript.Crypt(asset.bytes);
             File.WriteAllBytes(filePath, data);
             if (_enableLog)
