@@ -83,12 +83,17 @@ namespace CalveVel.FileUpdater
                     // fetched in any fixed order.
                     KeyValuePair<string, FileUpdateRequestItem> pair = _filesDict.FirstOrDefault();
                     _currentItem = pair.Value;
-                    _processedFilesDict.Add(pair.Key, pair.Value);
+                    _processedFilesDict[pair.Key] = pair.Value;
                     _filesDict.Remove(pair.Key);
 
                     // Only one polling coroutine runs for the whole batch.
-                    if (_downloadCoroutine == null)
+                    if (_downloadCoroutine == null || _coroutineStopFlag)
+                    {
+                        if (_downloadCoroutine != null)
+                            _parentObject.StopCoroutine(_downloadCoroutine);
+                        _coroutineStopFlag = false;
                         _downloadCoroutine = _parentObject.StartCoroutine(DownloadFileCoroutine());
+                    }
                 }
 
                 if (!string.IsNullOrEmpty(_currentItem.FileVersionBaseKey))
@@ -139,7 +144,7 @@ namespace CalveVel.FileUpdater
                         var req = new UnityWebRequest(url)
                         {
                             method = UnityWebRequest.kHttpVerbGET,
-                            downloadHandler = new DownloadHandlerFile(outFilePath) {removeFileOnAbort = true}
+                            downloadHandler = new DownloadHandlerFile(outFilePath + ".download") {removeFileOnAbort = true}
                         };
                         _requestsCollection.Add(_currentItem.FileVersionBaseKey, req);
                         req.SendWebRequest();
@@ -205,17 +210,35 @@ namespace CalveVel.FileUpdater
             Debug.LogFormat(
                 "FileUpdate. process downloaded {0}: {1}</color>", fileName,
                 _processedFilesDict[fileName]);
+            UnityWebRequest req = _requestsCollection[fileName];
+            bool succeeded = string.IsNullOrEmpty(req.error) && req.responseCode < 400;
+            string outFilePath = string.Format("{0}{1}", _dataFolderPath, fileName);
+            string tempFilePath = outFilePath + ".download";
+
+            req.Dispose();
+            _requestsCollection.Remove(fileName);
+
+            try
+            {
+                if (succeeded)
+                    File.Copy(tempFilePath, outFilePath, true);
+                if (File.Exists(tempFilePath))
+                    File.Delete(tempFilePath);
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarningFormat("FileUpdate. could not replace {0}: {1}", fileName, e.Message);
+                succeeded = false;
+            }
+
             if (_fileLoadedCallback != null)
             {
                 // An empty version passed to the callback means the download failed.
-                if (string.IsNullOrEmpty(_requestsCollection[fileName].error))
+                if (succeeded)
                     _fileLoadedCallback(fileName, _processedFilesDict[fileName].FileVersion);
                 else
                     _fileLoadedCallback(fileName, string.Empty);
             }
-
-            _requestsCollection[fileName].Dispose();
-            _requestsCollection.Remove(fileName);
 
             CheckfileList();
         }
