@@ -32,7 +32,11 @@ namespace CalveVel.Download
 		/// Substituted into the {0} placeholder of content paths. Disk checks use an empty string
 		/// instead, because docPath already points at the data root.
 		/// </summary>
+#if UNITY_IOS
+		private const string PlatformPrefix = "Ios/";
+#else
 		private const string PlatformPrefix = "Android/";
+#endif
 		private IContentChangeList[] _changeListArray;
 		private string _storedBundleId;
 		private Action<IContentChangeList> _storedGetListCallback;

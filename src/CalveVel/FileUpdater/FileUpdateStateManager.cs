@@ -16,9 +16,13 @@ namespace CalveVel.FileUpdater
         private const string ANDROID_PLATFORM_PREFIX = "Android/";
         private const string IOS_PLATFORM_PREFIX = "Ios/";
         /// <summary>
-        /// Only Android-prefixed entries are kept; Ios entries are skipped.
+        /// Only entries prefixed for the running platform are kept; the other platform's entries are skipped.
         /// </summary>
+#if UNITY_IOS
+        private const string TARGET_PLATFORM_PREFIX = IOS_PLATFORM_PREFIX;
+#else
         private const string TARGET_PLATFORM_PREFIX = ANDROID_PLATFORM_PREFIX;
+#endif
 
         private readonly Dictionary<string, FileUpdateRequestItem> _filesDict =
             new Dictionary<string, FileUpdateRequestItem>();

@@ -202,7 +202,11 @@ namespace CalveVel.Download.Components
 				using (ZipInputStream zipInputFileStream = new ZipInputStream(fs)) {
 					ZipEntry itemEntry;
 					var levelsContentFolder = string.Empty;
+#if UNITY_IOS
+					levelsContentFolder = "Ios/";
+#else
 					levelsContentFolder = "Android/";
+#endif
 					while ((itemEntry = zipInputFileStream.GetNextEntry()) != null)
 					{
 						//patch to fix zip path structure
