@@ -157,7 +157,8 @@ namespace CalveVel.Helpers.FileSystem
                 {
                     // Update mode skips the download when the stored hash equals the link's query
                     // part and the file is on disk.
-                    if (_storedCallbacks[relativeRemoteFilePath].RequestMode == FileRequestMode.Update)
+                    if (_storedCallbacks.ContainsKey(relativeRemoteFilePath)
+                        && _storedCallbacks[relativeRemoteFilePath].RequestMode == FileRequestMode.Update)
                     {
                         // Compare version
                         string fileVersion = success.Link.Substring(success.Link.IndexOf("?", StringComparison.Ordinal) + 1);
@@ -221,7 +222,8 @@ namespace CalveVel.Helpers.FileSystem
         /// </summary>
         private void ProcessDownloadError(FileResponseState error, string relativeRemoteFilePath)
         {
-            if (_storedCallbacks[relativeRemoteFilePath].RequestMode != FileRequestMode.Normal
+            if (_storedCallbacks.ContainsKey(relativeRemoteFilePath)
+                && _storedCallbacks[relativeRemoteFilePath].RequestMode != FileRequestMode.Normal
                 && FileExists(relativeRemoteFilePath))
             {
                 OpenLocalFile(relativeRemoteFilePath);
