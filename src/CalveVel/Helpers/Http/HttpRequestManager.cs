@@ -21,6 +21,7 @@ namespace CalveVel.Helpers.Http
         private bool _isDisposeRunning;
         private bool _stopDisposeRunning;
         private bool _isDisposed;
+        private Coroutine _disposeCoroutine;
 
         public void MakeWWWRequest(RequestItem requestItem, Action<HttpResult> responseCallback, Action<float> progressCallback,
             object requestObject)
@@ -58,12 +59,13 @@ namespace CalveVel.Helpers.Http
         {
             WWWForm form = new WWWForm();
 
+            Dictionary<string, string> headers = form.headers;
             Hashtable table = _currentItem.RequestItem.GetRequestHeaders();
             if (table != null)
             {
                 foreach (object key in table.Keys)
                 {
-                    form.headers.Add(key.ToString(), table[key].ToString());
+                    headers.Add(key.ToString(), table[key].ToString());
                 }
             }
 
@@ -90,13 +92,14 @@ namespace CalveVel.Helpers.Http
             }
 
             _isDisposed = false;
-            _wwwRequest = new WWW(_currentItem.RequestItem.GetRequestUrl(), newData);
+            _wwwRequest = new WWW(_currentItem.RequestItem.GetRequestUrl(), newData, headers);
+            WWW request = _wwwRequest;
             // Starts the watchdog before the wait loop so a stalled request ends via timeout.
             SetDisposeTimer(true);
 
             float currentRequestProgress = 0;
 
-            while (!_isDisposed && _wwwRequest != null && !_wwwRequest.isDone)
+            while (!_isDisposed && _wwwRequest != null && _wwwRequest == request && !_wwwRequest.isDone)
             {
                 if (_currentItem.FileProgressCallback != null
                     && Mathf.Abs(currentRequestProgress - _wwwRequest.progress) > 0.01f)
@@ -106,6 +109,11 @@ namespace CalveVel.Helpers.Http
                 }
 
                 yield return null;
+            }
+
+            if (_isDisposed || _wwwRequest != request)
+            {
+                yield break;
             }
 
             // Stops the watchdog so it does not also complete a request that finished in time.
@@ -170,11 +178,16 @@ namespace CalveVel.Helpers.Http
             if (flag)
             {
                 _stopDisposeRunning = false;
-                StartCoroutine(DisposeCurrentRequest(timeout));
+                _disposeCoroutine = StartCoroutine(DisposeCurrentRequest(timeout));
             }
             else
             {
                 _stopDisposeRunning = true;
+                if (_disposeCoroutine != null)
+                {
+                    StopCoroutine(_disposeCoroutine);
+                    _disposeCoroutine = null;
+                }
             }
         }
 

@@ -24,6 +24,7 @@ namespace CalveVel.Helpers.XSF
         private bool _isDisposeRunning;
         private bool _stopDisposeRunning;
         private bool _isDisposed;
+        private Coroutine _disposeCoroutine;
 
         private CustomLogProvider _logger;
 
@@ -78,13 +79,14 @@ namespace CalveVel.Helpers.XSF
         private IEnumerator MakeWwwRequest()
         {
             WWWForm form = new WWWForm();
+            Dictionary<string, string> headers = form.headers;
             Hashtable table = _currentItem.RequestItem.GetRequestHeaders();
 
             if (table != null)
             {
                 foreach (var key in table.Keys)
                 {
-                    form.headers.Add(key.ToString(), table[key].ToString());
+                    headers.Add(key.ToString(), table[key].ToString());
                 }
             }
 
@@ -107,14 +109,15 @@ namespace CalveVel.Helpers.XSF
             // loop.
             _isDisposed = false;
             
-            _wwwRequest = new WWW(_currentItem.RequestItem.GetRequestUrl(), newData);
+            _wwwRequest = new WWW(_currentItem.RequestItem.GetRequestUrl(), newData, headers);
+            WWW request = _wwwRequest;
             
             SetDisposeTimer(true);
 
             float currentRequestProgress = 0.0f;
             // The loop also exits when the timeout coroutine disposes the request. The progress
             // callback fires only after a change of more than 1%.
-            while (!_isDisposed && _wwwRequest != null && !_wwwRequest.isDone)
+            while (!_isDisposed && _wwwRequest != null && _wwwRequest == request && !_wwwRequest.isDone)
             {   
                 if (_currentItem.FileProgressCallback != null && Mathf.Abs(currentRequestProgress - _wwwRequest.progress) > 0.01f) // 1%
                 {
@@ -125,11 +128,17 @@ namespace CalveVel.Helpers.XSF
                 yield return null;
             }
 
+            // A request the timeout coroutine has already completed is not processed again.
+            if (_isDisposed || _wwwRequest != request)
+            {
+                yield break;
+            }
+
             _logger.LogFormat(this, "<color=orange>Response: {0}</color>", 
                 _isDisposed || _wwwRequest == null ? "_wwwRequest = NULL" : _wwwRequest.text);   
 
-            // Stops the timeout coroutine. If it has already fired, that coroutine and this path
-            // both go on to invoke callbacks.
+            // Stops the timeout coroutine so it does not also complete a request that finished in
+            // time.
             SetDisposeTimer(false);
 
             ProcessResponse();
@@ -214,11 +223,16 @@ namespace CalveVel.Helpers.XSF
                 _stopDisposeRunning = false;
                 // A negative timeout means the default of 20 seconds of real time, not counting
                 // timeScale.
-                StartCoroutine(DisposeCurrentRequest(timeout >= 0.0f ? timeout : 20.0f)); // Default timeout
+                _disposeCoroutine = StartCoroutine(DisposeCurrentRequest(timeout >= 0.0f ? timeout : 20.0f)); // Default timeout
             }
             else
             {
                 _stopDisposeRunning = true;
+                if (_disposeCoroutine != null)
+                {
+                    StopCoroutine(_disposeCoroutine);
+                    _disposeCoroutine = null;
+                }
             }
         }
 
@@ -242,8 +256,8 @@ namespace CalveVel.Helpers.XSF
             if (!_isDisposed && _wwwRequest != null)
             {
                 _isDisposed = true;
-                // Disposing makes MakeWwwRequest's loop see _isDisposed and fall through to
-                // ProcessResponse.
+                // Disposing makes MakeWwwRequest's loop see _isDisposed and end without
+                // processing the request.
                 _wwwRequest.Dispose();
             }
 
