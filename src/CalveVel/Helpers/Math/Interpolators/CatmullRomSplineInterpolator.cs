@@ -32,7 +32,7 @@ namespace CalveVel.Helpers.Math.Interpolators
             {
             case CatmullRomSplineType.Centripetal: return GetMatrix(0.5f);
             case CatmullRomSplineType.Chordal: return GetMatrix(0f);
-            case CatmullRomSplineType.Uniform: return GetMatrix(1);
+            case CatmullRomSplineType.Uniform: return GetMatrix(0.5f);
             }
             // Reached only for a value outside the enum; the null matrix then fails inside
             // MatrixProduct.
