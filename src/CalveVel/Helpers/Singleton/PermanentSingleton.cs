@@ -174,11 +174,14 @@ namespace CalveVel.Helpers.Singleton
             }
 
             Dispose();
-            _instance = null;
-            _isInit = false;
+            if (_instance == this)
+            {
+                _instance = null;
+                _isInit = false;
+                IsDestroed = true;
+            }
             DestroyRecursive(transform);
             Destroy(gameObject);
-            IsDestroed = true;
         }
 
         public override void Dispose()

@@ -93,7 +93,10 @@ namespace CalveVel.Helpers.Singleton
         private void OnDestroy()
         {
             Dispose();
-            _instance = null;
+            if (_instance == this)
+            {
+                _instance = null;
+            }
 
             if (_isDestroyed == false)
             {
@@ -111,11 +114,18 @@ namespace CalveVel.Helpers.Singleton
 
         public override void Dispose()
         {
-            _instance = null;
+            bool isCurrent = _instance == this;
+            if (isCurrent)
+            {
+                _instance = null;
+            }
 
             if (_isDestroyed == false)
             {
-                _isInit = false;
+                if (isCurrent)
+                {
+                    _isInit = false;
+                }
                 _isDestroyed = true;
                 if (_createdGameObj)
                 {
