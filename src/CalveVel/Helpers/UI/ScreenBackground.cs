@@ -64,10 +64,9 @@ namespace CalveVel.Helpers.UI
 
             if (_uiWidget != null)
             {
-                // With a flag off, the current value is multiplied again, so that side grows by
-                // the constant on each call.
-                _uiWidget.width = (int)((_changeWidth ? Screen.width : _uiWidget.width) * CameraConstant);
-                _uiWidget.height = (int)((_changeHight ? Screen.height : _uiWidget.height) * CameraConstant);
+                // With a flag off, the current value of that side is kept as it is.
+                _uiWidget.width = _changeWidth ? (int)(Screen.width * CameraConstant) : _uiWidget.width;
+                _uiWidget.height = _changeHight ? (int)(Screen.height * CameraConstant) : _uiWidget.height;
 
                 _screen.x = Screen.width;
                 _screen.y = Screen.height;
@@ -75,8 +74,8 @@ namespace CalveVel.Helpers.UI
             if (_gameObject != null)
             {
                 _gameObject.transform.localScale = new Vector3(
-                    (_changeWidth ? Screen.width : _gameObject.transform.localScale.x)*CameraConstant,
-                     (_changeHight ? Screen.height : _gameObject.transform.localScale.y)*CameraConstant,
+                    _changeWidth ? Screen.width*CameraConstant : _gameObject.transform.localScale.x,
+                     _changeHight ? Screen.height*CameraConstant : _gameObject.transform.localScale.y,
                      1);
                 _screen.x = Screen.width;
                 _screen.y = Screen.height;
