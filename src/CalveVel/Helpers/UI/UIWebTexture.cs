@@ -129,6 +129,8 @@ namespace CalveVel.Helpers.UI
 
         private bool _resize;
 
+        private bool _explicitSize;
+
         private bool _destroyed;
 
         /// <summary>
@@ -161,7 +163,10 @@ namespace CalveVel.Helpers.UI
             _resize = true;
             // Without an explicit size, the current widget size is kept and reapplied once the
             // image has loaded.
-            _size = new Vector2(_texture.width, _texture.height);
+            if (!_explicitSize)
+            {
+                _size = new Vector2(_texture.width, _texture.height);
+            }
             // Callback and tag travel together through the cache's single state object.
             Hashtable obj = new Hashtable
             {
@@ -197,8 +202,15 @@ namespace CalveVel.Helpers.UI
 				}
                 return;
             }
-            // A null or non-texture item is never reported to the callback.
-            if (textureCacheItem != null)
+            // A null or non-texture item is reported to the callback as a failure.
+            if (textureCacheItem == null)
+            {
+                if (callback != null)
+                {
+                    callback(false, obj["tag"]);
+                }
+            }
+            else
             {
                 Texture texture = textureCacheItem.Texture;
                 if (texture != null)
@@ -238,7 +250,9 @@ namespace CalveVel.Helpers.UI
             // capture.
             _resize = true;
             _size = size;
+            _explicitSize = true;
             LoadImage(url, useCache, callback, objTag);
+            _explicitSize = false;
         }
         /// <summary>
         /// Установка текструры
