@@ -29,6 +29,11 @@ namespace UnityEngine.Networking
         public const string kHttpVerbCREATE = "CREATE";
         public const string kHttpVerbDELETE = "DELETE";
 
+        public static string EscapeURL(string s)
+        {
+            return WWW.EscapeURL(s);
+        }
+
         readonly Dictionary<string, string> m_RequestHeaders = new Dictionary<string, string>();
         WebTransfer m_Transfer;
         UnityWebRequestAsyncOperation m_Operation;

@@ -122,10 +122,10 @@ namespace CalveVel.Helpers.XSF.Engine.Requests
             // This writes into the caller's header dictionary, so the entry is still there after
             // the call.
             _headers["Content-Type"] = "application/x-www-form-urlencoded";
-            Func<string, string, string> createPostParamsChunk = (postParamName, postParamData) => string.Format("{0}={1}", postParamName, postParamData);
+            Func<string, string, string> createPostParamsChunk = (postParamName, postParamData) => string.Format("{0}={1}", postParamName, postParamData != null ? UnityWebRequest.EscapeURL(postParamData) : null);
             // Each pair is prefixed with "&" and the first character is then removed. For example,
-            // {a:1, b:2} gives "&a=1&b=2", which becomes "a=1&b=2". Keys and values are joined
-            // exactly as given. Empty params give an empty body.
+            // {a:1, b:2} gives "&a=1&b=2", which becomes "a=1&b=2". Keys are joined as given and
+            // values are URL-encoded. Empty params give an empty body.
             var postDataStr = (PostParams != null) && (PostParams.Count >= 1) ? PostParams.Aggregate(string.Empty, (content, postParam) => string.Format("{0}&{1}", content, createPostParamsChunk(postParam.Key, postParam.Value))).Remove(0, 1) : string.Empty;
             _postParams = postDataStr;
             if (BuildDataSettings.Get.LogNetworkActivity || _enableLog)
