@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace CalveVel.Helpers.XSF
 {
@@ -10,8 +11,8 @@ namespace CalveVel.Helpers.XSF
         /// </summary>
         public static DateTime ParseISO8601String(string str)
         {
-            // A null provider means the current culture is used for parsing.
-            DateTime dt = DateTime.ParseExact(str, "yyyy-MM-dd'T'HH:mm:ss.000000'Z'", null);
+            // The invariant culture is used for parsing.
+            DateTime dt = DateTime.ParseExact(str, "yyyy-MM-dd'T'HH:mm:ss.000000'Z'", CultureInfo.InvariantCulture);
             return dt;
         }
 
@@ -19,7 +20,7 @@ namespace CalveVel.Helpers.XSF
         {
             // Always writes ".000000" as the fraction, so sub-second precision is lost;
             // "2020-01-02T03:04:05.000000Z" is the shape it produces.
-            return d.ToString("yyyy-MM-ddTHH:mm:ss.000000Z");
+            return (d.Kind == DateTimeKind.Local ? d.ToUniversalTime() : d).ToString("yyyy-MM-ddTHH:mm:ss.000000Z", CultureInfo.InvariantCulture);
         }
     }
 }
