@@ -721,9 +721,9 @@ namespace CalveVel.Helpers.XSF
                 }
                 else if (keyVal.Value is float)
                 {
-                    // "F" uses the current culture and two decimals, so 1.5f becomes "1.50". On a
-                    // comma-decimal locale this gives "1,50", which is not valid JSON.
-                    profilDictionary.Add(keyVal.Key, ((float)keyVal.Value).ToString("F"));
+                    // "R" with the invariant culture keeps full precision and always uses a dot
+                    // decimal, so 1.5f becomes "1.5" on every locale.
+                    profilDictionary.Add(keyVal.Key, ((float)keyVal.Value).ToString("R", System.Globalization.CultureInfo.InvariantCulture));
                 }
                 else if (keyVal.Value is bool)
                 {
