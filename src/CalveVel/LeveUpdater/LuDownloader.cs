@@ -127,7 +127,7 @@ namespace CalveVel.LeveUpdater
 						var www = new UnityWebRequest(url)
 						{
 							method = "GET",
-							downloadHandler = new DownloadHandlerFile(path)
+							downloadHandler = new DownloadHandlerFile(path + ".tmp")
 							{
 								removeFileOnAbort = true
 							}
@@ -223,13 +223,31 @@ namespace CalveVel.LeveUpdater
 				Debug.LogFormat("<color=orange>process downloaded {0}</color>", requestId);
 			}
 
-			if (String.IsNullOrEmpty(_requestsCollection[requestId].error) && _levelLoadedCallback != null)
+			var request = _requestsCollection[requestId];
+			var succeeded = String.IsNullOrEmpty(request.error) && request.responseCode < 400;
+
+			request.Dispose();
+			_requestsCollection.Remove(requestId);
+
+			var path = String.Format("{0}{1}", _dataFolderPath, requestId);
+			var tempPath = path + ".tmp";
+			if (File.Exists(tempPath))
+			{
+				if (succeeded)
+				{
+					File.Copy(tempPath, path, true);
+				}
+				File.Delete(tempPath);
+			}
+			else
+			{
+				succeeded = false;
+			}
+
+			if (succeeded && _levelLoadedCallback != null)
 			{
 				_levelLoadedCallback(requestId);
 			}
-
-			_requestsCollection[requestId].Dispose();
-			_requestsCollection.Remove(requestId);
 
 			CheckLevelsList();
 		}
