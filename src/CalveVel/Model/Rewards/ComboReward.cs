@@ -139,7 +139,7 @@ namespace CalveVel.Model.Rewards
 
 		public override int GetHashCode()
 		{
-			return (_items == null ? 0 : _items.GetHashCode());
+			return (_items == null ? 0 : _items.Count);
 		}
 
 		public override IReward Clone()
