@@ -56,8 +56,8 @@ namespace CalveVel.Model.Rewards
 
 		public override IReward Clone()
 		{
-			// The clone takes only Value, so ChangeMax is reset to false in the copy.
-			var energyReward = new EnergyReward(Value);
+			// The clone takes Value and ChangeMax.
+			var energyReward = new EnergyReward(Value, ChangeMax);
 			return energyReward;
 		}
 
