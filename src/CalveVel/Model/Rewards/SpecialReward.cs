@@ -142,9 +142,9 @@ namespace CalveVel.Model.Rewards
 		{
 			unchecked
 			{
-				// Hashes the list reference, so two equal rewards with separate lists usually get
-				// different hashes.
-				int hashCode = ID.GetHashCode()*397 ^ Rewards.GetHashCode();
+				// Hashes the id and the number of rewards, so equal rewards with separate lists
+				// get the same hash.
+				int hashCode = ID.GetHashCode()*397 ^ (_allRewards != null ? _allRewards.Count : 0);
 				return hashCode;
 			}
 		}
