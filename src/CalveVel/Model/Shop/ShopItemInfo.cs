@@ -232,9 +232,8 @@ namespace CalveVel.Model.Shop
             unchecked{
                 var hasCode = ID == null ? 0 : ID.GetHashCode();
                 hasCode = (hasCode * 397) ^ (Currency == null ? 0 : Currency.GetHashCode());
-                // PriceUI includes Cost, but Equals compares PriceShop, so equal infos with
-                // different Cost values get different hashes.
-                hasCode = (hasCode * 397) ^ PriceUI.GetHashCode();
+                // Uses the same fields as Equals.
+                hasCode = (hasCode * 397) ^ (PriceShop == null ? 0 : PriceShop.GetHashCode());
                 hasCode = (hasCode * 397) ^ (Description == null ? 0 : Description.GetHashCode());
                 return hasCode;
             }
@@ -242,9 +241,10 @@ namespace CalveVel.Model.Shop
 
         public ShopItemInfo Clone()
         {
-            // Only the identity and price strings are copied; Cost, CurrencyFromPrice, discount,
-            // sort order, size and view type go back to their defaults.
-            var info = new ShopItemInfo{ID = ID, Currency = Currency, CurrencyCode = CurrencyCode, PriceShop = PriceShop};
+            // Copies the identity, price strings, costs, discount, sort order, size and view type.
+            var info = new ShopItemInfo{ID = ID, Currency = Currency, CurrencyCode = CurrencyCode, PriceShop = PriceShop,
+                Cost = Cost, CostDollars = CostDollars, CurrencyFromPrice = CurrencyFromPrice, DiscountPercent = DiscountPercent,
+                SortOrder = SortOrder, SizePlace = SizePlace, TypeView = TypeView};
             return info;
         }
 
