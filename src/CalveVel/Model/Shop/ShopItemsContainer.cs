@@ -231,19 +231,25 @@ namespace CalveVel.Model.Shop
                     continue;
                 }
 
-                foreach (var curItem in groupContainer.GetAllItems())
+                foreach (var curTab in groupContainer.Tabs.Values)
                 {
-                    if (curItem.GetSKU() == sku)
+                    if (curTab == null)
+                        continue;
+
+                    foreach (var curItem in curTab.ShopItems)
                     {
-                        curItem.ShopItemInfo.Refresh(itemInfo);
+                        if (curItem.GetSKU() == sku)
+                        {
+                            curItem.ShopItemInfo.Refresh(itemInfo);
+                        }
                     }
                 }
             }
         }
 
         /// <summary>
-        /// Only the first item with the SKU in each group is found, but it is then removed by
-        /// reference from every tab of that group. The cache is rebuilt afterwards so lookups stop
+        /// Every item with the SKU is removed from every tab of each group. The cache is rebuilt
+        /// afterwards so lookups stop
         /// returning it.
         /// </summary>
         public void RemoveShopItem(string sku)
@@ -274,7 +280,13 @@ namespace CalveVel.Model.Shop
                     {
                         if (curTab != null)
                         {
-                            curTab.Remove(item);
+                            foreach (var tabItem in new List<IShopItem>(curTab.ShopItems))
+                            {
+                                if (tabItem.GetSKU() == sku)
+                                {
+                                    curTab.Remove(tabItem);
+                                }
+                            }
                         }
                     }
                 }
@@ -434,11 +446,14 @@ namespace CalveVel.Model.Shop
             }
 
             /// <summary>
-            /// tabItems must not be null; a tab without an "items" key reaches here with null from
-            /// GroupTabContainer.Parse.
+            /// tabItems may be null, which adds no items; a tab without an "items" key reaches here
+            /// with null from GroupTabContainer.Parse.
             /// </summary>
             public void Parse(JSONArray tabItems)
             {
+                if (tabItems == null)
+                    return;
+
                 foreach (var curValue in tabItems)
                 {
                     var item = ShopItemBase.Parse(curValue.Obj);
@@ -532,10 +547,13 @@ namespace CalveVel.Model.Shop
             }
 
             /// <summary>
-            /// Tabs that are missing or unknown are logged and skipped; shopTabs must not be null.
+            /// Tabs that are missing or unknown are logged and skipped; a null shopTabs adds no tabs.
             /// </summary>
             public void Parse(JSONArray shopTabs)
             {
+                if (shopTabs == null)
+                    return;
+
                 foreach (var curValue in shopTabs)
                 {
                     var type = TabShopType.none;
