@@ -52,7 +52,7 @@ namespace CalveVel.Notifications {
 				long _notifiedDateInTicks = ObscuredPrefs.GetLong(key);
 				_notifiedDate = new DateTime(_notifiedDateInTicks);
 			}
-			// The delay is measured at construction and is negative once the date has passed;
+			// The delay is measured here and again when scheduling, and is negative once the date has passed;
 			// PrepareDataForNotify stops scheduling in that case.
 			_notifiedDateInSeconds = (int)(_notifiedDate - DateTime.Now).TotalSeconds;
 		}
@@ -60,6 +60,7 @@ namespace CalveVel.Notifications {
 		public void CreateNotification() {
 			if (!_needToNotify)
 				return;
+			_notifiedDateInSeconds = (int)(_notifiedDate - DateTime.Now).TotalSeconds;
 			_notificationsManager.ScheduleNotification(_notifiedDateInSeconds, _title, _description, _notificationID, null, null, -1, null);
 		}
 
