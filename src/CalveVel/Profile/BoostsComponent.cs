@@ -224,8 +224,8 @@ namespace CalveVel.Profile
         }
 
         /// <summary>
-        /// Existing entries take the other value directly, whichever is larger, and raise no
-        /// events. Only types missing here are added through SetBoostCount.
+        /// Existing entries take the other value directly when it is larger or when forced, and
+        /// raise no events. Only types missing here are added through SetBoostCount.
         /// </summary>
         public override void Merge(ProfileComponentBase other, bool force)
         {
@@ -243,7 +243,7 @@ namespace CalveVel.Profile
                         }
                         else
                         {
-                            _boosts[pair.Key] = pair.Value;
+                            _boosts[pair.Key] = Math.Max(_boosts[pair.Key], pair.Value);
                         }
                     }
                     else
