@@ -194,9 +194,16 @@ namespace CalveVel.Profile
         public override ProfileComponentBase Clone()
         {
             ChallengesComponent clone = new ChallengesComponent();
-            // Only the dictionary is new. The ChallengeData objects are shared with the original,
-            // so changes to one object show in both.
-            clone._challenges = new Dictionary<string, ChallengeData>(_challenges);
+            // Each ChallengeData is copied, so changes to one component do not show in the other.
+            clone._challenges = new Dictionary<string, ChallengeData>();
+            foreach (var ch in _challenges)
+            {
+                ChallengeData copy = new ChallengeData();
+                copy.CreateEmpty(ch.Value.IdChallenge);
+                copy.Level = ch.Value.Level;
+                copy.Progress = ch.Value.Progress;
+                clone._challenges.Add(ch.Key, copy);
+            }
             return clone;
         }
 
