@@ -223,8 +223,9 @@ namespace CalveVel.Profile
         public override ProfileComponentBase Clone()
         {
             ClientDataComponent clone = new ClientDataComponent();
-            // Only the version is copied. RealMoneySpent on the clone stays 0.
+            // Both the version and RealMoneySpent are copied.
             clone.LastVersion = LastVersion.Clone();
+            clone.RealMoneySpent = RealMoneySpent;
             return clone;
         }
 
