@@ -54,7 +54,10 @@ namespace CalveVel.Profile
         public void SetEventsManager(EventsManager<OfferEvent> eventsManager)
         {
             _eventsManager = eventsManager;
-            _specificOfferData.SetEventsManager(eventsManager);
+            if (_specificOfferData != null)
+            {
+                _specificOfferData.SetEventsManager(eventsManager);
+            }
         }
 
         public OfferData Clone()
