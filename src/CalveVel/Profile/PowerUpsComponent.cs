@@ -148,8 +148,8 @@ namespace CalveVel.Profile
                 {
                     if (Contains(powerUp.Key))
                     {
-                        // Both branches take the other part's value, so the result does not depend
-                        // on force or which count is larger.
+                        // The other part's value is taken when it is larger or when force is set;
+                        // otherwise the own value is kept.
                         if (_powerUps[powerUp.Key] < powerUp.Value || force)
                         {
                             // Direct writes here skip all change events and the delta report.
@@ -157,7 +157,7 @@ namespace CalveVel.Profile
                         }
                         else
                         {
-                            _powerUps[powerUp.Key] = powerUp.Value;
+                            _powerUps[powerUp.Key] = _powerUps[powerUp.Key];
                         }
                     }
                     else
