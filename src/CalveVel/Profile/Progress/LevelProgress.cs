@@ -104,6 +104,8 @@ namespace CalveVel.Profile.Progress
         {
             if (obj == null)
             {
+                if (_logger == null)
+                    _logger = BubbleBirds5.Logger.LoggerController.Instance.Logger;
                 _logger.Log("#LevelProgress", null, "Null obj");
                 return null;
             }
