@@ -54,9 +54,26 @@ namespace CalveVel.Profile
         public override ProfileComponentBase Clone()
         {
             QuestComponent result = new QuestComponent();
-            // Copies the dictionary only; both components share the same QuestData objects, so a
-            // merge into one shows in the other.
-            result._allQuest = new Dictionary<string, QuestData>( _allQuest);
+            // Each quest and its conditions are copied, so a merge into one component does not
+            // show in the other.
+            result._allQuest = new Dictionary<string, QuestData>();
+            foreach (var q in _allQuest)
+            {
+                QuestData copy = new QuestData();
+                copy.CreateEmpty(q.Value.IdQuest);
+                copy.State = q.Value.State;
+                foreach (var c in q.Value.CompleteConditionsParam)
+                {
+                    ConditionData cond = copy.GetConditionParam(c.Key);
+                    cond.state = c.Value.state;
+                    if (c.Value.data != null)
+                    {
+                        cond.data = (IConditionParam)Activator.CreateInstance(c.Value.data.GetType());
+                        cond.data.ParseJSON(c.Value.data.ToJSON());
+                    }
+                }
+                result._allQuest.Add(q.Key, copy);
+            }
             return result;
         }
 
