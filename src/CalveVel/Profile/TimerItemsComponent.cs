@@ -123,17 +123,30 @@ namespace CalveVel.Profile
 
         private bool _needSynchComponent = false;
 
-        public TimerItemsComponent()
+        private class SecondUpdateListener
         {
-            // The listener is removed in the finalizer, and only if GEvents still exists. Until
-            // then the global listener keeps this instance reachable.
-            GEvents.AddListener<BubbleBirds5.GlobalEvents.GE_Common.UpdateServerTime>(OnSecondUpdate);
+            private readonly WeakReference _owner;
+
+            public SecondUpdateListener(TimerItemsComponent owner)
+            {
+                _owner = new WeakReference(owner);
+            }
+
+            public void Handle(BubbleBirds5.GlobalEvents.GE_Common.UpdateServerTime e)
+            {
+                TimerItemsComponent owner = _owner.Target as TimerItemsComponent;
+                if (owner != null)
+                    owner.OnSecondUpdate(e);
+                else
+                    GEvents.RemoveListener<BubbleBirds5.GlobalEvents.GE_Common.UpdateServerTime>(Handle);
+            }
         }
 
-        ~TimerItemsComponent()
+        public TimerItemsComponent()
         {
-            if (PermanentSingleton<GEvents>.Exist)
-                GEvents.RemoveListener<BubbleBirds5.GlobalEvents.GE_Common.UpdateServerTime>(OnSecondUpdate);
+            // The global listener holds this instance only weakly, and removes itself on the first
+            // tick after the instance is collected.
+            GEvents.AddListener<BubbleBirds5.GlobalEvents.GE_Common.UpdateServerTime>(new SecondUpdateListener(this).Handle);
         }
 
         public TimerItemData GetDataTemporaryItem(string id)
