@@ -16,6 +16,10 @@ namespace CalveVel.Tutorial
             LevelID = levelID;
         }
 
+        protected TutorialStrip() : this(string.Empty, string.Empty)
+        {
+        }
+
         #region Implementation of ITutorialStrip
 
         /// <summary>
@@ -69,7 +73,7 @@ namespace CalveVel.Tutorial
                 var type = Type.GetType(typeName);
                 if (type != null)
                 {
-                    var strip = (ITutorialStrip)Activator.CreateInstance(type);
+                    var strip = (ITutorialStrip)Activator.CreateInstance(type, true);
                     if (strip != null)
                     {
                         strip.Init(obj);
