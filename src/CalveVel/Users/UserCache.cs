@@ -101,14 +101,14 @@ namespace CalveVel.Users
             {
                 UserInfo uinfo = null;
 
-                // Only Facebook responses are parsed. For other types uinfo stays null, AddUser
-                // would then dereference null, and the callback receives null.
+                // Only Facebook responses are parsed. For other types uinfo stays null, is not
+                // cached, and the callback receives null.
                 if (userType == UserType.Facebook)
                 {
                     uinfo = FBUserInfo.Parse(httpResult.ResponseString);
                 }
 
-                if (userCache)
+                if (userCache && uinfo != null)
                 {
                     AddUser(uinfo);
                 }
