@@ -45,8 +45,8 @@ namespace CalveVel.Users
         }
 
         /// <summary>
-        /// The key read here is "sihouette", while ToJSON writes "silhoette". A round trip
-        /// therefore loses the silhouette flag, which keeps its current value.
+        /// The key "sihouette" is read here, as is "silhoette", which ToJSON writes. A round trip
+        /// therefore keeps the silhouette flag.
         /// </summary>
         public virtual void Load(JSONObject jsonObject)
         {
@@ -57,6 +57,10 @@ namespace CalveVel.Users
             if (jsonObject.ContainsKey("sihouette"))
             {
                 IsSilhouette = jsonObject.GetBoolean("sihouette");
+            }
+            else if (jsonObject.ContainsKey("silhoette"))
+            {
+                IsSilhouette = jsonObject.GetBoolean("silhoette");
             }
             if (jsonObject.ContainsKey("width"))
             {
