@@ -548,9 +548,11 @@ namespace Controller
         public void LogFacebookSharing(string location)
         {
             int maxOpenedLevelNumber = ProfileController.Instance.Current.GetProgress().GetLastLevelProgress().LevelNumber;
-            // This dereferences CurrentLevel with no null check, unlike LogFacebookLogin. The sent
+            // Outside a level, the last reached level is used, as in LogFacebookLogin. The sent
             // level is the highest opened level, and the current level only goes to the debug log.
-            int currentLevel = LevelController.Instance.CurrentLevel.LevelNumber;
+            int currentLevel = (LevelController.Instance.CurrentLevel == null)
+                ? ProfileController.Instance.Current.GetProgress().GetLastLocationLevelProgress().LevelNumber
+                : LevelController.Instance.CurrentLevel.LevelNumber;
 
             // The format indices are out of order, so {2} prints currentLevel and {1} prints
             // maxOpenedLevelNumber.
