@@ -40,7 +40,7 @@ public class DarkBackgroundController : MonoBehaviour
             // proportionally less.
             float sec = Mathf.Abs(cachAnim.color.a - alphaFin) / speed;
             DOTween.To(() => cachAnim.color, x => cachAnim.color = x, new Color(0f, 0f, 0f, alphaFin),
-                sec);
+                sec).SetTarget(cachAnim);
         }
     }
 }
