@@ -65,6 +65,9 @@ namespace Game.GameElements.GameElement
          State = newState;
          if (State == GameComponentState.Active)
          {
+            DOTween.Kill(this);
+            _chainSprite.transform.localScale = Vector3.one;
+            SetChainColor(Color.white);
             _chainSprite.gameObject.SetActive(true);
          }
          else
@@ -137,7 +140,7 @@ namespace Game.GameElements.GameElement
          }
          _chainSprite.transform.localScale = Vector3.one;
          _chainSprite.transform.localPosition = Vector2.zero;
-         // Alpha is left at 0; Reset sets it back to white before the piece is shown again.
+         // Alpha is left at 0; Reset or a change back to Active sets it back to white.
          SetChainColor(new Color(1f, 1f, 1f, 0f));
 
          SendEventChangeComplete();
