@@ -81,6 +81,12 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
         private void ParseConfig(string configString)
         {
             var json = Boomlagoon.JSON.JSONArray.Parse(configString);
+            if (json == null)
+            {
+                _logger.LogErrorFormat(this, "Settings could not be parsed! {0}", configString);
+                InvokeCallback(false);
+                return;
+            }
             foreach (var objectValue in json)
             {
                 var jsonObject = objectValue.Obj;
