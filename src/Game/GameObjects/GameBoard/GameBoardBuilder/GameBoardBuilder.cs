@@ -647,6 +647,7 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
         {
             foreach (var cell in _loadedLevel)
             {
+                var modifiers = cell.Modifiers;
                 if (_levelSettings.MixObstacles)
                 {
                     // Удаляем все облака если имеем перемешивание препятствий
@@ -667,7 +668,8 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
                     // Добавляем облако если позиция входит в коллекцию
                     if (newCloudPositions.Contains(cell.Center))
                     {
-                        cell.Modifiers.Add(GameComponentType.Cloud, null);
+                        if (modifiers == null) modifiers = new Dictionary<GameComponentType, IComponentParams>();
+                        modifiers.Add(GameComponentType.Cloud, null);
                     }
 
                     if (newSarcPositions.Contains(cell.Center))
@@ -675,31 +677,32 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
                         // Random.Range(0, 10) yields 0..9, so values below 5 cover five of ten
                         // outcomes and give an even chance for the sarcophagus initial state.
                         var sarcophagusParams = new SarcophagusParams {InitialState = Random.Range(0, 10) < 5};
-                        cell.Modifiers.Add(GameComponentType.Sarcophagus, sarcophagusParams);
+                        if (modifiers == null) modifiers = new Dictionary<GameComponentType, IComponentParams>();
+                        modifiers.Add(GameComponentType.Sarcophagus, sarcophagusParams);
                     }
                 }
 
 
                 if (newIceBirdPositions.Contains(cell.Center))
                 {
-                    SpawnBird(cell.Center, BubbleBirds5.Game.ElementType.BirdIce, 0, cell.Modifiers);
+                    SpawnBird(cell.Center, BubbleBirds5.Game.ElementType.BirdIce, 0, modifiers);
                 }
                 else if (newMedBirdPositions.Contains(cell.Center))
                 {
                     // Получаем цвет птицы
                     SpawnBird(cell.Center, BubbleBirds5.Game.ElementType.BirdMedic,
                         (int)GetShiftedColor(colorScheme, cell.Center, lvlColors, replacedColors),
-                        cell.Modifiers);
+                        modifiers);
                 }
                 else if (cell is BirdMedic || cell is FrozenBird || cell is ColorBird)
                 {
-                    AddSimpleBird(cell.Center, GetShiftedColor(colorScheme, cell.Center, lvlColors, replacedColors), cell.Modifiers);
+                    AddSimpleBird(cell.Center, GetShiftedColor(colorScheme, cell.Center, lvlColors, replacedColors), modifiers);
                 }
                 else if (cell is BirdCage)
                 {
                     var birdObjData = cell as BirdCage;
                     birdObjData.Color = GetShiftedColor(colorScheme, cell.Center, lvlColors, replacedColors);
-                    AddSimpleElement(birdObjData, BubbleBirds5.Game.ElementType.BirdCaged, cell.Modifiers);
+                    AddSimpleElement(birdObjData, BubbleBirds5.Game.ElementType.BirdCaged, modifiers);
                     // Cages, animals and the boss raise _itemCounter, which RemoveBird lowers
                     // again when they are cleared.
                     _itemCounter++;
@@ -708,31 +711,31 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
                 {
                     var birdObjData = cell as Flower;
                     birdObjData.Color = GetShiftedColor(colorScheme, cell.Center, lvlColors, replacedColors);
-                    AddSimpleElement(birdObjData, BubbleBirds5.Game.ElementType.Flower, cell.Modifiers);
+                    AddSimpleElement(birdObjData, BubbleBirds5.Game.ElementType.Flower, modifiers);
                 }
                 else if (cell is ElectricBird)
                 {
-                    AddSimpleElement(cell, BubbleBirds5.Game.ElementType.BirdLightning, cell.Modifiers);
+                    AddSimpleElement(cell, BubbleBirds5.Game.ElementType.BirdLightning, modifiers);
                 }
                 else if (cell is ZombieBird)
                 {
-                    AddSimpleElement(cell, BubbleBirds5.Game.ElementType.BirdZombie, cell.Modifiers);
+                    AddSimpleElement(cell, BubbleBirds5.Game.ElementType.BirdZombie, modifiers);
                 }
                 else if (cell is MetalBird)
                 {
-                    AddSimpleElement(cell, BubbleBirds5.Game.ElementType.BirdMetal, cell.Modifiers);
+                    AddSimpleElement(cell, BubbleBirds5.Game.ElementType.BirdMetal, modifiers);
                 }
                 else if (cell is SpikeBird)
                 {
-                    AddSimpleElement(cell, BubbleBirds5.Game.ElementType.BirdSpike, cell.Modifiers);
+                    AddSimpleElement(cell, BubbleBirds5.Game.ElementType.BirdSpike, modifiers);
                 }
                 else if (cell is TornadoBird)
                 {
-                    AddSimpleElement(cell, BubbleBirds5.Game.ElementType.BirdTornado, cell.Modifiers);
+                    AddSimpleElement(cell, BubbleBirds5.Game.ElementType.BirdTornado, modifiers);
                 }
                 else if (cell is Bubble)
                 {
-                    AddSimpleElement(cell, BubbleBirds5.Game.ElementType.Bubble, cell.Modifiers);
+                    AddSimpleElement(cell, BubbleBirds5.Game.ElementType.Bubble, modifiers);
 
                 }
                 else if (cell is BirdNest)
@@ -749,7 +752,7 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
 
                     // Регистрируем гнезда
                     _centerGameElement =
-                        AddSimpleElement(cell as BirdNest, BubbleBirds5.Game.ElementType.BirdNest, cell.Modifiers) as
+                        AddSimpleElement(cell as BirdNest, BubbleBirds5.Game.ElementType.BirdNest, modifiers) as
                             BubbleBirds5.Game.GameElementNest;
                     _centerGameElement.InitAnimation();
                     // Moves the container so the nest's X cell lines up vertically against the
