@@ -181,7 +181,7 @@ namespace Game.GameObjects.GameBoard.GameBoardGenerator
             }
             else
             // уперлись в крайний
-            if (pointSlices[2].Count > 0)
+            if (pointSlices[3].Count > 0)
             {
                 return null;
             }
