@@ -304,7 +304,7 @@ public class GameChainUtils : IGameChainUtils
 
                         // States are only ever raised here, never lowered. For example, a piece at
                         // 2 with state 1 stays at 2.
-                        if((int) elmemt.State < state)
+                        if(elmemt != null && (int) elmemt.State < state)
                         {
                             elmemt.State = (ElementState) state;
                         }
