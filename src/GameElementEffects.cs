@@ -103,9 +103,9 @@ public class GameElementEffects : Singleton<GameElementEffects>, IGameElementEff
         foreach (KeyValuePair<AnimationType, BirdEffectBase[]> item in _allEffects)
         {
             // Empty or unassigned arrays get a count of 0 so PlayEffect never indexes them; any
-            // other array starts with 10 slots treated as live, which assumes at least 10
-            // elements.
-            _effectCount[(int)item.Key] = item.Value == null || item.Value.Length <= 0 ? 0 : 10;
+            // other array starts with 10 slots treated as live, or all of its elements when it
+            // has fewer.
+            _effectCount[(int)item.Key] = item.Value == null || item.Value.Length <= 0 ? 0 : Mathf.Min(10, item.Value.Length);
         }
 
         InitializeAllFx();
