@@ -10,6 +10,6 @@ public class GiftCoin : MonoBehaviour{
         NGUITools.SetActive(gameObject, true);
         // The tween works in local coordinates, so the world-space end point is converted first;
         // starting the tween is left to the caller.
-        _tweenPosition.to = transform.InverseTransformPoint (endPoint);
+        _tweenPosition.to = transform.parent != null ? transform.parent.InverseTransformPoint (endPoint) : endPoint;
     }
 }
