@@ -27,8 +27,8 @@ namespace Melteria.Logger.Logic.LogOutput.Fabric
         private void Update()
         {
             // Equals(null) also catches a destroyed Unity object target, whose overloaded equality
-            // reports null. A static callback has a null Target and throws here.
-            if (_onUpdateFrame != null && !_onUpdateFrame.Target.Equals(null))
+            // reports null. A static callback has a null Target and is always invoked.
+            if (_onUpdateFrame != null && (_onUpdateFrame.Target == null || !_onUpdateFrame.Target.Equals(null)))
             {
                 _onUpdateFrame.Invoke();
             }
