@@ -123,11 +123,16 @@ namespace Melteria.XsfClient.Engine.Requests
             yield return www;
             
             
-            Process();
+            try
+            {
+                Process();
+            }
+            finally
+            {
+                Status = RequestStatus.Finished;
 
-            Status = RequestStatus.Finished;
-            
-            www.Dispose();
+                www.Dispose();
+            }
         }
 
         /// <summary>

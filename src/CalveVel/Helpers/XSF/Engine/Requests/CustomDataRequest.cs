@@ -71,11 +71,17 @@ namespace CalveVel.Helpers.XSF.Engine.Requests
 
 			// The error text, or an empty string, is what handlers receive, since the body goes to
 			// the file rather than into memory.
-			Process(webRequest.responseCode, webRequest.error ?? string.Empty);
-			// Finished is set only after handlers have run, so a handler still sees the earlier
-			// status.
-			Status = RequestStatus.Finished;
-			webRequest.Dispose();
+			try
+			{
+				Process(webRequest.responseCode, webRequest.error ?? string.Empty);
+			}
+			finally
+			{
+				// Finished is set only after handlers have run, so a handler still sees the earlier
+				// status.
+				Status = RequestStatus.Finished;
+				webRequest.Dispose();
+			}
 		}
 
 		private void Process(long webRequestResponseCode, string responseText)

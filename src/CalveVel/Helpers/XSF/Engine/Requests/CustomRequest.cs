@@ -163,12 +163,18 @@ namespace CalveVel.Helpers.XSF.Engine.Requests
                 // Checks once per frame.
                 yield return null;
             }
-            Process(requestExpired);
-            // Status becomes Finished only after the Success or Error handlers have run. The
-            // request is disposed afterwards, so handlers must read what they need during the
-            // callback.
-            Status = RequestStatus.Finished;
-            _unityWebRequest.Dispose();
+            try
+            {
+                Process(requestExpired);
+            }
+            finally
+            {
+                // Status becomes Finished only after the Success or Error handlers have run. The
+                // request is disposed afterwards, so handlers must read what they need during the
+                // callback.
+                Status = RequestStatus.Finished;
+                _unityWebRequest.Dispose();
+            }
         }
 
         private void Process(bool expired)
