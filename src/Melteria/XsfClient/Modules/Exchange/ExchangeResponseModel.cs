@@ -68,10 +68,10 @@ namespace Melteria.XsfClient.Modules.Exchange
                         .ToDictionary(x => x, x => int.Parse(opJson[x].ToString().Trim('"')));
 
                     // Operation keys are parsed case-insensitively into OperationType, so "donate"
-                    // matches Donate; a key with no matching enum name throws. Multi-word keys
-                    // such as "modest_beg" only parse if the enum has names with those
-                    // underscores.
-                    var operationType = (OperationType)System.Enum.Parse(typeof(OperationType), opKey, true);
+                    // matches Donate; a key with no matching enum name throws. Underscores are
+                    // dropped first, so multi-word keys such as "modest_beg" match the enum name
+                    // written without them.
+                    var operationType = (OperationType)System.Enum.Parse(typeof(OperationType), opKey.Replace("_", ""), true);
                     operationDictionary.Add(operationType, usersDictionary);
                 }
 
