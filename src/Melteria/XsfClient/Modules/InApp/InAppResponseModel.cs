@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Melteria.XsfClient.Models.Response;
 
@@ -22,9 +23,9 @@ namespace Melteria.XsfClient.Modules.InApp
                 string window = inapp["window"].ToString().Trim('"');
                 string name = inapp["name"].ToString().Trim('"');
                 string sku = inapp["sku"].ToString().Trim('"');
-                // float.Parse uses the current culture, so a device locale with a comma decimal
-                // separator can reject "1.99" or read it differently.
-                float price = float.Parse(inapp["price"].ToString().Trim('"'));
+                // The price is parsed with the invariant culture, so "1.99" reads the same on
+                // every device locale.
+                float price = float.Parse(inapp["price"].ToString().Trim('"'), CultureInfo.InvariantCulture);
 
                 // Each type entry pairs a type name with an integer value, for example type
                 // "coins" with value 100.
