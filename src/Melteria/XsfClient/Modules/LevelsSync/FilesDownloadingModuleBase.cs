@@ -90,10 +90,10 @@ namespace Melteria.XsfClient.Modules.LevelsSync
         {
             if (_pendingLevels.Count <= 0)
             {
-                // Success does not call CheckQueue, so queued requests stay waiting until the next
-                // SendRequest arrives.
+                // After success the queue moves on to the next waiting request.
                 _activeRequest.OnSuccess(new DataDownloadedResponseModel(_levels));
                 ClearCurrentRequest();
+                CheckQueue();
             }
         }
 
