@@ -62,7 +62,7 @@ namespace Melteria.XsfClient.Modules.Profile
                 var jop = new JSONObject();
                 // The op name is the lowercase enum name with a "$" prefix, for example Set
                 // becomes "$set".
-                jop.AddField("op", "$" + op.Type.ToString().ToLower());
+                jop.AddField("op", "$" + op.Type.ToString().ToLowerInvariant());
                 jop.AddField("key", op.Key);
 
                 // An array takes precedence; with neither set, the op is sent with no "val" field.
@@ -117,7 +117,7 @@ namespace Melteria.XsfClient.Modules.Profile
                 else if (type == typeof(float)) array.Add((float)val);
                 else if (type == typeof(string)) array.Add((string)val);
                 else if (type == typeof(bool)) array.Add((bool)val);
-                else if (type == typeof(long)) array.Add((float)(long)val);
+                else if (type == typeof(long)) array.Add(new JSONObject(JSONObject.Type.NUMBER) { n = (long)val });
             }
 
             jop.AddField("val", array);
