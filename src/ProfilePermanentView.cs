@@ -49,7 +49,7 @@ public class ProfilePermanentView : MonoBehaviour
         {
             if (_curentTime.TotalSeconds > 0)
             {
-                _timeLabel.text = System.String.Format("{0:D2}:{1:D2}:{2:D2}", _curentTime.Hours, _curentTime.Minutes, _curentTime.Seconds);
+                _timeLabel.text = System.String.Format("{0:D2}:{1:D2}:{2:D2}", (int)_curentTime.TotalHours, _curentTime.Minutes, _curentTime.Seconds);
 
                 // Subtracts real time since the previous frame, so the countdown keeps pace with
                 // wall time regardless of frame rate.
