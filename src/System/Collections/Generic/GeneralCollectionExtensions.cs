@@ -71,7 +71,7 @@ namespace System.Collections.Generic
             }
 
             // Only growing needs Add, so this is reached after the overwrite loop has already run.
-            if (list.IsReadOnly)
+            if (list.Count < finalCount && list.IsReadOnly)
             {
                 throw new InvalidOperationException("Caanot modify read-only list");
             }
