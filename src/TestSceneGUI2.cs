@@ -13,14 +13,19 @@ public class TestSceneGUI2 : MonoBehaviour
 
     private int _buttonDistance = 140;
     /// <summary>
-    /// Screen.width is read once when the component is constructed, so later resolution changes are
+    /// Screen.width is read once when the component awakes, so later resolution changes are
     /// not reflected.
     /// </summary>
-    private int _buttonWidth = Screen.width / 3; // width for button
+    private int _buttonWidth; // width for button
     private int _buttonHeigt = 120;
 
     private string _stringToEdit = String.Empty;
     private string _urlToEdit = String.Empty;
+
+    private void Awake()
+    {
+        _buttonWidth = Screen.width / 3;
+    }
 
     private void OnGUI()
     {
