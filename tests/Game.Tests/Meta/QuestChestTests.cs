@@ -126,6 +126,31 @@ namespace Game.Tests.Meta
             Assert.Equal(ChestState.ReadyToApplyReward, again.State.Value);
             Quit(next);
         }
+
+        [Fact]
+        public void AChainWhoseRewardWasTakenGivesNoSecondRewardAfterTheNextStart()
+        {
+            var game = Boot();
+            Post(new LevelProgressChangeMessage(11, "Level 11", 3, 1500));
+            var chain = game.QuestManager.QuestController.CurrentChainQuest;
+            Birds(BirdColor.Red, 30);
+            for (int i = 0; i < 5; i++)
+                Post(new CollectElectroBirdEventMessage(1));
+            Birds(BirdColor.Blue, 3);
+            chain.ApplyReward();
+            Assert.Equal(5, Rubies());
+            Post(new ApplicationPauseMessage(true));
+            Quit(game);
+
+            // The next start restores the first chain as closed: its reward is not ready again.
+            var next = Boot();
+            var restored = next.QuestManager.QuestController.ChainQuests[0];
+            Assert.Equal(QuestStates.Closed, restored.ChainState.Value);
+            restored.ApplyReward();
+            Assert.Equal(5, Rubies());
+            Quit(next);
+        }
+
         // The second launch opens the map; level 11 won there starts the quest by its trigger. The event's
         // tutorial (two taps) and the map's level-button tutorial (tapping level 1) come first in the queue.
         private static IGameController MapWithQuest(global::Game.Tests.Support.GameRun run)
