@@ -92,6 +92,19 @@ namespace Game.Tests.DailyBonus
                 Assert.Contains("[Ad network stand-in] ShowFullScreenAd(RewardVideo)", run.Log);
                 Assert.False(BonusShown());
                 Assert.Equal(before + 100, Coins());
+                Assert.True(run.StepUntil(() => !Shown(ChallengeCollectionTests.Announcement), 10f), run.Screen());
+                Assert.True(run.StepUntil(() => Shown("OfferNewsView"), 5f), run.Screen());
+                run.Click("OfferNewsView/_btnClose");
+                run.Step(10);
+
+                // The next day's bonus, claimed without a video, is given once: one bomb.
+                Singleton<DailyBonusController>.Instance.TestNextDay();
+                run.Pause();
+                run.Resume();
+                Assert.True(run.StepUntil(BonusShown, 10f), run.Screen());
+                run.Click("DailyBonusView/_btnClaimAward");
+                run.Step(10);
+                Assert.Equal("+1", ChallengeCollectionTests.Announced("Add"));
             }
             finally
             {
