@@ -180,5 +180,28 @@ namespace Game.Tests.Game
                 run.Delete();
             }
         }
+
+        // Extra shots (a medic bird's, ShotCounter.ApplyExtraBirds) still being counted in when the level
+        // starts anew: the new round's extra shots are counted in.
+        [Fact]
+        public void ExtraShotsAreAddedAfterARestartThatCutEarlierOnesShort()
+        {
+            GameRun run = BootToLevelOne();
+            try
+            {
+                run.Key(KeyCode.R);
+                run.Step(60);
+                ShotCounter.Instance.ApplyExtraBirds(3, false);
+                run.Click("GameViewController/_loadOutView/_playButton");
+                Assert.True(run.StepUntil(() => ShotCounter.Instance.GetCounter() == 23, 20));
+
+                ShotCounter.Instance.ApplyExtraBirds(2, false);
+                Assert.True(run.StepUntil(() => ShotCounter.Instance.GetCounter() == 25, 5), "shots " + ShotCounter.Instance.GetCounter());
+            }
+            finally
+            {
+                run.Delete();
+            }
+        }
     }
 }
