@@ -3,6 +3,7 @@ using Assets.Scripts.TriggerSystems.EventMessage;
 using BubbleBirds5.Controller;
 using BubbleBirds5.Controller.Game;
 using BubbleBirds5.Game;
+using BubbleBirds5.View.Helpers;
 using BubbleBirds5.View.PlayerLeaderboard;
 using BubbleBirds5.View.Win;
 using CalveVel.Helpers.Singleton;
@@ -151,6 +152,24 @@ namespace Game.Tests.Game
             {
                 run.Key(KeyCode.Q);
                 Assert.True(run.StepUntilScene("(xHD) Menu", 10));
+            }
+            finally
+            {
+                run.Delete();
+            }
+        }
+
+        // The pause menu's free boost button asks whether to watch an ad for the +3 birds.
+        [Fact]
+        public void ThePauseMenusFreeBoostButtonOffersTheAd()
+        {
+            GameRun run = BootToLevelOne();
+            try
+            {
+                run.Click("GameViewController/GameView/GameTopView/_settingsButton");
+                Assert.True(run.StepUntil(() => PauseViewController.Instance.PauseView.Showed, 5));
+                run.Click("PauseViewController/_pauseView/_freeBoostButton");
+                Assert.True(run.StepUntil(() => Singleton<MessageBox>.Instance.IsShow, 5));
             }
             finally
             {
