@@ -53,6 +53,9 @@ namespace Game.Tests.Offers
                 // The shop opens on the offers tab, whose one place holds the starter pack.
                 Assert.True(run.StepUntil(() => GameObject.Find("OffersTab/Content/Anchor/00_ShopItem_starter_pack") != null, 10f), run.Screen());
                 Assert.True(Shown("OffersTab/Content"));
+                // The store's price (the stand-in's 0.99) reaches the pack here and in the coins tab,
+                // which lists the same pack parsed apart.
+                Assert.True(run.StepUntil(() => Object.FindObjectOfType<ShopItemView>().ShopItem.ShopItemInfo.Cost == 0.99f, 10f));
                 // None of the coins tab's packs shows beside it; that tab's table shows its three.
                 Assert.Single(Object.FindObjectsOfType<ShopItemView>());
                 run.Click("CoinsTab/_tabBtn");
@@ -60,6 +63,7 @@ namespace Game.Tests.Offers
                 ShopItemView[] packs = Object.FindObjectsOfType<ShopItemView>();
                 Assert.Equal(3, packs.Length);
                 Assert.All(packs, pack => Assert.Equal("Table", pack.transform.parent.name));
+                Assert.Equal(0.99f, Assert.Single(packs, pack => pack.ShopItem.Id == "starter_pack").ShopItem.ShopItemInfo.Cost);
             }
             finally
             {
