@@ -80,5 +80,18 @@ namespace Game.Tests.Social
                 Assert.False(shared);
             }
         }
+
+        // A share done outside a level, as from the challenge window on the map, where no level is current.
+        [Fact]
+        public void AShareOutsideALevelIsLogged()
+        {
+            FB.TestReset();
+            using (GameRun run = SocialStart.Start())
+            {
+                Assert.Null(LevelController.Instance.CurrentLevel);
+                global::Controller.AnalyticsController.Instance.LogFacebookSharing("challenge_window");
+                Assert.Contains(run.Log, l => l.Contains("LogFacebookSharing - OK, location - challenge_window"));
+            }
+        }
     }
 }
