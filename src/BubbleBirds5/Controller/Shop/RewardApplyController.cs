@@ -500,47 +500,33 @@ namespace BubbleBirds5.Controller.Shop
         [ContextMenu("AddTestInvenotry")]
         private void AddTestInvenotry()
         {
-            int type1 = (int)TypeReward.InventorySprout;
-            int num1 = 50;
             InfoApplyReward info1 = new InfoApplyReward();
             info1.CurrentMode = InfoApplyReward.ApplyMode.LogicOnly;
-            this.ApplyReward((TypeReward)type1, num1, info1);
+            this.ApplyReward(TypeReward.InventorySprout, 50, info1);
 
-            int type2 = (int)TypeReward.InventoryCocoa;
-            int num2 = 50;
             InfoApplyReward info2 = new InfoApplyReward();
             info2.CurrentMode = InfoApplyReward.ApplyMode.LogicOnly;
-            this.ApplyReward((TypeReward)type2, num2, info2);
+            this.ApplyReward(TypeReward.InventoryCocoa, 50, info2);
 
-            int type3 = (int)TypeReward.InventoryWater;
-            int num3 = 50;
             InfoApplyReward info3 = new InfoApplyReward();
             info3.CurrentMode = InfoApplyReward.ApplyMode.LogicOnly;
-            this.ApplyReward((TypeReward)type3, num3, info3);
+            this.ApplyReward(TypeReward.InventoryWater, 50, info3);
 
-            int type4 = (int)TypeReward.InventoryHammer;
-            int num4 = 50;
             InfoApplyReward info4 = new InfoApplyReward();
             info4.CurrentMode = InfoApplyReward.ApplyMode.LogicOnly;
-            this.ApplyReward((TypeReward)type4, num4, info4);
+            this.ApplyReward(TypeReward.InventoryHammer, 50, info4);
 
-            int type5 = (int)TypeReward.InventoryLumber;
-            int num5 = 50;
             InfoApplyReward info5 = new InfoApplyReward();
             info5.CurrentMode = InfoApplyReward.ApplyMode.LogicOnly;
-            this.ApplyReward((TypeReward)type5, num5, info5);
+            this.ApplyReward(TypeReward.InventoryLumber, 50, info5);
 
-            int type6 = (int)TypeReward.InventoryBerries;
-            int num6 = 50;
             InfoApplyReward info6 = new InfoApplyReward();
             info6.CurrentMode = InfoApplyReward.ApplyMode.LogicOnly;
-            this.ApplyReward((TypeReward)type6, num6, info6);
+            this.ApplyReward(TypeReward.InventoryBerries, 50, info6);
 
-            int type7 = (int)TypeReward.InventoryEasterEgg;
-            int num7 = 50;
             InfoApplyReward info7 = new InfoApplyReward();
             info7.CurrentMode = InfoApplyReward.ApplyMode.LogicOnly;
-            this.ApplyReward((TypeReward)type7, num7, info7);
+            this.ApplyReward(TypeReward.InventoryEasterEgg, 50, info7);
         }
     }
 }
