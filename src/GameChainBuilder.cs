@@ -182,10 +182,10 @@ public class GameChainBuilder : IGameChainBuilder
 		{
 			_chainUtils.GetChain(5)[0]
 		};
-		List<Color> list2 = new List<Color>();
+		List<Color> filledColors = new List<Color>();
 		GameElementRainbow gameElementRainbow = (GameElementRainbow)Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[0]);
 		List<GameBoardPoint> occupiedPositions = Singleton<GameUtils>.Instance.GetOccupiedPositions(list[0], ElementState.Default);
-		List<GameElementBase> list3 = new List<GameElementBase>();
+		List<GameElementBase> neighbours = new List<GameElementBase>();
 		int count = occupiedPositions.Count;
 		if (count > 0)
 		{
@@ -230,11 +230,11 @@ public class GameChainBuilder : IGameChainBuilder
 			for (int j = 0; j < count; j++)
 			{
 				GameElementBase elementByCoordinates = Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[j]);
-				if (!list3.Contains(elementByCoordinates))
+				if (!neighbours.Contains(elementByCoordinates))
 				{
-					list3.Add(elementByCoordinates);
+					neighbours.Add(elementByCoordinates);
 				}
-				bool flag = false;
+				bool hasColor = false;
 				Color item = Color.Undefined;
 				// Chain-linked or already matched neighbours give no colour. Lightning birds and
 				// chain-locked neighbours become blow-up candidates.
@@ -250,7 +250,7 @@ public class GameChainBuilder : IGameChainBuilder
 						if ((bool)gameElementColored && gameElementColored.MatchColor != Color.Undefined)
 						{
 							item = gameElementColored.MatchColor;
-							flag = true;
+							hasColor = true;
 						}
 					}
 					else if (elementByCoordinates.Type == ElementType.BossX7)
@@ -259,17 +259,17 @@ public class GameChainBuilder : IGameChainBuilder
 						if ((bool)gameElementBoss && gameElementBoss.Color != Color.Undefined)
 						{
 							item = gameElementBoss.Color;
-							flag = true;
+							hasColor = true;
 						}
 					}
 				}
 				// Each colour is flood-filled only once per rainbow, however many neighbours carry
 				// it.
-				if (!flag || list2.Contains(item))
+				if (!hasColor || filledColors.Contains(item))
 				{
 					continue;
 				}
-				list2.Add(item);
+				filledColors.Add(item);
 				Singleton<GameUtils>.Instance.UnionLists(list, BuildColorChain(_chainUtils.GetChain(5)[0], item));
 				if (list.Count > 2)
 				{
@@ -304,23 +304,23 @@ public class GameChainBuilder : IGameChainBuilder
 				gameElementRainbow.State = ElementState.Matched;
 			}
 		}
-		int count2 = list3.Count;
-		for (int k = 0; k < count2; k++)
+		int neighbourCount = neighbours.Count;
+		for (int k = 0; k < neighbourCount; k++)
 		{
 			// State 0 is Default. Untouched neighbours in these type ranges are blown up and
 			// recorded as mock matches, so they later finish as matched.
-			if (list3[k].State != 0)
+			if (neighbours[k].State != 0)
 			{
 				continue;
 			}
-			ElementType type = list3[k].Type;
+			ElementType type = neighbours[k].Type;
 			if ((type != ElementType.BirdSpike && type > ElementType.BoltlessBolt && type <= ElementType.BirdLightning) || type >= ElementType.Wall)
 			{
-				if (!_chainUtils.GetChain(4).Contains(list3[k].Center))
+				if (!_chainUtils.GetChain(4).Contains(neighbours[k].Center))
 				{
-					_chainUtils.AddChainElement(list3[k].Center, 4);
-					_mockMatch.Add(list3[k].Center);
-					list3[k].State = ElementState.Blownup;
+					_chainUtils.AddChainElement(neighbours[k].Center, 4);
+					_mockMatch.Add(neighbours[k].Center);
+					neighbours[k].State = ElementState.Blownup;
 					// Blowing anything up cancels the rainbow's update-in-place.
 					if (gameElementRainbow.ShouldUpdate)
 					{

@@ -163,19 +163,19 @@ namespace CalveVel.Helpers.Log
 
         private void AddLogItem(LogType type, string text)
         {
-            int num;
-            int num2;
+            int excessCount;
+            int i;
             // The check runs before the new label is added, so the list can reach one past the cap
             // before trimming starts.
             if (_logItems.Count > _maxLogItems)
             {
-                num = _logItems.Count - _maxLogItems;
-                for (num2 = 0; num2 < num; num2++)
+                excessCount = _logItems.Count - _maxLogItems;
+                for (i = 0; i < excessCount; i++)
                 {
                     // Each removal shifts the later entries down while the index still advances,
                     // so this loop skips every other old label.
-                    Destroy(_logItems[num2].cachedGameObject);
-                    _logItems.RemoveAt(num2);
+                    Destroy(_logItems[i].cachedGameObject);
+                    _logItems.RemoveAt(i);
                 }
             }
 
@@ -204,9 +204,9 @@ namespace CalveVel.Helpers.Log
 
             // Names count down from the newest entry, e.g. with three items the first gets "log
             // 0003" and the last "log 0001", so the table's name sort keeps their order.
-            for (num2 = 0; num2 < _logItems.Count; num2++)
+            for (i = 0; i < _logItems.Count; i++)
             {
-                _logItems[num2].name = string.Format("log {0}", (_logItems.Count - num2).ToString("0000"));
+                _logItems[i].name = string.Format("log {0}", (_logItems.Count - i).ToString("0000"));
             }
             UpdatePanel();
         }
@@ -237,10 +237,10 @@ namespace CalveVel.Helpers.Log
                 _fps = 0;
             }
             // Instantaneous rate for this frame, e.g. a delta of 0.02 s gives 50.
-            int num = (int)(1 / UnityEngine.Time.deltaTime);
+            int frameFps = (int)(1 / UnityEngine.Time.deltaTime);
             // Incremental mean: with a running average of 60 over 2 frames and a new 30, the
             // result is (120 + 30) / 3 = 50.
-            _fps = (int)((float)(_fps * _fpsCount + num) / (float)(_fpsCount + 1));
+            _fps = (int)((float)(_fps * _fpsCount + frameFps) / (float)(_fpsCount + 1));
             _fpsCount++;
 
             if (_fps < _minFPS) {

@@ -104,18 +104,18 @@ namespace CalveVel.Helpers.Time
         {
             StringBuilder str = new StringBuilder();
             int qty = countValue;
-            bool flag = false;
+            bool started = false;
             int v;
             bool isNull;
 
             //Days
             v = timer.Days;
             isNull = v == 0;
-            if (!isNull || flag)
+            if (!isNull || started)
             {
                 if (qty > 0)
                 {
-                    flag = true;
+                    started = true;
                     str.Append(string.Format("{0}{1}", v, ShortLocalizeDays));
                     qty--;
                 }
@@ -124,7 +124,7 @@ namespace CalveVel.Helpers.Time
             //Hours
             v = timer.Hours;
             isNull = v == 0;
-            if (!isNull || flag)
+            if (!isNull || started)
             {
                 if (qty > 0)
                 {
@@ -132,12 +132,12 @@ namespace CalveVel.Helpers.Time
                     // units.
                     if (!removeNullValue || !isNull)
                     {
-                        if (flag)
+                        if (started)
                             str.Append(" ");
                         str.Append(string.Format("{0}{1}", v, ShortLocalizeHours));
                     }
 
-                    flag = true;
+                    started = true;
                     qty--;
                 }
             }
@@ -145,18 +145,18 @@ namespace CalveVel.Helpers.Time
             //Minutes
             v = timer.Minutes;
             isNull = v == 0;
-            if (!isNull || flag)
+            if (!isNull || started)
             {
                 if (qty > 0)
                 {
                     if (!removeNullValue || !isNull)
                     {
-                        if (flag)
+                        if (started)
                             str.Append(" ");
                         str.Append(string.Format("{0}{1}", v, ShortLocalizeMin));
                     }
 
-                    flag = true;
+                    started = true;
                     qty--;
                 }
             }
@@ -164,18 +164,18 @@ namespace CalveVel.Helpers.Time
             //Seconds
             v = timer.Seconds;
             isNull = v == 0;
-            if (!isNull || flag)
+            if (!isNull || started)
             {
                 if (qty > 0)
                 {
                     if (!removeNullValue || !isNull)
                     {
-                        if (flag)
+                        if (started)
                             str.Append(" ");
                         str.Append(string.Format("{0}{1}", v, ShortLocalizeSec));
                     }
 
-                    flag = true;
+                    started = true;
                     qty--;
                 }
             }
@@ -210,15 +210,15 @@ namespace CalveVel.Helpers.Time
             StringBuilder str = new StringBuilder();
 
             int qty = countValue;
-            bool flag = false;
+            bool started = false;
             //Hours
             int value = (int) timer.TotalHours;
 
-            if (value > 0 || flag)
+            if (value > 0 || started)
             {
                 if (qty > 0)
                 {
-                    flag = true;
+                    started = true;
                     // Only the first field printed is unpadded; later fields get two digits.
                     str.Append(string.Format(qty != countValue ? "{0:00}" : "{0}", value));
                     qty--;
@@ -229,11 +229,11 @@ namespace CalveVel.Helpers.Time
             }
 
             value = timer.Minutes;
-            if (value >= 0 || flag)
+            if (value >= 0 || started)
             {
                 if (qty > 0)
                 {
-                    flag = true;
+                    started = true;
                     str.Append(string.Format(qty != countValue ? "{0:00}" : "{0}", value));
                     qty--;
 
@@ -243,11 +243,11 @@ namespace CalveVel.Helpers.Time
             }
 
             value = timer.Seconds;
-            if (value >= 0 || flag)
+            if (value >= 0 || started)
             {
                 if (qty > 0)
                 {
-                    flag = true;
+                    started = true;
                     str.Append(string.Format(qty != countValue ? "{0:00}" : "{0}", value));
                     qty--;
                 }
