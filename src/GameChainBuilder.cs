@@ -10,6 +10,7 @@ using UnityEngine;
 using CalveVel.Helpers.Singleton;
 using Melteria.Logger.Logic.LogProvider;
 using Color = BubbleBirds5.Model.Game.Birds.Color;
+using ChainType = GameChainConsts.ChainType;
 
 /// <summary>
 /// Builds one chain type per call from the candidate and chain lists held by the chain utils, then
@@ -49,22 +50,22 @@ public class GameChainBuilder : IGameChainBuilder
 		_logger.LogFormat(this, "<color=orange>GameChainBuilder buildChain {0}</color>", (GameChainConsts.ChainType)chainType);
 		switch (chainType)
 		{
-		case 5:
+		case (int)ChainType.Matched:
 			BuildMatchChain();
 			break;
-		case 4:
+		case (int)ChainType.Blownup:
 			BuildBlowupDestroyChain(true);
 			break;
-		case 3:
+		case (int)ChainType.Destroyed:
 			BuildBlowupDestroyChain(false);
 			break;
-		case 6:
+		case (int)ChainType.PreModify:
 			BuildModifyChain(true);
 			break;
-		case 7:
+		case (int)ChainType.PostModify:
 			BuildModifyChain(false);
 			break;
-		case 2:
+		case (int)ChainType.Dropped:
 			BuildDropChain();
 			break;
 		}
@@ -74,87 +75,87 @@ public class GameChainBuilder : IGameChainBuilder
 	{
 		// Copy chain 8 before clearing it, because ClearChain empties the list that GetChain
 		// returned.
-		_mockMatch = new List<GameBoardPoint>(_chainUtils.GetChain(8));
-		_chainUtils.ClearChain(8);
+		_mockMatch = new List<GameBoardPoint>(_chainUtils.GetChain((int)GameChainConsts.SecondaryChainType.MockMatched));
+		_chainUtils.ClearChain((int)GameChainConsts.SecondaryChainType.MockMatched);
 		_logger.Log(this, "GameChainBuilder BuildMatchChain");
-		if (_chainUtils.GetChainCount(5) > 0)
+		if (_chainUtils.GetChainCount((int)ChainType.Matched) > 0)
 		{
 			// A rainbow at the head of the match chain takes its own path and returns before the
 			// normal colour match runs.
-			if ((bool)Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[0]) && Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[0]).Type == ElementType.BirdRainbow)
+			if ((bool)Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[0]) && Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[0]).Type == ElementType.BirdRainbow)
 			{
 				BuildMatchRainbow();
 				return;
 			}
 			// Candidates of type 1 are saved and cleared here, then re-added after the match so
 			// that points the match absorbed are not updated twice.
-			List<GameBoardPoint> list = new List<GameBoardPoint>(_chainUtils.GetCandidates(1));
-			_chainUtils.ClearCandidates(1);
-			for (int i = 0; i < _chainUtils.GetChainCount(5); i++)
+			List<GameBoardPoint> list = new List<GameBoardPoint>(_chainUtils.GetCandidates((int)ChainType.Updated));
+			_chainUtils.ClearCandidates((int)ChainType.Updated);
+			for (int i = 0; i < _chainUtils.GetChainCount((int)ChainType.Matched); i++)
 			{
-				if ((bool)Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[i]))
+				if ((bool)Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[i]))
 				{
 					Color expectColor2 = Color.Undefined;
-					GameElementColored gameElementColored = Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[i]) as GameElementColored;
+					GameElementColored gameElementColored = Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[i]) as GameElementColored;
 					if ((bool)gameElementColored && gameElementColored.MatchColor != Color.Undefined)
 					{
 						expectColor2 = gameElementColored.MatchColor;
 					}
-					else if (i + 1 < _chainUtils.GetChainCount(5))
+					else if (i + 1 < _chainUtils.GetChainCount((int)ChainType.Matched))
 					{
-						gameElementColored = (Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[i + 1]) as GameElementColored);
+						gameElementColored = (Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[i + 1]) as GameElementColored);
 						if ((bool)gameElementColored && gameElementColored.MatchColor != Color.Undefined)
 						{
 							expectColor2 = gameElementColored.MatchColor;
 						}
-						_chainUtils.GetChain(5).RemoveAt(i);
+						_chainUtils.GetChain((int)ChainType.Matched).RemoveAt(i);
 					}
 					if (expectColor2 != Color.Undefined)
 					{
 						// The list grows while it is being iterated, so the loop condition
 						// re-reads the count and newly matched points are expanded in turn.
-						_chainUtils.UnionChainList(Singleton<GameUtils>.Instance.GetMatchPositions(_chainUtils.GetChain(5)[i], expectColor2), 5);
+						_chainUtils.UnionChainList(Singleton<GameUtils>.Instance.GetMatchPositions(_chainUtils.GetChain((int)ChainType.Matched)[i], expectColor2), (int)ChainType.Matched);
 					}
 				}
 			}
 			// Fewer than three matched points is not a match. The chain and the type 1 candidates
 			// are reset instead.
-			if (_chainUtils.GetChainCount(5) < 3)
+			if (_chainUtils.GetChainCount((int)ChainType.Matched) < 3)
 			{
-				_chainUtils.ClearAndResetChain(_chainUtils.GetChain(5), true);
-				_chainUtils.ClearAndResetChain(_chainUtils.GetCandidates(1), true);
+				_chainUtils.ClearAndResetChain(_chainUtils.GetChain((int)ChainType.Matched), true);
+				_chainUtils.ClearAndResetChain(_chainUtils.GetCandidates((int)ChainType.Updated), true);
 			}
 			else
 			{
-				_chainUtils.UnionChainCandidateList(1);
+				_chainUtils.UnionChainCandidateList((int)ChainType.Updated);
 				// A matched boss with more than 1 heal point stays on the board, so its centre is
 				// removed from the match chain.
 				if ((bool)Singleton<GameBoardManager>.Instance.GetBossReference() && Singleton<GameBoardManager>.Instance.GetBossReference().State == ElementState.Matched && Singleton<GameBoardManager>.Instance.GetBossReference().GetHealPoints() > 1)
 				{
-					_chainUtils.GetChain(5).Remove(Singleton<GameBoardManager>.Instance.GetBossReference().Center);
+					_chainUtils.GetChain((int)ChainType.Matched).Remove(Singleton<GameBoardManager>.Instance.GetBossReference().Center);
 				}
 			}
 			foreach (GameBoardPoint item in list)
 			{
 				// Only points that were not matched and whose state is still Updated or lower go
 				// back to the Updated chain.
-				if (!_chainUtils.GetChain(5).Contains(item) && Singleton<GameUtils>.Instance.GetElementByCoordinates(item).State <= ElementState.Updated)
+				if (!_chainUtils.GetChain((int)ChainType.Matched).Contains(item) && Singleton<GameUtils>.Instance.GetElementByCoordinates(item).State <= ElementState.Updated)
 				{
-					_chainUtils.AddChainElement(item, 1);
+					_chainUtils.AddChainElement(item, (int)ChainType.Updated);
 				}
 			}
-			_chainUtils.ClearCandidates(1);
+			_chainUtils.ClearCandidates((int)ChainType.Updated);
 		}
 		bool needCheck = false;
 		Color color = Color.Undefined;
-		int chainCount = _chainUtils.GetChainCount(5);
+		int chainCount = _chainUtils.GetChainCount((int)ChainType.Matched);
 		if (chainCount > 0)
 		{
 			// The first coloured element found in the match chain sets the colour that
 			// neighbouring ice takes on.
 			for (int j = 0; !needCheck && j < chainCount; j++)
 			{
-				GameElementBase elementByCoordinates = Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[j]);
+				GameElementBase elementByCoordinates = Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[j]);
 				if ((bool)elementByCoordinates && elementByCoordinates is GameElementColored)
 				{
 					color = (elementByCoordinates as GameElementColored).MatchColor;
@@ -165,9 +166,9 @@ public class GameChainBuilder : IGameChainBuilder
 				}
 			}
 		}
-		SetModifyType2Candidates(5, color, needCheck);
-		_logger.LogFormat(this, "<color=orange>Match chain = {0}</color>", _chainUtils.GetChainCount(5));
-		Singleton<GameEventManager>.Instance.ReportChainBuildComplete(5);
+		SetModifyType2Candidates((int)ChainType.Matched, color, needCheck);
+		_logger.LogFormat(this, "<color=orange>Match chain = {0}</color>", _chainUtils.GetChainCount((int)ChainType.Matched));
+		Singleton<GameEventManager>.Instance.ReportChainBuildComplete((int)ChainType.Matched);
 	}
 
 	/// <summary>
@@ -176,14 +177,14 @@ public class GameChainBuilder : IGameChainBuilder
 	/// </summary>
 	private void BuildMatchRainbow()
 	{
-		_chainUtils.UnionChainCandidateList(1);
-		_chainUtils.ClearCandidates(1);
+		_chainUtils.UnionChainCandidateList((int)ChainType.Updated);
+		_chainUtils.ClearCandidates((int)ChainType.Updated);
 		List<GameBoardPoint> list = new List<GameBoardPoint>
 		{
-			_chainUtils.GetChain(5)[0]
+			_chainUtils.GetChain((int)ChainType.Matched)[0]
 		};
 		List<Color> filledColors = new List<Color>();
-		GameElementRainbow gameElementRainbow = (GameElementRainbow)Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[0]);
+		GameElementRainbow gameElementRainbow = (GameElementRainbow)Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[0]);
 		List<GameBoardPoint> occupiedPositions = Singleton<GameUtils>.Instance.GetOccupiedPositions(list[0], ElementState.Default);
 		List<GameElementBase> neighbours = new List<GameElementBase>();
 		int count = occupiedPositions.Count;
@@ -242,7 +243,7 @@ public class GameChainBuilder : IGameChainBuilder
 				{
 					if (elementByCoordinates.Type == ElementType.BirdLightning || elementByCoordinates.GetModifierState(GameComponentType.ChainLock) == GameComponentState.Active)
 					{
-						_chainUtils.AddCandidateElement(elementByCoordinates.Center, 4);
+						_chainUtils.AddCandidateElement(elementByCoordinates.Center, (int)ChainType.Blownup);
 					}
 					if (elementByCoordinates.Type == ElementType.Default || elementByCoordinates.Type == ElementType.BirdCaged || elementByCoordinates.Type == ElementType.BirdMedic)
 					{
@@ -270,11 +271,11 @@ public class GameChainBuilder : IGameChainBuilder
 					continue;
 				}
 				filledColors.Add(item);
-				Singleton<GameUtils>.Instance.UnionLists(list, BuildColorChain(_chainUtils.GetChain(5)[0], item));
+				Singleton<GameUtils>.Instance.UnionLists(list, BuildColorChain(_chainUtils.GetChain((int)ChainType.Matched)[0], item));
 				if (list.Count > 2)
 				{
-					_chainUtils.UnionChainCandidateList(1);
-					_chainUtils.GetCandidates(1).Clear();
+					_chainUtils.UnionChainCandidateList((int)ChainType.Updated);
+					_chainUtils.GetCandidates((int)ChainType.Updated).Clear();
 				}
 			}
 		}
@@ -284,41 +285,41 @@ public class GameChainBuilder : IGameChainBuilder
 			{
 				list.Remove(Singleton<GameBoardManager>.Instance.GetBossReference().Center);
 			}
-			IGameChainItem chainItem = _chainUtils.GetChainItem(5);
+			IGameChainItem chainItem = _chainUtils.GetChainItem((int)ChainType.Matched);
 			chainItem.SetChain(list);
-			Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain(5)[0]).State = ElementState.Matched;
+			Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[0]).State = ElementState.Matched;
 		}
 		else
 		{
 			// A failed rainbow either updates in place when ShouldUpdate is set, or is matched
 			// alone.
-			_chainUtils.ClearChain(5);
+			_chainUtils.ClearChain((int)ChainType.Matched);
 			if (gameElementRainbow.ShouldUpdate)
 			{
-				_chainUtils.AddChainElement(gameElementRainbow.Center, 1);
+				_chainUtils.AddChainElement(gameElementRainbow.Center, (int)ChainType.Updated);
 				gameElementRainbow.State = ElementState.Updated;
 			}
 			else
 			{
-				_chainUtils.AddChainElement(gameElementRainbow.Center, 5);
+				_chainUtils.AddChainElement(gameElementRainbow.Center, (int)ChainType.Matched);
 				gameElementRainbow.State = ElementState.Matched;
 			}
 		}
 		int neighbourCount = neighbours.Count;
 		for (int k = 0; k < neighbourCount; k++)
 		{
-			// State 0 is Default. Untouched neighbours in these type ranges are blown up and
-			// recorded as mock matches, so they later finish as matched.
-			if (neighbours[k].State != 0)
+			// Untouched neighbours in these type ranges are blown up and recorded as mock matches, so
+			// they later finish as matched.
+			if (neighbours[k].State != ElementState.Default)
 			{
 				continue;
 			}
 			ElementType type = neighbours[k].Type;
 			if ((type != ElementType.BirdSpike && type > ElementType.BoltlessBolt && type <= ElementType.BirdLightning) || type >= ElementType.Wall)
 			{
-				if (!_chainUtils.GetChain(4).Contains(neighbours[k].Center))
+				if (!_chainUtils.GetChain((int)ChainType.Blownup).Contains(neighbours[k].Center))
 				{
-					_chainUtils.AddChainElement(neighbours[k].Center, 4);
+					_chainUtils.AddChainElement(neighbours[k].Center, (int)ChainType.Blownup);
 					_mockMatch.Add(neighbours[k].Center);
 					neighbours[k].State = ElementState.Blownup;
 					// Blowing anything up cancels the rainbow's update-in-place.
@@ -330,12 +331,12 @@ public class GameChainBuilder : IGameChainBuilder
 			}
 		}
 		// The rainbow itself joins the mock matches whenever it affected anything.
-		if (_mockMatch.Count > 0 || _chainUtils.GetChainCount(5) > 0)
+		if (_mockMatch.Count > 0 || _chainUtils.GetChainCount((int)ChainType.Matched) > 0)
 		{
 			_mockMatch.Add(gameElementRainbow.Center);
 		}
-		SetModifyType2Candidates(5, gameElementRainbow.ExpectColor, list.Count > 2);
-		Singleton<GameEventManager>.Instance.ReportChainBuildComplete(5);
+		SetModifyType2Candidates((int)ChainType.Matched, gameElementRainbow.ExpectColor, list.Count > 2);
+		Singleton<GameEventManager>.Instance.ReportChainBuildComplete((int)ChainType.Matched);
 	}
 
 	/// <summary>
@@ -364,7 +365,7 @@ public class GameChainBuilder : IGameChainBuilder
 			return list;
 		}
 		_chainUtils.ClearAndResetChain(list, false);
-		_chainUtils.ClearAndResetChain(_chainUtils.GetCandidates(1), true);
+		_chainUtils.ClearAndResetChain(_chainUtils.GetCandidates((int)ChainType.Updated), true);
 		return null;
 	}
 
@@ -400,7 +401,7 @@ public class GameChainBuilder : IGameChainBuilder
 							_mockMatch.Add(gameElementBase.Center);
 						}
 						gameElementBase.State = ElementState.Blownup;
-						_chainUtils.AddChainElement(gameElementBase.Center, 4);
+						_chainUtils.AddChainElement(gameElementBase.Center, (int)ChainType.Blownup);
 					}
 				}
 			}
@@ -413,11 +414,11 @@ public class GameChainBuilder : IGameChainBuilder
 		SetModifyType2Candidates((int)chainType);
 		if (!blowup)
 		{
-			_logger.LogFormat(this, "<color=orange>Destroyed chain = {0}</color>", _chainUtils.GetChainCount(3));
+			_logger.LogFormat(this, "<color=orange>Destroyed chain = {0}</color>", _chainUtils.GetChainCount((int)ChainType.Destroyed));
 		}
 		else
 		{
-			_logger.LogFormat(this, "<color=orange>Blownup chain = {0}</color>", _chainUtils.GetChainCount(4));
+			_logger.LogFormat(this, "<color=orange>Blownup chain = {0}</color>", _chainUtils.GetChainCount((int)ChainType.Blownup));
 		}
 		Singleton<GameEventManager>.Instance.ReportChainBuildComplete((int)chainType);
 	}
@@ -429,26 +430,26 @@ public class GameChainBuilder : IGameChainBuilder
 		{
 			// The pre-modify pass checks the candidates plus the Destroyed, Blownup and Matched
 			// chains (3 to 5) for cloud-covered elements.
-			int num = 6;
-			CheckModifiedBirds(_chainUtils.GetCandidates(6));
+			int num = (int)ChainType.PreModify;
+			CheckModifiedBirds(_chainUtils.GetCandidates((int)ChainType.PreModify));
 			for (int i = 0; i < 3; i++)
 			{
-				int chainType = 3 + i;
+				int chainType = (int)ChainType.Destroyed + i;
 				CheckModifiedBirds(_chainUtils.GetChain(chainType));
 			}
-			_chainUtils.ClearCandidates(6);
-			_logger.LogFormat(this, "<color=orange>ModifyCloudType1 chain = {0}</color>", _chainUtils.GetChainCount(6));
+			_chainUtils.ClearCandidates((int)ChainType.PreModify);
+			_logger.LogFormat(this, "<color=orange>ModifyCloudType1 chain = {0}</color>", _chainUtils.GetChainCount((int)ChainType.PreModify));
 			Singleton<GameEventManager>.Instance.ReportChainBuildComplete(num);
 		}
 		else
 		{
-			int num2 = 7;
+			int num2 = (int)ChainType.PostModify;
 			// The post-modify pass skips points already in chain 6, so a cloud is never modified
 			// twice in one shot.
-			CheckModifiedBirds(_chainUtils.GetCandidates(7), false);
-			CheckModifiedBirds(_chainUtils.GetChain(2), false);
-			_chainUtils.ClearCandidates(7);
-			_logger.LogFormat(this, "<color=orange>ModifyCloudType2 chain = {0}</color>", _chainUtils.GetChainCount(7));
+			CheckModifiedBirds(_chainUtils.GetCandidates((int)ChainType.PostModify), false);
+			CheckModifiedBirds(_chainUtils.GetChain((int)ChainType.Dropped), false);
+			_chainUtils.ClearCandidates((int)ChainType.PostModify);
+			_logger.LogFormat(this, "<color=orange>ModifyCloudType2 chain = {0}</color>", _chainUtils.GetChainCount((int)ChainType.PostModify));
 			Singleton<GameEventManager>.Instance.ReportChainBuildComplete(num2);
 		}
 	}
@@ -456,7 +457,7 @@ public class GameChainBuilder : IGameChainBuilder
 	private void CheckModifiedBirds(List<GameBoardPoint> chain, bool isType1 = true)
 	{
 		_logger.Log(this, "GameChainBuilder CheckModifiedBirds...");
-		int num = (!isType1) ? 7 : 6;
+		int num = (!isType1) ? (int)ChainType.PostModify : (int)ChainType.PreModify;
 		for (int i = 0; i < chain.Count; i++)
 		{
 			GameBoardPoint gameBoardPoint = chain[i];
@@ -469,7 +470,7 @@ public class GameChainBuilder : IGameChainBuilder
 			{
 				if (!isType1)
 				{
-					if (!_chainUtils.GetChain(6).Contains(gameBoardPoint))
+					if (!_chainUtils.GetChain((int)ChainType.PreModify).Contains(gameBoardPoint))
 					{
 						_chainUtils.AddChainElement(gameBoardPoint, num);
 					}
@@ -490,24 +491,24 @@ public class GameChainBuilder : IGameChainBuilder
 	{
 		_logger.Log(this, "GameChainBuilder BuildDropChain");
 		int num = 0;
-		_chainUtils.ClearChain(2);
-		SetDropChainCandidates(_chainUtils.GetChain(5));
-		SetDropChainCandidates(_chainUtils.GetChain(4));
-		SetDropChainCandidates(_chainUtils.GetChain(3));
-		while (_chainUtils.GetCandidatesCount(2) > 0)
+		_chainUtils.ClearChain((int)ChainType.Dropped);
+		SetDropChainCandidates(_chainUtils.GetChain((int)ChainType.Matched));
+		SetDropChainCandidates(_chainUtils.GetChain((int)ChainType.Blownup));
+		SetDropChainCandidates(_chainUtils.GetChain((int)ChainType.Destroyed));
+		while (_chainUtils.GetCandidatesCount((int)ChainType.Dropped) > 0)
 		{
-			if (num < _chainUtils.GetCandidatesCount(2))
+			if (num < _chainUtils.GetCandidatesCount((int)ChainType.Dropped))
 			{
-				num = _chainUtils.GetCandidatesCount(2);
+				num = _chainUtils.GetCandidatesCount((int)ChainType.Dropped);
 			}
 			bool flag = true;
 			List<GameBoardPoint> list = new List<GameBoardPoint>
 			{
-				_chainUtils.GetCandidates(2)[0]
+				_chainUtils.GetCandidates((int)ChainType.Dropped)[0]
 			};
 			// Each group consumes its members from the candidates, so the outer loop ends once
 			// every candidate has been grouped.
-			_chainUtils.GetCandidates(2).Remove(_chainUtils.GetCandidates(2)[0]);
+			_chainUtils.GetCandidates((int)ChainType.Dropped).Remove(_chainUtils.GetCandidates((int)ChainType.Dropped)[0]);
 			for (int i = 0; i < list.Count; i++)
 			{
 				if (flag && !ShouldDrop(list[i]))
@@ -518,16 +519,16 @@ public class GameChainBuilder : IGameChainBuilder
 				int count = occupiedPositions.Count;
 				for (int j = 0; j < count; j++)
 				{
-					if (_chainUtils.GetCandidates(2).Contains(occupiedPositions[j]))
+					if (_chainUtils.GetCandidates((int)ChainType.Dropped).Contains(occupiedPositions[j]))
 					{
-						_chainUtils.GetCandidates(2).Remove(occupiedPositions[j]);
+						_chainUtils.GetCandidates((int)ChainType.Dropped).Remove(occupiedPositions[j]);
 					}
 					if (flag && !ShouldDrop(occupiedPositions[j]))
 					{
 						flag = false;
 						// An anchored group with no candidates left makes further expansion
 						// pointless, so the loop stops early.
-						if (_chainUtils.GetCandidatesCount(2) == 0)
+						if (_chainUtils.GetCandidatesCount((int)ChainType.Dropped) == 0)
 						{
 							i = list.Count;
 							break;
@@ -541,14 +542,14 @@ public class GameChainBuilder : IGameChainBuilder
 			}
 			if (flag)
 			{
-				_chainUtils.UnionChainList(list, 2, 2);
+				_chainUtils.UnionChainList(list, (int)ChainType.Dropped, (int)ElementState.Dropped);
 			}
 		}
-		_logger.LogFormat(this, "<color=orange>Dropped chain = {0}</color>", _chainUtils.GetChainCount(2));
+		_logger.LogFormat(this, "<color=orange>Dropped chain = {0}</color>", _chainUtils.GetChainCount((int)ChainType.Dropped));
 		// Mock matches must move to the match chain only after the drop scan, which treats them as
 		// blown-up holes.
 		ProcessTmpList();
-		Singleton<GameEventManager>.Instance.ReportChainBuildComplete(2);
+		Singleton<GameEventManager>.Instance.ReportChainBuildComplete((int)ChainType.Dropped);
 	}
 
 	private void SetDropChainCandidates(List<GameBoardPoint> elementList)
@@ -562,7 +563,7 @@ public class GameChainBuilder : IGameChainBuilder
 				GameElementBase elementByCoordinates = Singleton<GameUtils>.Instance.GetElementByCoordinates(elementList[i]);
 				if (elementByCoordinates.Type != ElementType.BossX7)
 				{
-					_chainUtils.UnionCandidateList(Singleton<GameUtils>.Instance.GetOccupiedPositions(elementByCoordinates.Center, ElementState.Dropped), 2);
+					_chainUtils.UnionCandidateList(Singleton<GameUtils>.Instance.GetOccupiedPositions(elementByCoordinates.Center, ElementState.Dropped), (int)ChainType.Dropped);
 				}
 			}
 		}
@@ -615,8 +616,8 @@ public class GameChainBuilder : IGameChainBuilder
 	{
 		if (_mockMatch != null && _mockMatch.Count > 0)
 		{
-			List<GameBoardPoint> chain = _chainUtils.GetChain(4);
-			List<GameBoardPoint> chain2 = _chainUtils.GetChain(5);
+			List<GameBoardPoint> chain = _chainUtils.GetChain((int)ChainType.Blownup);
+			List<GameBoardPoint> chain2 = _chainUtils.GetChain((int)ChainType.Matched);
 			foreach (GameBoardPoint item in _mockMatch)
 			{
 				if (chain.Contains(item))
@@ -625,7 +626,7 @@ public class GameChainBuilder : IGameChainBuilder
 				}
 				if (!chain2.Contains(item))
 				{
-					_chainUtils.AddChainElement(item, 5);
+					_chainUtils.AddChainElement(item, (int)ChainType.Matched);
 				}
 			}
 			_mockMatch.Clear();
@@ -638,7 +639,7 @@ public class GameChainBuilder : IGameChainBuilder
 	/// </summary>
 	private void SetModifyType2Candidates(int chainType, Color color = Color.Red, bool needCheck = false)
 	{
-		List<GameBoardPoint> candidates = _chainUtils.GetCandidates(7);
+		List<GameBoardPoint> candidates = _chainUtils.GetCandidates((int)ChainType.PostModify);
 		List<GameBoardPoint> chain = _chainUtils.GetChain(chainType);
 		foreach (GameBoardPoint item in chain)
 		{
@@ -656,7 +657,7 @@ public class GameChainBuilder : IGameChainBuilder
 					if ((bool)elementByCoordinates && elementByCoordinates.Type == ElementType.BirdIce && elementByCoordinates.GetModifierState(GameComponentType.ChainLink) != GameComponentState.Active && elementByCoordinates.State == ElementState.Default)
 					{
 						(elementByCoordinates as GameElementIce).SetExpectColor(color);
-						_chainUtils.AddChainElement(occupiedPositions[i], 1);
+						_chainUtils.AddChainElement(occupiedPositions[i], (int)ChainType.Updated);
 						elementByCoordinates.State = ElementState.Updated;
 					}
 				}
