@@ -82,7 +82,7 @@ public class GameChainBuilder : IGameChainBuilder
 		{
 			// A rainbow at the head of the match chain takes its own path and returns before the
 			// normal colour match runs.
-			if ((bool)Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[0]) && Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[0]).Type == ElementType.BirdRainbow)
+			if (Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[0]) && Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[0]).Type == ElementType.BirdRainbow)
 			{
 				BuildMatchRainbow();
 				return;
@@ -93,18 +93,18 @@ public class GameChainBuilder : IGameChainBuilder
 			_chainUtils.ClearCandidates((int)ChainType.Updated);
 			for (int i = 0; i < _chainUtils.GetChainCount((int)ChainType.Matched); i++)
 			{
-				if ((bool)Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[i]))
+				if (Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[i]))
 				{
 					Color expectColor2 = Color.Undefined;
 					GameElementColored gameElementColored = Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[i]) as GameElementColored;
-					if ((bool)gameElementColored && gameElementColored.MatchColor != Color.Undefined)
+					if (gameElementColored && gameElementColored.MatchColor != Color.Undefined)
 					{
 						expectColor2 = gameElementColored.MatchColor;
 					}
 					else if (i + 1 < _chainUtils.GetChainCount((int)ChainType.Matched))
 					{
 						gameElementColored = (Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[i + 1]) as GameElementColored);
-						if ((bool)gameElementColored && gameElementColored.MatchColor != Color.Undefined)
+						if (gameElementColored && gameElementColored.MatchColor != Color.Undefined)
 						{
 							expectColor2 = gameElementColored.MatchColor;
 						}
@@ -130,7 +130,7 @@ public class GameChainBuilder : IGameChainBuilder
 				_chainUtils.UnionChainCandidateList((int)ChainType.Updated);
 				// A matched boss with more than 1 heal point stays on the board, so its centre is
 				// removed from the match chain.
-				if ((bool)Singleton<GameBoardManager>.Instance.GetBossReference() && Singleton<GameBoardManager>.Instance.GetBossReference().State == ElementState.Matched && Singleton<GameBoardManager>.Instance.GetBossReference().GetHealPoints() > 1)
+				if (Singleton<GameBoardManager>.Instance.GetBossReference() && Singleton<GameBoardManager>.Instance.GetBossReference().State == ElementState.Matched && Singleton<GameBoardManager>.Instance.GetBossReference().GetHealPoints() > 1)
 				{
 					_chainUtils.GetChain((int)ChainType.Matched).Remove(Singleton<GameBoardManager>.Instance.GetBossReference().Center);
 				}
@@ -156,7 +156,7 @@ public class GameChainBuilder : IGameChainBuilder
 			for (int j = 0; !needCheck && j < chainCount; j++)
 			{
 				GameElementBase elementByCoordinates = Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[j]);
-				if ((bool)elementByCoordinates && elementByCoordinates is GameElementColored)
+				if (elementByCoordinates && elementByCoordinates is GameElementColored)
 				{
 					color = (elementByCoordinates as GameElementColored).MatchColor;
 					if (color != Color.Undefined)
@@ -248,7 +248,7 @@ public class GameChainBuilder : IGameChainBuilder
 					if (elementByCoordinates.Type == ElementType.Default || elementByCoordinates.Type == ElementType.BirdCaged || elementByCoordinates.Type == ElementType.BirdMedic)
 					{
 						GameElementColored gameElementColored = elementByCoordinates as GameElementColored;
-						if ((bool)gameElementColored && gameElementColored.MatchColor != Color.Undefined)
+						if (gameElementColored && gameElementColored.MatchColor != Color.Undefined)
 						{
 							item = gameElementColored.MatchColor;
 							hasColor = true;
@@ -257,7 +257,7 @@ public class GameChainBuilder : IGameChainBuilder
 					else if (elementByCoordinates.Type == ElementType.BossX7)
 					{
 						GameElementBoss gameElementBoss = elementByCoordinates as GameElementBoss;
-						if ((bool)gameElementBoss && gameElementBoss.Color != Color.Undefined)
+						if (gameElementBoss && gameElementBoss.Color != Color.Undefined)
 						{
 							item = gameElementBoss.Color;
 							hasColor = true;
@@ -281,7 +281,7 @@ public class GameChainBuilder : IGameChainBuilder
 		}
 		if (list.Count > 2)
 		{
-			if ((bool)Singleton<GameBoardManager>.Instance.GetBossReference() && Singleton<GameBoardManager>.Instance.GetBossReference().State == ElementState.Matched && Singleton<GameBoardManager>.Instance.GetBossReference().GetHealPoints() > 1)
+			if (Singleton<GameBoardManager>.Instance.GetBossReference() && Singleton<GameBoardManager>.Instance.GetBossReference().State == ElementState.Matched && Singleton<GameBoardManager>.Instance.GetBossReference().GetHealPoints() > 1)
 			{
 				list.Remove(Singleton<GameBoardManager>.Instance.GetBossReference().Center);
 			}
@@ -353,7 +353,7 @@ public class GameChainBuilder : IGameChainBuilder
 		int i = 0;
 		while (i < list.Count)
 		{
-			if ((bool)Singleton<GameUtils>.Instance.GetElementByCoordinates(list[i]))
+			if (Singleton<GameUtils>.Instance.GetElementByCoordinates(list[i]))
 			{
 				List<GameBoardPoint> matchPositions = Singleton<GameUtils>.Instance.GetMatchPositions(list[i], expectedColor);
 				list = Singleton<GameUtils>.Instance.UnionLists(list, matchPositions);
@@ -394,7 +394,7 @@ public class GameChainBuilder : IGameChainBuilder
 				for (int j = 0; j < count2; j++)
 				{
 					GameElementBase gameElementBase = Singleton<GameBoardTable>.Instance.GetBoardRow(list[i].X).GetWholeRow()[j];
-					if ((bool)gameElementBase && gameElementBase.State < ElementState.Blownup && gameElementBase.Type != ElementType.BossX7)
+					if (gameElementBase && gameElementBase.State < ElementState.Blownup && gameElementBase.Type != ElementType.BossX7)
 					{
 						if (!_mockMatch.Contains(gameElementBase.Center))
 						{
@@ -580,7 +580,7 @@ public class GameChainBuilder : IGameChainBuilder
 		if (PermanentSingleton<LevelController>.Instance.CurrentLevel.Type == LevelType.Normal)
 		{
 			GameElementBase elementByCoordinates = Singleton<GameUtils>.Instance.GetElementByCoordinates(elementPosition);
-			if ((bool)elementByCoordinates)
+			if (elementByCoordinates)
 			{
 				if (elementByCoordinates.Type == ElementType.BossX7 || elementByCoordinates.Type == ElementType.AnimalX7)
 				{
@@ -654,7 +654,7 @@ public class GameChainBuilder : IGameChainBuilder
 				if (needCheck)
 				{
 					GameElementBase elementByCoordinates = Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[i]);
-					if ((bool)elementByCoordinates && elementByCoordinates.Type == ElementType.BirdIce && elementByCoordinates.GetModifierState(GameComponentType.ChainLink) != GameComponentState.Active && elementByCoordinates.State == ElementState.Default)
+					if (elementByCoordinates && elementByCoordinates.Type == ElementType.BirdIce && elementByCoordinates.GetModifierState(GameComponentType.ChainLink) != GameComponentState.Active && elementByCoordinates.State == ElementState.Default)
 					{
 						(elementByCoordinates as GameElementIce).SetExpectColor(color);
 						_chainUtils.AddChainElement(occupiedPositions[i], (int)ChainType.Updated);
