@@ -430,7 +430,6 @@ public class GameChainBuilder : IGameChainBuilder
 		{
 			// The pre-modify pass checks the candidates plus the Destroyed, Blownup and Matched
 			// chains (3 to 5) for cloud-covered elements.
-			int num = (int)ChainType.PreModify;
 			CheckModifiedBirds(_chainUtils.GetCandidates((int)ChainType.PreModify));
 			for (int i = 0; i < 3; i++)
 			{
@@ -439,18 +438,17 @@ public class GameChainBuilder : IGameChainBuilder
 			}
 			_chainUtils.ClearCandidates((int)ChainType.PreModify);
 			_logger.LogFormat(this, "<color=orange>ModifyCloudType1 chain = {0}</color>", _chainUtils.GetChainCount((int)ChainType.PreModify));
-			Singleton<GameEventManager>.Instance.ReportChainBuildComplete(num);
+			Singleton<GameEventManager>.Instance.ReportChainBuildComplete((int)ChainType.PreModify);
 		}
 		else
 		{
-			int num2 = (int)ChainType.PostModify;
 			// The post-modify pass skips points already in chain 6, so a cloud is never modified
 			// twice in one shot.
 			CheckModifiedBirds(_chainUtils.GetCandidates((int)ChainType.PostModify), false);
 			CheckModifiedBirds(_chainUtils.GetChain((int)ChainType.Dropped), false);
 			_chainUtils.ClearCandidates((int)ChainType.PostModify);
 			_logger.LogFormat(this, "<color=orange>ModifyCloudType2 chain = {0}</color>", _chainUtils.GetChainCount((int)ChainType.PostModify));
-			Singleton<GameEventManager>.Instance.ReportChainBuildComplete(num2);
+			Singleton<GameEventManager>.Instance.ReportChainBuildComplete((int)ChainType.PostModify);
 		}
 	}
 
