@@ -89,32 +89,32 @@ public class GameChainBuilder : IGameChainBuilder
 			}
 			// Candidates of type 1 are saved and cleared here, then re-added after the match so
 			// that points the match absorbed are not updated twice.
-			List<GameBoardPoint> list = new List<GameBoardPoint>(_chainUtils.GetCandidates((int)ChainType.Updated));
+			List<GameBoardPoint> savedCandidates = new List<GameBoardPoint>(_chainUtils.GetCandidates((int)ChainType.Updated));
 			_chainUtils.ClearCandidates((int)ChainType.Updated);
 			for (int i = 0; i < _chainUtils.GetChainCount((int)ChainType.Matched); i++)
 			{
 				if (Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[i]))
 				{
-					Color expectColor2 = Color.Undefined;
+					Color matchColor = Color.Undefined;
 					GameElementColored gameElementColored = Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[i]) as GameElementColored;
 					if (gameElementColored && gameElementColored.MatchColor != Color.Undefined)
 					{
-						expectColor2 = gameElementColored.MatchColor;
+						matchColor = gameElementColored.MatchColor;
 					}
 					else if (i + 1 < _chainUtils.GetChainCount((int)ChainType.Matched))
 					{
 						gameElementColored = (Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[i + 1]) as GameElementColored);
 						if (gameElementColored && gameElementColored.MatchColor != Color.Undefined)
 						{
-							expectColor2 = gameElementColored.MatchColor;
+							matchColor = gameElementColored.MatchColor;
 						}
 						_chainUtils.GetChain((int)ChainType.Matched).RemoveAt(i);
 					}
-					if (expectColor2 != Color.Undefined)
+					if (matchColor != Color.Undefined)
 					{
 						// The list grows while it is being iterated, so the loop condition
 						// re-reads the count and newly matched points are expanded in turn.
-						_chainUtils.UnionChainList(Singleton<GameUtils>.Instance.GetMatchPositions(_chainUtils.GetChain((int)ChainType.Matched)[i], expectColor2), (int)ChainType.Matched);
+						_chainUtils.UnionChainList(Singleton<GameUtils>.Instance.GetMatchPositions(_chainUtils.GetChain((int)ChainType.Matched)[i], matchColor), (int)ChainType.Matched);
 					}
 				}
 			}
@@ -135,7 +135,7 @@ public class GameChainBuilder : IGameChainBuilder
 					_chainUtils.GetChain((int)ChainType.Matched).Remove(Singleton<GameBoardManager>.Instance.GetBossReference().Center);
 				}
 			}
-			foreach (GameBoardPoint item in list)
+			foreach (GameBoardPoint item in savedCandidates)
 			{
 				// Only points that were not matched and whose state is still Updated or lower go
 				// back to the Updated chain.
@@ -179,13 +179,13 @@ public class GameChainBuilder : IGameChainBuilder
 	{
 		_chainUtils.UnionChainCandidateList((int)ChainType.Updated);
 		_chainUtils.ClearCandidates((int)ChainType.Updated);
-		List<GameBoardPoint> list = new List<GameBoardPoint>
+		List<GameBoardPoint> rainbowChain = new List<GameBoardPoint>
 		{
 			_chainUtils.GetChain((int)ChainType.Matched)[0]
 		};
 		List<Color> filledColors = new List<Color>();
 		GameElementRainbow gameElementRainbow = (GameElementRainbow)Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[0]);
-		List<GameBoardPoint> occupiedPositions = Singleton<GameUtils>.Instance.GetOccupiedPositions(list[0], ElementState.Default);
+		List<GameBoardPoint> occupiedPositions = Singleton<GameUtils>.Instance.GetOccupiedPositions(rainbowChain[0], ElementState.Default);
 		List<GameElementBase> neighbours = new List<GameElementBase>();
 		int count = occupiedPositions.Count;
 		if (count > 0)
@@ -195,17 +195,17 @@ public class GameChainBuilder : IGameChainBuilder
 			// coloured or boss element.
 			if (!gameElementRainbow.HitElement || gameElementRainbow.HitElement.Type == ElementType.BirdNest || gameElementRainbow.HitElement.Type == ElementType.BirdSpike || !(gameElementRainbow.HitElement as GameElementColored))
 			{
-				int num = Singleton<GameUtils>.Instance.GetRandomGenerator().Next(count);
+				int neighbourIndex = Singleton<GameUtils>.Instance.GetRandomGenerator().Next(count);
 				int i;
-				for (i = 0; i < count && !(Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[num]) is GameElementColored) && !(Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[num]) is GameElementBoss); i++)
+				for (i = 0; i < count && !(Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[neighbourIndex]) is GameElementColored) && !(Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[neighbourIndex]) is GameElementBoss); i++)
 				{
-					if (num + 1 == count)
+					if (neighbourIndex + 1 == count)
 					{
-						num = 0;
+						neighbourIndex = 0;
 					}
 					else
 					{
-						num++;
+						neighbourIndex++;
 					}
 				}
 				// No coloured or boss neighbour was found, so a random one is taken. If it is a
@@ -213,20 +213,20 @@ public class GameChainBuilder : IGameChainBuilder
 				// The replacement is not checked again.
 				if (i == count)
 				{
-					num = Singleton<GameUtils>.Instance.GetRandomGenerator().Next(count);
-					if (Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[num]).Type == ElementType.BirdNest || Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[num]).Type == ElementType.BirdSpike)
+					neighbourIndex = Singleton<GameUtils>.Instance.GetRandomGenerator().Next(count);
+					if (Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[neighbourIndex]).Type == ElementType.BirdNest || Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[neighbourIndex]).Type == ElementType.BirdSpike)
 					{
-						if (num + 1 == count)
+						if (neighbourIndex + 1 == count)
 						{
-							num = 0;
+							neighbourIndex = 0;
 						}
 						else
 						{
-							num++;
+							neighbourIndex++;
 						}
 					}
 				}
-				gameElementRainbow.SetHitElement(Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[num]));
+				gameElementRainbow.SetHitElement(Singleton<GameUtils>.Instance.GetElementByCoordinates(occupiedPositions[neighbourIndex]));
 			}
 			for (int j = 0; j < count; j++)
 			{
@@ -236,7 +236,7 @@ public class GameChainBuilder : IGameChainBuilder
 					neighbours.Add(elementByCoordinates);
 				}
 				bool hasColor = false;
-				Color item = Color.Undefined;
+				Color color = Color.Undefined;
 				// Chain-linked or already matched neighbours give no colour. Lightning birds and
 				// chain-locked neighbours become blow-up candidates.
 				if (elementByCoordinates.GetModifierState(GameComponentType.ChainLink) != GameComponentState.Active && elementByCoordinates.State != ElementState.Matched)
@@ -250,7 +250,7 @@ public class GameChainBuilder : IGameChainBuilder
 						GameElementColored gameElementColored = elementByCoordinates as GameElementColored;
 						if (gameElementColored && gameElementColored.MatchColor != Color.Undefined)
 						{
-							item = gameElementColored.MatchColor;
+							color = gameElementColored.MatchColor;
 							hasColor = true;
 						}
 					}
@@ -259,34 +259,34 @@ public class GameChainBuilder : IGameChainBuilder
 						GameElementBoss gameElementBoss = elementByCoordinates as GameElementBoss;
 						if (gameElementBoss && gameElementBoss.Color != Color.Undefined)
 						{
-							item = gameElementBoss.Color;
+							color = gameElementBoss.Color;
 							hasColor = true;
 						}
 					}
 				}
 				// Each colour is flood-filled only once per rainbow, however many neighbours carry
 				// it.
-				if (!hasColor || filledColors.Contains(item))
+				if (!hasColor || filledColors.Contains(color))
 				{
 					continue;
 				}
-				filledColors.Add(item);
-				Singleton<GameUtils>.Instance.UnionLists(list, BuildColorChain(_chainUtils.GetChain((int)ChainType.Matched)[0], item));
-				if (list.Count > 2)
+				filledColors.Add(color);
+				Singleton<GameUtils>.Instance.UnionLists(rainbowChain, BuildColorChain(_chainUtils.GetChain((int)ChainType.Matched)[0], color));
+				if (rainbowChain.Count > 2)
 				{
 					_chainUtils.UnionChainCandidateList((int)ChainType.Updated);
 					_chainUtils.GetCandidates((int)ChainType.Updated).Clear();
 				}
 			}
 		}
-		if (list.Count > 2)
+		if (rainbowChain.Count > 2)
 		{
 			if (Singleton<GameBoardManager>.Instance.GetBossReference() && Singleton<GameBoardManager>.Instance.GetBossReference().State == ElementState.Matched && Singleton<GameBoardManager>.Instance.GetBossReference().GetHealPoints() > 1)
 			{
-				list.Remove(Singleton<GameBoardManager>.Instance.GetBossReference().Center);
+				rainbowChain.Remove(Singleton<GameBoardManager>.Instance.GetBossReference().Center);
 			}
 			IGameChainItem chainItem = _chainUtils.GetChainItem((int)ChainType.Matched);
-			chainItem.SetChain(list);
+			chainItem.SetChain(rainbowChain);
 			Singleton<GameUtils>.Instance.GetElementByCoordinates(_chainUtils.GetChain((int)ChainType.Matched)[0]).State = ElementState.Matched;
 		}
 		else
@@ -335,7 +335,7 @@ public class GameChainBuilder : IGameChainBuilder
 		{
 			_mockMatch.Add(gameElementRainbow.Center);
 		}
-		SetModifyType2Candidates((int)ChainType.Matched, gameElementRainbow.ExpectColor, list.Count > 2);
+		SetModifyType2Candidates((int)ChainType.Matched, gameElementRainbow.ExpectColor, rainbowChain.Count > 2);
 		Singleton<GameEventManager>.Instance.ReportChainBuildComplete((int)ChainType.Matched);
 	}
 
@@ -374,26 +374,26 @@ public class GameChainBuilder : IGameChainBuilder
 		_logger.LogFormat(this, "GameChainBuilder BuildBlowupDestroyChain {0}", blowup);
 		GameChainConsts.ChainType chainType = (!blowup) ? GameChainConsts.ChainType.Destroyed : GameChainConsts.ChainType.Blownup;
 		List<GameBoardPoint> chain = _chainUtils.GetChain((int)chainType);
-		List<GameBoardPoint> list = new List<GameBoardPoint>(_chainUtils.GetCandidates((int)chainType));
+		List<GameBoardPoint> candidates = new List<GameBoardPoint>(_chainUtils.GetCandidates((int)chainType));
 		_chainUtils.ClearCandidates((int)chainType);
-		int count = list.Count;
+		int count = candidates.Count;
 		for (int i = 0; i < count; i++)
 		{
 			// Skips missing elements and any element whose state has already reached this chain's
 			// state or a later one. The comparison relies on ChainType and ElementState sharing
 			// numeric values.
-			if (!Singleton<GameUtils>.Instance.GetElementByCoordinates(list[i]) || (int)Singleton<GameUtils>.Instance.GetElementByCoordinates(list[i]).State >= (int)chainType)
+			if (!Singleton<GameUtils>.Instance.GetElementByCoordinates(candidates[i]) || (int)Singleton<GameUtils>.Instance.GetElementByCoordinates(candidates[i]).State >= (int)chainType)
 			{
 				continue;
 			}
-			if (Singleton<GameUtils>.Instance.GetElementByCoordinates(list[i]).Type == ElementType.BirdLightning)
+			if (Singleton<GameUtils>.Instance.GetElementByCoordinates(candidates[i]).Type == ElementType.BirdLightning)
 			{
 				// A lightning bird blows up its whole row, except bosses and elements already
 				// blown up or further along. It is itself not added through the else branch.
-				int count2 = Singleton<GameBoardTable>.Instance.GetBoardRow(list[i].X).GetWholeRow().Count;
-				for (int j = 0; j < count2; j++)
+				int rowCount = Singleton<GameBoardTable>.Instance.GetBoardRow(candidates[i].X).GetWholeRow().Count;
+				for (int j = 0; j < rowCount; j++)
 				{
-					GameElementBase gameElementBase = Singleton<GameBoardTable>.Instance.GetBoardRow(list[i].X).GetWholeRow()[j];
+					GameElementBase gameElementBase = Singleton<GameBoardTable>.Instance.GetBoardRow(candidates[i].X).GetWholeRow()[j];
 					if (gameElementBase && gameElementBase.State < ElementState.Blownup && gameElementBase.Type != ElementType.BossX7)
 					{
 						if (!_mockMatch.Contains(gameElementBase.Center))
@@ -407,8 +407,8 @@ public class GameChainBuilder : IGameChainBuilder
 			}
 			else
 			{
-				Singleton<GameUtils>.Instance.GetElementByCoordinates(list[i]).State = (ElementState)chainType;
-				chain.Add(list[i]);
+				Singleton<GameUtils>.Instance.GetElementByCoordinates(candidates[i]).State = (ElementState)chainType;
+				chain.Add(candidates[i]);
 			}
 		}
 		SetModifyType2Candidates((int)chainType);
@@ -455,27 +455,27 @@ public class GameChainBuilder : IGameChainBuilder
 	private void CheckModifiedBirds(List<GameBoardPoint> chain, bool isType1 = true)
 	{
 		_logger.Log(this, "GameChainBuilder CheckModifiedBirds...");
-		int num = (!isType1) ? (int)ChainType.PostModify : (int)ChainType.PreModify;
+		int chainType = (!isType1) ? (int)ChainType.PostModify : (int)ChainType.PreModify;
 		for (int i = 0; i < chain.Count; i++)
 		{
 			GameBoardPoint gameBoardPoint = chain[i];
 			GameElementBase elementByCoordinates = Singleton<GameUtils>.Instance.GetElementByCoordinates(gameBoardPoint);
 			if (!elementByCoordinates)
 			{
-				_logger.LogErrorFormat(this, "Chain element is Null: {0}", (GameChainConsts.ChainType)num);
+				_logger.LogErrorFormat(this, "Chain element is Null: {0}", (GameChainConsts.ChainType)chainType);
 			}
-			else if (elementByCoordinates.GetModifierState(GameComponentType.Cloud) == GameComponentState.Active && !_chainUtils.GetChain(num).Contains(gameBoardPoint))
+			else if (elementByCoordinates.GetModifierState(GameComponentType.Cloud) == GameComponentState.Active && !_chainUtils.GetChain(chainType).Contains(gameBoardPoint))
 			{
 				if (!isType1)
 				{
 					if (!_chainUtils.GetChain((int)ChainType.PreModify).Contains(gameBoardPoint))
 					{
-						_chainUtils.AddChainElement(gameBoardPoint, num);
+						_chainUtils.AddChainElement(gameBoardPoint, chainType);
 					}
 				}
 				else
 				{
-					_chainUtils.AddChainElement(gameBoardPoint, num);
+					_chainUtils.AddChainElement(gameBoardPoint, chainType);
 				}
 			}
 		}
@@ -488,32 +488,32 @@ public class GameChainBuilder : IGameChainBuilder
 	private void BuildDropChain()
 	{
 		_logger.Log(this, "GameChainBuilder BuildDropChain");
-		int num = 0;
+		int maxCandidateCount = 0;
 		_chainUtils.ClearChain((int)ChainType.Dropped);
 		SetDropChainCandidates(_chainUtils.GetChain((int)ChainType.Matched));
 		SetDropChainCandidates(_chainUtils.GetChain((int)ChainType.Blownup));
 		SetDropChainCandidates(_chainUtils.GetChain((int)ChainType.Destroyed));
 		while (_chainUtils.GetCandidatesCount((int)ChainType.Dropped) > 0)
 		{
-			if (num < _chainUtils.GetCandidatesCount((int)ChainType.Dropped))
+			if (maxCandidateCount < _chainUtils.GetCandidatesCount((int)ChainType.Dropped))
 			{
-				num = _chainUtils.GetCandidatesCount((int)ChainType.Dropped);
+				maxCandidateCount = _chainUtils.GetCandidatesCount((int)ChainType.Dropped);
 			}
-			bool flag = true;
-			List<GameBoardPoint> list = new List<GameBoardPoint>
+			bool groupDrops = true;
+			List<GameBoardPoint> dropGroup = new List<GameBoardPoint>
 			{
 				_chainUtils.GetCandidates((int)ChainType.Dropped)[0]
 			};
 			// Each group consumes its members from the candidates, so the outer loop ends once
 			// every candidate has been grouped.
 			_chainUtils.GetCandidates((int)ChainType.Dropped).Remove(_chainUtils.GetCandidates((int)ChainType.Dropped)[0]);
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < dropGroup.Count; i++)
 			{
-				if (flag && !ShouldDrop(list[i]))
+				if (groupDrops && !ShouldDrop(dropGroup[i]))
 				{
-					flag = false;
+					groupDrops = false;
 				}
-				List<GameBoardPoint> occupiedPositions = Singleton<GameUtils>.Instance.GetOccupiedPositions(list[i], ElementState.Dropped);
+				List<GameBoardPoint> occupiedPositions = Singleton<GameUtils>.Instance.GetOccupiedPositions(dropGroup[i], ElementState.Dropped);
 				int count = occupiedPositions.Count;
 				for (int j = 0; j < count; j++)
 				{
@@ -521,26 +521,26 @@ public class GameChainBuilder : IGameChainBuilder
 					{
 						_chainUtils.GetCandidates((int)ChainType.Dropped).Remove(occupiedPositions[j]);
 					}
-					if (flag && !ShouldDrop(occupiedPositions[j]))
+					if (groupDrops && !ShouldDrop(occupiedPositions[j]))
 					{
-						flag = false;
+						groupDrops = false;
 						// An anchored group with no candidates left makes further expansion
 						// pointless, so the loop stops early.
 						if (_chainUtils.GetCandidatesCount((int)ChainType.Dropped) == 0)
 						{
-							i = list.Count;
+							i = dropGroup.Count;
 							break;
 						}
 					}
-					if (!list.Contains(occupiedPositions[j]))
+					if (!dropGroup.Contains(occupiedPositions[j]))
 					{
-						list.Add(occupiedPositions[j]);
+						dropGroup.Add(occupiedPositions[j]);
 					}
 				}
 			}
-			if (flag)
+			if (groupDrops)
 			{
-				_chainUtils.UnionChainList(list, (int)ChainType.Dropped, (int)ElementState.Dropped);
+				_chainUtils.UnionChainList(dropGroup, (int)ChainType.Dropped, (int)ElementState.Dropped);
 			}
 		}
 		_logger.LogFormat(this, "<color=orange>Dropped chain = {0}</color>", _chainUtils.GetChainCount((int)ChainType.Dropped));
