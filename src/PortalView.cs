@@ -113,8 +113,8 @@ public class PortalView : MapControl
 			// When the navigation context holds "EndLocation" or "EndGame", the player has just
 			// finished the area, so the opening animation plays instead of jumping straight to the
 			// open state.
-			bool flag = CalveVel.Helpers.Singleton.PermanentSingleton<CalveVel.Controller.NavigationManager>.Instance.Context.Contains("EndLocation") || CalveVel.Helpers.Singleton.PermanentSingleton<CalveVel.Controller.NavigationManager>.Instance.Context.Contains("EndGame");
-			if (!flag)
+			bool locationJustFinished = CalveVel.Helpers.Singleton.PermanentSingleton<CalveVel.Controller.NavigationManager>.Instance.Context.Contains("EndLocation") || CalveVel.Helpers.Singleton.PermanentSingleton<CalveVel.Controller.NavigationManager>.Instance.Context.Contains("EndGame");
+			if (!locationJustFinished)
 			{
 				this.OpenDoor(false);
 				this.PlayAnimation(OPEN_PORTAL_ANIMATION);

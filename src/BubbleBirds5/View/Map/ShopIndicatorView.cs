@@ -164,13 +164,13 @@ namespace BubbleBirds5.View.Map
 		/// </summary>
 		private void UpdateStateEnergy()
 		{
-			bool flag = PermanentSingleton<PermanentController>.Instance.IsActive(PermanentType.UnlimLives);
-			NGUITools.SetActive(this._unlimSprite, flag);
+			bool unlimitedLives = PermanentSingleton<PermanentController>.Instance.IsActive(PermanentType.UnlimLives);
+			NGUITools.SetActive(this._unlimSprite, unlimitedLives);
 			if (this._addEnergyButton != null)
 			{
-				NGUITools.SetActive(this._addEnergyButton.gameObject, !flag);
+				NGUITools.SetActive(this._addEnergyButton.gameObject, !unlimitedLives);
 			}
-			if (flag)
+			if (unlimitedLives)
 			{
 				this._energyLabel.text = string.Empty;
 			}
