@@ -124,9 +124,8 @@ public class PortalView : MapControl
 				// The button is enabled at once, but the door objects are not swapped in this
 				// branch.
 				this._portalButton.isEnabled = true;
-				// Waits 3 seconds, the same value as DELAYED_TIME, before the opening animation
-				// starts.
-				base.StartCoroutine(DelayedAction(3f, delegate ()
+				// Waits DELAYED_TIME (3 seconds) before the opening animation starts.
+				base.StartCoroutine(DelayedAction(DELAYED_TIME, delegate ()
 				{
 					this.PlayAnimation(OPENING_PORTAL_ANIMATION);
 				}));
