@@ -300,13 +300,13 @@ public class GameChainUtils : IGameChainUtils
                         // Only pieces newly added from list2 are raised. Pieces already in list1
                         // keep their state. The piece is read straight from the board by X row and
                         // Y position.
-                        GameElementBase elmemt = Singleton<GameBoardTable>.Instance.GetBoardRow(list2.ElementAt(i).X).GetElement(list2.ElementAt(i).Y);
+                        GameElementBase element = Singleton<GameBoardTable>.Instance.GetBoardRow(list2.ElementAt(i).X).GetElement(list2.ElementAt(i).Y);
 
                         // States are only ever raised here, never lowered. For example, a piece at
                         // 2 with state 1 stays at 2.
-                        if(elmemt != null && (int) elmemt.State < state)
+                        if(element != null && (int) element.State < state)
                         {
-                            elmemt.State = (ElementState) state;
+                            element.State = (ElementState) state;
                         }
                     }
                 }

@@ -193,14 +193,14 @@ namespace BubbleBirds5.Challenges.Reward
         {
             // Coins fly one icon per 5 coins, e.g. 23 coins gives 4 icons. The total is capped by
             // the moveItems pool, a super prize always flies 1, and at least 1 always flies.
-            int num = _curReward.number;
+            int iconCount = _curReward.number;
 
             if (_curReward.type == TypeReward.Coins)
             {
-                num = _curReward.number / 5;
+                iconCount = _curReward.number / 5;
             }
             
-            int countMoved = Math.Min(moveItems.Length, num);
+            int countMoved = Math.Min(moveItems.Length, iconCount);
             
             if (_curReward.type == TypeReward.SuperPrize)
             {

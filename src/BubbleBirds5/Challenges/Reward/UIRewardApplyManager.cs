@@ -170,14 +170,14 @@ namespace BubbleBirds5.Challenges.Reward
                     IsShow = true;
                     // Queue priority is orderShow plus one, and one when there is no info, so it
                     // is never zero for a batch whose orderShow is zero or more.
-                    int num = ((_currApplySequenceReward.info == null) ? 1 : (_currApplySequenceReward.info.orderShow + 1));
+                    int queuePriority = ((_currApplySequenceReward.info == null) ? 1 : (_currApplySequenceReward.info.orderShow + 1));
                     // When already showing, the slot is still held and the next batch starts at
                     // once; otherwise it waits for the show queue to call back.
                     PermanentSingleton<ShowQueueController>.Instance.RegisterItem("keyQueueApplyReward", 
                         delegate
                         {
                             this.StartShowReward();
-                        }, num);
+                        }, queuePriority);
                 }
                 else
                 {
@@ -188,8 +188,7 @@ namespace BubbleBirds5.Challenges.Reward
             {
                 // A batch whose info has ClearOnInit false keeps the slot held after the queue
                 // drains.
-                bool flag = _currApplySequenceReward == null || _currApplySequenceReward.info == null || _currApplySequenceReward.info.ClearOnInit;
-                if (flag)
+                if (_currApplySequenceReward == null || _currApplySequenceReward.info == null || _currApplySequenceReward.info.ClearOnInit)
                 {
                     IsShow = false;
                 }

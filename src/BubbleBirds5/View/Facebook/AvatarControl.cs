@@ -185,15 +185,15 @@ namespace BubbleBirds5.View.Facebook
 			if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
 			{
 				JSONObject jSONObject = JSONObject.Parse(httpResult.ResponseString);
-				string text = jSONObject.GetString("name");
+				string userName = jSONObject.GetString("name");
 				if (this._nameLabel != null)
 				{
-					this._nameLabel.text = ((!string.IsNullOrEmpty(AvatarControl.DecodeFromUtf8(text))) ? AvatarControl.DecodeFromUtf8(text) : AvatarControl.defaultName);
+					this._nameLabel.text = ((!string.IsNullOrEmpty(AvatarControl.DecodeFromUtf8(userName))) ? AvatarControl.DecodeFromUtf8(userName) : AvatarControl.defaultName);
 				}
-				string text2 = jSONObject.GetString("url");
+				string url = jSONObject.GetString("url");
 				// Backslashes escaping the URL, as in "http:\/\/", are stripped before loading.
-				text2 = text2.Replace("\\", string.Empty);
-				this._iconTexture.LoadImage(text2, false, this._iconTexture.Size, null, null);
+				url = url.Replace("\\", string.Empty);
+				this._iconTexture.LoadImage(url, false, this._iconTexture.Size, null, null);
 			}
 			else
 			{

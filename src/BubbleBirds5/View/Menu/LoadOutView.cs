@@ -118,14 +118,14 @@ namespace BubbleBirds5.View.Menu
 				// Star i (0-based) is shown when i + 1 is no more than the earned stars. For
 				// example, 2 stars with 3 sprites shows the first two; a null progress hides them
 				// all.
-				int num = 1;
+				int starNumber = 1;
 				int i = 0;
-				int num2 = this._starSprites.Length;
-				while (i < num2)
+				int starCount = this._starSprites.Length;
+				while (i < starCount)
 				{
-					bool active = this._levelProgress != null && num <= this._levelProgress.Stars;
+					bool active = this._levelProgress != null && starNumber <= this._levelProgress.Stars;
 					NGUITools.SetActive(this._starSprites[i].gameObject, active);
-					num++;
+					starNumber++;
 					i++;
 				}
 			}

@@ -173,9 +173,9 @@ namespace CalveVel.Helpers.Http
             ProcessRequestQueue();
         }
 
-        private void SetDisposeTimer(bool flag, float timeout = XSFHttpConsts.WWW_TIMEOUT_INTERVAL)
+        private void SetDisposeTimer(bool start, float timeout = XSFHttpConsts.WWW_TIMEOUT_INTERVAL)
         {
-            if (flag)
+            if (start)
             {
                 _stopDisposeRunning = false;
                 _disposeCoroutine = StartCoroutine(DisposeCurrentRequest(timeout));

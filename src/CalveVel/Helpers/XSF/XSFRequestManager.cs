@@ -216,9 +216,9 @@ namespace CalveVel.Helpers.XSF
             ProcessRequestQueue();
         }
 
-        private void SetDisposeTimer(bool flag, float timeout = -1.0f)
+        private void SetDisposeTimer(bool start, float timeout = -1.0f)
         {
-            if (flag)
+            if (start)
             {
                 _stopDisposeRunning = false;
                 // A negative timeout means the default of 20 seconds of real time, not counting
