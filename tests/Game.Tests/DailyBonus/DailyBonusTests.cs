@@ -63,12 +63,7 @@ namespace Game.Tests.DailyBonus
                 Assert.False(BonusShown());
 
                 // The next day it opens again, on the second day's reward.
-                Singleton<DailyBonusController>.Instance.TestNextDay();
-                run.Pause();
-                run.Resume();
-                Assert.True(run.StepUntil(BonusShown, 10f), run.Screen());
-                run.Click("DailyBonusView/_btnClaimAward");
-                run.Step(10);
+                ClaimTheNextDaysBonus(run);
                 Assert.Equal(before + 50, Coins());
                 Assert.Equal(2, ObscuredPrefs.GetInt("StorageDay_Default"));
             }
@@ -76,6 +71,17 @@ namespace Game.Tests.DailyBonus
             {
                 run.Delete();
             }
+        }
+
+        // The next day, back in the app: the bonus window opens again and its reward is claimed.
+        private static void ClaimTheNextDaysBonus(GameRun run)
+        {
+            Singleton<DailyBonusController>.Instance.TestNextDay();
+            run.Pause();
+            run.Resume();
+            Assert.True(run.StepUntil(BonusShown, 10f), run.Screen());
+            run.Click("DailyBonusView/_btnClaimAward");
+            run.Step(10);
         }
 
         // A reward video watched from the bonus window (its double button) doubles the day's reward.
@@ -98,12 +104,7 @@ namespace Game.Tests.DailyBonus
                 run.Step(10);
 
                 // The next day's bonus, claimed without a video, is given once: one bomb.
-                Singleton<DailyBonusController>.Instance.TestNextDay();
-                run.Pause();
-                run.Resume();
-                Assert.True(run.StepUntil(BonusShown, 10f), run.Screen());
-                run.Click("DailyBonusView/_btnClaimAward");
-                run.Step(10);
+                ClaimTheNextDaysBonus(run);
                 Assert.Equal("+1", ChallengeCollectionTests.Announced("Add"));
             }
             finally
