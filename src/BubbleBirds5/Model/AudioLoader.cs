@@ -32,6 +32,7 @@ namespace BubbleBirds5.Model
 		private State _currentState;
 		private AssetBundleCreateRequest _reqLoadBundle;
 		private bool _stopDisposeRunning;
+		private Coroutine _disposeCoroutine;
 		private bool _isAborted;
 		private RequestItem _currentItem;
 		private RequestItem _nextItem;
@@ -125,7 +126,7 @@ namespace BubbleBirds5.Model
 				_stopDisposeRunning = false;
 				// Starts a 5-second timeout that aborts the load unless InvokeCallback stops it
 				// first.
-				StartCoroutine(DisposeCurrentRequest(GET_CLIP__DISPOSE_TIMEOUT));
+				_disposeCoroutine = StartCoroutine(DisposeCurrentRequest(GET_CLIP__DISPOSE_TIMEOUT));
 				StartCoroutine(LoadAudio(string.Format("{0}{1}", filesPath, _currentItem.ClipName)));
 			}
 		}
@@ -256,7 +257,11 @@ namespace BubbleBirds5.Model
 			_stopDisposeRunning = true;
 			_logger.LogFormat(this, "InvokeCallback!!");
 
-			_stopDisposeRunning = true;
+			if (_disposeCoroutine != null)
+			{
+				StopCoroutine(_disposeCoroutine);
+				_disposeCoroutine = null;
+			}
 
 			if (_currentItem.ShowLoading)
 			{
