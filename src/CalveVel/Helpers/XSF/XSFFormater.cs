@@ -20,7 +20,7 @@ namespace CalveVel.Helpers.XSF
         {
             // Always writes ".000000" as the fraction, so sub-second precision is lost;
             // "2020-01-02T03:04:05.000000Z" is the shape it produces.
-            return (d.Kind == DateTimeKind.Local ? d.ToUniversalTime() : d).ToString("yyyy-MM-ddTHH:mm:ss.000000Z", CultureInfo.InvariantCulture);
+            return d.ToString("yyyy-MM-ddTHH:mm:ss.000000Z", CultureInfo.InvariantCulture);
         }
     }
 }
