@@ -12,8 +12,9 @@ using Melteria.XsfClient.Models.Response.Error;
 namespace CalveVel.Helpers.XSF.Engine.Requests
 {
 	/// <summary>
-	/// Downloads Url to the path in "local_file_path" with GET, writing to disk as data arrives
-	/// rather than posting parameters.
+	/// Downloads Url with GET to a ".download" file beside the path in "local_file_path", writing
+	/// to disk as data arrives rather than posting parameters; only a complete 200 response is
+	/// copied over that path, so a failed download leaves the existing file as it was.
 	/// </summary>
 	public class CustomDataRequest : IRequest
 	{
@@ -47,7 +48,7 @@ namespace CalveVel.Helpers.XSF.Engine.Requests
 				Directory.CreateDirectory(fileInfo.Directory.FullName);
 			var webRequest = new UnityWebRequest(Url);
 			webRequest.method = UnityWebRequest.kHttpVerbGET;
-			webRequest.downloadHandler = new DownloadHandlerFile(PostParams["local_file_path"])
+			webRequest.downloadHandler = new DownloadHandlerFile(PostParams["local_file_path"] + ".download")
 										 {
 											 removeFileOnAbort = true
 										 };
@@ -69,10 +70,15 @@ namespace CalveVel.Helpers.XSF.Engine.Requests
 			if (_enableLog)
 				Debug.LogFormat("<color=white>www request complete: {0}</color>", webRequest.responseCode);
 
+			string filePath = PostParams["local_file_path"];
 			// The error text, or an empty string, is what handlers receive, since the body goes to
 			// the file rather than into memory.
 			try
 			{
+				if (webRequest.responseCode == 200 && string.IsNullOrEmpty(webRequest.error))
+					File.Copy(filePath + ".download", filePath, true);
+				if (File.Exists(filePath + ".download"))
+					File.Delete(filePath + ".download");
 				Process(webRequest.responseCode, webRequest.error ?? string.Empty);
 			}
 			finally
