@@ -88,7 +88,7 @@ namespace Melteria.XsfClient.Engine.Requests
 
         /// <summary>
         /// Writes Content-Type into the caller's header dictionary. The body is built as
-        /// "a=1&amp;b=2" and values are not URL-encoded.
+        /// "a=1&amp;b=2" with keys as given and values URL-encoded.
         /// </summary>
         private WWW CreateRawPostRequest()
         {
@@ -96,7 +96,7 @@ namespace Melteria.XsfClient.Engine.Requests
 
             Func<string, string, string> createPostParamsChunk = (postParamName, postParamData) =>
             {
-                return string.Format("{0}={1}", postParamName, postParamData);
+                return string.Format("{0}={1}", postParamName, postParamData != null ? WWW.EscapeURL(postParamData) : null);
             };
 
             string postParams = PostParams != null && PostParams.Count >= 1
