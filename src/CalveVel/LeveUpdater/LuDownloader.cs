@@ -60,8 +60,13 @@ namespace CalveVel.LeveUpdater
 					_currentLevelId = _levelsList[0];
 					_levelsList.RemoveAt(0);
 
-					if (_downloadCoroutine == null)
+					if (_downloadCoroutine == null || _coroutineStopFlag)
 					{
+						if (_downloadCoroutine != null)
+						{
+							_parentObject.StopCoroutine(_downloadCoroutine);
+						}
+						_coroutineStopFlag = false;
 						_downloadCoroutine = _parentObject.StartCoroutine(DownloadLevelCoroutine());
 					}
 				}
