@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Assets.Scripts.Chests;
 using Assets.Scripts.Chests.StaticData;
 using Assets.Scripts.Core.Controllers;
 using Assets.Scripts.Core.Interfaces;
@@ -123,6 +124,9 @@ namespace Game.Tests.Meta
             again.OpenChest();
             Assert.Equal(ChestState.ReadyToApplyReward, again.State.Value);
             again.OpenChest();
+            Assert.Equal(ChestState.ReadyToApplyReward, again.State.Value);
+            // A later ruby change leaves the opened chest as it is.
+            Post(new RubyChangeEventMessage(16, 1));
             Assert.Equal(ChestState.ReadyToApplyReward, again.State.Value);
             Quit(next);
         }

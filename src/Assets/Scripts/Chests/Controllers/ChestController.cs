@@ -123,6 +123,10 @@ namespace Assets.Scripts.Chests.Controllers
 
       bool needToSubscribe = (state.State == ChestState.Closed || state.State == ChestState.ReadyToOpen); 
 
+      if (ChestOpenCondition != null)
+      {
+        StopProcess();
+      }
       CreateOpenCondition(needToSubscribe);
       ChestOpenCondition.Init(state.ConditionState);
 
