@@ -183,17 +183,14 @@ namespace BubbleBirds5.BonusLocation.View
         private void MessageBoxCallback(MessageBox.DialogResult arg1, object arg2)
         {
             _logger.LogFormat(this, "MessageBoxCallback: {0}", arg1);
-            // Ok or Yes retries the whole transition, download check included; Cancel or other
-            // answers hide the loading screen.
+            // This attempt's loading screen is hidden first; Ok or Yes retries the whole
+            // transition, download check included, which shows it again.
+            PermanentSingleton<LoadingController>.Instance.Hide(nameof(TransitionBonuseLocationManager), nameof(TransitionBonuseLocation));
             if (arg1 == MessageBox.DialogResult.Ok || arg1 == MessageBox.DialogResult.Yes)
             {
                 // Retries are always reported with the news source, even when the first attempt
                 // came from the button.
                 TransitionBonuseLocation("QuestNews");
-            }
-            else
-            {
-                PermanentSingleton<LoadingController>.Instance.Hide(nameof(TransitionBonuseLocationManager), nameof(TransitionBonuseLocation));
             }
         }
 
