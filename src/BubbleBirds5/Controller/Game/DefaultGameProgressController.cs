@@ -192,21 +192,21 @@ namespace BubbleBirds5.Controller.Game
 				var mapElemProgress = _profile.GetMapProgress().GetProgress(levelResult.CurrentLevel.ID) as LevelElementProgress;
 				if (mapElemProgress != null)
 				{
-					// State is computed from the element's old Stars before they are overwritten
+					// State is computed from the element's old Stars before a win overwrites them
 					// below. A win, or earlier stars, gives Finished; otherwise Opened. A failed
-					// replay keeps Finished but sets stars and points to 0.
+					// replay keeps Finished and its stars and points.
 					mapElemProgress.State = success || (!success && mapElemProgress.Stars > 0)
 						? MapElementProgressState.Finished
 						: MapElementProgressState.Opened;
-					mapElemProgress.Stars = success ? levelResult.Stars : 0;
-					mapElemProgress.Points = success ? levelResult.Score : 0;
+					mapElemProgress.Stars = success ? levelResult.Stars : mapElemProgress.Stars;
+					mapElemProgress.Points = success ? levelResult.Score : mapElemProgress.Points;
 					// Map attempts count every round, won or lost, unlike level progress attempts.
 					mapElemProgress.Attempts = mapElemProgress.Attempts + 1;
 				}
 
 				// Example: CountPreviosStars 0 and 2 stars now give delta 2, which also triggers
 				// the move-to-next-level animation.
-				int deltaStars = levelResult.Stars - countPreviosStars;
+				int deltaStars = success ? levelResult.Stars - countPreviosStars : 0;
 
 				if (deltaStars > 0)
 				{
