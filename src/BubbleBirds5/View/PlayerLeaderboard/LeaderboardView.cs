@@ -204,7 +204,7 @@ namespace BubbleBirds5.View.PlayerLeaderboard
 				NGUITools.SetActive(playerScoresControl.gameObject, true);
 				playerScoresControl.HighScoreResult = enumerator.Current;
 				// Highlights the row whose user ID matches the current profile's user.
-				playerScoresControl.Active = (this.OurUser.Info.ID == enumerator.Current.User.Info.ID);
+				playerScoresControl.Active = (this.OurUser != null && this.OurUser.Info.ID == enumerator.Current.User.Info.ID);
 			}
 			this.RefreshScores();
 		}
