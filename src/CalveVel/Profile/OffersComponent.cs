@@ -102,12 +102,15 @@ namespace CalveVel.Profile
                     if (offersArray != null)
                     {
                         // Each entry is parsed and added in order; a repeated id keeps the first
-                        // entry.
+                        // entry, and an entry with a missing or unresolvable data type is skipped.
                         foreach (var jsonValue in offersArray)
                         {
                             var data = new OfferData();
                             data.ParseData(jsonValue.Obj);
-                            AddOfferData(data);
+                            if (data.SpecificOfferData != null)
+                            {
+                                AddOfferData(data);
+                            }
                         }
                     }
 
