@@ -84,7 +84,6 @@ namespace Game.GameObjects.GameBoard.GameBoardBuilder
             if (json == null)
             {
                 _logger.LogErrorFormat(this, "Settings could not be parsed! {0}", configString);
-                InvokeCallback(false);
                 return;
             }
             foreach (var objectValue in json)
