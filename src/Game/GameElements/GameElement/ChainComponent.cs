@@ -133,7 +133,7 @@ namespace Game.GameElements.GameElement
       private void FadeAnimationComplete()
       {
 
-         // Re-checks state because it may have returned to Active during the 0.25 s fade.
+         // Init and a change back to Active kill the fade first, so this check is only a safeguard.
          if (State != GameComponentState.Active)
          {
             _chainSprite.gameObject.SetActive(false);
@@ -148,6 +148,7 @@ namespace Game.GameElements.GameElement
 
       public override void Reset()
       {
+         DOTween.Kill(this);
          _chainSprite.gameObject.SetActive(false);
          SetStateChangeCallback(null);
          SetStateChangeCompleteCallback(null);
