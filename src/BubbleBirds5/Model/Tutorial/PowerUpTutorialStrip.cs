@@ -14,6 +14,10 @@ namespace BubbleBirds5.Model.Tutorial
             PowerUp = powerUp;
         }
 
+        protected PowerUpTutorialStrip()
+        {
+        }
+
         public override void Init(JSONObject obj)
         {
             base.Init(obj);
