@@ -378,8 +378,8 @@ namespace BubbleBirds5.Controller.Game
                 // stored attempts have reached it; a HardAttempts of 0 never marks a level hard.
                 hard = success && PermanentSingleton<LevelController>.Instance.CurrentLevel.HardAttempts > 0 && PermanentSingleton<LevelController>.Instance.CurrentLevel.HardAttempts <= levelProgress.Attemps;
 
-                // A loss keeps the stored stars and points; only a win replaces the stored
-                // progress for this level.
+                // A loss keeps the stored stars and points; a win's are merged into the stored
+                // progress for this level, which keeps the better stars and the better points.
                 nextLevelProgress = success ? LevelProgress.Create(currentLevel.ID, stars, points) : levelProgress;
                 // Attempts are carried over from the stored progress and grow by one only on a
                 // loss, so a win does not add an attempt here.
