@@ -430,10 +430,10 @@ namespace BubbleBirds5.Controller.Game
                 PrepareNextLevelData(currentLevel.LevelNumber, out nextLevelProgress);
             }
 
-            GE_Game.EndRoundGame data2 = new GE_Game.EndRoundGame();
-            data2.isWin = success;
-            data2.type = PermanentSingleton< LevelController>.Instance.CurrentLevel.Goal;
-            GEvents.Report( data2, null );
+            GE_Game.EndRoundGame endRound = new GE_Game.EndRoundGame();
+            endRound.isWin = success;
+            endRound.type = PermanentSingleton< LevelController>.Instance.CurrentLevel.Goal;
+            GEvents.Report( endRound, null );
 
             // The result data is built inside the hide callback, so moves, birds and objectives
             // are read when the win window has finished hiding, not when ShowResult was called.
