@@ -181,7 +181,7 @@ namespace BubbleBirds5.Challenges.Reward
                 }
                 else
                 {
-                    _logger.LogFormat(this, "ShowNextSequenceReward; _currApplySequenceReward = {0} ({1} rewards) IS NOT NULL", (_currApplySequenceReward.rewards.Count > 0) ? (object)_currApplySequenceReward.rewards[0].AnalyticInfoReward : null, _currApplySequenceReward.rewards.Count);
+                    _logger.LogFormat(this, "ShowNextSequenceReward; _currApplySequenceReward = {0} ({1} rewards) IS NOT NULL", (_currApplySequenceReward.rewards.Count > 0) ? _currApplySequenceReward.rewards[0].AnalyticInfoReward : null, _currApplySequenceReward.rewards.Count);
                 }
             }
             else
