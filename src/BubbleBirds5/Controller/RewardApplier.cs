@@ -4,6 +4,7 @@ using BubbleBirds5.Controller.Shop;
 using BubbleBirds5.GlobalEvents;
 using BubbleBirds5.Model.Rewards;
 using BubbleBirds5.Energy.Logic;
+using BubbleBirds5.Settings;
 using static BubbleBirds5.GlobalEvents.GE_Common;
 
 using CalveVel.Controller.Reward;
@@ -67,8 +68,8 @@ namespace BubbleBirds5.Controller
 		private void ApplyEnergyReward( EnergyReward reward ){
 			// Energy is clamped to 5 unless the reward changes the maximum or more than 5 is already held.
 			// Example: 4 held plus a reward of 3 gives 5, not 7; with ChangeMax it gives 7.
-			if (PermanentSingleton<EnergyController>.Instance.ProfileEnergy <= 5 && PermanentSingleton<EnergyController>.Instance.ProfileEnergy + reward.Value > 5 && !reward.ChangeMax) {
-				PermanentSingleton<EnergyController>.Instance.ProfileEnergy = 5;
+			if (PermanentSingleton<EnergyController>.Instance.ProfileEnergy <= GameplaySettings.Profile.MaxLive && PermanentSingleton<EnergyController>.Instance.ProfileEnergy + reward.Value > GameplaySettings.Profile.MaxLive && !reward.ChangeMax) {
+				PermanentSingleton<EnergyController>.Instance.ProfileEnergy = GameplaySettings.Profile.MaxLive;
 			} else {
 				PermanentSingleton<EnergyController>.Instance.ProfileEnergy += reward.Value;
 			}
