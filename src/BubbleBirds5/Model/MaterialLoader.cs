@@ -68,9 +68,9 @@ namespace BubbleBirds5.Model
         {
             set
             {
-                float value2 = value;
-                if (value2 > 1) value2 = 1;
-                GetCurrentProgress().UpdateProgress(value2);
+                float clamped = value;
+                if (clamped > 1) clamped = 1;
+                GetCurrentProgress().UpdateProgress(clamped);
             }
         }
 
