@@ -116,8 +116,7 @@ namespace BubbleBirds5.View.Facebook
 			getLeaderboard.onCompleted = this.OnLoadLeaderboard;
 			// Expired leaderboard data is accepted while a GameViewController singleton exists.
 			getLeaderboard.useExpiredLeaderboard = Singleton<GameViewController>.Exist;
-			GetLeaderboard report = getLeaderboard;
-			GEvents.Report(report, null);
+			GEvents.Report(getLeaderboard, null);
 			if (this.onNeedActiveConnect != null)
 			{
 				this.onNeedActiveConnect(!this._fbUserConnect);
