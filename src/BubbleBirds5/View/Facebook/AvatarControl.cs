@@ -184,13 +184,13 @@ namespace BubbleBirds5.View.Facebook
 		{
 			if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
 			{
-				JSONObject jSONObject = JSONObject.Parse(httpResult.ResponseString);
-				string userName = jSONObject.GetString("name");
+				JSONObject json = JSONObject.Parse(httpResult.ResponseString);
+				string userName = json.GetString("name");
 				if (this._nameLabel != null)
 				{
 					this._nameLabel.text = ((!string.IsNullOrEmpty(AvatarControl.DecodeFromUtf8(userName))) ? AvatarControl.DecodeFromUtf8(userName) : AvatarControl.defaultName);
 				}
-				string url = jSONObject.GetString("url");
+				string url = json.GetString("url");
 				// Backslashes escaping the URL, as in "http:\/\/", are stripped before loading.
 				url = url.Replace("\\", string.Empty);
 				this._iconTexture.LoadImage(url, false, this._iconTexture.Size, null, null);
