@@ -115,8 +115,8 @@ namespace BubbleBirds5.Model.Game
             if (!base.Equals(obj))
                 return false;
 
-            Flower cage = obj as Flower;
-            return cage != null && cage.Color == Color;
+            Flower other = obj as Flower;
+            return other != null && other.Color == Color;
         }
 
         protected bool Equals(BirdCage other)
