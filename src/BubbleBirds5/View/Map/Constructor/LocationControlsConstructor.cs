@@ -63,21 +63,19 @@ namespace BubbleBirds5.View.Map.Constructor
 
                 var levels = locationControl.Levels;
                 var levelsDatas = new List<LevelControlData>(levels.Count);
-                Transform temp;
                 // Level order in the saved list follows the control list order, and LoadLocation
                 // pairs data to controls by that same index.
                 foreach (var item in levels)
                 {
-                    temp = item.transform;
-                    var temp2 = new LevelControlData();
+                    var levelData = new LevelControlData();
 
-                    temp2.Id = item.ID;
-                    temp2.LevelNumber = item.LevelNumber;
+                    levelData.Id = item.ID;
+                    levelData.LevelNumber = item.LevelNumber;
                     // Local position is stored, so it only means the same thing under the same
                     // parent on load.
-                    temp2.Position = temp.localPosition;
+                    levelData.Position = item.transform.localPosition;
 
-                    levelsDatas.Add(temp2);
+                    levelsDatas.Add(levelData);
                 }
 
                 locationData.Name = locationControl.LocationName;
@@ -209,13 +207,13 @@ namespace BubbleBirds5.View.Map.Constructor
             var list = new List<LevelControlData>(DEFAULT_LEVELS_COUNT);
             for (int i = 0; i < DEFAULT_LEVELS_COUNT; i++)
             {
-                var temp = new LevelControlData();
+                var levelData = new LevelControlData();
 
-                var temp2 = 1 + i;
-                temp.LevelNumber = temp2;
-                temp.Id = String.Format("Level {0}", temp2.ToString("000"));
+                var levelNumber = 1 + i;
+                levelData.LevelNumber = levelNumber;
+                levelData.Id = String.Format("Level {0}", levelNumber.ToString("000"));
 
-                list.Add(temp);
+                list.Add(levelData);
             }
 
             return new LocationControlData
