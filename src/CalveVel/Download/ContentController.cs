@@ -53,7 +53,7 @@ namespace CalveVel.Download
 		public void Initialize(Action<bool> initCallback)
 		{
 			ContentVersionManager versionManager = new ContentVersionManager();
-			versionManager.Init(string.Format("{0}{1}", ApplicationInfo.PathForDocumentsFile(), "ContentVersionBase.json"));
+			versionManager.Init(string.Format("{0}{1}", ApplicationInfo.PathForDocumentsFile(), ContentConsts.ContentVersionBasePath));
 
 			_contentProcessManager = new ContentProcessManager();
 			_contentProcessManager.Init(LocationFilesProcessed, this, versionManager);
@@ -162,7 +162,7 @@ namespace CalveVel.Download
 			// If no pack lists bundleId, packId stays -1 and the callback gets an error result at
 			// once, as no pack can bring the bundle.
 			int packId = -1;
-			for (int i = 0; i < 13; i++)
+			for (int i = 0; i < ContentConsts.PacksCount; i++)
 			{
 				string[] uploadItems = ContentConsts.StartUploadFiles[i];
 				if (uploadItems.Contains(bundleId))
@@ -200,7 +200,7 @@ namespace CalveVel.Download
 				}
 				else
 				{
-					_currentVersion = "0.0.0";
+					_currentVersion = ContentConsts.DefaultContentVersion;
 					ObscuredPrefs.SetString("CurrContentVersion", _currentVersion);
 					if (_enableLog)
 					{
@@ -257,7 +257,7 @@ namespace CalveVel.Download
 		{
 			int processedItems = 0;
 			
-			for (int i = 0; i < 13; i++)
+			for (int i = 0; i < ContentConsts.PacksCount; i++)
 			{
 				if (_changeList[i].ProcessResult.State == ProcessResultState.Ok && i < packsCount)
 				{
@@ -300,7 +300,7 @@ namespace CalveVel.Download
 					ContentListProcessed(list.ListId, list.ProcessResult);
 				}
 			}
-			if (CheckPacksLoaded(13))
+			if (CheckPacksLoaded(ContentConsts.PacksCount))
 			{
 				AllContentUploaded();
 			}
