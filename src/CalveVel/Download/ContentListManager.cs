@@ -53,7 +53,7 @@ namespace CalveVel.Download
 		{
 			_versionManager = versionManager;
 			_parentReference = parentReference;
-			_changeListArray = new IContentChangeList[13];
+			_changeListArray = new IContentChangeList[ContentConsts.PacksCount];
 			_listMerger = new ContentListMerger();
 			_listMerger.Init(PlatformPrefix, versionManager);
 		}
@@ -98,7 +98,7 @@ namespace CalveVel.Download
 				// Only one pending request is kept.
 				_storedBundleId = bundleId;
 				_storedGetListCallback = getListCallback;
-				GetFileLists("0.0.0", ListsCreatedCallback);
+				GetFileLists(ContentConsts.DefaultContentVersion, ListsCreatedCallback);
 			}
 		}
 
@@ -119,11 +119,11 @@ namespace CalveVel.Download
 			string docPath = ApplicationInfo.PathForDocumentsFile();
 			int readyListCounter = 0;
 
-			for (int i = 0; i < 13; i++)
+			for (int i = 0; i < ContentConsts.PacksCount; i++)
 			{
 				// This is reset on every pass, so the comparison always starts from "0.0.0" and
 				// the argument passed to GetFileLists is not used for it.
-				_fromVersion = "0.0.0";
+				_fromVersion = ContentConsts.DefaultContentVersion;
 				string listId = String.Format("ChangeList_{0}", i);
 				if (ObscuredPrefs.HasKey(listId))
 				{
@@ -162,7 +162,7 @@ namespace CalveVel.Download
 			}
 
 			// If even one list is new, the server update data is fetched for all packs.
-			if (readyListCounter < 13)
+			if (readyListCounter < ContentConsts.PacksCount)
 			{
 				_parentReference.StartCoroutine(CheckVersions());
 			}
@@ -277,7 +277,7 @@ namespace CalveVel.Download
 			}
 
 			List<IContentChangeList> updateableLists = new List<IContentChangeList>();
-			for (int i = 0; i < 13; i++)
+			for (int i = 0; i < ContentConsts.PacksCount; i++)
 			{
 				// For example, a pack at 1.2.0 with listVersion 1.3.0 is updated, while a pack at
 				// 1.3.0 is left alone.
