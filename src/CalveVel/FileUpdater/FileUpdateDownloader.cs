@@ -74,7 +74,7 @@ namespace CalveVel.FileUpdater
             Debug.LogFormat("FileUpdate.  ProcessfileList (_requestsCollection.Count = {0})",
                 _requestsCollection.Count);
             // Five is the cap on requests in flight; an item stays current until a slot frees up.
-            if (_requestsCollection.Count < 5)
+            if (_requestsCollection.Count < FileUpdateConsts.MAX_NUMBER_OF_REQS)
             {
                 // A new item is only taken when none is still waiting for a slot.
                 if (string.IsNullOrEmpty(_currentItem.FileVersionBaseKey) && _filesDict.Count > 0)
@@ -129,9 +129,9 @@ namespace CalveVel.FileUpdater
                 if (fInfo.Exists)
                 {
                     //limit 5 threads
-                    if (_requestsCollection.Count < 5)
+                    if (_requestsCollection.Count < FileUpdateConsts.MAX_NUMBER_OF_REQS)
                     {
-                        // Attributes are reset so the download handler can overwrite a read-only
+                        // Attributes are reset so the finished download can replace a read-only
                         // file.
                         if (fInfo.Attributes != FileAttributes.Normal)
                         {
