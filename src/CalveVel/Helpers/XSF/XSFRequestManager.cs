@@ -223,7 +223,7 @@ namespace CalveVel.Helpers.XSF
                 _stopDisposeRunning = false;
                 // A negative timeout means the default of 20 seconds of real time, not counting
                 // timeScale.
-                _disposeCoroutine = StartCoroutine(DisposeCurrentRequest(timeout >= 0.0f ? timeout : 20.0f)); // Default timeout
+                _disposeCoroutine = StartCoroutine(DisposeCurrentRequest(timeout >= 0.0f ? timeout : XSFHttpConsts.TIMEOUT)); // Default timeout
             }
             else
             {
