@@ -249,8 +249,7 @@ namespace CalveVel.Model.Shop
 
         /// <summary>
         /// Every item with the SKU is removed from every tab of each group. The cache is rebuilt
-        /// afterwards so lookups stop
-        /// returning it.
+        /// afterwards so lookups stop returning it.
         /// </summary>
         public void RemoveShopItem(string sku)
         {
@@ -314,8 +313,8 @@ namespace CalveVel.Model.Shop
 
                 foreach (var curItem in groupContainer.GetAllItems())
                 {
-                    var ss = allItems.Find(x => x.GetSKU() == curItem.GetSKU());
-                    if (ss == null)
+                    var existing = allItems.Find(x => x.GetSKU() == curItem.GetSKU());
+                    if (existing == null)
                     {
                         allItems.Add(curItem);
                     }
@@ -521,8 +520,8 @@ namespace CalveVel.Model.Shop
 
                     foreach (var curItem in tabContainer.ShopItems)
                     {
-                        var ss = allItems.Find(x => x.GetSKU() == curItem.GetSKU());
-                        if (ss == null)
+                        var existing = allItems.Find(x => x.GetSKU() == curItem.GetSKU());
+                        if (existing == null)
                         {
                             allItems.Add(curItem);
                         }
