@@ -44,11 +44,11 @@ namespace CalveVel.Model.Rewards
 				string res = string.Empty;
 				// The flag marks that an item was already written, so the first entry has no
 				// leading comma.
-				bool first = false;
+				bool written = false;
 				foreach (var item in _items)
 				{
-					res += (first ? ", " : string.Empty) + item.AnalyticInfo;
-					first = true;
+					res += (written ? ", " : string.Empty) + item.AnalyticInfo;
+					written = true;
 				}
 				return res;
 			}

@@ -50,11 +50,11 @@ namespace CalveVel.Model.Rewards
 			get
 			{
 				string res = string.Empty;
-				var first = false;
+				var written = false;
 				foreach (var baseReward in _allRewards)
 				{
-					res += (first ? "," : string.Empty) + baseReward.AnalyticInfoReward;
-					first = true;
+					res += (written ? "," : string.Empty) + baseReward.AnalyticInfoReward;
+					written = true;
 				}
                 return res;
 			}
