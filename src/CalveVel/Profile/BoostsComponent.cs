@@ -241,10 +241,6 @@ namespace CalveVel.Profile
                         {
                             _boosts[pair.Key] = pair.Value;
                         }
-                        else
-                        {
-                            _boosts[pair.Key] = Math.Max(_boosts[pair.Key], pair.Value);
-                        }
                     }
                     else
                     {

@@ -155,10 +155,6 @@ namespace CalveVel.Profile
                             // Direct writes here skip all change events and the delta report.
                             _powerUps[powerUp.Key] = powerUp.Value;
                         }
-                        else
-                        {
-                            _powerUps[powerUp.Key] = _powerUps[powerUp.Key];
-                        }
                     }
                     else
                     {
