@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using BubbleBirds5.Controller;
 using BubbleBirds5.MetaGame.Controller;
 using BubbleBirds5.Quest.Logic;
@@ -79,6 +80,35 @@ namespace Game.Tests.Meta
                 double coins = PermanentSingleton<ProfileController>.Instance.Current.Currency.GetCurrency("goldCoins").Value;
                 run.Click("UIController/QuestView/MovePart/QuestItem/CompletedButton");
                 Assert.True(run.StepUntil(() => PermanentSingleton<ProfileController>.Instance.Current.Currency.GetCurrency("goldCoins").Value == coins + 150, 20f));
+            }
+            finally
+            {
+                run.Delete();
+            }
+        }
+
+        // The quests' loading holds the loading screen until the last quest (Quests.json) and its conditions are
+        // read; it ends even when that entry's type or file, or its condition's type, does not resolve.
+        [Theory]
+        [InlineData("Quest_building_2.json", "\"conditionType\": \"CollectionInventory\", \"conditionParam\": { \"data\": { \"id\": \"Lumber\"", "\"conditionType\": \"NoSuchCondition\", \"conditionParam\": { \"data\": { \"id\": \"Lumber\"")]
+        public void TheQuestsLoadingEndsWhenTheLastQuestDoesNotResolve(string file, string from, string to)
+        {
+            string data = Path.Combine(Path.GetTempPath(), "gamerun-" + Guid.NewGuid().ToString("N"));
+            string resources = Path.Combine(data, "Resources");
+            string source = Path.Combine(GameRun.Root, "src", "Resources");
+            foreach (string path in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(resources, Path.GetRelativePath(source, path));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(path, target);
+            }
+            string changed = Path.Combine(resources, "JSON", file);
+            File.WriteAllText(changed, File.ReadAllText(changed).Replace(from, to));
+            GameRun run = GameRun.Start(data, filesFolder: Path.Combine(resources, "JSON"), resourcesFolder: resources);
+            try
+            {
+                Assert.True(run.Boot(), run.ActiveSceneName);
+                Assert.True(run.StepUntil(() => !CalveVel.Controller.LoadingController.Instance.Showed, 30f));
             }
             finally
             {

@@ -210,8 +210,8 @@ namespace BubbleBirds5.Quest.Logic {
             if (httpResult.ResponseState == CalveVel.Helpers.Http.HttpResult.ResponseStatesEnum.OK) {
                 try {
                     var jsonData = Boomlagoon.JSON.JSONObject.Parse(httpResult.ResponseString);
-                    // OnEndInitialize is handed to the last created condition. If no condition
-                    // type resolves, or the list is empty, it is never called.
+                    // OnEndInitialize is handed to the last created condition, or called at the end
+                    // of the parse when not every condition type resolves or the list is empty.
                     ParseJSONQuest(jsonData, OnEndInitialize);
                 } catch (Exception ex) {
                     Debug.LogException(ex);
@@ -228,11 +228,12 @@ namespace BubbleBirds5.Quest.Logic {
                 _reward = new QuestReward(jsonRewards);
             }
 
+            int leftCondition = 0;
             if (data.ContainsKey("completeConditions")) {
                 var jsonConditions = data["completeConditions"].Array;
                 // The countdown is decremented only for conditions that were created, so unknown
-                // types in the list mean the count never reaches 0.
-                int leftCondition = jsonConditions.Length;
+                // types in the list mean the count never reaches 0 and onComplete is called below.
+                leftCondition = jsonConditions.Length;
                 foreach (var jsonCondition in jsonConditions) {
                     string id = string.Empty;
                     ICondition qc = null;
@@ -260,6 +261,10 @@ namespace BubbleBirds5.Quest.Logic {
                         }
                     }
                 }
+            }
+
+            if (leftCondition > 0 || _completeCondition.Count == 0) {
+                onComplete();
             }
         }
 
