@@ -85,8 +85,8 @@ namespace BubbleBirds5.Quest.Logic {
 
             _onComplete = onComplete;
 
-            // Loading is asynchronous. The onComplete callback runs only after the file arrives
-            // and every condition has initialized.
+            // Loading is asynchronous. The onComplete callback runs only after the file request
+            // ends and every condition made from the file has initialized.
             CalveVel.Helpers.Singleton.PermanentSingleton<CalveVel.Helpers.XSF.XSFHttpManager>.Instance.GetFileAsString(dataFileName, OnLoadQuestFileData, null);
         }
 
@@ -205,8 +205,8 @@ namespace BubbleBirds5.Quest.Logic {
         }
 
         private void OnLoadQuestFileData(CalveVel.Helpers.Http.HttpResult httpResult) {
-            // On a failed request nothing is called, so neither OnEndInitialize nor the quest's
-            // onComplete ever runs.
+            // On a failed request the quest ends its initialization without conditions, as on a
+            // parse error.
             if (httpResult.ResponseState == CalveVel.Helpers.Http.HttpResult.ResponseStatesEnum.OK) {
                 try {
                     var jsonData = Boomlagoon.JSON.JSONObject.Parse(httpResult.ResponseString);
@@ -217,6 +217,9 @@ namespace BubbleBirds5.Quest.Logic {
                     Debug.LogException(ex);
                     OnEndInitialize();
                 }
+            }
+            else {
+                OnEndInitialize();
             }
         }
 
