@@ -90,6 +90,7 @@ namespace Game.Tests.Meta
         // The quests' loading holds the loading screen until the last quest (Quests.json) and its conditions are
         // read; it ends even when that entry's type or file, or its condition's type, does not resolve.
         [Theory]
+        [InlineData("Quests.json", "\"type\": \"MetaMapBuilding\", \"dataFilePath\": \"Quest_building_2.json\"", "\"type\": \"NoSuchQuest\"")]
         [InlineData("Quests.json", "Quest_building_2.json", "NoSuchFile.json")]
         [InlineData("Quest_building_2.json", "\"conditionType\": \"CollectionInventory\", \"conditionParam\": { \"data\": { \"id\": \"Lumber\"", "\"conditionType\": \"NoSuchCondition\", \"conditionParam\": { \"data\": { \"id\": \"Lumber\"")]
         public void TheQuestsLoadingEndsWhenTheLastQuestDoesNotResolve(string file, string from, string to)

@@ -133,6 +133,7 @@ namespace BubbleBirds5.Quest.Logic {
             }
         }
         private void ParseJSONQuests(Boomlagoon.JSON.JSONArray jsonData) {
+            IQuest curCondition = null;
             for (int i = 0; i < jsonData.Length; ++i) {
                 var jsonQuest = jsonData[i];
                 var jsonObjectQuest = jsonQuest.Obj;
@@ -140,7 +141,7 @@ namespace BubbleBirds5.Quest.Logic {
                 string id = string.Empty;
                 int number = 0;
                 string dataFilePath = string.Empty;
-                IQuest curCondition = null;
+                curCondition = null;
 
                 if (jsonObjectQuest.ContainsKey("id")) {
                     id = jsonObjectQuest.GetString("id");
@@ -164,6 +165,12 @@ namespace BubbleBirds5.Quest.Logic {
                         curCondition.Initialize(id, number, dataFilePath, PermanentSingleton<ProfileController>.Instance.Current.Quests.GetDataQuest(id), onComplete);
                     }
                 }
+            }
+
+            // Only a quest made from the last entry is handed OnCompleteInitialize; with none the
+            // initialization ends here.
+            if (curCondition == null) {
+                OnCompleteInitialize();
             }
         }
 
