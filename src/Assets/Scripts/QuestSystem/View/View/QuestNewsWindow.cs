@@ -92,7 +92,7 @@ namespace Assets.Scripts.QuestSystem.View.View
         private void InitQuestTimer()
         {
             // Ticks every second after a one-second delay; the subscription lives until OnDisable
-            // disposes the composite.
+            // clears the composite or the window is destroyed.
             Observable.Timer(TimeSpan.FromSeconds(1d), TimeSpan.FromSeconds(1d))
                                                         .Subscribe(x => 
                                                         {
@@ -111,13 +111,18 @@ namespace Assets.Scripts.QuestSystem.View.View
 
         private void OnDisable()
         {
-            // A disposed CompositeDisposable also disposes anything added later, so a timer from a
-            // later Init is stopped at once.
-            _compositeDisposable.Dispose();
+            // Clearing stops the timer but keeps the composite usable, so a later Init starts a new
+            // one.
             _compositeDisposable.Clear();
 
             _closeButton.onClick.Clear();
             _okButton.onClick.Clear();
+        }
+
+        private void OnDestroy()
+        {
+            // A timer from an Init made while the window was hidden is stopped with the window.
+            _compositeDisposable.Dispose();
         }
 
         private void UpdateTimer()
