@@ -90,8 +90,8 @@ namespace BubbleBirds5.Controller
         }
 
         /// <summary>
-        /// Always requests the base list ("meta" is false), so the meta list is never loaded here;
-        /// server is not used.
+        /// Requests the list of the mode active now ("meta" follows IsMetaGameActive), so the list
+        /// Container returns is the one filled; server is not used.
         /// </summary>
         public void LoadLevels(Action<LevelsContainer, object> callback, object tagObj = null, string server = "")
         {
@@ -99,7 +99,7 @@ namespace BubbleBirds5.Controller
             {
                 {"callback", callback},
                 {"object", tagObj},
-                {"meta", false},
+                {"meta", PermanentSingleton<MetaGameController>.Instance.IsMetaGameActive},
             };
 
             PermanentSingleton<XSFHttpManager>.Instance.GetFileAsString("Levels.json", GetBaseLevelsResponseCallback, hashtable, FileRequestMode.Normal);

@@ -117,5 +117,23 @@ namespace Game.Tests.Meta
                 run.Delete();
             }
         }
+
+        // A level opened while the event map is shown loads through the event's own level list.
+        [Fact]
+        public void ALevelOpenedOnTheEventMapLoads()
+        {
+            using (GameRun run = GameRun.Start())
+            {
+                Assert.True(run.Boot());
+                PermanentSingleton<MetaGameController>.Instance.IsMetaGameActive = true;
+                BubbleBirds5.Model.Level.Level loaded = null;
+                PermanentSingleton<LevelController>.Instance.LoadLevel("Level 1", 1, level =>
+                {
+                    PermanentSingleton<LevelController>.Instance.CurrentLevel = level;
+                    loaded = level;
+                }, string.Empty, "map");
+                Assert.True(run.StepUntil(() => loaded != null, 20f));
+            }
+        }
     }
 }
