@@ -966,6 +966,9 @@ namespace BubbleBirds5.Game
             _yScaleFactor = 1 / _zoomFactorX;
             _fullScreenHeight = (int) (Tk2DCamera.TargetResolution.y * _yScaleFactor);
 
+            // No stored offset matches the view's, so the top bound is computed here even when the
+            // view's top offset is 0.
+            _topOffset = float.MaxValue;
             RecalculateTopOffset();
             RecalculateBottomOffset();
 
