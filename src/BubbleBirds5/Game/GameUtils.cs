@@ -350,8 +350,7 @@ namespace BubbleBirds5.Game
         {
             if (color != Birds.Color.Undefined)
             { 
-                // A count is never driven below zero; an underflow is only logged, though the
-                // assignment inside the log arguments still applies the change.
+                // A count is never driven below zero; an underflow is only logged.
                 if (_availableColors[(int)color] + addition >= 0)
                 {
                     _availableColors[(int) color] += addition;
@@ -359,7 +358,7 @@ namespace BubbleBirds5.Game
                 else
                 {
                     _logger .LogFormat(this, "<color=red>{0} {1} - {2} = {3}</color>", color, 
-                                        _availableColors[(int) color], addition, _availableColors[(int) color] += addition);
+                                        _availableColors[(int) color], addition, _availableColors[(int) color] + addition);
                 }
             }
 

@@ -189,6 +189,19 @@ namespace Game.Tests.Game
             }
         }
 
+        // A colour the board does not hold, removed once, stays at zero: a bird of it added later counts.
+        [Fact]
+        public void AColourRemovedAtZeroCountsAgainWhenABirdOfItIsAdded()
+        {
+            string level = LevelJson(5, string.Join(", ", Bird("BirdCage", 0, 0, "Red"), Bird("ColorBird", 0, 6, "Red")));
+            using (GameRun run = PlayLevel(level))
+            {
+                GameUtils.Instance.SetAvailableColor(BubbleBirds5.Model.Game.Birds.Color.Green, -1);
+                GameUtils.Instance.SetAvailableColor(BubbleBirds5.Model.Game.Birds.Color.Green, 1);
+                Assert.True(GameUtils.Instance.IsColorAvailable(BubbleBirds5.Model.Game.Birds.Color.Green));
+            }
+        }
+
         // A board with no cage left to free is won by the first shot that clears it: the result is
         // shown and the level's stars and points are kept in the profile's progress.
         [Fact]
