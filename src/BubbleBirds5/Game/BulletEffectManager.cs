@@ -93,10 +93,11 @@ namespace BubbleBirds5.Game
                 }
             }
                 
-            // When every instance is busy, a clone of the first one fills the next slot. Spare
-            // capacity comes only from array slots beyond the count.
-            if (counter == -1 && _particleSystemCount[(int)_currentType] < _particleSystem[(int)type].Length - 1)
+            // When every instance is busy, the pool grows by one slot and a clone of the first one
+            // fills it.
+            if (counter == -1 && _particleSystemCount[(int)_currentType] > 0)
             {
+                System.Array.Resize(ref _particleSystem[(int)_currentType], _particleSystemCount[(int)_currentType] + 1);
                 _particleSystem[(int)_currentType][_particleSystemCount[(int)_currentType]] =
                     Instantiate(_particleSystem[(int)_currentType][0].gameObject).GetComponent<ParticleSystem>();
                 _particleSystem[(int)_currentType][_particleSystemCount[(int)_currentType]].transform.parent =

@@ -189,6 +189,21 @@ namespace Game.Tests.Game
             }
         }
 
+        // Two effects of a kind at once: the busy pool grows, so both play and both call back.
+        [Fact]
+        public void TwoEffectsOfAKindAtOnceBothCallBack()
+        {
+            string level = LevelJson(5, string.Join(", ", Bird("BirdCage", 0, 0, "Red"), Bird("ColorBird", 0, 6, "Red")));
+            using (GameRun run = PlayLevel(level))
+            {
+                int calledBack = 0;
+                BulletEffectManager.Instance.PlayAnimation(BulletEffectManager.AnimationType.Simple, Vector2.zero, () => calledBack++);
+                BulletEffectManager.Instance.PlayAnimation(BulletEffectManager.AnimationType.Simple, Vector2.zero, () => calledBack++);
+                run.Step(120);
+                Assert.Equal(2, calledBack);
+            }
+        }
+
         // A colour the board does not hold, removed once, stays at zero: a bird of it added later counts.
         [Fact]
         public void AColourRemovedAtZeroCountsAgainWhenABirdOfItIsAdded()
