@@ -177,9 +177,9 @@ namespace BubbleBirds5.Game
 				    }
 			    });
 
-			    // Cloud is Active when no modifiers are given or the Cloud key is absent, and
-			    // Disabled when the key is present.
-			    _cloudComponent.Init(GameComponentType.Cloud, modifiers == null || !modifiers.ContainsKey(GameComponentType.Cloud) ? GameComponentState.Active : GameComponentState.Disabled, null);
+			    // Cloud is Active when the Cloud key is present, and Disabled when no modifiers are
+			    // given or the key is absent.
+			    _cloudComponent.Init(GameComponentType.Cloud, modifiers != null && modifiers.ContainsKey(GameComponentType.Cloud) ? GameComponentState.Active : GameComponentState.Disabled, null);
 		    }
 		
 		    InitAnimator(_animatorComponent);

@@ -189,6 +189,21 @@ namespace Game.Tests.Game
             }
         }
 
+        // Only the bird the level gives a cloud is covered by one: the others show their sprites.
+        [Fact]
+        public void OnlyTheBirdWithACloudModifierIsCovered()
+        {
+            string cloudy = "{ \"Element\": \"ColorBird\", \"ID\": \"T-0-6\", \"Center\": { \"X\": 0, \"Y\": 6 }, \"Modificator\": [ { \"ModType\": \"Cloud\" } ], \"Color\": \"Red\" }";
+            string level = LevelJson(5, string.Join(", ", Bird("BirdCage", 0, 0, "Red"), Bird("ColorBird", 0, 4, "Blue"), cloudy));
+            using (GameRun run = PlayLevel(level))
+            {
+                GameElementAnimated plain = (GameElementAnimated)GameUtils.Instance.GetElementByCoordinates(new BubbleBirds5.Model.Game.GameBoardPoint(0, 4));
+                GameElementAnimated covered = (GameElementAnimated)GameUtils.Instance.GetElementByCoordinates(new BubbleBirds5.Model.Game.GameBoardPoint(0, 6));
+                Assert.True(plain.SpriteContainer.activeSelf);
+                Assert.False(covered.SpriteContainer.activeSelf);
+            }
+        }
+
         // Two effects of a kind at once: the busy pool grows, so both play and both call back.
         [Fact]
         public void TwoEffectsOfAKindAtOnceBothCallBack()
