@@ -657,7 +657,7 @@ namespace CalveVel.Helpers.Http
         /// are expected, so they are not logged as exceptions.
         /// </summary>
         private void InvokeCallback() {
-            _logger.LogFormat(this, "InvokeCallback, sr = {0}, er = {1}", _serverResponse, _errorResponse);
+            _logger.LogFormat(this, "InvokeCallback, sr = {0}, er = {1}", string.IsNullOrEmpty(_serverResponse) ? "empty" : "***", _errorResponse);
             if (_currentItem != null && _currentItem.ResponseCallback != null) {
                 HttpResult result;
                 if (!string.IsNullOrEmpty(_errorResponse)) {
@@ -730,9 +730,9 @@ namespace CalveVel.Helpers.Http
                 _isBusy = true;
                 _currentItem = _fbQueue[0];
                 _fbQueue.RemoveAt(0);
-                // The error text is cleared for each new item so a failure from the previous item
-                // is not reported again. _serverResponse and _exceptionType are not cleared here,
-                // so they keep their last values until something overwrites them.
+                // The error and response texts are cleared for each new item so a failure or an app
+                // token from the previous item is not reported again. _exceptionType is not cleared
+                // here, so it keeps its last value until something overwrites it.
                 ReInitVariables();
                 _logger.LogFormat(this, "ProcessProfileQueue _currentItem.ItemType = {0}", _currentItem.ItemType);
                 switch (_currentItem.ItemType) {
@@ -767,6 +767,7 @@ namespace CalveVel.Helpers.Http
 
         private void ReInitVariables() {
             _errorResponse = string.Empty;
+            _serverResponse = string.Empty;
         }
 
         /// <summary>
