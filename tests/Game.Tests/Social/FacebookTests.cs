@@ -81,6 +81,27 @@ namespace Game.Tests.Social
             }
         }
 
+        // A forced init after the SDK session has ended, with the token still kept by the game: the
+        // caller is answered with the kept token.
+        [Fact]
+        public void AForcedInitWithAKeptTokenButNoSdkSessionAnswersTheCaller()
+        {
+            FB.TestReset();
+            using (GameRun run = SocialStart.Start())
+            {
+                FB.TestLogIn("1001");
+                HttpResult first = null, second = null;
+                PermanentSingleton<FBManager>.Instance.GetAccessToken(r => first = r, true);
+                Assert.True(run.StepUntil(() => first != null, 10));
+
+                FB.TestReset();
+                FB.Init(null);
+                PermanentSingleton<FBManager>.Instance.GetAccessToken(r => second = r, true);
+                Assert.True(run.StepUntil(() => second != null, 10));
+                Assert.Equal(HttpResult.ResponseStatesEnum.OK, second.ResponseState);
+            }
+        }
+
         // A share done outside a level, as from the challenge window on the map, where no level is current.
         [Fact]
         public void AShareOutsideALevelIsLogged()

@@ -485,7 +485,7 @@ namespace CalveVel.Helpers.Http
         /// </summary>
         private void InitCallback(HttpResult httpResult) {
             _logger.LogFormat(this, "InitCallback({0});", httpResult.ResponseString);
-            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK)
+            if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK && AccessToken.CurrentAccessToken != null)
                 SaveAccessToken(AccessToken.CurrentAccessToken.TokenString, AccessToken.CurrentAccessToken.UserId);
 
             var initObj = httpResult.ClientRequestObject as Hashtable;
@@ -559,9 +559,10 @@ namespace CalveVel.Helpers.Http
             ObscuredPrefs.Save();
         }
         /// <summary>
-        /// On a successful init, the new token is saved first and the wrapped request is queued
-        /// after it. Any failure answers the wrapped share's callback with a cancelled "FB login
-        /// canceled" result; InvokeCallback, which called this, then frees the queue.
+        /// On a successful init, the SDK's token, when it has one, is saved first and the wrapped
+        /// request is queued after it. Any failure answers the wrapped share's callback with a
+        /// cancelled "FB login canceled" result; InvokeCallback, which called this, then frees the
+        /// queue.
         /// </summary>
         private void CheckInitCallback(HttpResult httpResult) {
             _logger.LogFormat(this, "CheckInitCallback({0});", httpResult.ResponseString);
@@ -573,8 +574,9 @@ namespace CalveVel.Helpers.Http
 
                     if (nextItem != null) {
                         if (httpResult.ResponseState == HttpResult.ResponseStatesEnum.OK) {
-                            SaveAccessToken(AccessToken.CurrentAccessToken.TokenString,
-                                AccessToken.CurrentAccessToken.UserId);
+                            if (AccessToken.CurrentAccessToken != null)
+                                SaveAccessToken(AccessToken.CurrentAccessToken.TokenString,
+                                    AccessToken.CurrentAccessToken.UserId);
                             _fbQueue.Add(nextItem);
                             ProcessProfileQueue();
                         }
