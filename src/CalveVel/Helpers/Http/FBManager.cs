@@ -304,7 +304,13 @@ namespace CalveVel.Helpers.Http
                     _dismissTime = UnityEngine.Time.timeSinceLevelLoad + 10f;
                     _dismissCoroutine = StartCoroutine(DismissLoadingScreen());
                     var perms = new List<string>() {"public_profile", "user_friends"};
-                    FB.LogInWithReadPermissions(perms, LoginCallback);
+                    // A result that arrives after the watcher has reset the queue belongs to an
+                    // item already ended, so it must not end the one now current.
+                    var loginItem = _currentItem;
+                    FB.LogInWithReadPermissions(perms, result => {
+                        if (_currentItem == loginItem)
+                            LoginCallback(result);
+                    });
                 }
                 else {
                     // With no network, the item fails with the NoNetwork type. InvokeCallback does
