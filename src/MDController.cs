@@ -174,15 +174,14 @@ public class MDController : MonoBehaviour
             {
                 _logger.LogErrorFormat(this, "Log event success: {0}", www.text);
                 OnMDEventSentSuccessefully(www.text);
+                MoveToNextElement();
             }
             else
             {
-                // The failed event is still removed by MoveToNextElement below, so it is not sent
-                // again. Only the pause delays the next one.
+                // The failed event stays at the head of the queue and is sent again after the
+                // pause.
                 SendFailed(www.error);
             }
-
-            MoveToNextElement();
         }
     }
 
@@ -195,7 +194,8 @@ public class MDController : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes the event just answered. _requestInProgress is cleared only here and in SendFailed.
+    /// Removes the event just sent successfully. _requestInProgress is cleared only here and in
+    /// SendFailed.
     /// </summary>
     private void MoveToNextElement()
     {

@@ -36,5 +36,28 @@ namespace Game.Tests.Ops
                 run.Delete();
             }
         }
+
+        // An MD event whose request fails is sent again after the pause.
+        [Fact]
+        public void AnMdEventWhoseRequestFailsIsSentAgain()
+        {
+            GameRun run = GameRun.Start();
+            try
+            {
+                run.StepUntilScene("(xHD) Init", 20);
+                bool failed = false;
+                MDController.Instance.EventsServerURL = "http://127.0.0.1:1/md";
+                MDController.Instance.MDEventSentFailed += m => failed = true;
+                MDBinding.LogCustomEvent(new Dictionary<string, string> { { "event_type", "retry" } });
+                Assert.True(run.StepUntil(() => failed, 10f));
+
+                MDController.Instance.EventsServerURL = run.ServerUrl + "/md";
+                Assert.True(run.StepUntil(() => OpsRun.Count(run, "md", "retry") > 0, 20f));
+            }
+            finally
+            {
+                run.Delete();
+            }
+        }
     }
 }
