@@ -1,7 +1,11 @@
+using System;
 using System.IO;
+using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json.Nodes;
 using BubbleBirds5.Encryption;
 using BubbleBirds5.Logger;
+using CalveVel.Helpers.FileSystem;
 using CalveVel.Helpers.Singleton;
 using Game.GameObjects.GameBoard.GameBoardBuilder;
 using Game.Tests.Support;
@@ -58,6 +62,40 @@ namespace Game.Tests.Ops
             {
                 next.Delete();
             }
+        }
+
+        // A version base the parser cannot read (zero bytes, as a write cut off by power loss leaves
+        // it) is replaced by the new, shorter JSON, with none of the old bytes left after it.
+        [Fact]
+        public void AVersionSavedOverALongerBaseLeavesNoOldBytes()
+        {
+            string folder = OpsRun.NewDataFolder(null);
+            string path = Path.Combine(folder, "versions.json");
+            string file = Path.Combine(folder, Name);
+            File.WriteAllBytes(path, new byte[200]);
+            File.WriteAllText(file, "[]");
+
+            var versions = new FileVersionManager();
+            versions.Init(path);
+            versions.SetFileVersion(Name, file);
+            Assert.Equal(versions.GetFileVersion(Name), (string)JsonNode.Parse(File.ReadAllText(path))[Name]);
+            Directory.Delete(folder, true);
+        }
+
+        // A file fetched again, as after an update on the server, is known by its newest copy's version.
+        [Fact]
+        public void AFileRecordedAgainKeepsItsNewVersion()
+        {
+            string folder = OpsRun.NewDataFolder(null);
+            string file = Path.Combine(folder, Name);
+            var versions = new FileVersionManager();
+            versions.Init(Path.Combine(folder, "versions.json"));
+            File.WriteAllText(file, "[]");
+            versions.SetFileVersion(Name, file);
+            File.WriteAllText(file, "[1]");
+            versions.SetFileVersion(Name, file);
+            Assert.Equal(Convert.ToHexString(MD5.HashData(File.ReadAllBytes(file))).ToLowerInvariant(), versions.GetFileVersion(Name));
+            Directory.Delete(folder, true);
         }
 
         static string Read(string path)

@@ -55,7 +55,16 @@ namespace CalveVel.Helpers.FileSystem
             {
                 string md5Hash = GetMd5Hash(fileStream);
 
-                _versionBaseJsonObject.AddField(relativeFilePath, md5Hash);
+                // A path already recorded gets its new hash in place, as GetFileVersion reads the
+                // first entry of a name.
+                if (_versionBaseJsonObject.HasField(relativeFilePath))
+                {
+                    _versionBaseJsonObject[relativeFilePath].str = md5Hash;
+                }
+                else
+                {
+                    _versionBaseJsonObject.AddField(relativeFilePath, md5Hash);
+                }
             }
             SaveVersionBase();
         }
@@ -114,8 +123,8 @@ namespace CalveVel.Helpers.FileSystem
             if (needResetFileBase)
             {
                 _versionBaseJsonObject = new JSONObject();
-                // Writing zero bytes into an existing file leaves its old contents in place, since
-                // the stream is opened without truncation.
+                // Writing zero bytes into an existing file empties it, since the stream is opened
+                // with truncation.
                 SaveBytesToFile(Encoding.ASCII.GetBytes(String.Empty));
             }
 
@@ -137,11 +146,11 @@ namespace CalveVel.Helpers.FileSystem
 
                 try
                 {
-                    // An existing file is opened without truncation, so a shorter write leaves
+                    // An existing file is truncated on open, so a shorter write leaves no
                     // trailing bytes of the previous contents.
                     fileStream = !File.Exists(_versionBaseFilePath)
                         ? fileInfo.Create()
-                        : fileInfo.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+                        : fileInfo.Open(FileMode.Truncate, FileAccess.ReadWrite, FileShare.None);
 
                     if (fileStream.CanWrite)
                     {
