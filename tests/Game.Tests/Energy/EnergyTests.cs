@@ -187,6 +187,31 @@ namespace Game.Tests.Energy
             }
         }
 
+        // Unlimited lives bought for good: a timed unlimited-lives reward removes itself at once,
+        // and its last report says it is not active.
+        [Fact]
+        public void ATimedUnlimitedLivesRewardOverBoughtOnesIsReportedGone()
+        {
+            GameRun run = ShopTests.BootToMap();
+            bool? reported = null;
+            BubbleBirds5.Events.EventsManager<GlobalEvent>.EventDelegate<GE_TemporaryItem.ChangeStateActiveItem> listen =
+                e => { if (e.item.Id == PermanentType.UnlimLives.ToString()) reported = e.isActive; };
+            GEvents.AddListener(listen);
+            try
+            {
+                PermanentSingleton<PermanentController>.Instance.GivePermanent(PermanentType.UnlimLives);
+                PermanentSingleton<PermanentController>.Instance.AddTemporaryPermanent(PermanentType.UnlimLives, TimeSpan.FromSeconds(20));
+                Assert.True(run.StepUntil(() => reported != null, 5f));
+                Assert.False(reported.Value);
+                Assert.False(PermanentSingleton<PermanentController>.Instance.IsTemporaryPermanent(PermanentType.UnlimLives));
+            }
+            finally
+            {
+                GEvents.RemoveListener(listen);
+                run.Delete();
+            }
+        }
+
         [Fact]
         public void ALifeSpentAfterTheLivesStoodFullWaitsAWholeSpan()
         {

@@ -42,9 +42,12 @@ namespace BubbleBirds5.TemporaryItems.Logic
         {
             GEvents.AddListener<GE_Profile.ApplyItem>(OnPurchaseItem);
             // This check runs on activation too, so a player who already owns permanent lives
-            // never sees the promo.
+            // never sees the promo: once it has removed the promo, activation is not reported.
             OnCheckActiveState();
-            base.OnActivation();
+            if (IsActive)
+            {
+                base.OnActivation();
+            }
         }
 
         protected override void OnDeactivation()
