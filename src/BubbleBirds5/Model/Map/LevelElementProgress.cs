@@ -51,6 +51,17 @@ namespace BubbleBirds5.Model.Map
 
             return levelProgress;
         }
+
+        /// <summary>
+        /// Used by MapElementProgress.Parse: the base keys, then the short keys ToJSON writes.
+        /// </summary>
+        public override void Init(JSONObject obj)
+        {
+            base.Init(obj);
+            Stars = (int)obj.GetNumber("stars");
+            Points = (int)obj.GetNumber("points");
+            Attempts = (int)obj.GetNumber("attemps");
+        }
         public override IMapElementProgress Clone()
         {
             LevelElementProgress clonePrpogress = new LevelElementProgress(MapElementID, Stars, Points, Attempts)
