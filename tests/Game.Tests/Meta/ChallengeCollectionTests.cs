@@ -62,6 +62,29 @@ namespace Game.Tests.Meta
                 run.Delete();
             }
         }
+
+        // A stars-on-level condition for level 1 (the one the first launch opens) holding 3 stars: a
+        // later result of 2 stars there keeps 3.
+        [Fact]
+        public void AStarsOnLevelConditionKeepsItsHigherProgress()
+        {
+            GameRun run = GameRun.Start();
+            try
+            {
+                Assert.True(run.Boot(), run.ActiveSceneName);
+                BaseChallengeCondition condition = ChallengesController.GetConditionByType("getstarsonlevel");
+                condition.InitCondition("starsOnLevel", Boomlagoon.JSON.JSONObject.Parse("{\"needResult\":{\"level\":1,\"number\":3}}"), new ParamChallengeCondition { progress = 3 });
+                condition.InitCallback();
+                GEvents.Report(new GE_Challenges.GetStars { NumberDeltaStars = 2, NumberOnLevel = 2 });
+                Assert.Equal(3, condition.ProgressCondition.curValue);
+                condition.OnDestroy();
+            }
+            finally
+            {
+                run.Stop();
+                run.Delete();
+            }
+        }
             // The fruit set of Collections.json: five items, 300 coins for a full set.
         private static readonly TypeReward[] Fruit = { TypeReward.apple, TypeReward.banana, TypeReward.kiwi, TypeReward.blueberry, TypeReward.orange };
 

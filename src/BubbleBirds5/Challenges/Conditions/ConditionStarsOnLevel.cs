@@ -73,9 +73,9 @@ namespace BubbleBirds5.Challenges.Conditions
 		
 		private void OnChangeState(GE_Challenges.GetStars data)
 		{
-			// Assigns rather than adds, so a later result with fewer stars lowers progress, unlike
-			// ApplyLocalProgress.
-			if (!data.IsMetaGame && LevelController.Instance.CurrentLevel.LevelNumber == needLevel)
+			// Assigns rather than adds, and, as ApplyLocalProgress, only when higher, so a later
+			// result with fewer stars keeps progress.
+			if (!data.IsMetaGame && LevelController.Instance.CurrentLevel.LevelNumber == needLevel && CurProgressValue < data.NumberOnLevel)
 			{
 				CurProgressValue = data.NumberOnLevel;
 			}
