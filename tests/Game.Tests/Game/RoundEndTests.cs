@@ -177,6 +177,27 @@ namespace Game.Tests.Game
             }
         }
 
+        // A plain message shown right after an on-top one was answered stays up until it is answered itself.
+        [Fact]
+        public void AMessageShownRightAfterAnOnTopOneWasAnsweredStaysUp()
+        {
+            GameRun run = BootToLevelOne();
+            try
+            {
+                MessageBox.Show("First", MessageBox.ShowType.onTop);
+                run.Click("_messageBoxView/_okButton");
+                bool answered = false;
+                MessageBox.Show("Second", (result, tag) => answered = true);
+                run.Step(30);
+                Assert.True(Singleton<MessageBox>.Instance.IsShow);
+                Assert.False(answered);
+            }
+            finally
+            {
+                run.Delete();
+            }
+        }
+
         // R opens the level's load-out again; its play button starts the level anew with all its shots.
         [Fact]
         public void RestartPlaysTheLevelAgainWithAllItsShots()

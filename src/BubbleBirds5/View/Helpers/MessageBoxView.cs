@@ -100,14 +100,14 @@ namespace BubbleBirds5.View.Helpers
         }
 
         /// <summary>
-        /// onTop fades the backdrop to 160/255 alpha in 0.15 s and cancels any pending AfterHide
-        /// from an earlier hide, so a quick re-show is not deactivated by it.
+        /// Cancels any pending AfterHide from an earlier onTop hide, so a quick re-show in either
+        /// mode is not deactivated by it; onTop fades the backdrop to 160/255 alpha in 0.15 s.
         /// </summary>
         public override void BeforeShow()
         {
+            CancelInvoke(nameof(AfterHide));
             if (curParam.typeShow == MessageBox.ShowType.onTop)
             {
-                CancelInvoke(nameof(AfterHide));
                 TweenAlpha.Begin(backBlockTap.gameObject, 0.15f, 160f / 255f, 0f);
             }
             else
