@@ -25,6 +25,9 @@ namespace CalveVel.Profile
         {
             // The check is always true here, so the type is always OFFERS_COMPONENT.
             ComponentType = this is OffersComponent ? ComponentTypeEnum.OFFERS_COMPONENT : ComponentTypeEnum.TIME_COMPONENT;
+            // Attached here, so a part made fresh or loaded without an "offers" key re-serializes
+            // on offer changes too.
+            _offerEvents.AddListener<OfferChange>(OnChanageOffer);
         }
 
         public OfferData GetOfferData(string idOffer)
@@ -113,10 +116,6 @@ namespace CalveVel.Profile
                             }
                         }
                     }
-
-                    // The change listener is attached only when the profile JSON has an "offers"
-                    // key, so a part loaded without it never re-serializes on offer changes.
-                    _offerEvents.AddListener<OfferChange>(OnChanageOffer);
                 }
             }
             catch (Exception e)

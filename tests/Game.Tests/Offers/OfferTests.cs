@@ -1,5 +1,7 @@
 using BubbleBirds5.Controller;
+using BubbleBirds5.Model.Profile;
 using BubbleBirds5.View.Shop;
+using CalveVel.Profile;
 using Game.Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -68,6 +70,23 @@ namespace Game.Tests.Offers
             finally
             {
                 run.Delete();
+            }
+        }
+
+        // An offer added to a profile saved without offers sends its changes for saving.
+        [Fact]
+        public void AnOfferAddedToAProfileSavedWithoutOffersSendsItsChanges()
+        {
+            using (GameRun run = GameRun.Start())
+            {
+                Assert.True(run.Boot());
+                Profile profile = Profile.Parse("{}");
+                int changes = 0;
+                profile.Offers.SerializablePropertyChanged += (component, operation) => changes++;
+                StarterPackData data = new StarterPackData();
+                profile.Offers.AddOfferData(new OfferData("starter_pack", data));
+                data.CountLoseHeart = 1;
+                Assert.Equal(1, changes);
             }
         }
     }
