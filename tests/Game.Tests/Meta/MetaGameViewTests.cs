@@ -96,14 +96,7 @@ namespace Game.Tests.Meta
         public void TheQuestsLoadingEndsWhenTheLastQuestDoesNotResolve(string file, string from, string to)
         {
             string data = Path.Combine(Path.GetTempPath(), "gamerun-" + Guid.NewGuid().ToString("N"));
-            string resources = Path.Combine(data, "Resources");
-            string source = Path.Combine(GameRun.Root, "src", "Resources");
-            foreach (string path in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(resources, Path.GetRelativePath(source, path));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(path, target);
-            }
+            string resources = GameRun.CopyResources(data);
             string changed = Path.Combine(resources, "JSON", file);
             File.WriteAllText(changed, File.ReadAllText(changed).Replace(from, to));
             GameRun run = GameRun.Start(data, filesFolder: Path.Combine(resources, "JSON"), resourcesFolder: resources);

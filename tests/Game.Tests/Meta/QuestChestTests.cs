@@ -259,14 +259,7 @@ namespace Game.Tests.Meta
         // A copy of the data whose quest starts at level 1 and whose chains want 3 birds each.
         private string QuestAtLevelOne()
         {
-            string source = Path.Combine(global::Game.Tests.Support.GameRun.Root, "src", "Resources");
-            string copy = Path.Combine(_data, "Resources");
-            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(copy, Path.GetRelativePath(source, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
+            string copy = global::Game.Tests.Support.GameRun.CopyResources(_data);
             string trigger = Path.Combine(copy, "TriggerStaticData", "FirstEventQuestTrigger.json");
             File.WriteAllText(trigger, File.ReadAllText(trigger).Replace("\"Level\": 10", "\"Level\": 1"));
             string quest = Path.Combine(copy, "QuestStaticData", "FirstEventQuest.json");

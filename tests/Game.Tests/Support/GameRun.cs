@@ -249,6 +249,21 @@ namespace Game.Tests.Support
             }
         }
 
+        /// <summary>Copies the game's resources (src/Resources) into folder/Resources, for a test that changes
+        /// some of them, and returns the copy's path.</summary>
+        public static string CopyResources(string folder)
+        {
+            string source = Path.Combine(Root, "src", "Resources");
+            string copy = Path.Combine(folder, "Resources");
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(copy, Path.GetRelativePath(source, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            return copy;
+        }
+
         /// <summary>Clears what earlier runs left in the engine and the game's statics, as a new process starts,
         /// for tests that drive the game's controllers without a run.</summary>
         public static void ResetGame()
