@@ -453,7 +453,7 @@ namespace CalveVel.Helpers.Http
         private void SendRequestCallback(IResult result) {
             if (result != null && !result.Cancelled) {
                 var response = JSONObject.Parse(result.RawResult);
-                if (response.ContainsKey("to")) {
+                if (response != null && response.ContainsKey("to")) {
                     var toIds = response.GetArray("to");
                     if (toIds != null)
                     {
